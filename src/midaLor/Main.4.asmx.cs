@@ -1,0 +1,451 @@
+namespace midaLor
+{
+    using System;
+    using System.Text;
+    using System.Web;
+    using System.Web.Services;
+    using System.Web.Services.Protocols;
+    using System.Xml;
+    using OA.DB;
+    using evmeNia.Classes;
+
+    public partial class Main : System.Web.Services.WebService
+    {
+        #region "-- SEARCH CHECKINGS -- "
+        [WebMethod(Description = "Adds Feedbacks on profile", EnableSession = true)]
+        [SoapHeader("Credentials", Direction = SoapHeaderDirection.In)]
+        public XmlDocument InsertCheckIN(SearchParamCheckings SearchParamObj)
+        {
+            HttpContext.Current.Trace.Write("step1", "1");
+            XmlDocument xmlDoc = new XmlDocument();
+            StringBuilder strRes = new StringBuilder();
+            evmeNia.Common objCommonHelper = new evmeNia.Common();
+            string szDBConnectionStr = "";
+            string szErrorMsg = "";
+            string szQuery = "";
+            string szXmlString = "";
+            string szXMLContent = "<ServiceResponse>%Result% %RequestResult%</ServiceResponse>";
+            OA.DB.DBAccess objDBAccess = null;
+            int iDBEngine = 0;
+            bool bIsSaved = false;
+            string szRecordCountCB = System.Configuration.ConfigurationManager.AppSettings["LISTING_CACHE"];
+            double szCacheT = int.Parse(szRecordCountCB);
+
+            string szXML = SearchParamObj.XML;
+            string szMode = SearchParamObj.Mode;
+            string szUserID = Credentials.Field1;
+            HttpContext.Current.Trace.Write("strXML", szXML);
+            string szVersionNo = "";
+            string szMacAdress = "";
+            string szTimezone = "";
+            string szClient = "";
+            GetGeneralInfoAjax("", out szVersionNo, out szMacAdress, out szTimezone, out szClient);
+            szXML = objCommonHelper.DecodeFormFieldData(ref szXML);
+            szXML = szXML.Replace("(null)", "");
+            szXML = szXML.Replace("'", "&apos;");
+            szXML = szXML.Replace("%20", "");
+            szXML = szXML.Replace("&amp;", "&");
+
+
+            szXML = szXML.Replace("&", "&amp;");
+
+            HttpContext.Current.Trace.Write("szMode", szMode);
+
+            int iCount = 0;
+
+            XmlDocument xd = new XmlDocument();
+
+            xd.LoadXml(szXML);
+            XmlNode aNode = xd.DocumentElement;
+
+            HttpContext.Current.Trace.Write("szUserID", szUserID);
+           
+            
+
+            string szDeviceNo = "";
+            string szVersionID = "";
+            string szRemarks = "";
+            string szLONGT = "";
+            string szLATITUDE = "";
+            string szVENDOR_ID = "";
+            string szIS_PIC = "";
+            string szL_DATE = "";
+            string szTARGET_ID = "";
+            string szPIC_DATA = "";
+            string szLID = "", szLocID = "";
+            string szImgWidth = "";
+            string szImgHeight = "";
+            string szD_ID = "";
+            string szPicDate = "";
+
+            string[] PersonIdsArr = null;
+
+            FamilyTree objFamilyTree = new FamilyTree();
+            FamilyTree.Person_Account objPersonAccount = null;
+
+            if (szMode == "1")
+            {
+                HttpContext.Current.Trace.Write("inside Mode 1", "1");
+                objPersonAccount = new FamilyTree.Person_Account();
+                objPersonAccount = objFamilyTree.GetPersonDetailsByAutoID(SearchParamObj.AutoId, SearchParamObj.AppID);
+            }
+            szDBConnectionStr = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
+            iDBEngine = int.Parse(System.Configuration.ConfigurationManager.AppSettings["FTUsersDBEngine"]);
+            HttpContext.Current.Trace.Write("nDBEngine", iDBEngine.ToString());
+            objDBAccess = new DBAccess(iDBEngine, szDBConnectionStr);
+            if (evmeNia.Common.ValidateSoapTickleHeader(ref Credentials))
+            {
+                szQuery = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "INSERT_CHECKING");
+
+                XmlNodeList XmlRecords = aNode.SelectNodes("/RECORDS/RECORD");
+
+                iCount = XmlRecords.Count;
+                HttpContext.Current.Trace.Write("iCount", iCount.ToString());
+                PersonIdsArr = new string[iCount];
+                HttpContext.Current.Trace.Write("strTbl", "1");
+                if (iCount > 0)
+                {
+                    try
+                    {
+                        objDBAccess.BeignTransaction();
+
+                        int iMaxID = iCount;
+                        szLocID = objCommon.fnGetId(objDBAccess, "002", iCount, iMaxID);
+                        int iStartID = 0;
+                        if (szLocID != "" && szLocID != null)
+                            iStartID = int.Parse(szLocID);
+                        string szNewLocID = "";
+                        int iNextID = 0;
+                        int iCounter = 1;
+                        foreach (XmlNode aNode1 in XmlRecords)
+                        {
+                            szNewLocID = "";
+
+
+                            HttpContext.Current.Trace.Write("iLocID1", iStartID.ToString() + " "+ iMaxID.ToString() + " " + iCounter.ToString());
+                            iNextID = (iStartID - iMaxID) + iCounter;
+                            HttpContext.Current.Trace.Write("iLocID", iStartID.ToString());
+                            iCounter++;
+                            szLocID = iNextID.ToString();
+                            HttpContext.Current.Trace.Write("strLocID", szLocID);
+                            if (aNode1.SelectNodes("DeviceNo").Count > 0) szDeviceNo = aNode1.SelectSingleNode("DeviceNo").InnerXml; else szDeviceNo = "";
+                            if (aNode1.SelectNodes("VersionID").Count > 0) szVersionID = aNode1.SelectSingleNode("VersionID").InnerXml; else szVersionID = "";
+                            if (aNode1.SelectNodes("Remarks").Count > 0) szRemarks = aNode1.SelectSingleNode("Remarks").InnerXml; else szRemarks = "";
+                            if (aNode1.SelectNodes("LONGT").Count > 0) szLONGT = aNode1.SelectSingleNode("LONGT").InnerXml; else szLONGT = "";
+                            if (aNode1.SelectNodes("LATITUDE").Count > 0) szLATITUDE = aNode1.SelectSingleNode("LATITUDE").InnerXml; else szLATITUDE = "";
+                            if (aNode1.SelectNodes("VENDOR_ID").Count > 0) szVENDOR_ID = aNode1.SelectSingleNode("VENDOR_ID").InnerXml; else szVENDOR_ID = "";
+                            if (aNode1.SelectNodes("IS_PIC").Count > 0) szIS_PIC = aNode1.SelectSingleNode("IS_PIC").InnerXml; else szIS_PIC = "";
+                            if (aNode1.SelectNodes("L_DATE").Count > 0) szL_DATE = aNode1.SelectSingleNode("L_DATE").InnerXml; else szL_DATE = "";
+                            if (aNode1.SelectNodes("TARGET_ID").Count > 0) szTARGET_ID = aNode1.SelectSingleNode("TARGET_ID").InnerXml; else szTARGET_ID = "";
+                            if (aNode1.SelectNodes("PIC_DATA").Count > 0) szPIC_DATA = aNode1.SelectSingleNode("PIC_DATA").InnerXml; else szPIC_DATA = "";
+                            if (aNode1.SelectNodes("L_ID").Count > 0) szLID = aNode1.SelectSingleNode("L_ID").InnerXml; else szLID = "";
+                            if (aNode1.SelectNodes("IMG_WIDTH").Count > 0) szImgHeight = aNode1.SelectSingleNode("IMG_WIDTH").InnerXml; else szImgHeight = "";
+                            if (aNode1.SelectNodes("IMG_WIDTH").Count > 0) szImgWidth = aNode1.SelectSingleNode("IMG_WIDTH").InnerXml; else szImgWidth = "";
+                            if (aNode1.SelectNodes("USER_ID").Count > 0) szD_ID = aNode1.SelectSingleNode("USER_ID").InnerXml; else szD_ID = "";
+                            if (aNode1.SelectNodes("L_DATE").Count > 0) szL_DATE = aNode1.SelectSingleNode("L_DATE").InnerXml; else szL_DATE = "";
+                            if (aNode1.SelectNodes("PIC_DATE").Count > 0) szPicDate = aNode1.SelectSingleNode("PIC_DATE").InnerXml; else szPicDate = "";
+
+                            if (szMode == "1")
+                            {
+                                objPersonAccount.Long = szLONGT;
+                                objPersonAccount.Lat = szLATITUDE;
+                                objPersonAccount.Loc = szLocID;
+                                objPersonAccount.Date = szL_DATE;
+
+                                objPersonAccount.PicDate = szPicDate;
+                                objFamilyTree.AddPhotos(out szNewLocID, SearchParamObj.AutoId,
+                                    SearchParamObj.AppID, Credentials.Field1, szPIC_DATA, objPersonAccount, objDBAccess,
+                                      SearchParamObj.Type, szImgHeight, szImgWidth);
+                            }
+
+                            szXmlString = szQuery;
+                            szXmlString = szXmlString.Replace("%1%", EscapeSqlValue(szDeviceNo));
+                            szXmlString = szXmlString.Replace("%2%", EscapeSqlValue(szL_DATE));
+                            szXmlString = szXmlString.Replace("%3%", EscapeSqlValue(szTARGET_ID));
+                            szXmlString = szXmlString.Replace("%4%", EscapeSqlValue(szIS_PIC));
+                            szXmlString = szXmlString.Replace("%5%", EscapeSqlValue(szVENDOR_ID));
+                            szXmlString = szXmlString.Replace("%6%", EscapeSqlValue(szLATITUDE));
+                            szXmlString = szXmlString.Replace("%7%", EscapeSqlValue(szLONGT));
+                            szXmlString = szXmlString.Replace("%8%", EscapeSqlValue(SearchParamObj.VersionID));
+                            szXmlString = szXmlString.Replace("%9%", EscapeSqlValue(szVENDOR_ID));
+                            szXmlString = szXmlString.Replace("%B%", EscapeSqlValue(szD_ID));
+                            szXmlString = szXmlString.Replace("%C%", szNewLocID);
+                            szXmlString = szXmlString.Replace("%D%", EscapeSqlValue(szMacAdress));
+
+                            szXmlString = szXmlString.Replace("%E%", EscapeSqlValue(szPicDate));
+                            szXmlString = szXmlString.Replace("%R%", EscapeSqlValue(szRemarks));
+                            szXmlString = szXmlString.Replace("%A%", szLocID);
+
+                            
+
+                            objDBAccess.ExecCommand(szXmlString);
+
+                        }
+                       
+                        objDBAccess.CommitTranaction();
+                        
+
+                        bIsSaved = true;
+
+                    }
+                    catch (Exception e)
+                    {
+                        szErrorMsg = e.Message;
+                        HttpContext.Current.Trace.Write("Error", szErrorMsg);
+
+                        if (objDBAccess != null)
+                            objDBAccess.RollBackTransaction();
+                        Console.WriteLine("An exception of type {0}" +
+                            "was encountered while inserting the data.", e.GetType());
+                        Console.WriteLine("Neither record was written to database.");
+                    }
+                    finally
+                    {
+                        if (objDBAccess != null)
+                            objDBAccess.CleanUp();
+                    }
+                }
+            }
+
+            string szSaved = "";
+
+            if (bIsSaved)
+                szSaved = "<RECORDS><RECORD><SAVED>1</SAVED></RECORD></RECORDS>";
+            else
+                szSaved = "<RECORDS><RECORD><SAVED>0</SAVED></RECORD></RECORDS>";
+
+            string szRowResult = evmeNia.Common.GetResponseResult(bIsSaved.ToString(), szErrorMsg);
+
+            szXMLContent = szXMLContent.Replace("%RequestResult%", szRowResult);
+            szXMLContent = szXMLContent.Replace("%Result%", szSaved);
+
+
+
+            xmlDoc.LoadXml(szXMLContent);
+
+
+
+
+            return xmlDoc;
+        }
+
+
+        [WebMethod(Description = "Returns the Lists of Retweets", EnableSession = true)]
+        [SoapHeader("Credentials", Direction = SoapHeaderDirection.In)]
+        public XmlDocument fnGetRetweets(GetRetweets RetweetObj)
+        {
+            XmlDocument xmlDoc = new XmlDocument();
+            OA.DB.DBReader objDBReader = null;
+            StringBuilder strRes = new StringBuilder();
+            evmeNia.Common objCommon = new evmeNia.Common();
+            string szDBConnectionStr = "";
+            string szErrorMsg = "";
+            string szPageNo = System.Configuration.ConfigurationManager.AppSettings["PAGE_NO"];
+            int iPageNo = int.Parse(szPageNo);
+            int iRowCount = 0;
+            string szSavedContent = "";
+            string szHContent = "<ServiceResponse>%Results%  %RequestResult%</ServiceResponse>";
+            string SOCIAL_LINKS = "";
+            int iDBEngine = 0;
+            bool IsSuccess = false;
+            double szCacheT = int.Parse(System.Configuration.ConfigurationManager.AppSettings["MORTALITIES_CACHE"]);
+            if (evmeNia.Common.ValidateSoapTickleHeader(ref Credentials))
+            {
+                string szDate = RetweetObj.Date;
+                szDBConnectionStr = System.Configuration.ConfigurationManager.AppSettings["FTSMConnectionString"];
+                iDBEngine = int.Parse(System.Configuration.ConfigurationManager.AppSettings["FTUsersDBEngine"]);
+                SOCIAL_LINKS = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_RETWEET_LINES");
+                HttpContext.Current.Trace.Write("SELECT_RETWEET_LINES SQL");
+                SOCIAL_LINKS = SOCIAL_LINKS.Replace("%1", EscapeSqlValue(RetweetObj.AutoId));
+                SOCIAL_LINKS = SOCIAL_LINKS.Replace("%3", EscapeSqlValue(RetweetObj.Date));
+
+
+
+
+                try
+                {
+                    string DEATH_DATE = "";
+                    string Z_LINKS = "";
+                    string Z_NAME = "";
+                    string NUM_OF_LIKES = "";
+                    string D_NAME = "";
+                    string PIC_LINKS = "";
+
+                    objDBReader = new DBReader(iDBEngine, szDBConnectionStr, false, SOCIAL_LINKS, szCacheT, null);
+                    iRowCount = objDBReader.RecordsCount;
+
+                    HttpContext.Current.Trace.Write("XML=", SOCIAL_LINKS);
+                    strRes.Append("<RECORDS>");
+
+                    while (objDBReader.Read())
+                    {
+
+                        DEATH_DATE = objDBReader.GetString(0);
+                        Z_NAME = objDBReader.GetString(1);
+                        Z_LINKS = objDBReader.GetString(2);
+                        NUM_OF_LIKES = objDBReader.GetString(3);
+                        D_NAME = objDBReader.GetString(4);
+                        PIC_LINKS = objDBReader.GetString(5);
+
+                        strRes.Append("<RECORD>");
+                        strRes.Append("<" + objDBReader.GetName(0) + ">" + DEATH_DATE + "</" + objDBReader.GetName(0) + ">");
+                        strRes.Append("<" + objDBReader.GetName(1) + ">" + Z_NAME + "</" + objDBReader.GetName(1) + ">");
+                        strRes.Append("<" + objDBReader.GetName(2) + ">" + Z_LINKS + "</" + objDBReader.GetName(2) + ">");
+                        strRes.Append("<" + objDBReader.GetName(3) + ">" + NUM_OF_LIKES + "</" + objDBReader.GetName(3) + ">");
+                        strRes.Append("<" + objDBReader.GetName(4) + ">" + D_NAME + "</" + objDBReader.GetName(4) + ">");
+                        strRes.Append("<" + objDBReader.GetName(5) + ">" + PIC_LINKS + "</" + objDBReader.GetName(5) + ">");
+                        strRes.Append("</RECORD>");
+
+                    }
+
+                    IsSuccess = true;
+
+                    strRes.Append("</RECORDS>");
+                    szSavedContent = strRes.ToString();
+
+
+                }
+
+                catch (Exception e)
+                {
+                    HttpContext.Current.Trace.Warn("GetStatstics Error", e.ToString());
+                    szErrorMsg = e.ToString();
+                }
+                finally
+                {
+
+                }
+            }
+
+            string szRowResult = evmeNia.Common.GetResponseResult(IsSuccess.ToString(), szErrorMsg);
+
+            szHContent = szHContent.Replace("%Results%", szSavedContent);
+            szHContent = szHContent.Replace("%RequestResult%", szRowResult);
+
+
+
+            HttpContext.Current.Trace.Write("FOLLOWING SQL", szHContent);
+
+
+            xmlDoc.LoadXml(szHContent);
+
+
+            return xmlDoc;
+        }
+
+
+
+        [WebMethod(Description = "Returns the Lists of Retweets", EnableSession = true)]
+        [SoapHeader("Credentials", Direction = SoapHeaderDirection.In)]
+        public XmlDocument fnGetPhotosMenu(SearchParam SearchParamObj)
+        {
+            XmlDocument xmlDoc = new XmlDocument();
+            StringBuilder strRes = new StringBuilder();
+            evmeNia.Common objCommon = new evmeNia.Common();
+            string szDBConnectionStr = "";
+            string szErrorMsg = "";
+            string szHContent = "<ServiceResponse>%Results%  %RequestResult%</ServiceResponse>";
+            string szHTML = "";
+            bool IsSuccess = false;
+            if (evmeNia.Common.ValidateSoapTickleHeader(ref Credentials))
+            {
+                szDBConnectionStr = System.Configuration.ConfigurationManager.AppSettings["FTSMConnectionString"];
+                int iDBEngine = int.Parse(System.Configuration.ConfigurationManager.AppSettings["FTUsersDBEngine"]);
+
+                string szQuery = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_INS_PHOTO_COUNT");
+                HttpContext.Current.Trace.Write("SELECT_INS_PHOTO_COUNT SQL");
+                szQuery = szQuery.Replace("%1%", EscapeSqlValue(SearchParamObj.AutoId));
+
+                try
+                {
+                    OA.DB.DBReader iReader = new OA.DB.DBReader(iDBEngine, szDBConnectionStr, false, szQuery, 0, null);
+
+                    HttpContext.Current.Trace.Write("XML=", szQuery);
+                    string szINS = "0";
+                    if (iReader.Read())
+                    {
+                        szINS = iReader.GetString(0);
+                    }
+                    iReader.Close();
+                    iReader.Dispose();
+
+                    if (szINS == null) szINS = "0";
+
+                    //FB_PHOTO_COUNT
+                    string szQuery1 = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_FB_PHOTO_COUNT");
+                    HttpContext.Current.Trace.Write("SELECT_FACEBOOK_PHOTO_COUNT SQL");
+                    szQuery1 = szQuery1.Replace("%1%", EscapeSqlValue(SearchParamObj.AutoId));
+
+                    OA.DB.DBReader iReader1 = new OA.DB.DBReader(iDBEngine, szDBConnectionStr, false, szQuery1, 0, null);
+
+                    HttpContext.Current.Trace.Write("XML=", szQuery1);
+                    string szFB = "0";
+                    if (iReader1.Read())
+                    {
+                        szFB = iReader1.GetString(0);
+                    }
+                    iReader1.Close();
+                    iReader1.Dispose();
+
+
+                    strRes.Append("<RECORDS>");
+                    strRes.Append("<RECORD>");
+                    strRes.Append("<ID>1</ID>");
+                    strRes.Append("<VALUE>All</VALUE>");
+                    strRes.Append("</RECORD>");
+                    if (szINS != "0")
+                    {
+                        strRes.Append("<RECORD>");
+                        strRes.Append("<ID>2</ID>");
+                        strRes.Append("<VALUE>Instagram</VALUE>");
+                        strRes.Append("</RECORD>");
+                    }
+                    if (szFB != "0")
+                    {
+
+                        strRes.Append("<RECORD>");
+                        strRes.Append("<ID>3</ID>");
+                        strRes.Append("<VALUE>Facebook</VALUE>");
+                        strRes.Append("</RECORD>");
+                    }
+                    strRes.Append("<RECORD>");
+                    strRes.Append("<ID>4</ID>");
+                    strRes.Append("<VALUE>Katagogi</VALUE>");
+                    strRes.Append("</RECORD>");
+                    strRes.Append("</RECORDS>");
+                    szHTML = strRes.ToString();
+                    IsSuccess = true;
+                    
+                }
+
+                catch (Exception e)
+                {
+                    HttpContext.Current.Trace.Warn("GetStatstics Error", e.ToString());
+                    szErrorMsg = e.ToString();
+                }
+                finally
+                {
+
+                }
+            }
+
+            string szRowResult = evmeNia.Common.GetResponseResult(IsSuccess.ToString(), szErrorMsg);
+
+            szHContent = szHContent.Replace("%Results%", szHTML);
+            szHContent = szHContent.Replace("%RequestResult%", szRowResult);
+
+
+
+            xmlDoc.LoadXml(szHContent);
+
+
+            return xmlDoc;
+        }
+
+        private static string EscapeSqlValue(string szValue)
+        {
+            return szValue == null ? null : szValue.Replace("'", "''");
+        }
+        #endregion//--END SEARCH CHECKINGS
+    }
+}

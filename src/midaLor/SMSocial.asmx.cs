@@ -1,0 +1,789 @@
+using System;
+using System.Data;
+using System.Configuration;
+using System.Collections;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Text;
+using System.Web.Services;
+using OA.Tools;
+using RestSharp;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace midaLor
+{
+    public partial class SMSocial : System.Web.Services.WebService
+    {
+        [WebMethod]
+        public void fnGetFB_PST_ID(string strId)
+        {
+            System.Web.HttpContext.Current.Trace.Warn("Start fnGetFB_PST_ID");
+            string strFBPSTQuery = "";
+            string strLastUpdatedDate = "";
+            gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
+            nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
+
+            ArrayList arFacebookIDs = new ArrayList();
+            ArrayList arFacebookDepIDs = new ArrayList();
+            ArrayList arFacebookWallIDs = new ArrayList();
+            ArrayList arFacebookWallDepIDs = new ArrayList();
+            ArrayList arFacebookEventIDs = new ArrayList();
+            ArrayList arFacebookEventDepIDs = new ArrayList();
+
+            ArrayList arFacebookGroupIDs = new ArrayList();
+            ArrayList arFacebookGroupDepIDs = new ArrayList();
+            ArrayList arFacebookLPageIDs = new ArrayList();
+            ArrayList arFacebookLPageDepIDs = new ArrayList();
+
+            ArrayList arFacebookFanIDs = new ArrayList();
+            ArrayList arFacebookFanDepIDs = new ArrayList();
+            ArrayList arFacebookFanPageColIDs = new ArrayList();
+
+
+            ArrayList arFacebookNotePageIDs = new ArrayList();
+            ArrayList arFacebookNotePageDepIDs = new ArrayList();
+            ArrayList arFacebookNotePageColIDs = new ArrayList();
+            ArrayList arFacebookNotePageFollowLinkIDs = new ArrayList();
+            ArrayList arFacebookNotePageCreatedTimeIDs = new ArrayList();
+            ArrayList arFacebookNotePageDOITIDs = new ArrayList();
+
+            ArrayList arFacebookTrackPageIDs = new ArrayList();
+            ArrayList arFacebookTrackPageDepIDs = new ArrayList();
+            ArrayList arFacebookTrackPageColIDs = new ArrayList();
+            ArrayList arFacebookTrackPageFollowLinkIDs = new ArrayList();
+            ArrayList arFacebookTrackPageCreatedTimeIDs = new ArrayList();
+            ArrayList arFacebookTrackPageDOITIDs = new ArrayList();
+
+            ArrayList arFacebookCommID = new ArrayList();
+
+            strLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
+            strFBPSTQuery = evmeNia.Common.GetQueryFromXML(strSMQueriesFilePath, "SELECT_SM_FB_ID_PST");
+
+            // Only the canonical form from fnGetSafeID reaches the SQL text here, never the raw
+            // strId.
+            strFBPSTQuery = strFBPSTQuery.Replace("%%IDCOND%%", " AND FM.AUTO_ID = " + fnGetSafeID(strId));
+            strFBPSTQuery = strFBPSTQuery.Replace("%%DT%%", "0");
+            strFBPSTQuery = strFBPSTQuery.Replace("%%FTSM%%", FTSM_SCHEMA);
+            // The second argument of getCriteria differs by method: "28" for posts, "35" for
+            // photos, "20" for details and counts, and "21" for comments. Keep each value with its
+            // query name.
+            strFBPSTQuery = strFBPSTQuery.Replace("%%CRITERIA%%", getCriteria(strInstanceID, "28", strId));
+            strFBPSTQuery = strFBPSTQuery.Replace("%%CNTR%%", fnByCountryCriteria(strId));
+
+            int ncnt = 0;
+
+            System.Web.HttpContext.Current.Trace.Warn("SELECT_SM_FB_ID_PST: " + strFBPSTQuery);
+            OA.DB.DBReader dbReader = null;
+            try
+            {
+                dbReader = new OA.DB.DBReader(nDBEngine, gszConnectionString, false, strFBPSTQuery);
+                // RecordsCount is read only after a first successful Read, so a query that returns
+                // no rows leaves ncnt at 0.
+                if (dbReader.Read())
+                {
+                    ncnt = dbReader.RecordsCount;
+                    // Each row can fill several groups at once. Columns 0, 2, 4, 6 and 8 hold the
+                    // fan, wall, event, note and tracked-page ids, and the column right after each
+                    // id holds that id's date. Columns 10, 11 and 12 are shared, and each group
+                    // stores them in its own lists.
+                    while (dbReader.Read())
+                    {
+                        if (!dbReader.IsDBNull(0) && dbReader.GetString(0) != "")
+                        {
+                            arFacebookIDs.Add(dbReader.GetString(0));
+                            // A missing or empty date falls back to the LASTUPDATEDDATE setting,
+                            // which is itself "0" when that setting is absent. Every id therefore
+                            // gets a date, and the id list and date list stay the same length.
+                            if (!dbReader.IsDBNull(1) && dbReader.GetString(1) != "")
+                                arFacebookDepIDs.Add(dbReader.GetString(1));
+                            else
+                                arFacebookDepIDs.Add(strLastUpdatedDate);
+
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arFacebookFanIDs.Add(dbReader.GetString(10));
+                            // The secondary date falls back to "" rather than the configured date.
+                            // Columns 10 and 11 are stored only when the id in the same row is
+                            // present.
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arFacebookFanDepIDs.Add(dbReader.GetString(11));
+                            else
+                                arFacebookFanDepIDs.Add("");
+
+                            arFacebookFanPageColIDs.Add(dbReader.GetString(12));
+                        }
+
+                        if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
+                        {
+                            System.Web.HttpContext.Current.Trace.Warn(dbReader.GetString(2));
+                            arFacebookWallIDs.Add(dbReader.GetString(2));
+                            if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
+                                arFacebookWallDepIDs.Add(dbReader.GetString(3));
+                            else
+                                arFacebookWallDepIDs.Add(strLastUpdatedDate);
+
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arFacebookLPageIDs.Add(dbReader.GetString(10));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arFacebookLPageDepIDs.Add(dbReader.GetString(11));
+                            else
+                                arFacebookLPageDepIDs.Add("");
+
+                            arFacebookNotePageColIDs.Add(dbReader.GetString(12));
+
+                        }
+
+                        if (!dbReader.IsDBNull(4) && dbReader.GetString(4) != "")
+                        {
+                            System.Web.HttpContext.Current.Trace.Warn(dbReader.GetString(4));
+                            arFacebookEventIDs.Add(dbReader.GetString(4));
+                            if (!dbReader.IsDBNull(5) && dbReader.GetString(5) != "")
+                                arFacebookEventDepIDs.Add(dbReader.GetString(5));
+                            else
+                                arFacebookEventDepIDs.Add(strLastUpdatedDate);
+
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arFacebookGroupIDs.Add(dbReader.GetString(10));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arFacebookGroupDepIDs.Add(dbReader.GetString(11));
+                            else
+                                arFacebookGroupDepIDs.Add("");
+
+                            arFacebookTrackPageColIDs.Add(dbReader.GetString(12));
+
+                        }
+
+                        if (!dbReader.IsDBNull(6) && dbReader.GetString(6) != "")
+                        {
+                            System.Web.HttpContext.Current.Trace.Warn(dbReader.GetString(6));
+                            arFacebookNotePageIDs.Add(dbReader.GetString(6));
+                            if (!dbReader.IsDBNull(7) && dbReader.GetString(7) != "")
+                                arFacebookNotePageDepIDs.Add(dbReader.GetString(7));
+                            else
+                                arFacebookNotePageDepIDs.Add(strLastUpdatedDate);
+
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arFacebookNotePageCreatedTimeIDs.Add(dbReader.GetString(10));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arFacebookNotePageDOITIDs.Add(dbReader.GetString(11));
+                            else
+                                arFacebookNotePageDOITIDs.Add("");
+
+                            arFacebookNotePageFollowLinkIDs.Add(dbReader.GetString(12));
+
+                        }
+
+                        if (!dbReader.IsDBNull(8) && dbReader.GetString(8) != "")
+                        {
+                            System.Web.HttpContext.Current.Trace.Warn(dbReader.GetString(8));
+                            arFacebookTrackPageIDs.Add(dbReader.GetString(8));
+                            if (!dbReader.IsDBNull(9) && dbReader.GetString(9) != "")
+                                arFacebookTrackPageDepIDs.Add(dbReader.GetString(9));
+                            else
+                                arFacebookTrackPageDepIDs.Add(strLastUpdatedDate);
+
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arFacebookTrackPageCreatedTimeIDs.Add(dbReader.GetString(10));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arFacebookTrackPageDOITIDs.Add(dbReader.GetString(11));
+                            else
+                                arFacebookTrackPageDOITIDs.Add("");
+
+                            arFacebookTrackPageFollowLinkIDs.Add(dbReader.GetString(12));
+
+                        }
+
+                        // The comment id is added for every row, including rows where no id column
+                        // is set, using "" when the column is empty. This list is therefore
+                        // indexed by row, while the other lists are indexed by the ids they hold.
+                        if (!dbReader.IsDBNull(13) && dbReader.GetString(13) != "")
+                            arFacebookCommID.Add(dbReader.GetString(13));
+                        else
+                            arFacebookCommID.Add("");
+                    }
+                }
+            }
+            catch (Exception Err)
+            {
+                System.Web.HttpContext.Current.Trace.Write("XML=", Err.Message);
+                string strErrorMsg = "GET Public FB ERROR for  " + Err.Message;
+                int errType = 901;
+                int notFoundErrType = 913;
+            }
+            finally
+            {
+                // The reader is released on both the success path and the error path.
+                if (dbReader != null)
+                {
+                    dbReader.Dispose();
+                    dbReader.Close();
+                }
+            }
+
+            // The empty marker is written only when the query counted no rows. Otherwise each
+            // group is fetched in turn.
+            if (ncnt == 0)
+                ProcessRecEmpty("FB_PST_ID", strId, "0", "FB POST");
+            else
+            {
+                int x;
+                // Groups are fetched in a fixed order: tracked pages with type "", then note pages
+                // "2", events "3", walls "4" and fan pages "5". The type code tells
+                // fnGetFacebookPosts which kind of source it is handling.
+                for (x = 0; x < arFacebookTrackPageIDs.Count; x++)
+                {
+                    System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookTrackPageIDs[x].ToString());
+                    fnGetFacebookPosts(arFacebookTrackPageIDs[x].ToString(), arFacebookTrackPageDepIDs[x].ToString(), arFacebookTrackPageCreatedTimeIDs[x].ToString(), arFacebookTrackPageDOITIDs[x].ToString(), arFacebookTrackPageFollowLinkIDs[x].ToString(), "", arFacebookCommID[x].ToString());
+                }
+                x = 0;
+                for (x = 0; x < arFacebookNotePageIDs.Count; x++)
+                {
+                    System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookNotePageIDs[x].ToString());
+                    fnGetFacebookPosts(arFacebookNotePageIDs[x].ToString(), arFacebookNotePageDepIDs[x].ToString(), arFacebookNotePageCreatedTimeIDs[x].ToString(), arFacebookNotePageDOITIDs[x].ToString(), arFacebookNotePageFollowLinkIDs[x].ToString(), "2", arFacebookCommID[x].ToString());
+                }
+                x = 0;
+                for (x = 0; x < arFacebookEventIDs.Count; x++)
+                {
+                    System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookEventIDs[x].ToString());
+                    // Events pass the group lists and the tracked-page column list. Those lists
+                    // were filled in the same block as the event ids, so they line up with them.
+                    fnGetFacebookPosts(arFacebookEventIDs[x].ToString(), arFacebookEventDepIDs[x].ToString(), arFacebookGroupIDs[x].ToString(), arFacebookGroupDepIDs[x].ToString(), arFacebookTrackPageColIDs[x].ToString(), "3", arFacebookCommID[x].ToString());
+                }
+                x = 0;
+                for (x = 0; x < arFacebookWallIDs.Count; x++)
+                {
+                    System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookWallIDs[x].ToString());
+                    // Walls pass the lists filled alongside the wall ids. Despite its name,
+                    // arFacebookNotePageColIDs holds column 12 for walls.
+                    fnGetFacebookPosts(arFacebookWallIDs[x].ToString(), arFacebookWallDepIDs[x].ToString(), arFacebookLPageIDs[x].ToString(), arFacebookLPageDepIDs[x].ToString(), arFacebookNotePageColIDs[x].ToString(), "4", arFacebookCommID[x].ToString());
+                }
+                x = 0;
+                for (x = 0; x < arFacebookIDs.Count; x++)
+                {
+                    System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookIDs[x].ToString());
+                    // x indexes arFacebookCommID here too, so each group reads the comment id at
+                    // the same position as its own id.
+                    fnGetFacebookPosts(arFacebookIDs[x].ToString(), arFacebookDepIDs[x].ToString(), arFacebookFanIDs[x].ToString(), arFacebookFanDepIDs[x].ToString(), arFacebookFanPageColIDs[x].ToString(), "5", arFacebookCommID[x].ToString());
+                }
+
+            }
+            System.Web.HttpContext.Current.Trace.Warn("End fnGetFB_PST_ID");
+
+        }
+
+        [WebMethod]
+        public string fnGetFB_PH_ID(string strId)
+        {
+            string strFBQuery = "";
+            string strLastUpdatedDate = "";
+            gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
+            nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
+
+            System.Web.HttpContext.Current.Trace.Warn("Start fnGetFB_PH_ID");
+            ArrayList arFacebookIDs = new ArrayList();
+            ArrayList arFacebookDepIDs = new ArrayList();
+            ArrayList arFacebookWallIDs = new ArrayList();
+            ArrayList arFacebookWallDepIDs = new ArrayList();
+            ArrayList arFacebookEventIDs = new ArrayList();
+            ArrayList arFacebookEventDepIDs = new ArrayList();
+
+            ArrayList arFacebookGroupIDs = new ArrayList();
+            ArrayList arFacebookGroupDepIDs = new ArrayList();
+            ArrayList arFacebookLPageIDs = new ArrayList();
+            ArrayList arFacebookLPageDepIDs = new ArrayList();
+
+            ArrayList arFacebookFanIDs = new ArrayList();
+            ArrayList arFacebookFanDepIDs = new ArrayList();
+            ArrayList arFacebookFanPageColIDs = new ArrayList();
+
+
+            ArrayList arFacebookNotePageIDs = new ArrayList();
+            ArrayList arFacebookNotePageDepIDs = new ArrayList();
+            ArrayList arFacebookNotePageColIDs = new ArrayList();
+            ArrayList arFacebookNotePageFollowLinkIDs = new ArrayList();
+            ArrayList arFacebookNotePageCreatedTimeIDs = new ArrayList();
+            ArrayList arFacebookNotePageDOITIDs = new ArrayList();
+
+            ArrayList arFacebookTrackPageIDs = new ArrayList();
+            ArrayList arFacebookTrackPageDepIDs = new ArrayList();
+            ArrayList arFacebookTrackPageColIDs = new ArrayList();
+            ArrayList arFacebookTrackPageFollowLinkIDs = new ArrayList();
+            ArrayList arFacebookTrackPageCreatedTimeIDs = new ArrayList();
+            ArrayList arFacebookTrackPageDOITIDs = new ArrayList();
+
+            strLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
+            strFBQuery = evmeNia.Common.GetQueryFromXML(strSMQueriesFilePath, "SELECT_SM_FB_ID_PH");
+            strFBQuery = strFBQuery.Replace("%%IDCOND%%", " AND FM.AUTO_ID = " + fnGetSafeID(strId));
+            strFBQuery = strFBQuery.Replace("%%DT%%", "0");
+            strFBQuery = strFBQuery.Replace("%%FTSM%%", FTSM_SCHEMA);
+            // "35" selects the photo criteria. The rest of the placeholder substitution matches
+            // the posts query.
+            strFBQuery = strFBQuery.Replace("%%CRITERIA%%", getCriteria(strInstanceID, "35", strId));
+            strFBQuery = strFBQuery.Replace("%%CNTR%%", fnByCountryCriteria(strId));
+
+            int ncnt = 0;
+
+            System.Web.HttpContext.Current.Trace.Warn("SELECT_SM_FB_ID_PH: " + strFBQuery);
+            OA.DB.DBReader dbReader = null;
+            try
+            {
+                dbReader = new OA.DB.DBReader(nDBEngine, gszConnectionString, false, strFBQuery);
+                if (dbReader.Read())
+                {
+                    ncnt = dbReader.RecordsCount;
+                    while (dbReader.Read())
+                    {
+                        if (!dbReader.IsDBNull(0) && dbReader.GetString(0) != "")
+                        {
+                            arFacebookIDs.Add(dbReader.GetString(0));
+                            if (!dbReader.IsDBNull(1) && dbReader.GetString(1) != "")
+                                arFacebookDepIDs.Add(dbReader.GetString(1));
+                            else
+                                arFacebookDepIDs.Add(strLastUpdatedDate);
+
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arFacebookFanIDs.Add(dbReader.GetString(10));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arFacebookFanDepIDs.Add(dbReader.GetString(11));
+                            else
+                                arFacebookFanDepIDs.Add("");
+
+                            arFacebookFanPageColIDs.Add(dbReader.GetString(12));
+                        }
+                        if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
+                        {
+                            arFacebookWallIDs.Add(dbReader.GetString(2));
+                            if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
+                                arFacebookWallDepIDs.Add(dbReader.GetString(3));
+                            else
+                                arFacebookWallDepIDs.Add(strLastUpdatedDate);
+
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arFacebookLPageIDs.Add(dbReader.GetString(10));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arFacebookLPageDepIDs.Add(dbReader.GetString(11));
+                            else
+                                arFacebookLPageDepIDs.Add("");
+
+                            arFacebookNotePageColIDs.Add(dbReader.GetString(12));
+
+                        }
+
+                        if (!dbReader.IsDBNull(4) && dbReader.GetString(4) != "")
+                        {
+                            arFacebookEventIDs.Add(dbReader.GetString(4));
+                            if (!dbReader.IsDBNull(5) && dbReader.GetString(5) != "")
+                                arFacebookEventDepIDs.Add(dbReader.GetString(5));
+                            else
+                                arFacebookEventDepIDs.Add(strLastUpdatedDate);
+
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arFacebookGroupIDs.Add(dbReader.GetString(10));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arFacebookGroupDepIDs.Add(dbReader.GetString(11));
+                            else
+                                arFacebookGroupDepIDs.Add("");
+
+                            arFacebookTrackPageColIDs.Add(dbReader.GetString(12));
+
+                        }
+
+                        if (!dbReader.IsDBNull(6) && dbReader.GetString(6) != "")
+                        {
+                            arFacebookNotePageIDs.Add(dbReader.GetString(6));
+                            if (!dbReader.IsDBNull(7) && dbReader.GetString(7) != "")
+                                arFacebookNotePageDepIDs.Add(dbReader.GetString(7));
+                            else
+                                arFacebookNotePageDepIDs.Add(strLastUpdatedDate);
+
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arFacebookNotePageCreatedTimeIDs.Add(dbReader.GetString(10));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arFacebookNotePageDOITIDs.Add(dbReader.GetString(11));
+                            else
+                                arFacebookNotePageDOITIDs.Add("");
+
+                            arFacebookNotePageFollowLinkIDs.Add(dbReader.GetString(12));
+
+                        }
+
+                        if (!dbReader.IsDBNull(8) && dbReader.GetString(8) != "")
+                        {
+                            arFacebookTrackPageIDs.Add(dbReader.GetString(8));
+                            if (!dbReader.IsDBNull(9) && dbReader.GetString(9) != "")
+                                arFacebookTrackPageDepIDs.Add(dbReader.GetString(9));
+                            else
+                                arFacebookTrackPageDepIDs.Add(strLastUpdatedDate);
+
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arFacebookTrackPageCreatedTimeIDs.Add(dbReader.GetString(10));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arFacebookTrackPageDOITIDs.Add(dbReader.GetString(11));
+                            else
+                                arFacebookTrackPageDOITIDs.Add("");
+
+                            arFacebookTrackPageFollowLinkIDs.Add(dbReader.GetString(12));
+
+                        }
+
+                    }
+                }
+            }
+            catch (Exception Err)
+            {
+
+                System.Web.HttpContext.Current.Trace.Write("fnGetFB_PH_ID Error=", Err.Message);
+                string strErrorMsg = "GET Public FB ERROR for  " + Err.Message;
+                int errType = 901;
+                int notFoundErrType = 913;
+                // Unlike the posts method, a query error returns the message at once, so neither
+                // the empty marker nor any fetch runs.
+                return Err.Message;
+            }
+            finally
+            {
+                if (dbReader != null)
+                {
+                    dbReader.Dispose();
+                    dbReader.Close();
+                }
+            }
+
+            if (ncnt == 0)
+                ProcessRecEmpty("FB_PH_ST_ID", strId, "0", "FB PHOTO");
+            else
+            {
+                int x;
+                for (x = 0; x < arFacebookTrackPageIDs.Count; x++)
+                {
+                    System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookTrackPageIDs[x].ToString());
+                    fnGetFacebookPhotos(arFacebookTrackPageIDs[x].ToString(), arFacebookTrackPageDepIDs[x].ToString(), arFacebookTrackPageCreatedTimeIDs[x].ToString(), arFacebookTrackPageDOITIDs[x].ToString(), arFacebookTrackPageFollowLinkIDs[x].ToString(), "");
+                }
+                x = 0;
+                for (x = 0; x < arFacebookNotePageIDs.Count; x++)
+                {
+                    System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookNotePageIDs[x].ToString());
+                    fnGetFacebookPhotos(arFacebookNotePageIDs[x].ToString(), arFacebookNotePageDepIDs[x].ToString(), arFacebookNotePageCreatedTimeIDs[x].ToString(), arFacebookNotePageDOITIDs[x].ToString(), arFacebookNotePageFollowLinkIDs[x].ToString(), "2");
+                }
+                x = 0;
+                for (x = 0; x < arFacebookEventIDs.Count; x++)
+                {
+                    System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookEventIDs[x].ToString());
+                    fnGetFacebookPhotos(arFacebookEventIDs[x].ToString(), arFacebookEventDepIDs[x].ToString(), arFacebookGroupIDs[x].ToString(), arFacebookGroupDepIDs[x].ToString(), arFacebookTrackPageColIDs[x].ToString(), "3");
+                }
+                x = 0;
+                for (x = 0; x < arFacebookWallIDs.Count; x++)
+                {
+                    System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookWallIDs[x].ToString());
+                    fnGetFacebookPhotos(arFacebookWallIDs[x].ToString(), arFacebookWallDepIDs[x].ToString(), arFacebookLPageIDs[x].ToString(), arFacebookLPageDepIDs[x].ToString(), arFacebookNotePageColIDs[x].ToString(), "4");
+                }
+                x = 0;
+                for (x = 0; x < arFacebookIDs.Count; x++)
+                {
+                    System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookIDs[x].ToString());
+                    fnGetFacebookPhotos(arFacebookIDs[x].ToString(), arFacebookDepIDs[x].ToString(), arFacebookFanIDs[x].ToString(), arFacebookFanDepIDs[x].ToString(), arFacebookFanPageColIDs[x].ToString(), "5");
+                }
+            }
+            System.Web.HttpContext.Current.Trace.Warn("End fnGetFB_PH_ID");
+            return "1";
+        }
+
+        [WebMethod]
+        public string fnGetFB_DTL_ID(string strId)
+        {
+            string strFBQuery = "";
+            string strLastUpdatedDate = "";
+            gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
+            nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
+
+            System.Web.HttpContext.Current.Trace.Warn("Start fnGetFB_DTL_ID");
+            ArrayList arFacebookIDs = new ArrayList();
+            ArrayList arFacebookDepIDs = new ArrayList();
+            ArrayList arFacebookFanIDs = new ArrayList();
+            ArrayList arFacebookFanDepIDs = new ArrayList();
+            ArrayList arFacebookFanPageColIDs = new ArrayList();
+
+
+            strLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
+            strFBQuery = evmeNia.Common.GetQueryFromXML(strSMQueriesFilePath, "SELECT_SM_FB_ID_DTL");
+            strFBQuery = strFBQuery.Replace("%%IDCOND%%", " AND FM.AUTO_ID = " + fnGetSafeID(strId));
+            strFBQuery = strFBQuery.Replace("%%DT%%", "0");
+            strFBQuery = strFBQuery.Replace("%%FTSM%%", FTSM_SCHEMA);
+            strFBQuery = strFBQuery.Replace("%%CRITERIA%%", getCriteria(strInstanceID, "20", strId));
+            strFBQuery = strFBQuery.Replace("%%CNTR%%", fnByCountryCriteria(strId));
+
+            int ncnt = 0;
+            System.Web.HttpContext.Current.Trace.Warn("SELECT_SM_FB_ID_DTL: " + strFBQuery);
+            OA.DB.DBReader dbReader = null;
+            try
+            {
+                dbReader = new OA.DB.DBReader(nDBEngine, gszConnectionString, false, strFBQuery);
+                if (dbReader.Read())
+                {
+                    ncnt = dbReader.RecordsCount;
+
+                    while (dbReader.Read())
+                    {
+                        if (!dbReader.IsDBNull(0) && dbReader.GetString(0) != "")
+                        {
+                            arFacebookIDs.Add(dbReader.GetString(0));
+
+                            // A missing date again falls back to LASTUPDATEDDATE, which keeps
+                            // arFacebookDepIDs the same length as arFacebookIDs.
+                            if (!dbReader.IsDBNull(1) && dbReader.GetString(1) != "")
+                                arFacebookDepIDs.Add(dbReader.GetString(1));
+                            else
+                                arFacebookDepIDs.Add(strLastUpdatedDate);
+
+                            if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
+                                arFacebookFanIDs.Add(dbReader.GetString(2));
+                            if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
+                                arFacebookFanDepIDs.Add(dbReader.GetString(3));
+                            else
+                                arFacebookFanDepIDs.Add("");
+
+                            arFacebookFanPageColIDs.Add(dbReader.GetString(4));
+
+                        }
+
+                        
+                    }
+                }
+            }
+            catch (Exception Err)
+            {
+                System.Web.HttpContext.Current.Trace.Write("fnGetFB_DTL_ID error=", Err.Message);
+                string strErrorMsg = "GET Public FB ERROR for  " + Err.Message;
+                int errType = 901;
+                int notFoundErrType = 913;
+                return Err.Message;
+            }
+            finally
+            {
+                if (dbReader != null)
+                {
+                    dbReader.Dispose();
+                    dbReader.Close();
+                }
+            }
+
+            if (ncnt == 0)
+                ProcessRecEmpty("FB_DT_ID", strId, "0", "FB DETAIL");
+            else
+            {
+                int x;
+                for (x = 0; x < arFacebookIDs.Count; x++)
+                {
+                    System.Web.HttpContext.Current.Trace.Write("faceboook DETAILS =", arFacebookIDs[x].ToString());
+                    // The trailing "" is the type code. Only fan-page ids come from this query.
+                    fnGetFacebookDetails(arFacebookIDs[x].ToString(), arFacebookDepIDs[x].ToString(), arFacebookFanIDs[x].ToString(), arFacebookFanDepIDs[x].ToString(), arFacebookFanPageColIDs[x].ToString(),"");
+                }
+            }
+            System.Web.HttpContext.Current.Trace.Warn("End fnGetFB_DTL_ID");
+            return "1";
+        }
+
+        [WebMethod]
+        public string fnGetFB_CNT_ID(string strId)
+        {
+            string strFBQuery = "";
+            string strLastUpdatedDate = "";
+            gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
+            nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
+
+            ArrayList arFacebookIDs = new ArrayList();
+            ArrayList arFacebookDepIDs = new ArrayList();
+            ArrayList arFacebookFanIDs = new ArrayList();
+            ArrayList arFacebookFanDepIDs = new ArrayList();
+            ArrayList arFacebookFanPageColIDs = new ArrayList();
+
+
+            strLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
+            strFBQuery = evmeNia.Common.GetQueryFromXML(strSMQueriesFilePath, "SELECT_SM_FB_ID_CNT");
+            strFBQuery = strFBQuery.Replace("%%IDCOND%%", " AND FM.AUTO_ID = " + fnGetSafeID(strId));
+            strFBQuery = strFBQuery.Replace("%%DT%%", "0");
+            strFBQuery = strFBQuery.Replace("%%FTSM%%", FTSM_SCHEMA);
+            strFBQuery = strFBQuery.Replace("%%CRITERIA%%", getCriteria(strInstanceID, "20", strId));
+            strFBQuery = strFBQuery.Replace("%%CNTR%%", fnByCountryCriteria(strId));
+
+            int ncnt = 0;
+            System.Web.HttpContext.Current.Trace.Warn("SELECT_SM_FB_ID_CNT: " + strFBQuery);
+            OA.DB.DBReader dbReader = null;
+            try
+            {
+                dbReader = new OA.DB.DBReader(nDBEngine, gszConnectionString, false, strFBQuery);
+                if (dbReader.Read())
+                {
+                    ncnt = dbReader.RecordsCount;
+
+                    while (dbReader.Read())
+                    {
+                        if (!dbReader.IsDBNull(0) && dbReader.GetString(0) != "")
+                        {
+                            arFacebookIDs.Add(dbReader.GetString(0));
+
+                            if (!dbReader.IsDBNull(1) && dbReader.GetString(1) != "")
+                                arFacebookDepIDs.Add(dbReader.GetString(1));
+                            else
+                                arFacebookDepIDs.Add(strLastUpdatedDate);
+
+                            if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
+                                arFacebookFanIDs.Add(dbReader.GetString(2));
+                            if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
+                                arFacebookFanDepIDs.Add(dbReader.GetString(3));
+                            else
+                                arFacebookFanDepIDs.Add("");
+
+                            arFacebookFanPageColIDs.Add(dbReader.GetString(4));
+
+                        }
+                    }
+                }
+            }
+            catch (Exception Err)
+            {
+                System.Web.HttpContext.Current.Trace.Write("XML=", Err.Message);
+                string strErrorMsg = "GET Public FB ERROR for  " + Err.Message;
+                int errType = 901;
+                int notFoundErrType = 913;
+                return Err.Message;
+            }
+            finally
+            {
+                // Only Close is called here, unlike the other methods, which also call Dispose.
+                if (dbReader != null)
+                    dbReader.Close();
+            }
+
+            if (ncnt == 0)
+                ProcessRecEmpty("FB_ST_ID", strId, "0", "FB COUNT");
+            else
+            {
+                int x;
+                for (x = 0; x < arFacebookIDs.Count; x++)
+                {
+                    System.Web.HttpContext.Current.Trace.Write("faceboook COUNT =", arFacebookIDs[x].ToString());
+                    fnGetFacebookCount(arFacebookIDs[x].ToString(), arFacebookDepIDs[x].ToString(), arFacebookFanIDs[x].ToString(), arFacebookFanDepIDs[x].ToString(), arFacebookFanPageColIDs[x].ToString(),"");
+                }
+            }
+            return "1";
+        }
+
+        [WebMethod]
+        public string fnGetFB_CMT_ID(string strId)
+        {
+            string strFBQuery = "";
+            string strLastUpdatedDate = "";
+            gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
+            nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
+
+            ArrayList arFacebookIDs = new ArrayList();
+            ArrayList arFacebookDepIDs = new ArrayList();
+            ArrayList arFacebookFanIDs = new ArrayList();
+            ArrayList arFacebookFanDepIDs = new ArrayList();
+            ArrayList arFacebookFanPageColIDs = new ArrayList();
+
+
+            strLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
+            strFBQuery = evmeNia.Common.GetQueryFromXML(strSMQueriesFilePath, "SELECT_SM_FB_ID_CMT");
+            strFBQuery = strFBQuery.Replace("%%IDCOND%%", " AND FM.AUTO_ID = " + fnGetSafeID(strId));
+            strFBQuery = strFBQuery.Replace("%%DT%%", "0");
+            strFBQuery = strFBQuery.Replace("%%FTSM%%", FTSM_SCHEMA);
+            strFBQuery = strFBQuery.Replace("%%CRITERIA%%", getCriteria(strInstanceID, "21", strId));
+            strFBQuery = strFBQuery.Replace("%%CNTR%%", fnByCountryCriteria(strId));
+
+            int ncnt = 0;
+            OA.DB.DBReader dbReader = null;
+            try
+            {
+                dbReader = new OA.DB.DBReader(nDBEngine, gszConnectionString, false, strFBQuery);
+                 // Here the count is taken before the first Read. An empty result can therefore
+                 // still be recognised through ncnt even though the Read fails.
+                 ncnt = dbReader.RecordsCount;
+                if (dbReader.Read())
+                {
+                   
+                    while (dbReader.Read())
+                    {
+                        if (!dbReader.IsDBNull(0) && dbReader.GetString(0) != "")
+                            arFacebookIDs.Add(dbReader.GetString(0));
+                        // Unlike the other queries, a missing date becomes "" rather than the
+                        // configured LASTUPDATEDDATE.
+                        if (!dbReader.IsDBNull(1) && dbReader.GetString(1) != "")
+                            arFacebookDepIDs.Add(dbReader.GetString(1));
+                        else
+                            arFacebookDepIDs.Add("");
+
+                        if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
+                            arFacebookFanIDs.Add(dbReader.GetString(2));
+                        else
+                            arFacebookFanIDs.Add("");
+
+                        if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
+                            arFacebookFanDepIDs.Add(dbReader.GetString(3));
+                        else
+                            arFacebookFanDepIDs.Add("");
+
+                        if (!dbReader.IsDBNull(4) && dbReader.GetString(4) != "")
+                            arFacebookFanPageColIDs.Add(dbReader.GetString(4));
+                        else
+                            arFacebookFanPageColIDs.Add("");
+
+                    }
+                }
+            }
+            catch (Exception Err)
+            {
+                System.Web.HttpContext.Current.Trace.Write("XML=", Err.Message);
+                string strErrorMsg = "GET Public FBCMT ERROR for  " + Err.Message;
+                int errType = 901;
+                int notFoundErrType = 913;
+                return Err.Message;
+            }
+            finally
+            {
+                if (dbReader != null)
+                {
+                    dbReader.Close();
+                    dbReader.Dispose();
+                }
+            }
+
+            // The marker key "FBCMT_ST_ID" keeps the comment state apart from the post, photo,
+            // detail and count states.
+            if (ncnt == 0)
+                ProcessRecEmpty("FBCMT_ST_ID", strId, "0", "FB CMT");
+            else
+            {
+                int x;
+                for (x = 0; x < arFacebookIDs.Count; x++)
+                {
+                    // No type code is passed here. Comment fetching takes only the five row
+                    // values.
+                    fnGetFacebookComments(arFacebookIDs[x].ToString(), arFacebookDepIDs[x].ToString(), arFacebookFanIDs[x].ToString(), arFacebookFanDepIDs[x].ToString(), arFacebookFanPageColIDs[x].ToString());
+                }
+            }
+            return "1";
+        }
+
+        /// <summary>
+        /// Turns the caller's id into a canonical integer literal before it is spliced into SQL
+        /// text. NumberStyles.Integer allows surrounding whitespace and a leading sign, so " 42"
+        /// becomes "42" and "-7" stays "-7", while "4a", "" or a value beyond the long range
+        /// becomes "NULL".
+        /// </summary>
+        private static string fnGetSafeID(string strId)
+        {
+            long nId;
+            if (long.TryParse(strId, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out nId))
+                return nId.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            // With "NULL" the condition reads "FM.AUTO_ID = NULL". Under standard SQL that
+            // comparison is never true, so the query finds no rows, the count stays 0 and the
+            // entry is recorded as empty.
+            return "NULL";
+        }
+    }
+}
