@@ -15,8 +15,6 @@ using midaLor;
 using midaLor.Mailer;
 using System.Web.Services.Protocols;
 using System.Net;
-using OA.DB.SP;
-using OA.Tools;
 using System.Data;
 using System.IO;
   
@@ -296,6 +294,7 @@ namespace evmeNia
             if (SoapObj.UserID == "(null)")
                 SoapObj.UserID = "Anonymous";
             SoapObj.Field1 = SoapObj.UserID;
+            CacheData(GetCacheKey(SoapObj, CacheTypes.UserName), SoapObj.UserID);
 
             return bResult;
         }
@@ -910,6 +909,29 @@ namespace evmeNia
             }//end of if(blnValid)
         }
 
+        // Writes one audit-trail row: who (user or module), the session field, form/step id, action id, text.
+        public void SaveAuditInfo(string szUserID, string szSessionInfo, int nFormID, int nActionID, string szActionDesc, string szExtraInfo)
+        {
+            try
+            {
+                Dictionary<string, object> dicParams = new Dictionary<string, object>();
+                dicParams.Add("@USER_ID", szUserID ?? "");
+                dicParams.Add("@SESSION_INFO", szSessionInfo ?? "");
+                dicParams.Add("@FORM_ID", nFormID);
+                dicParams.Add("@ACTION_ID", nActionID);
+                dicParams.Add("@ACTION_DESC", szActionDesc ?? "");
+                dicParams.Add("@EXTRA_INFO", szExtraInfo ?? "");
+                DBAccess objDBAccess = new DBAccess(int.Parse(ConfigurationManager.AppSettings["FTUsersDBEngine"]), ConfigurationManager.AppSettings["FTUsersConnectionString"]);
+                objDBAccess.ExecCommand(GetQueryFromXML(strQueriesFilePath, "INSERT_AUDIT_TRAIL"), dicParams);
+                objDBAccess.Dispose();
+            }
+            catch (Exception ex)
+            {
+                if (HttpContext.Current != null)
+                    HttpContext.Current.Trace.Warn("SaveAuditInfo", ex.Message);
+            }
+        }
+
         public void SendMail_New(string strBody, string strSubject, string strToMail, string strMobiles)
         {
             try
@@ -942,5 +964,18 @@ namespace evmeNia
             }
             
         }
+    }
+
+    // Audit codes fed to Common.SaveAuditInfo (same values as Common.WSFomrIDTypes / WSActionTypes).
+    public enum DocType
+    {
+        evmeNia = 901
+    }
+
+    public enum AuditTrailLog
+    {
+        select = 911,
+        error = 912,
+        moreinfo = 913
     }
 }

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using RestSharp;
 using System;
 using System.ComponentModel;
 using System.Configuration;
@@ -9,15 +8,9 @@ using System.Web.Configuration;
 using System.Web.Services;
 using System.Web.Services.Protocols;
 using evmeNia.Classes;
-using MetadataExtractor;
-using MetadataExtractor.Formats.Exif;
 
 using OA.DB;
-using OA.AuditTrail;
-using OA.NOTIFICATION;
-using OA.LogEvent;
 
-using OA.Search;
 using System.Data.SqlClient;
 
 using System.Xml;
@@ -25,14 +18,7 @@ using System.Xml.XPath;
 using System.Xml.Linq;
 using System.Data;
 
-using Config = OA.Security.Config;
-using Initialize = OA.Security.Initialize;
-using TickleEncryption = OA.Security.TickleEncryption;
-using Authenticate = OA.Security.Authenticate;
-using SearchParameters = OA.Search.SearchParameters;
 
-using SolrNet;
-using OADB.Extensions;
 
 namespace midaLor
 {

@@ -10,7 +10,6 @@ using System.Xml;
 using evmeNia;
 using Newtonsoft.Json;
 using System.Web.UI.WebControls;
-using MetadataExtractor;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.Configuration;
@@ -20,7 +19,7 @@ namespace midaLor
     [WebService(Namespace = "http://tempuri.org/")]
     [WebServiceBinding(ConformsTo = WsiProfiles.BasicProfile1_1)]
     [System.ComponentModel.ToolboxItem(false)]
-    public class Main : System.Web.Services.WebService
+    public partial class Main : System.Web.Services.WebService
     {
         public Common.SoapCredentials Credentials;
         private string strLang = "EN";

@@ -2,7 +2,6 @@ using evmeNia;
 using Newtonsoft.Json;
 using OA.DB;
 using OA.Security;
-using OA.Tools;
 using System;
 using System.Configuration;
 using System.Data;

@@ -442,10 +442,6 @@ namespace midaLor
             return xmlDoc;
         }
 
-        private static string EscapeSqlValue(string szValue)
-        {
-            return szValue == null ? null : szValue.Replace("'", "''");
-        }
         #endregion//--END SEARCH CHECKINGS
     }
 }

@@ -5,7 +5,6 @@ using System.Web.Services;
 using System.Xml;
 using System.Configuration;
 using OA.DB;
-using OA.Tools;
 using System.Text;
 using System.Security.Cryptography;
 using System.Data;
@@ -15,7 +14,6 @@ using System.Web.Caching;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web.Services.Protocols;
-using MetadataExtractor;
 using System.Runtime.Serialization.Json;
 using System.Web.Configuration;
 using System.Web.UI;
@@ -315,7 +313,7 @@ namespace midaLor
                      Recordset.Close();
                     
                     strXML.Append("</Categories>");
-                    strRet = strXML.ToString();
+                    strRet = strRet.Replace("%Result%", strXML.ToString());
 
                     strAuditMessage = "GetCategoryList:Successfully Fetched Categories Data Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + "-- IPAD WS";
                     iStep = 901;
@@ -564,6 +562,17 @@ namespace midaLor
             System.Web.HttpContext.Current.Trace.Write("ads=", strRet);
             myXD.LoadXml(strRet);
             return myXD;
+        }
+
+        // Whether the user (upper-cased user name) is an administrator account.
+        private bool fnCheckIsAdmin(string szUserName)
+        {
+            System.Collections.Generic.Dictionary<string, object> dicParams = new System.Collections.Generic.Dictionary<string, object>();
+            dicParams.Add("@USER_NAME", szUserName ?? "");
+            DBReader objReader = new DBReader(System.Int32.Parse(ConfigurationManager.AppSettings["FTUsersDBEngine"]), ConfigurationManager.AppSettings["FTUsersConnectionString"], false, evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_IS_ADMIN"), 0, dicParams);
+            bool bAdmin = objReader.RecordsCount > 0;
+            objReader.Close();
+            return bAdmin;
         }
 
         private static string EscapeSqlValue(string strValue)

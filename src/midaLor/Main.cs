@@ -10,8 +10,6 @@ using System.Xml;
 using System.Data;
 using System.Data.SqlClient;
 using System.Web.Security;
-using SolrNet;
-using SolrNet.Commands.Parameters;
 using evmeNia;
 using OA.DB;
 
@@ -250,13 +248,6 @@ namespace midaLor
         /// </summary>
         /// <param name="szValue"></param>
         /// <returns></returns>
-        private string EscapeSqlValue(string szValue)
-        {
-            if (szValue == null)
-                return null;
-            return szValue.Replace("'", "''");
-        }
-
         public string EncodeFormFieldData(string strFieldValString)
         {
             strFieldValString = strFieldValString.Replace("&", "&amp;");

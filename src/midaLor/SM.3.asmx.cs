@@ -9,8 +9,6 @@ using System.Data;
 using System.Web.Configuration;
 using System.Net.Mail;
 using Newtonsoft.Json;
-using MetadataExtractor;
-using RestSharp;
 namespace midaLor
 {
     public partial class SM : System.Web.Services.WebService

@@ -19,9 +19,6 @@ using System.Web.Script.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using evmeNia.Classes.FamilyTree;
-using SharpCompress.Compressors;
-using SharpCompress.Compressors.Deflate;
-using evmeNia.Classes.Citation;
 namespace midaLor
 {
     public partial class SMSocial : System.Web.Services.WebService

@@ -9,8 +9,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Text;
 using System.Web.Services;
-using OA.Tools;
-using RestSharp;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 

@@ -11,7 +11,6 @@ using OA.DB;
 using evmeNia;
 using System.Net;
 using System.Data.SqlClient;
-using OA.AuditTrail;
 
 namespace midaLor
 {

@@ -3,15 +3,11 @@
 using System;
 using System.Configuration;
 using evmeNia.Classes;
-using evmeNia.Classes.Managers;
 using System.Net.NetworkInformation;
 using OA.DB;
-using evmeNia.Entities;
 using OA.Security;
-using OA.Tools;
 using System.Xml;
 using midaLor.SocialMedia;
-using OA.Tools.Notification;
 using System.Web;
 
 #endregion

@@ -18,7 +18,6 @@ using System.ServiceModel.Web;
 using midaLor.Classes.XmlObjects.VK;
 using System.Web.Services;
 using OA.DB;
-using OA.Tools;
 using Foursquare = midaLor.Classes.XmlObjects.Foursquare;
 
 namespace evmeNia.Classes

@@ -6,20 +6,13 @@ using System.Data.SqlClient;
 using System.Web;
 using System.Web.Services;
 using System.Web.Services.Protocols;
-using evmeNia.OADB.Extensions.Helper;
 using System.Collections;
 using System.Collections.Generic;
 using System.Configuration;
 using midaLor.Classes.Solr;
-using evmeNia.OADB.Extensions.XMLHelper;
-using evmeNia.OADB.Extensions.GeoHelper;
-using RestSharp;
-using OA.Tools;
 
 
-using midaLor.ENTRepoitory;
 using midaLor.Classes;
-using midaLor.Classes.ENTRepoitory;
 using midaLor.Classes.Solr.Model;
 using midaLor.SocialMedia;
 using System.Net;

@@ -6,7 +6,6 @@ using midaLor.SocialMedia;
 using OA.Security;
 using OA.DB;
 using System.Data;
-using midaLor.Classes.Presentation;
 using System.Net;
 using System.IO;
 

@@ -3,7 +3,6 @@ using System.Web.Services;
 using System.Web.Services.Protocols;
 using System.Xml.Serialization;
 using Newtonsoft.Json.Linq;
-using OA.Tools;
 
 
 namespace midaLor.SocialMedia {

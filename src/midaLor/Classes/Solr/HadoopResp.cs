@@ -1,4 +1,3 @@
-using SolrNet.Attributes;
 using System.Web;
 
 namespace midaLor.Classes.Solr

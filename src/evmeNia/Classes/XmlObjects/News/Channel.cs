@@ -2,7 +2,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Xml.Serialization;
-using evmeNia.Classes.XmlObjects.Documents;
 
 
 namespace evmeNia.Classes.XmlObjects.News

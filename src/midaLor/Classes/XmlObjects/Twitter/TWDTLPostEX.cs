@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using Newtonsoft.Json;
 using evmeNia;
 using evmeNia.Classes;
-using OA.Tools;
 using System.Data.SqlClient;
 
 namespace midaLor.Classes.XmlObjects.Twitter

@@ -10,8 +10,6 @@ using evmeNia.Classes;
 using System.Configuration;
 using midaLor.Classes.XmlObjects.Twitter;
 using System.Xml.Serialization;
-using OA.NOTIFICATION;
-using OA.AuditTrail;
 using System.Data;
 using System.Data.Common;
 using System.Data.Odbc;

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="Main.asmx.cs" Class="midaLor.Main" %>
