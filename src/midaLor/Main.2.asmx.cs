@@ -87,12 +87,12 @@ namespace midaLor
 
                 if (day != null && day != "" && day != "0")
                 {
-                    fromdate = objCommon.fullDate(day, month, year);
+                    fromdate = objCommon.fullDate(year, month, day);
                 }
 
                 if (endday != null && endday != "" && endday != "0")
                 {
-                    enddate = objCommon.fullDate(endday, endmonth, year);
+                    enddate = objCommon.fullDate(year, endmonth, endday);
                 }
 
                 if (fromdate != "" && fromdate != "0" && fromdate != null)
@@ -215,7 +215,9 @@ namespace midaLor
 
             string tickleconnectionstring = objCommon.GetWebConfigValue("SM_CONNECTIONSTRING", "0");
 
-            XDocument doc = null;
+            XDocument doc = new XDocument(
+                    new XDeclaration("1.0", "utf-8", "Yes"),
+                    new XElement("DocumentElement"));
             try
             {
 
@@ -253,9 +255,6 @@ namespace midaLor
                     parent_category_id = DBReaderObj.GetString(2);
                     category_file_name = DBReaderObj.GetString(3);
                     ismultipleparent = DBReaderObj.GetString(4);
-                    doc = new XDocument(
-                    new XDeclaration("1.0", "utf-8", "Yes"),
-                    new XElement("DocumentElement"));
                     doc.Element("DocumentElement")
                      .Add(new XElement("data",
                          new XAttribute("id", id1),
@@ -274,8 +273,7 @@ namespace midaLor
                 DBReaderObj.Close();
 
 
-                if (strLang == "EN")
-                    Query = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_FACEBOOK");
+                Query = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_FACEBOOK");
 
                 Query = Query.Replace("%%1%%", queryId);
 
@@ -375,7 +373,9 @@ namespace midaLor
 
             string tickleconnectionstring = objCommon.GetWebConfigValue("SM_CONNECTIONSTRING", "0");
 
-            XDocument doc = null;
+            XDocument doc = new XDocument(
+                    new XDeclaration("1.0", "utf-8", "Yes"),
+                    new XElement("DocumentElement"));
             try
             {
 
@@ -413,9 +413,6 @@ namespace midaLor
                     parent_category_id = DBReaderObj.GetString(2);
                     category_file_name = DBReaderObj.GetString(3);
                     ismultipleparent = DBReaderObj.GetString(4);
-                    doc = new XDocument(
-                    new XDeclaration("1.0", "utf-8", "Yes"),
-                    new XElement("DocumentElement"));
                     doc.Element("DocumentElement")
                      .Add(new XElement("data",
                          new XAttribute("id", id1),
@@ -434,8 +431,7 @@ namespace midaLor
                 DBReaderObj.Close();
 
 
-                if (strLang == "EN")
-                    Query = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_FACEBOOK");
+                Query = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_YOUTUBE");
 
                 Query = Query.Replace("%%1%%", queryId);
 

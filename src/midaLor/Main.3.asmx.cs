@@ -397,7 +397,7 @@ namespace midaLor
                             if (szField == "SUM_ALL" && szValue != null && szValue != "")
                             {
                                 imintot = decimal.Parse(szValue);
-                                if (lFrom == 0)
+                                if (lFrom == 1)
                                 {
                                     imin = imintot;
                                     imax = imintot;
@@ -417,7 +417,7 @@ namespace midaLor
                                 iscore = decimal.Parse(szValue);
 
 
-                                if (lFrom == 0)
+                                if (lFrom == 1)
                                 {
                                     imin_score = iscore;
                                     imax_score = iscore;

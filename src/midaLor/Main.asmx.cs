@@ -168,7 +168,7 @@ namespace midaLor
                     }
                     strXML.Append("</RECORDS>");
 
-                    strRet =  strXML.ToString();
+                    strRet = strRet.Replace("%MyDocumentCatego%", strXML.ToString());
 
                     strAuditMessage = "GetAlbum:Successfully Fetched Categories Data " + strAlbumUserID + " Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + "-- IPAD WS";
                     iStep = 901;

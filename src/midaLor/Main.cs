@@ -896,7 +896,7 @@ namespace midaLor
                             if (szTag != "DEATH_MONTH" && szTag != "DEATH_DAY" && szTag != "DEATH_YEAR" && szTag != "BIRTH_DAY" && szTag != "BIRTH_MONTH" && szTag != "BIRTH_YEAR")
                                 szResults.Append("<" + szTag + ">" + szValue + "</" + szTag + ">");
                             else
-                                if (szYearBirth != "" && szYearBirth != null)
+                                if (szTag == "DEATH_YEAR" && szYearBirth != "" && szYearBirth != null)
                                     szResults.Append("<FULL_DT>" + szYearBirth + "</FULL_DT>");
                             if (szTag == "M_ID")
                             {
