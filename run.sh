@@ -31,6 +31,7 @@ mariadbd --no-defaults --user=root --datadir="$RUN/mysql" --socket="$RUN/mysqld.
 for i in $(seq 60); do mariadb -uroot --socket="$RUN/mysqld.sock" -e "SELECT 1" >/dev/null 2>&1 && break; sleep 1; done
 mariadb -uroot --socket="$RUN/mysqld.sock" -e "CREATE USER IF NOT EXISTS 'midalor'@'127.0.0.1' IDENTIFIED BY 'midalor'; GRANT ALL ON *.* TO 'midalor'@'127.0.0.1';"
 mariadb -uroot --socket="$RUN/mysqld.sock" < "$ROOT/src/midaLor/App_Data/schema.sql"
+mariadb -uroot --socket="$RUN/mysqld.sock" < "$ROOT/stubs/services/App_Data/stubs.sql"
 
 # host
 APPS="/:$ROOT/src/midaLor"
@@ -65,12 +66,13 @@ BASE="http://127.0.0.1:$HTTP_PORT"
 for i in $(seq 120); do curl -sf -o /dev/null "$BASE/Main.asmx" && break; sleep 1; done
 
 if [ "${1:-}" = "test" ]; then
-  MIDALOR_URL="$BASE" MIDALOR_DB="Server=127.0.0.1;Port=$DB_PORT;User ID=midalor;Password=midalor;ConvertZeroDateTime=True" \
+  MIDALOR_URL="$BASE" MIDALOR_WEBROOT="$ROOT/src/midaLor" MIDALOR_DB="Server=127.0.0.1;Port=$DB_PORT;User ID=midalor;Password=midalor;ConvertZeroDateTime=True" \
     dotnet test "$ROOT/tests/tests.csproj" -nologo
   exit $?
 fi
 echo "midaLor is up:"
 echo "  Main service:     $BASE/Main.asmx"
+echo "  Stand-ins:        $BASE/stubs/MailService.asmx (mailer)"
 echo "  MariaDB:          127.0.0.1:$DB_PORT (user midalor / midalor)"
 echo "Ctrl-C stops."
 wait

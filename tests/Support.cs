@@ -79,6 +79,17 @@ namespace midaLor.Tests
             return cmd;
         }
 
+        public static List<Dictionary<string, string>> Rows(string db, string sql, params object[] args)
+        {
+            var rows = new List<Dictionary<string, string>>();
+            using (var conn = Open(db))
+            using (var cmd = Command(conn, sql, args))
+            using (var rdr = cmd.ExecuteReader())
+                while (rdr.Read())
+                    rows.Add(Enumerable.Range(0, rdr.FieldCount).ToDictionary(rdr.GetName, i => Convert.ToString(rdr.GetValue(i))));
+            return rows;
+        }
+
         public static long Count(string db, string sql, params object[] args)
         {
             return Convert.ToInt64(Scalar(db, sql, args));

@@ -953,6 +953,7 @@ namespace evmeNia
                      HttpContext.Current.Trace.Warn("debugging","Notification Body before sending the email: "+strBody);
 
                     ms.Credentials = System.Net.CredentialCache.DefaultCredentials;
+                    ms.Url = szMailWSPath;
                     ms.SendMsgParamAndSMS(szMailEventID, szMailerAppID, szMailerAppName, strSubject,
                                           szMailFrom, strToMail, szEmailCC, szEmailBCC, strBody,
                                           "1", strMobiles, 1);

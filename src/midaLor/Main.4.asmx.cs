@@ -139,7 +139,7 @@ namespace midaLor
                             if (aNode1.SelectNodes("TARGET_ID").Count > 0) szTARGET_ID = aNode1.SelectSingleNode("TARGET_ID").InnerXml; else szTARGET_ID = "";
                             if (aNode1.SelectNodes("PIC_DATA").Count > 0) szPIC_DATA = aNode1.SelectSingleNode("PIC_DATA").InnerXml; else szPIC_DATA = "";
                             if (aNode1.SelectNodes("L_ID").Count > 0) szLID = aNode1.SelectSingleNode("L_ID").InnerXml; else szLID = "";
-                            if (aNode1.SelectNodes("IMG_WIDTH").Count > 0) szImgHeight = aNode1.SelectSingleNode("IMG_WIDTH").InnerXml; else szImgHeight = "";
+                            if (aNode1.SelectNodes("IMG_HEIGHT").Count > 0) szImgHeight = aNode1.SelectSingleNode("IMG_HEIGHT").InnerXml; else szImgHeight = "";
                             if (aNode1.SelectNodes("IMG_WIDTH").Count > 0) szImgWidth = aNode1.SelectSingleNode("IMG_WIDTH").InnerXml; else szImgWidth = "";
                             if (aNode1.SelectNodes("USER_ID").Count > 0) szD_ID = aNode1.SelectSingleNode("USER_ID").InnerXml; else szD_ID = "";
                             if (aNode1.SelectNodes("L_DATE").Count > 0) szL_DATE = aNode1.SelectSingleNode("L_DATE").InnerXml; else szL_DATE = "";
@@ -155,7 +155,7 @@ namespace midaLor
                                 objPersonAccount.PicDate = szPicDate;
                                 objFamilyTree.AddPhotos(out szNewLocID, SearchParamObj.AutoId,
                                     SearchParamObj.AppID, Credentials.Field1, szPIC_DATA, objPersonAccount, objDBAccess,
-                                      SearchParamObj.Type, szImgHeight, szImgWidth);
+                                      SearchParamObj.Type, szImgWidth, szImgHeight);
                             }
 
                             szXmlString = szQuery;

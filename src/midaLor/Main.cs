@@ -114,7 +114,7 @@ namespace midaLor
                 String strFamilyID =fnGenID();
                 String szPDVName =fnCheckNewPDVName(szFName, szLName);
                 //Begin inserting Member Information
-                String szInsertMember = "IF  EXISTS (SELECT ACCOUNT_ID FROM ACCOUNT_MEMBER WHERE ACCOUNT_ID='" + strAccountIdGenerated + "') " +
+                String szInsertMember = "IF NOT EXISTS (SELECT ACCOUNT_ID FROM ACCOUNT_MEMBER WHERE ACCOUNT_ID='" + strAccountIdGenerated + "') " +
                 "  INSERT INTO ACCOUNT_MEMBER (ACCOUNT_ID,M_ID,F_ID,[USER_ID],[IP],[SYSTEM_ID],[SITE_ID],[CHECK_SUM],[IS_PDV],[PDV_NAME],[MODE_PDV]) " +
                 "VALUES('%1%','%2%','%3%','%4%','%5%','%6%','%7%','%8%',1,'%9%','%10%')";
                 szInsertMember = szInsertMember.Replace("%1%", strAccountIdGenerated);

@@ -27,7 +27,8 @@ namespace OA.DB
 
         public void BeignTransaction()
         {
-            trans = conn.BeginTransaction();
+            // SQL Server's default isolation: no gap locks held against other connections' inserts
+            trans = conn.BeginTransaction(System.Data.IsolationLevel.ReadCommitted);
         }
 
         public int ExecCommand(string szSql)

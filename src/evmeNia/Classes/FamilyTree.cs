@@ -848,7 +848,7 @@ namespace evmeNia.Classes
 
             //Create the thumb path
 
-            Image szImage = System.Drawing.Image.FromFile(szImagePath + "\\" + szIMAGE_ID + ".jpg");
+            Image szImage = System.Drawing.Image.FromFile(szImagePath + "/" + szIMAGE_ID + ".jpg");
             string szThumbDir = szImagePath + "/Thumb";
 
             int maxHeight = 0;
@@ -880,7 +880,7 @@ namespace evmeNia.Classes
                     height = originalHeight;
                 }
 
-                string szThumbPhysicalPath = szImagePath + "\\Thumb";
+                string szThumbPhysicalPath = szImagePath + "/Thumb";
                 //Create thumb with right aspect ratio
                 img = szImage.GetThumbnailImage(width, height, null, new IntPtr());
 
@@ -894,13 +894,13 @@ namespace evmeNia.Classes
                 szImgPath = szThumbDir + "/" + szTHUMB_ID + ".gif";
                 if (Directory.Exists(szThumbPhysicalPath))
                 {
-                    WriteToFile(szThumbPhysicalPath + "\\" + szTHUMB_ID + ".gif", ref imageBytes);
+                    WriteToFile(szThumbPhysicalPath + "/" + szTHUMB_ID + ".gif", ref imageBytes);
                     szThumbPath = "1";
                 }
                 else
                 {
                     Directory.CreateDirectory(szThumbPhysicalPath);
-                    WriteToFile(szThumbPhysicalPath + "\\" + szTHUMB_ID + ".gif", ref imageBytes);
+                    WriteToFile(szThumbPhysicalPath + "/" + szTHUMB_ID + ".gif", ref imageBytes);
                     szThumbPath = "1";
                 }
             }

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="MailService.asmx.cs" Class="Stubs.MailService" %>
