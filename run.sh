@@ -26,12 +26,13 @@ if [ ! -d "$RUN/mysql/mysql" ]; then
 fi
 mariadbd --no-defaults --user=root --datadir="$RUN/mysql" --socket="$RUN/mysqld.sock" --pid-file="$RUN/mysqld.pid" \
   --bind-address=127.0.0.1 --port=$DB_PORT --lower-case-table-names=1 --skip-name-resolve \
-  --sql-mode=NO_BACKSLASH_ESCAPES,NO_ENGINE_SUBSTITUTION --character-set-server=utf8mb4 \
+  --sql-mode=NO_ENGINE_SUBSTITUTION --character-set-server=utf8mb4 \
   --log-error="$RUN/logs/mariadb.log" &
 for i in $(seq 60); do mariadb -uroot --socket="$RUN/mysqld.sock" -e "SELECT 1" >/dev/null 2>&1 && break; sleep 1; done
 mariadb -uroot --socket="$RUN/mysqld.sock" -e "CREATE USER IF NOT EXISTS 'midalor'@'127.0.0.1' IDENTIFIED BY 'midalor'; GRANT ALL ON *.* TO 'midalor'@'127.0.0.1';"
 mariadb -uroot --socket="$RUN/mysqld.sock" < "$ROOT/src/midaLor/App_Data/schema.sql"
 mariadb -uroot --socket="$RUN/mysqld.sock" < "$ROOT/stubs/services/App_Data/stubs.sql"
+mariadb -uroot --socket="$RUN/mysqld.sock" < "$ROOT/stubs/services/App_Data/solr.sql"
 
 # host
 APPS="/:$ROOT/src/midaLor"

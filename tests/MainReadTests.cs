@@ -138,7 +138,7 @@ namespace midaLor.Tests
                 + "('1','st-1','ann',5,'&lt;a href=\"x\"&gt;Web&lt;/a&gt;','2026-01-01 09:10'),('2','st-1','bob',2,'Phone','2026-01-01 09:30'),('3','st-1','ann',1,'Phone','2026-01-01 17:00')");
             Host.Exec(SM, "INSERT INTO SM_TW_RT (AUTO_ID, TWEET_ID, CREATED_AT) VALUES ('st-1','1','2026-01-01 10:00'),('st-1','1','2026-01-02 10:00')");
             Host.Exec(SM, "INSERT INTO SM_FB (DATA_ID, AUTO_ID, PICTURE, CREATED_TIME) VALUES ('f1','st-1','','2026-01-01 08:00')");
-            Host.Exec(SM, "INSERT INTO FB_DTL VALUES ('f','st-1',300,20,'2026-01-01'),('f','st-1',310,25,'2026-01-02')");
+            Host.Exec(SM, "INSERT INTO FB_DTL (DATA_ID, AUTO_ID, LIKES, TALKING_ABOUT_COUNT, TRAN_DATE) VALUES ('f','st-1',300,20,'2026-01-01'),('f','st-1',310,25,'2026-01-02')");
             Host.Exec(SM, "INSERT INTO INST_DETAILS (AUTO_ID, FOLLOWERS_COUNT, FOLLOWING_COUNT, MEDIA_COUNT, TRAN_DATE) VALUES ('st-1',50,60,70,'2026-01-01')");
             Host.Exec(SM, "INSERT INTO INST_MEDIA (MEDIA_ID, AUTO_ID, CREATED_TIME) VALUES ('m1','st-1','2026-01-01 23:00')");
 

@@ -50,6 +50,20 @@ namespace midaLor.Tests
             return XDocument.Parse(text).Root;
         }
 
+        // Loads an ASP.NET page, then posts it back with the given fields and the pressed button; returns the page.
+        public static string Form(string page, IDictionary<string, string> fields, string button)
+        {
+            string html = client.GetStringAsync(Url + "/" + page).Result;
+            var form = System.Text.RegularExpressions.Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\"")
+                .Cast<System.Text.RegularExpressions.Match>().ToDictionary(m => m.Groups[1].Value, m => System.Net.WebUtility.HtmlDecode(m.Groups[2].Value));
+            foreach (var f in fields) form[f.Key] = f.Value;
+            form[button] = button;
+            var resp = client.PostAsync(Url + "/" + page, new FormUrlEncodedContent(form)).Result;
+            string text = resp.Content.ReadAsStringAsync().Result;
+            Assert.True(resp.IsSuccessStatusCode, text);
+            return text;
+        }
+
         public static int Exec(string db, string sql, params object[] args)
         {
             using (var conn = Open(db))

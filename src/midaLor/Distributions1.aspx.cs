@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using midaLor.SocialMedia;
+using evmeNia.Classes;
 using OA.DB;
 namespace midaLor
 {
@@ -71,8 +72,8 @@ namespace midaLor
             }
             else
             {
-                strSQL_SM_AUDIT = strSQL_SM_AUDIT.Replace("%CONDITION%", " ");
-                strSQL_SM_DATA_PROCESS = strSQL_SM_DATA_PROCESS.Replace("%CONDITION%", " ");
+                strSQL_SM_AUDIT = strSQL_SM_AUDIT.Replace("%CONDITION%", " ").Replace("%AUTO_ID%", "0");
+                strSQL_SM_DATA_PROCESS = strSQL_SM_DATA_PROCESS.Replace("%CONDITION%", " ").Replace("%AUTO_ID%", "0");
             }
             Table table = null;
             TableRow tr = null;
@@ -86,7 +87,7 @@ namespace midaLor
             int i = 0;
             try
             {
-                if (dbR.Read())
+                if (dbR.RecordsCount > 0)
                 {
                     while (dbR.Read())
                     {
@@ -164,7 +165,7 @@ namespace midaLor
             i = 0;
             try
             {
-                if (dbR.Read())
+                if (dbR.RecordsCount > 0)
                 {
                     while (dbR.Read())
                     {

@@ -131,7 +131,7 @@ namespace midaLor
         public void fnGetLiveSocialMedia1(SearchParam objparam)
         {
            
-            SM objSM = new SM();
+            SMSocial objSM = new SMSocial();
              string szSMFlag = System.Configuration.ConfigurationManager.AppSettings["GetSocialMedia"];
              HttpContext.Current.Trace.Warn("Begin fnGetLiveSocialMedia");
 
@@ -142,7 +142,7 @@ namespace midaLor
                      case "1":
                            try
                            {
-                               objSM.fnGetLiveMediaFB(objparam.AutoId);
+                               objSM.fnGetFB_PST_ID(objparam.AutoId);
                            }
                            catch (Exception ex)
                            {
@@ -152,7 +152,7 @@ namespace midaLor
                      case "2":
                              try
                              {
-                                 objSM.fnGetLiveMediaTweet(objparam.AutoId);
+                                 objSM.fnGetTW_PST_ID(objparam.AutoId);
                              }
                              catch (Exception ex)
                              {
@@ -161,7 +161,7 @@ namespace midaLor
                        
                             try
                             {
-                                objSM.fnGetLiveTweetFollowing(objparam.AutoId);
+                                objSM.fnGetTW_CNT_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -169,7 +169,7 @@ namespace midaLor
                             }
                             try
                             {
-                                objSM.fnGetLiveTweetFollowers(objparam.AutoId);
+                                objSM.fnGetTW_CNT_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -178,7 +178,7 @@ namespace midaLor
 
                             try
                             {
-                                objSM.fnGetLiveTwitterFriendsCount(objparam.AutoId);
+                                objSM.fnGetTW_CNT_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -188,7 +188,7 @@ namespace midaLor
                      case "0" :
                             try
                             {
-                                objSM.fnGetLiveMediaTweet(objparam.AutoId);
+                                objSM.fnGetTW_PST_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -197,7 +197,7 @@ namespace midaLor
 
                             try
                             {
-                                objSM.fnGetLiveTweetFollowing(objparam.AutoId);
+                                objSM.fnGetTW_CNT_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -205,7 +205,7 @@ namespace midaLor
                             }
                             try
                             {
-                                objSM.fnGetLiveTweetFollowers(objparam.AutoId);
+                                objSM.fnGetTW_CNT_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -214,7 +214,7 @@ namespace midaLor
 
                             try
                             {
-                                objSM.fnGetLiveTwitterFriendsCount(objparam.AutoId);
+                                objSM.fnGetTW_CNT_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -223,7 +223,7 @@ namespace midaLor
                            
                             try
                             {
-                                objSM.fnGetLiveMediaFB(objparam.AutoId);
+                                objSM.fnGetFB_PST_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -241,7 +241,7 @@ namespace midaLor
         public void fnGetLiveSocialMedia2(SearchParam objparam)
         {
 
-            SM objSM = new SM();
+            SMSocial objSM = new SMSocial();
             string szSMFlag = System.Configuration.ConfigurationManager.AppSettings["GetSocialMedia"];
 
             if (szSMFlag == "1")
@@ -251,7 +251,7 @@ namespace midaLor
                     case "1":
                         try
                         {
-                            objSM.fnGetLiveMediaFB(objparam.AutoId);
+                            objSM.fnGetFB_PST_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -260,7 +260,7 @@ namespace midaLor
 
                         try
                         {
-                            objSM.fnGetLiveFBCount(objparam.AutoId);
+                            objSM.fnGetFB_CNT_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -269,7 +269,7 @@ namespace midaLor
 
                         try
                         {
-                            objSM.fnGetLiveFBAlbumPhotos(objparam.AutoId);
+                            objSM.fnGetFB_PH_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -279,7 +279,7 @@ namespace midaLor
                     case "2":
                         try
                         {
-                            objSM.fnGetLiveMediaTweet(objparam.AutoId);
+                            objSM.fnGetTW_PST_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -287,7 +287,7 @@ namespace midaLor
                         }
                         try
                         {
-                            objSM.fnGetLiveTweetFollowing(objparam.AutoId);
+                            objSM.fnGetTW_CNT_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -295,7 +295,7 @@ namespace midaLor
                         }
                         try
                         {
-                            objSM.fnGetLiveTweetFollowers(objparam.AutoId);
+                            objSM.fnGetTW_CNT_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -304,7 +304,7 @@ namespace midaLor
 
                         try
                         {
-                            objSM.fnGetLiveTwitterFriendsCount(objparam.AutoId);
+                            objSM.fnGetTW_CNT_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -314,7 +314,7 @@ namespace midaLor
                     case "3":
                         try
                         {
-                            objSM.fnGetLiveInstagramCount(objparam.AutoId);
+                            objSM.fnGetINST_User_DTL_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -322,7 +322,7 @@ namespace midaLor
                         }
                         try
                         {
-                            objSM.fnGetLiveInstagramPublicUserMedia(objparam.AutoId);
+                            objSM.fnGetINST_PH_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -332,7 +332,7 @@ namespace midaLor
                     case "4":
                         try
                         {
-                            objSM.fnGetLiveYouTube(objparam.AutoId);
+                            objSM.fnGetYT_PST_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -342,7 +342,7 @@ namespace midaLor
                     case "0":
                         try
                         {
-                            objSM.fnGetLiveMediaTweet(objparam.AutoId);
+                            objSM.fnGetTW_PST_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -351,7 +351,7 @@ namespace midaLor
 
                         try
                         {
-                            objSM.fnGetLiveTweetFollowing(objparam.AutoId);
+                            objSM.fnGetTW_CNT_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -359,7 +359,7 @@ namespace midaLor
                         }
                         try
                         {
-                            objSM.fnGetLiveTweetFollowers(objparam.AutoId);
+                            objSM.fnGetTW_CNT_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -368,7 +368,7 @@ namespace midaLor
 
                         try
                         {
-                            objSM.fnGetLiveTwitterFriendsCount(objparam.AutoId);
+                            objSM.fnGetTW_CNT_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -377,7 +377,7 @@ namespace midaLor
 
                         try
                         {
-                            objSM.fnGetLiveMediaFB(objparam.AutoId);
+                            objSM.fnGetFB_PST_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -386,7 +386,7 @@ namespace midaLor
 
                         try
                         {
-                            objSM.fnGetLiveFBCount(objparam.AutoId);
+                            objSM.fnGetFB_CNT_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -395,7 +395,7 @@ namespace midaLor
 
                         try
                         {
-                            objSM.fnGetLiveFBAlbumPhotos(objparam.AutoId);
+                            objSM.fnGetFB_PH_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -404,7 +404,7 @@ namespace midaLor
 
                         try
                         {
-                            objSM.fnGetLiveInstagramCount(objparam.AutoId);
+                            objSM.fnGetINST_User_DTL_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -413,7 +413,7 @@ namespace midaLor
 
                         try
                         {
-                            objSM.fnGetLiveInstagramPublicUserMedia(objparam.AutoId);
+                            objSM.fnGetINST_PH_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -421,7 +421,7 @@ namespace midaLor
                         }
                         try
                         {
-                            objSM.fnGetLiveYouTube(objparam.AutoId);
+                            objSM.fnGetYT_PST_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {

@@ -41,7 +41,7 @@ namespace midaLor
             int auditid = 911;
             // The start row is written before the setting is checked, so even a call with the
             // feature switched off leaves a start row and an end row.
-            _evmeNia.SaveAuditInfo("Start fnGetLiveSocialMedia", "", sub_menu_id, auditid, "fnGetLiveSocialMedia", "");
+            _evmeNia.SaveAuditInfo("fnGetLiveSocialMedia", "", sub_menu_id, auditid, "Start fnGetLiveSocialMedia", "");
             // The setting must be exactly the string "1". A missing key gives null, and any other
             // value such as "true" or " 1" also fails the test. In that case no network is
             // fetched, but the start and end audit rows are still written.
@@ -194,7 +194,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetINST_CNT_ID: ");
-                                _GetSocial.fnGetINST_CNT_ID(objparam.AutoId);
+                                _GetSocial.fnGetINST_User_DTL_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -391,7 +391,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetINST_CNT_ID: ");
-                                _GetSocial.fnGetINST_CNT_ID(objparam.AutoId);
+                                _GetSocial.fnGetINST_User_DTL_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -459,7 +459,7 @@ namespace midaLor
             // ran, every step has set auditid to 912, so the start and end rows of one call carry
             // different audit ids, 911 and 912. Code that queries the audit trail by audit id has
             // to account for this.
-            _evmeNia.SaveAuditInfo("End fnGetLiveSocialMedia", "", sub_menu_id, auditid, "fnGetLiveSocialMedia", "");
+            _evmeNia.SaveAuditInfo("fnGetLiveSocialMedia", "", sub_menu_id, auditid, "End fnGetLiveSocialMedia", "");
             // This trace line is reached on every path, because each fetch's exceptions are caught
             // above. Only a failure in SaveAuditInfo itself or a null objparam would escape before
             // it.

@@ -254,7 +254,8 @@ namespace midaLor
             }
         }
 
-        public void fnErrorTWNew(OA.DB.DBAccess objDataAccess, string strMID, string strValue)
+        // Sets status field strField of the member strMID (of every member when strMID is empty).
+        private void fnErrorFieldNew(OA.DB.DBAccess objDataAccess, string strField, string strMID, string strValue)
         {
             string strUpdate = "";
             strUpdate = Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_FM_LK");
@@ -265,29 +266,26 @@ namespace midaLor
             else
                 strUpdate = strUpdate.Replace("%WHERE%", "");
 
-            strUpdate = strUpdate.Replace("%FIELD%", "B_TW_TWEET");
+            strUpdate = strUpdate.Replace("%FIELD%", strField);
             strUpdate = strUpdate.Replace("%1%", EscapeSqlLiteral(strValue));
 
             objDataAccess.ExecCommand(strUpdate);
             HttpContext.Current.Trace.Write(strUpdate);
         }
 
+        public void fnErrorTWNew(OA.DB.DBAccess objDataAccess, string strMID, string strValue)
+        {
+            fnErrorFieldNew(objDataAccess, "B_TW_TWEET", strMID, strValue);
+        }
+
         public void fnErrorPhotoNew(OA.DB.DBAccess objDataAccess, string strMID, string strValue)
         {
-            string strUpdate = "";
-            strUpdate = Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_FM_LK");
-            if (strMID != "" && strMID != null)
-            {
-                strUpdate = strUpdate.Replace("%WHERE%", "WHERE M_ID='" + EscapeSqlLiteral(strMID) + "'");
-            }
-            else
-                strUpdate = strUpdate.Replace("%WHERE%", "");
+            fnErrorFieldNew(objDataAccess, "FB_PH_ST_ID", strMID, strValue);
+        }
 
-            strUpdate = strUpdate.Replace("%FIELD%", "FB_PH_ST_ID");
-            strUpdate = strUpdate.Replace("%1%", EscapeSqlLiteral(strValue));
-
-            objDataAccess.ExecCommand(strUpdate);
-            HttpContext.Current.Trace.Write(strUpdate);
+        public void fnErrorFBNew(OA.DB.DBAccess objDataAccess, string strMID, string strValue)
+        {
+            fnErrorFieldNew(objDataAccess, "FB_ST_ID", strMID, strValue);
         }
 
         public void fnInsertXMLTW(OA.DB.DBAccess objDBAccess, string strAutoId, string strXML, string strType)
@@ -341,7 +339,8 @@ namespace midaLor
             Service svc = new Service();
             AuthHeader SMAuthHeader = new AuthHeader();
             OA.Security.ACLMain ObjSF = new OA.Security.ACLMain();
-            string strConnectionString = CommonObj.GetWebConfigValue("SM_CONNECTIONSTRING", "0");
+            gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
+            nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
 
             strStatus = "Enter SM Hash Tweet";
             intConflictMaxCount = 10;
@@ -354,7 +353,6 @@ namespace midaLor
                 svc.Proxy.Credentials = CredentialCache.DefaultCredentials;
             }
             HttpContext.Current.Trace.Write("afterproxy", strScreenName);
-            svc.Url = strService;
             SMAuthHeader.userName = ObjSF.ACL_EncryptData(System.Configuration.ConfigurationManager.AppSettings["SoapHeaderUserName"].ToString());
             SMAuthHeader.passWord = ObjSF.ACL_EncryptData(System.Configuration.ConfigurationManager.AppSettings["SoapHeaderPassword"].ToString());
             string ipAddress = HttpContext.Current.Request.UserHostAddress;
@@ -569,7 +567,8 @@ namespace midaLor
             OA.Security.ACLMain ObjSF = new OA.Security.ACLMain();
 
             strService = CommonObj.GetWebConfigValue("SM_SERVICE", "0");
-            string strConnectionString = CommonObj.GetWebConfigValue("SM_CONNECTIONSTRING", "0");
+            gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
+            nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
 
             strStatus = "Enter SM Tweet";
             intConflictMaxCount = 10;
@@ -705,11 +704,6 @@ namespace midaLor
                 HttpContext.Current.Trace.Write("error", ex.Message);
                 return;
             }
-        }
-
-        private static string EscapeSqlLiteral(string strValue)
-        {
-            return strValue == null ? null : strValue.Replace("'", "''");
         }
 
         private static string SqlNameSuffix(string strValue)

@@ -9,6 +9,9 @@ using System.Data;
 using System.Web.Configuration;
 using System.Net.Mail;
 using Newtonsoft.Json;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using System.Xml;
 namespace midaLor
 {
     public partial class SM : System.Web.Services.WebService
@@ -107,7 +110,8 @@ namespace midaLor
             }
             finally
             {
-                odrReader.Close();
+                if (odrReader != null)
+                    odrReader.Close();
             }
 
 
@@ -189,7 +193,8 @@ namespace midaLor
             }
             finally
             {
-                odrReader.Close();
+                if (odrReader != null)
+                    odrReader.Close();
             }
             for (int i = 0; i < arrFBL.Count; i++)
             {
@@ -290,7 +295,8 @@ namespace midaLor
             }
             finally
             {
-                odrReader.Close();
+                if (odrReader != null)
+                    odrReader.Close();
             }
 
 
@@ -452,7 +458,8 @@ namespace midaLor
             }
             finally
             {
-                odrReader.Close();
+                if (odrReader != null)
+                    odrReader.Close();
             }
 
 
@@ -527,7 +534,7 @@ namespace midaLor
             try
             {
                 odrReader = new DBReader(nDBEngine, gszConnectionString, false, SQLSTR, 0, null);
-                if (odrReader.Read())
+                if (odrReader.RecordsCount > 0)
                 {
                     while (odrReader.Read())
                     {
@@ -535,6 +542,7 @@ namespace midaLor
                         if (strPrevID != "" && strPrevID != null && strPrevID!=odrReader.GetString(0))
                         {
                             arrArticleName.Add(strNamestr);
+                            strNamestr = "";
                         }
 
                         if (odrReader[0] != DBNull.Value && odrReader.GetString(0) != "")
@@ -558,10 +566,13 @@ namespace midaLor
                                 strNamestr = strNamestr+"#"+ odrReader.GetString(1);
                         }
 
-                        if (odrReader[2] != DBNull.Value && odrReader.GetString(2) != "")
-                            arrUpdatedDate.Add(odrReader.GetString(2));
-                        else
-                            arrUpdatedDate.Add(LAST_UPDATED_DATE);
+                        if (strPrevID != odrReader.GetString(0))
+                        {
+                            if (odrReader[2] != DBNull.Value && odrReader.GetString(2) != "")
+                                arrUpdatedDate.Add(odrReader.GetString(2));
+                            else
+                                arrUpdatedDate.Add(LAST_UPDATED_DATE);
+                        }
                         strPrevID = odrReader.GetString(0);
                     }
                     if (nPos == odrReader.RecordsCount)
@@ -602,7 +613,8 @@ namespace midaLor
             }
             finally
             {
-                odrReader.Close();
+                if (odrReader != null)
+                    odrReader.Close();
             }
 
             for (int i = 0; i < arrGroupIDs.Count; i++)
@@ -620,7 +632,133 @@ namespace midaLor
 
     #endregion
 
+        /// <summary>
+        /// Stores the pages the gateway holds for one monitored website since its last update.
+        /// </summary>
+        public void fnGetWebsite(string strSiteId, string strLastUpdDate, string strAutoId, string strType)
+        {
+            HttpContext.Current.Trace.Write("Website", strSiteId);
+            try
+            {
+                string strResult = new evmeNia.Classes.Utils().PrepareClient().GetWebsiteMonitorDetailsContent(strSiteId, DateTime.Parse(strLastUpdDate), DateTime.Now);
+                fnSaveRecords(strResult, "WebsiteContent",
+                    "INSERT INTO " + FTSM_SCHEMA + "SM_WEBSITE (AUTO_ID, SITE_ID, SRC_TYPE, TITLE, URL, CONTENT, PUBLISHED_AT, TRAN_DATE) VALUES (@AUTO_ID, @ID, @TYPE, @TITLE, @URL, @CONTENT, NULLIF(@PUBLISHED_AT, ''), NOW())",
+                    "UPDATE FM_LK SET WEB_LAST_UP = NOW() WHERE AUTO_ID = @AUTO_ID",
+                    new Dictionary<string, object> { { "@AUTO_ID", strAutoId }, { "@ID", strSiteId }, { "@TYPE", strType } });
+            }
+            catch (Exception ex)
+            {
+                HttpContext.Current.Trace.Warn(ex.ToString());
+                CommonObj.SaveAuditInfo("Website", "", 901, 913, "GET Website ERROR for " + strSiteId + " " + ex.Message, "");
+            }
+        }
 
+        /// <summary>
+        /// Stores the Wikipedia articles the gateway finds for one name.
+        /// </summary>
+        public void fnGetWikipedia(string strName, string strLastUpdDate, string strAutoId, string strEmail, string strMID, string strType)
+        {
+            HttpContext.Current.Trace.Write("Wikipedia", strName);
+            try
+            {
+                string strResult = new evmeNia.Classes.Utils().PrepareClient().GetWikiDetails(strName);
+                fnSaveRecords(strResult, "WikiDetails",
+                    "INSERT INTO " + FTSM_SCHEMA + "SM_WIKI (AUTO_ID, WIKI_NAME, TITLE, URL, SUMMARY, TRAN_DATE) VALUES (@AUTO_ID, @ID, @TITLE, @URL, @SUMMARY, NOW())",
+                    "UPDATE FM_LK SET WIKI_LAST_UP = NOW() WHERE M_ID = @M_ID",
+                    new Dictionary<string, object> { { "@AUTO_ID", strAutoId }, { "@ID", strName }, { "@M_ID", strMID } });
+            }
+            catch (Exception ex)
+            {
+                HttpContext.Current.Trace.Warn(ex.ToString());
+                CommonObj.SaveAuditInfo("Wikipedia", "", 901, 913, "GET Wikipedia ERROR for " + strName + " " + ex.Message, "");
+            }
+        }
 
-}
+        /// <summary>
+        /// Stores the deep-web entries the gateway holds for one id since its last update.
+        /// </summary>
+        public void fnGetDeepWebDetails(string strId, string strLastUpdDate, string strAutoId, string strType)
+        {
+            HttpContext.Current.Trace.Write("DeepWeb", strId);
+            try
+            {
+                string strResult = new evmeNia.Classes.Utils().PrepareClient().GetDeepWebDetails(strId, DateTime.Parse(strLastUpdDate), DateTime.Now);
+                fnSaveRecords(strResult, "DeepWebDetails",
+                    "INSERT INTO " + FTSM_SCHEMA + "SM_DEEP_WEB (AUTO_ID, DW_ID, SRC_TYPE, TITLE, URL, CONTENT, PUBLISHED_AT, TRAN_DATE) VALUES (@AUTO_ID, @ID, @TYPE, @TITLE, @URL, @CONTENT, NULLIF(@PUBLISHED_AT, ''), NOW())",
+                    "UPDATE FM_LK SET DW_LAST_UP = NOW() WHERE AUTO_ID = @AUTO_ID",
+                    new Dictionary<string, object> { { "@AUTO_ID", strAutoId }, { "@ID", strId }, { "@TYPE", strType } });
+            }
+            catch (Exception ex)
+            {
+                HttpContext.Current.Trace.Warn(ex.ToString());
+                CommonObj.SaveAuditInfo("DeepWeb", "", 901, 913, "GET DeepWeb ERROR for " + strId + " " + ex.Message, "");
+            }
+        }
+
+        /// <summary>
+        /// Stores the LinkedIn profile the gateway holds for one id.
+        /// </summary>
+        public void fnGetLI(string strId, string strLastUpdDate, string strAutoId, string strEmail, string strMID, string strType)
+        {
+            HttpContext.Current.Trace.Write("LinkedIn", strId);
+            try
+            {
+                string strResult = new evmeNia.Classes.Utils().PrepareClient().GetLinkedInProfile(strId);
+                fnSaveRecords(strResult, "LinkedInProfile",
+                    "INSERT INTO " + FTSM_SCHEMA + "SM_LI_PROFILE (AUTO_ID, LI_ID, SRC_TYPE, FULL_NAME, HEADLINE, LOCATION, INDUSTRY, PICTURE_URL, PROFILE_URL, TRAN_DATE) VALUES (@AUTO_ID, @ID, @TYPE, @FULL_NAME, @HEADLINE, @LOCATION, @INDUSTRY, @PICTURE_URL, @PROFILE_URL, NOW())",
+                    "UPDATE FM_LK SET LI_LAST_UP = NOW() WHERE M_ID = @M_ID",
+                    new Dictionary<string, object> { { "@AUTO_ID", strAutoId }, { "@ID", strId }, { "@TYPE", strType }, { "@M_ID", strMID } });
+            }
+            catch (Exception ex)
+            {
+                HttpContext.Current.Trace.Warn(ex.ToString());
+                CommonObj.SaveAuditInfo("LinkedIn", "", 901, 913, "GET LinkedIn ERROR for " + strId + " " + ex.Message, "");
+            }
+        }
+
+        /// <summary>
+        /// Stores the strNode records of a gateway answer in one transaction: strInsert runs once per
+        /// record with its child elements as @NAME parameters ("" for those it lacks) beside dicParams,
+        /// then strUpdate (the source's last-update stamp, none when null) runs with dicParams. An answer
+        /// that is no XML (the gateway's error texts) stores no record. Returns the records stored, -1 on
+        /// a database error (rolled back and audited).
+        /// </summary>
+        protected int fnSaveRecords(string strXML, string strNode, string strInsert, string strUpdate, Dictionary<string, object> dicParams)
+        {
+            int nCount = 0;
+            XmlDocument xmlDoc = (strXML ?? "").TrimStart().StartsWith("<") ? LoadXmlDoc(strXML) : null;
+            DBAccess objDB = new DBAccess(nDBEngine, gszConnectionString);
+            try
+            {
+                objDB.BeignTransaction();
+                if (xmlDoc != null)
+                {
+                    foreach (XmlNode xNode in xmlDoc.DocumentElement.SelectNodes(strNode))
+                    {
+                        Dictionary<string, object> dicRow = new Dictionary<string, object>(dicParams);
+                        foreach (Match m in Regex.Matches(strInsert, @"@\w+"))
+                            if (!dicRow.ContainsKey(m.Value))
+                                dicRow[m.Value] = xNode.SelectSingleNode(m.Value.Substring(1)) != null ? xNode.SelectSingleNode(m.Value.Substring(1)).InnerText : "";
+                        objDB.ExecCommand(strInsert, dicRow);
+                        nCount++;
+                    }
+                }
+                if (strUpdate != null)
+                    objDB.ExecCommand(strUpdate, dicParams);
+                objDB.CommitTranaction();
+            }
+            catch (Exception ex)
+            {
+                objDB.RollBackTransaction();
+                HttpContext.Current.Trace.Warn(ex.ToString());
+                CommonObj.SaveAuditInfo("SM", "", 901, 913, "SAVE " + strNode + " ERROR " + ex.Message, "");
+                nCount = -1;
+            }
+            finally
+            {
+                objDB.Dispose();
+            }
+            return nCount;
+        }
+    }
 }

@@ -71,7 +71,7 @@ namespace midaLor
             try
             {
                 dbAccess = new DBReader(nDBEngine, gszConnectionString, false, strSQL);
-                if (dbAccess.Read())
+                if (dbAccess.RecordsCount > 0)
                 {
                     while (dbAccess.Read())
                     {
@@ -163,7 +163,7 @@ namespace midaLor
                     strSQL = Common.GetQueryFromXML(strQueriesFilePath, "SELECT_TWITTER_ID2_GRP");
                     strSQL = strSQL.Replace("%FTDB%", gszFTConnectionString);
                     dbAccess = new DBReader(nDBEngine, gszConnectionString, false, strSQL);
-                    if (dbAccess.Read())
+                    if (dbAccess.RecordsCount > 0)
                     {
                         while (dbAccess.Read())
                         {
@@ -303,31 +303,31 @@ namespace midaLor
             for (int i = 0; i < arrListNSFBM.Count; i++)
             {
                 HttpContext.Current.Trace.Write("twitter=", arrListNSFBM[i].ToString());
-                fnGetTweets(arrListNSFBM[i].ToString(), arrListLastUpdDateNSFBM[i].ToString(), arrListAIdNSFBM[i].ToString(), arrListEmailNSFBM[i].ToString(), arrListMIDNSFBM[i].ToString(), "");
+                new SMSocial().fnGetTwitterHashTags(arrListNSFBM[i].ToString(), arrListLastUpdDateNSFBM[i].ToString(), arrListAIdNSFBM[i].ToString(), arrListEmailNSFBM[i].ToString(), arrListMIDNSFBM[i].ToString(), "", "");
             }
 
             for (int i = 0; i < arrListLkFBM.Count; i++)
             {
                 HttpContext.Current.Trace.Write("twitter=", arrListLkFBM[i].ToString());
-                fnGetTweets(arrListLkFBM[i].ToString(), arrListLastUpdDateLkFBM[i].ToString(), arrListAIdLkFBM[i].ToString(), arrListEmailLkFBM[i].ToString(), arrListMIDLkFBM[i].ToString(), "2");
+                new SMSocial().fnGetTwitterHashTags(arrListLkFBM[i].ToString(), arrListLastUpdDateLkFBM[i].ToString(), arrListAIdLkFBM[i].ToString(), arrListEmailLkFBM[i].ToString(), arrListMIDLkFBM[i].ToString(), "2", "");
             }
 
             for (int i = 0; i < arrListD.Count; i++)
             {
                 HttpContext.Current.Trace.Write("twitter=", arrListD[i].ToString());
-                fnGetTweets(arrListD[i].ToString(), arrListLastUpdDateD[i].ToString(), arrListAIdD[i].ToString(), arrListEmailD[i].ToString(), arrListMIDD[i].ToString(), "3");
+                new SMSocial().fnGetTwitterHashTags(arrListD[i].ToString(), arrListLastUpdDateD[i].ToString(), arrListAIdD[i].ToString(), arrListEmailD[i].ToString(), arrListMIDD[i].ToString(), "3", "");
             }
 
             for (int i = 0; i < arrListFFBM.Count; i++)
             {
                 HttpContext.Current.Trace.Write("twitter=", arrListFFBM[i].ToString());
-                fnGetTweets(arrListFFBM[i].ToString(), arrListLastUpdDateCFBM[i].ToString(), arrListAIdCFBM[i].ToString(), arrListEmailCFBM[i].ToString(), arrListMIDCFBM[i].ToString(), "4");
+                new SMSocial().fnGetTwitterHashTags(arrListFFBM[i].ToString(), arrListLastUpdDateCFBM[i].ToString(), arrListAIdCFBM[i].ToString(), arrListEmailCFBM[i].ToString(), arrListMIDCFBM[i].ToString(), "4", "");
             }
 
             for (int i = 0; i < arrList.Count; i++)
             {
                 HttpContext.Current.Trace.Write("twitter=", arrList[i].ToString());
-                fnGetTweets(arrList[i].ToString(), arrListLastUpdDateFFBM[i].ToString(), arrListAIdFFBM[i].ToString(), arrListEmailFFBM[i].ToString(), arrListMIDFFBM[i].ToString(), "5");
+                new SMSocial().fnGetTwitterHashTags(arrList[i].ToString(), arrListLastUpdDateFFBM[i].ToString(), arrListAIdFFBM[i].ToString(), arrListEmailFFBM[i].ToString(), arrListMIDFFBM[i].ToString(), "5", "");
 
             }
            

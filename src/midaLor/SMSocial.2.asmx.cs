@@ -18,10 +18,10 @@ using System.Net.Security;
 using System.Web.Script.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using evmeNia.Classes.FamilyTree;
+using static evmeNia.Classes.FamilyTree;
 namespace midaLor
 {
-    public partial class SMSocial : System.Web.Services.WebService
+    public partial class SMSocial : SM
     {
         public void fnGetTwitterHashTags(string strScreenName, string strLastUpdDate, string strAutoId, string strEmail, string strMID, string accountNbr, string criteria)
         {
@@ -48,7 +48,8 @@ namespace midaLor
             SocialMedia.AuthHeader StAuth = new SocialMedia.AuthHeader();
             ACLMain objACL = new ACLMain();
             string str_URLtwitter = CommonObj.GetWebConfigValue("SM_SERVICE", "0");
-            string str_ConnectionString = CommonObj.GetWebConfigValue("SM_CONNECTIONSTRING", "0");
+            gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
+            nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
             string Err_Stage = "Enter SM Tweet"; int Err_Code = 10, Err_Desc = 0;
 
             System.Web.HttpContext.Current.Trace.Write("beforeproxy", strScreenName);
@@ -271,7 +272,7 @@ namespace midaLor
                                 {
                                     sTweetType = n.SelectSingleNode("Tweet_Type").InnerXml;
                                     sTweetType = sTweetType.Replace("'", " ");
-                                    if (sADJSVCTWTP != "0") sTweetType = adjustTweetType(sTweetType);
+                                    if (sADJSVCTWTP != "0") sTweetType = new XMLProcessor().adjustTweetType(sTweetType);
                                 }
                                 else
                                     sTweetType = "0";
@@ -556,7 +557,7 @@ namespace midaLor
                                             {
                                                 itype = 0;
                                                 SqlUrl = "IF EXISTS (SELECT 1 FROM " + FTSM_SCHEMA + "SM_TW_MMT (NOLOCK) where ID ='" + objmed.MEDMID + "')  SELECT 1 ELSE SELECT 0";
-                                                if (CheckData(SqlUrl) == "0")
+                                                if (new XMLProcessor().CheckData(SqlUrl) == "0")
                                                 {
                                                     if (System.Configuration.ConfigurationManager.AppSettings["PhysicalSave"] == "1")
                                                     {
@@ -762,7 +763,7 @@ namespace midaLor
                             {
 
                                 System.Web.HttpContext.Current.Trace.Warn("Done true query: " + sResult);
-                                sResult = "UPDATE FM_LK SET TW_HASH_LAST_UP = '" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "',TW_PST_ID=1 WHERE M_ID = '" + sMIDSql + "'";
+                                sResult = "UPDATE FM_LK SET TW_HASH_LAST_UP%NB% = '" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "',TW_PST_ID=1 WHERE M_ID = '" + sMIDSql + "'";
                                 sResult = sResult.Replace("%NB%", (accountNbr ?? "").Replace("'", "''"));
                                 System.Web.HttpContext.Current.Trace.Write("in DB 2", sResult);
                                 objDBAccess.ExecCommand(sResult);

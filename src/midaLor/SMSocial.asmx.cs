@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Configuration;
 using System.Collections;
+using System.Collections.Generic;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -14,7 +15,7 @@ using Newtonsoft.Json.Serialization;
 
 namespace midaLor
 {
-    public partial class SMSocial : System.Web.Services.WebService
+    public partial class SMSocial : SM
     {
         [WebMethod]
         public void fnGetFB_PST_ID(string strId)
@@ -79,9 +80,7 @@ namespace midaLor
             try
             {
                 dbReader = new OA.DB.DBReader(nDBEngine, gszConnectionString, false, strFBPSTQuery);
-                // RecordsCount is read only after a first successful Read, so a query that returns
-                // no rows leaves ncnt at 0.
-                if (dbReader.Read())
+                if (dbReader.RecordsCount > 0)
                 {
                     ncnt = dbReader.RecordsCount;
                     // Each row can fill several groups at once. Columns 0, 2, 4, 6 and 8 hold the
@@ -329,7 +328,7 @@ namespace midaLor
             try
             {
                 dbReader = new OA.DB.DBReader(nDBEngine, gszConnectionString, false, strFBQuery);
-                if (dbReader.Read())
+                if (dbReader.RecordsCount > 0)
                 {
                     ncnt = dbReader.RecordsCount;
                     while (dbReader.Read())
@@ -519,7 +518,7 @@ namespace midaLor
             try
             {
                 dbReader = new OA.DB.DBReader(nDBEngine, gszConnectionString, false, strFBQuery);
-                if (dbReader.Read())
+                if (dbReader.RecordsCount > 0)
                 {
                     ncnt = dbReader.RecordsCount;
 
@@ -613,7 +612,7 @@ namespace midaLor
             try
             {
                 dbReader = new OA.DB.DBReader(nDBEngine, gszConnectionString, false, strFBQuery);
-                if (dbReader.Read())
+                if (dbReader.RecordsCount > 0)
                 {
                     ncnt = dbReader.RecordsCount;
 
@@ -698,10 +697,8 @@ namespace midaLor
             try
             {
                 dbReader = new OA.DB.DBReader(nDBEngine, gszConnectionString, false, strFBQuery);
-                 // Here the count is taken before the first Read. An empty result can therefore
-                 // still be recognised through ncnt even though the Read fails.
                  ncnt = dbReader.RecordsCount;
-                if (dbReader.Read())
+                if (ncnt > 0)
                 {
                    
                     while (dbReader.Read())
@@ -766,6 +763,275 @@ namespace midaLor
             }
             return "1";
         }
+
+        [WebMethod]
+        public string fnGetTW_PST_ID(string strId)
+        {
+            return fnForIdRows("SELECT_SM_TW_ID_PST", "43", strId, "TW_PST_ID", "TW POST", arrRow =>
+                fnGetTwitterHashTags(arrRow[0], arrRow[1], arrRow[2], arrRow[3], arrRow[4], "", getCriteria(strInstanceID, "43", strId)));
+        }
+
+        [WebMethod]
+        public string fnGetTW_CNT_ID(string strId)
+        {
+            return fnForIdRows("SELECT_SM_TW_ID_CNT", "18", strId, "TW_CNT_ID", "TW COUNT", arrRow =>
+                GetFriendsCount(arrRow[0], arrRow[1], arrRow[2], arrRow[3], arrRow[4], ""));
+        }
+
+        [WebMethod]
+        public string fnGetTW_RTW_ID(string strId)
+        {
+            // columns: tweet id, tweet date, account, screen name, retweet count
+            return fnForIdRows("SELECT_SM_TW_ID_RTW", "29", strId, "TW_RTW_ID", "TW RETWEET", arrRow =>
+                GetRetweetResult(arrRow[2], arrRow[0], arrRow[3], arrRow[4] == "" ? 0 : int.Parse(arrRow[4]), arrRow[1]));
+        }
+
+        [WebMethod]
+        public string fnGetINST_PH_ID(string strId)
+        {
+            return fnForIdRows("SELECT_SM_INST_ID_PH", "24", strId, "INST_PH_ST_ID", "INST PHOTO", arrRow =>
+                new evmeNia.Classes.XMLProcessor().GetInstagramPhotos(new evmeNia.Classes.Utils().PrepareClient(), fnGetMedia(arrRow[0], arrRow[1], arrRow[2], arrRow[3], "24")));
+        }
+
+        [WebMethod]
+        public string fnGetYT_PST_ID(string strId)
+        {
+            return fnForIdRows("SELECT_SM_YT_ID_PST", "902", strId, "YT_ST_ID", "YT POST", arrRow =>
+            {
+                evmeNia.Classes.Media objMedia = fnGetMedia(arrRow[0], arrRow[1], arrRow[2], arrRow[3], "902");
+                objMedia.PostType = ConfigurationManager.AppSettings["YTType"];
+                new evmeNia.Classes.XMLProcessor().GetYouTube(new evmeNia.Classes.Utils().PrepareClient(), objMedia, null);
+            });
+        }
+
+        [WebMethod]
+        public string fnGetNW_FEEDS_ID(string strId)
+        {
+            // columns: feed keyword row, last run, keyword
+            return fnForIdRows("SELECT_SM_NW_ID_FEEDS", "40", strId, "NW_FEEDS_ID", "NEWS FEED", arrRow =>
+                GetGroupNewsFeedResult(arrRow[0], new string[] { arrRow[2] }, arrRow[1]));
+        }
+
+        /// <summary>
+        /// Reads the SM query strQueryName for the account strId (function code strCode) and hands each
+        /// row (columns 0-4, an empty date in column 1 taken from LASTUPDATEDDATE) to fnFetch; with no
+        /// row the account's status field strField is set to "0". Returns "1", or the error message
+        /// when the query fails.
+        /// </summary>
+        private string fnForIdRows(string strQueryName, string strCode, string strId, string strField, string strLabel, Action<string[]> fnFetch)
+        {
+            List<string[]> lstRows = new List<string[]>();
+            gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
+            nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
+            string strLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
+            string strQuery = evmeNia.Common.GetQueryFromXML(strSMQueriesFilePath, strQueryName);
+            strQuery = strQuery.Replace("%%IDCOND%%", " AND FM.AUTO_ID = " + fnGetSafeID(strId));
+            strQuery = strQuery.Replace("%%DT%%", "0");
+            strQuery = strQuery.Replace("%%FTSM%%", FTSM_SCHEMA);
+            strQuery = strQuery.Replace("%%CRITERIA%%", getCriteria(strInstanceID, strCode, strId));
+            strQuery = strQuery.Replace("%%CNTR%%", fnByCountryCriteria(strId));
+            System.Web.HttpContext.Current.Trace.Warn(strQueryName + ": " + strQuery);
+            OA.DB.DBReader dbReader = null;
+            try
+            {
+                dbReader = new OA.DB.DBReader(nDBEngine, gszConnectionString, false, strQuery);
+                while (dbReader.Read())
+                {
+                    string[] arrRow = new string[5];
+                    for (int i = 0; i < arrRow.Length; i++)
+                        arrRow[i] = dbReader.IsDBNull(i) ? "" : dbReader.GetString(i);
+                    if (arrRow[1] == "")
+                        arrRow[1] = strLastUpdatedDate;
+                    lstRows.Add(arrRow);
+                }
+            }
+            catch (Exception Err)
+            {
+                System.Web.HttpContext.Current.Trace.Write(strQueryName + " error=", Err.Message);
+                return Err.Message;
+            }
+            finally
+            {
+                if (dbReader != null)
+                    dbReader.Close();
+            }
+
+            if (lstRows.Count == 0)
+                ProcessRecEmpty(strField, strId, "0", strLabel);
+            foreach (string[] arrRow in lstRows)
+                fnFetch(arrRow);
+            return "1";
+        }
+
+        /// <summary>
+        /// The crawler's job description for one account (function strFunctionID), from its last update to now.
+        /// </summary>
+        private evmeNia.Classes.Media fnGetMedia(string strScreenName, string strLastUpdDate, string strAutoId, string strEmail, string strFunctionID)
+        {
+            evmeNia.Classes.Media objMedia = new evmeNia.Classes.Media();
+            objMedia.Screen_Name = strScreenName;
+            objMedia.Last_Update = strLastUpdDate;
+            objMedia.DateTo = DateTime.Now.ToString();
+            objMedia.Auto_ID = strAutoId;
+            objMedia.Email = strEmail;
+            objMedia.Function_ID = strFunctionID;
+            objMedia.Sm_d_ID = "0";
+            return objMedia;
+        }
+
+        // Facebook posts of one page: the crawler's job for function 28.
+        public void fnGetFacebookPosts(string strScreenName, string strLastUpdDate, string strAutoId, string strEmail, string strMID, string strType, string strDataID)
+        {
+            evmeNia.Classes.Media objMedia = fnGetMedia(strScreenName, strLastUpdDate, strAutoId, strEmail, "28");
+            objMedia.PostType = strType;
+            objMedia.Data_ID = strDataID;
+            new evmeNia.Classes.XMLProcessor().GetFacebookPosts(new evmeNia.Classes.Utils().PrepareClient(), objMedia);
+        }
+
+        // Profile details of one page: the crawler's job for function 20.
+        public void fnGetFacebookDetails(string strScreenName, string strLastUpdDate, string strAutoId, string strEmail, string strMID, string strType)
+        {
+            new evmeNia.Classes.XMLProcessor().GetFacebookDetails(new evmeNia.Classes.Utils().PrepareClient(), fnGetMedia(strScreenName, strLastUpdDate, strAutoId, strEmail, "20"));
+        }
+
+        /// <summary>
+        /// Stores the album photos of one page since its last photo update as SM_FB rows with their picture.
+        /// </summary>
+        public void fnGetFacebookPhotos(string strScreenName, string strLastUpdDate, string strAutoId, string strEmail, string strMID, string strType)
+        {
+            try
+            {
+                SocialMedia.ResponseResult objResult = new evmeNia.Classes.Utils().PrepareClient().RW_GetFacebookAlbumPhotos(SocialMedia.ProfileType.Public, SocialMedia.ResponseType.Xml, strScreenName, DateTime.Parse(strLastUpdDate), DateTime.Now);
+                fnSaveRecords(objResult.ResponseXML, "FACEBOOK_PHOTO",
+                    "INSERT INTO " + FTSM_SCHEMA + "SM_FB (DATA_ID, AUTO_ID, PICTURE, CREATED_TIME) VALUES (@DATA_ID, @AUTO_ID, @PICTURE, NULLIF(@CREATED_TIME, ''))",
+                    "UPDATE FM_LK SET FB_PH_LAST_UP = NOW() WHERE M_ID = @M_ID",
+                    new Dictionary<string, object> { { "@AUTO_ID", strAutoId }, { "@M_ID", strMID } });
+            }
+            catch (Exception ex)
+            {
+                System.Web.HttpContext.Current.Trace.Warn(ex.ToString());
+                CommonObj.SaveAuditInfo("FB", "", 901, 913, "GET FB PHOTOS ERROR for " + strScreenName + " " + ex.Message, "");
+            }
+        }
+
+        /// <summary>
+        /// Stores today's like and talking-about counts of one page in FB_DTL.
+        /// </summary>
+        public void fnGetFacebookCount(string strScreenName, string strLastUpdDate, string strAutoId, string strEmail, string strMID, string strType)
+        {
+            try
+            {
+                SocialMedia.ResponseResult objResult = new evmeNia.Classes.Utils().PrepareClient().RW_GetFacebookProfileDetails(SocialMedia.ProfileType.Public, SocialMedia.ResponseType.Xml, strScreenName);
+                fnSaveRecords(objResult.ResponseXML, "PageDetails",
+                    "INSERT INTO " + FTSM_SCHEMA + "FB_DTL (DATA_ID, AUTO_ID, LIKES, TALKING_ABOUT_COUNT, TRAN_DATE) VALUES (@DATA_ID, @AUTO_ID, @LIKES, @TALKING_ABOUT_COUNT, NOW())",
+                    null, new Dictionary<string, object> { { "@AUTO_ID", strAutoId } });
+            }
+            catch (Exception ex)
+            {
+                System.Web.HttpContext.Current.Trace.Warn(ex.ToString());
+                CommonObj.SaveAuditInfo("FB", "", 901, 913, "GET FB COUNT ERROR for " + strScreenName + " " + ex.Message, "");
+            }
+        }
+
+        /// <summary>
+        /// Stores the comments made on one stored post since the account's last update.
+        /// </summary>
+        public void fnGetFacebookComments(string strPostID, string strLastUpdDate, string strAutoId, string strEmail, string strMID)
+        {
+            try
+            {
+                string strResult = new evmeNia.Classes.Utils().PrepareClient().GetFacebookPostComments(strPostID, DateTime.Parse(strLastUpdDate != "" ? strLastUpdDate : CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0")), DateTime.Now);
+                fnSaveRecords(strResult, "FACEBOOK_COMMENT",
+                    "INSERT INTO " + FTSM_SCHEMA + "SM_FB_COMMENT (CMT_ID, POST_ID, FROM_ID, FROM_NAME, MESSAGE, CREATED_TIME, TIME_STAMP, AUTO_ID) VALUES (@CMT_ID, @POST_ID, @FROM_ID, @FROM_NAME, @MESSAGE, @CREATED_TIME, NOW(), @AUTO_ID)",
+                    null, new Dictionary<string, object> { { "@POST_ID", strPostID }, { "@AUTO_ID", strAutoId } });
+            }
+            catch (Exception ex)
+            {
+                System.Web.HttpContext.Current.Trace.Warn(ex.ToString());
+                CommonObj.SaveAuditInfo("FB", "", 901, 913, "GET FB COMMENTS ERROR for " + strPostID + " " + ex.Message, "");
+            }
+        }
+
+        /// <summary>
+        /// The %%CRITERIA%% condition of the SM queries for function strCode: none, since one instance
+        /// here serves every account and function.
+        /// </summary>
+        public string getCriteria(string strInstance, string strCode, string strId)
+        {
+            return "";
+        }
+
+        /// <summary>
+        /// The %%CNTR%% condition of the SM queries: none, accounts of every country are fetched.
+        /// </summary>
+        public string fnByCountryCriteria(string strId)
+        {
+            return "";
+        }
+
+        /// <summary>
+        /// No account was due: sets status field strField of account strId (of every account when
+        /// strId is "") to strValue and audits strLabel.
+        /// </summary>
+        public void ProcessRecEmpty(string strField, string strId, string strValue, string strLabel)
+        {
+            OA.DB.DBAccess objDB = null;
+            try
+            {
+                string strUpdate = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_FM_LK");
+                strUpdate = strUpdate.Replace("%WHERE%", strId != "" && strId != null ? "WHERE AUTO_ID='" + EscapeSqlLiteral(strId) + "'" : "");
+                strUpdate = strUpdate.Replace("%FIELD%", strField);
+                strUpdate = strUpdate.Replace("%1%", EscapeSqlLiteral(strValue));
+                objDB = new OA.DB.DBAccess(nDBEngine, gszConnectionString);
+                objDB.BeignTransaction();
+                objDB.ExecCommand(strUpdate);
+                objDB.CommitTranaction();
+                CommonObj.SaveAuditInfo(strLabel, "", 901, 913, strLabel + " no record for " + strId, "");
+            }
+            catch (Exception ex)
+            {
+                System.Web.HttpContext.Current.Trace.Warn(ex.ToString());
+            }
+            finally
+            {
+                if (objDB != null)
+                    objDB.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Sets status field strField of the account strMID to strValue, inside the caller's transaction.
+        /// </summary>
+        public void fnErrorStatusNew(OA.DB.DBAccess objDataAccess, string strField, string strMID, string strValue, string strCriteria)
+        {
+            string strUpdate = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_FM_LK");
+            strUpdate = strUpdate.Replace("%WHERE%", "WHERE M_ID='" + EscapeSqlLiteral(strMID) + "'");
+            strUpdate = strUpdate.Replace("%FIELD%", strField);
+            strUpdate = strUpdate.Replace("%1%", EscapeSqlLiteral(strValue));
+            objDataAccess.ExecCommand(strUpdate);
+            System.Web.HttpContext.Current.Trace.Write(strUpdate);
+        }
+
+        /// <summary>
+        /// The source strSource answered nothing usable: sets status field strField of the account
+        /// strMID to "1" (as fnErrorStatusNew does for an empty answer).
+        /// </summary>
+        public void fnErrorStatus(OA.DB.DBAccess objDataAccess, string strField, string strMID, string strSource)
+        {
+            System.Web.HttpContext.Current.Trace.Warn("fnErrorStatus " + strField + " source " + strSource);
+            fnErrorStatusNew(objDataAccess, strField, strMID, "1", "");
+        }
+
+        /// <summary>
+        /// Log record of a gateway call with its call and return times (writeFacebookToFile's From
+        /// line carries the call time).
+        /// </summary>
+        public void writeToFile(string scrName, string fnName, string strXML, string request, string message, string url, string callTime, string returnTime)
+        {
+            writeFacebookToFile(scrName, fnName, strXML, request, message, url, callTime, returnTime);
+        }
+
+        private string strInstanceID = ConfigurationManager.AppSettings["INSTANCE_ID"];
 
         /// <summary>
         /// Turns the caller's id into a canonical integer literal before it is spliced into SQL

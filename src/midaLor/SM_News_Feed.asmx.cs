@@ -98,14 +98,19 @@ namespace midaLor
                 Context.Trace.Write("strAutoId", strAutoId);
                 int pageType = 2;
                 objSM.Timeout = iTimeout;
+                SocialMedia.Search[] arrKeywords = new SocialMedia.Search[strKeyword.Length];
                 for (int i = 0; i < strKeyword.Length; i++)
+                {
                 Context.Trace.Write("strKeyword", strKeyword[i]);
+                    arrKeywords[i] = new SocialMedia.Search();
+                    arrKeywords[i].Keyword = strKeyword[i];
+                }
                     Context.Trace.Write("strGroupName", szGroupName);
                     Context.Trace.Write("dtToDate", dtToDate.ToString());
                     Context.Trace.Write("dtFromDate", dtFromDate.ToString());
                     Context.Trace.Write("nPageNo", nPageNo.ToString());
                                  sql = "";                    
-                    szResult = "";
+                    szResult = objSM.GetGroupNewsFeed(szGroupName, arrKeywords, nPageNo, dtFromDate, dtToDate, out nRecordCount, out nMaxRecoreCount);
                     // These checks only look for the two text markers. Any other error text is
                     // passed on to the XML parser, and the outer catch handles the parse failure.
                     if (!szResult.Contains("Not Found") && !szResult.Contains("Bad Request"))
@@ -182,7 +187,7 @@ namespace midaLor
                                             // such as "EDT". The result is re-rendered in the
                                             // server's default format. An unparsable date throws,
                                             // and that rolls back the whole page.
-                                            publish_date = publish_date.Replace("EDT", "+07:00");
+                                            publish_date = publish_date.Replace("EDT", "-04:00");
                                             publish_date = DateTime.Parse(publish_date).ToString();
                                         }
                                     }
@@ -306,12 +311,11 @@ namespace midaLor
                             dbObject.Dispose();
                         }
 
-                            // The payload is cleared so that the next iteration starts from an
-                            // empty result.
+                            // The next page is fetched for the next iteration.
                             if (stop == false)
                             {
                                 Context.Trace.Warn("strXML: " + szResult);
-                                szResult = "";
+                                szResult = objSM.GetGroupNewsFeed(szGroupName, arrKeywords, nPageNo, dtFromDate, dtToDate, out nRecordCount, out nMaxRecoreCount);
                             }
 
                         }
@@ -618,14 +622,17 @@ namespace midaLor
                 }
             }
         }
-        private Common CommonObj = new Common();
+        protected Common CommonObj = new Common();
         protected string gszConnectionString = "";
-        private string strQueriesFilePath = ConfigurationManager.AppSettings["evmeNiaQueriesFilePath"];
-        private string strSMQueriesFilePath = ConfigurationManager.AppSettings["SMQueriesFilePath"];
+        protected int nDBEngine;
+        private string[] TableArray;
+        protected string FTSM_SCHEMA = ConfigurationManager.AppSettings["FTSM_SCHEMA"];
+        protected string strQueriesFilePath = ConfigurationManager.AppSettings["evmeNiaQueriesFilePath"];
+        protected string strSMQueriesFilePath = ConfigurationManager.AppSettings["SMQueriesFilePath"];
         /// <summary>
         /// This is parsed when the service instance is created, so a missing or non-numeric
         /// SERVICE_TIMEOUT fails every request before any method runs.
         /// </summary>
-        private int iTimeout = int.Parse(ConfigurationManager.AppSettings["SERVICE_TIMEOUT"]);
+        protected int iTimeout = int.Parse(ConfigurationManager.AppSettings["SERVICE_TIMEOUT"]);
     }
 }

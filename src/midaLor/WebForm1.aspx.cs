@@ -3,7 +3,6 @@ using System.Text;
 using evmeNia.Classes;
 using System.Data.SqlClient;
 using System.Data;
-using evmeNia.Common;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web;
@@ -52,6 +51,7 @@ namespace midaLor
             catch (Exception ex)
             {
             }
+            fillTable(TextBox2.Text);
         }
         protected void fillTable(string autoID)
         {
@@ -71,7 +71,7 @@ namespace midaLor
             int iRows = 0;
             try
             {
-                if (rs.Read())
+                if (rs.RecordsCount > 0)
                 {
                     while (rs.Read())
                     {
@@ -160,7 +160,7 @@ namespace midaLor
             iRows = 0;
             try
             {
-                if (rs.Read())
+                if (rs.RecordsCount > 0)
                 {
                     while (rs.Read())
                     {

@@ -29,12 +29,12 @@ namespace midaLor
             txtCount.Value = count.ToString();
         }
         /// <summary>
-        /// Counts whitespace characters, not the runs between them. For example "a b  c" gives 3. A
-        /// null string throws before any count is made.
+        /// Counts the words, the runs between whitespace. For example "a b  c" gives 3. A null
+        /// string throws before any count is made.
         /// </summary>
         public int WordsCount(string str)
         {
-            var charsCount = (from c in str where char.IsWhiteSpace(c) select c).Count();
+            var charsCount = str.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Length;
             return charsCount;
         }
 

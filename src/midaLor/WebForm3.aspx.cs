@@ -107,7 +107,7 @@ namespace midaLor
             try
             {
 
-                string strResponse1 = clientService.UploadString("http://solr-host.example/solrrest/solrrest/SolrDataInsert.svc/InsertData", "POST", json123);
+                string strResponse1 = clientService.UploadString(ConfigurationManager.AppSettings["solrRest"] + "InsertData", "POST", json123);
 
 
             }

@@ -15,7 +15,7 @@ using System.Net;
 
 namespace midaLor
 {
-    public partial class SMSocial : System.Web.Services.WebService
+    public partial class SMSocial : SM
     {
         #region INSTAGRAM USERSRCH RETRIEVE
         public void fnGetInstagramUserSRCH(string strScreenName, string strAutoId, string strEmail, string strMID, string accountNbr, string strSearchCriteria)
@@ -474,11 +474,8 @@ namespace midaLor
                 {
                     HttpContext.Current.Trace.Write("Instagram=", scrnName[iScounter].ToString());
 
-                    // The arguments go to fnGetInstagramUserDTL by position: last-updated fills
-                    // its strAutoId slot, MID fills strEmail, account fills strMID and search
-                    // criteria fills accountNbr.
-                    fnGetInstagramUserDTL(scrnName[iScounter].ToString(), lastUpd[iScounter].ToString(),
-                           MID[iScounter].ToString(), accnt[iScounter].ToString(), arrsrchCrit[iScounter].ToString(), "");
+                    fnGetInstagramUserDTL(scrnName[iScounter].ToString(), accnt[iScounter].ToString(),
+                           "", MID[iScounter].ToString(), "", arrsrchCrit[iScounter].ToString());
                 }
             }
             return "1";
@@ -568,11 +565,8 @@ namespace midaLor
                 {
                     HttpContext.Current.Trace.Write("Instagram=", scrnName[iScounter].ToString());
 
-                    // The argument order here differs from the batch call: MID fills the strAutoId
-                    // slot, account fills strEmail, search criteria fills strMID, and the last two
-                    // are empty.
-                    fnGetInstagramUserDTL(scrnName[iScounter].ToString(), MID[iScounter].ToString(),
-                            accnt[iScounter].ToString(), arrsrchCrit[iScounter].ToString(), "", "");
+                    fnGetInstagramUserDTL(scrnName[iScounter].ToString(), accnt[iScounter].ToString(),
+                            "", MID[iScounter].ToString(), "", arrsrchCrit[iScounter].ToString());
                 }
             }
 
@@ -841,14 +835,12 @@ namespace midaLor
                                      HttpContext.Current.Trace.Warn("UPDATE: " + szUpdateSql);
 
                                      string[] updateFS = new string[5];
-                                     updateFS[0] = "UPDATE FM_lK SET INST_DETAIL_LAST_UP = CONVERT(varchar(10),'";
+                                     updateFS[0] = "UPDATE FM_lK SET INST_DETAIL_LAST_UP%NBR% = CONVERT(varchar(10),'";
                                      updateFS[1] = System.DateTime.Now.ToString("MM/dd/yyyy");
                                      updateFS[2] = "',101) WHERE M_ID = '";
                                      updateFS[3] = EscapeSqlLiteral(strMID);
                                      updateFS[4] = "'";
                                      szUpdateSql = string.Concat(updateFS);
-                                     // The built statement holds no %NBR% token, so this
-                                     // replacement leaves it unchanged.
                                      szUpdateSql = szUpdateSql.Replace("%NBR%", accountNbr);
                                      HttpContext.Current.Trace.Write("in DB 2", szUpdateSql);
                                      sz.ExecCommand(szUpdateSql);
@@ -1002,7 +994,7 @@ namespace midaLor
                     // Each account is processed in turn within this request, so the total run time
                     // grows with the number of rows returned.
                     fnGetTweetsFollowers(scrnName[x].ToString(), lastUpd[x].ToString(),
-                         MID[x].ToString(), accnt[x].ToString(), arrsrchCrit[x].ToString());
+                         accnt[x].ToString(), arrsrchCrit[x].ToString(), MID[x].ToString());
                 }
             }
             return "1";

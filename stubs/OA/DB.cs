@@ -115,6 +115,8 @@ namespace OA.DB
                     DBAccess.AddParams(cmd, dicParams);
                     using (var rdr = cmd.ExecuteReader())
                     {
+                        // the first statement that answers rows (a batch may begin with writes)
+                        while (rdr.FieldCount == 0 && rdr.NextResult()) { }
                     names = new string[rdr.FieldCount];
                     for (int i = 0; i < names.Length; i++) names[i] = rdr.GetName(i);
                     while (rdr.Read())

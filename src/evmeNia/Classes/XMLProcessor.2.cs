@@ -589,7 +589,7 @@ namespace evmeNia.Classes
                             List<SMPhotos> objExistingPhotosSolr = objList.FindAll(
                                  delegate(SMPhotos bk)
                                  {
-                                     return bk.UniqueId == objSolr1.UniqueId;
+                                     return bk.UniqueId == objSolr1.UNIQUEID;
                                  }
                                  );
 
@@ -692,7 +692,7 @@ namespace evmeNia.Classes
                             List<SMPhotos> objExistingPhotosSolr = objNewVideos.FindAll(
                                  delegate(SMPhotos bk)
                                  {
-                                     return bk.UniqueId == objSolr1.UniqueId;
+                                     return bk.UniqueId == objSolr1.UNIQUEID;
                                  }
                                  );
 

@@ -6,10 +6,8 @@ using System.Web;
 
 namespace evmeNia.Classes
 {
-    [Serializable]
-    public class XMLProcessor
+    public partial class XMLProcessor
     {
-        public Common CommonObj;
 
         /// <summary>
         /// Builds the ID by joining three decimal strings with no separator: epoch milliseconds,

@@ -787,5 +787,54 @@ namespace evmeNia.Classes
 				objDBAccess.Dispose();			
 			}
 		}
+
+        // Profile details of a Facebook page (Function 20), saved by FBDTLPost into FB_DTL.
+        public void GetFacebookDetails(midaLor.SocialMedia.Service objService, Media obj)
+        {
+            obj.CallStartDate = DateTime.Now.ToString();
+            gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
+            nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
+            DBAccess db = null;
+            try
+            {
+                db = new DBAccess(nDBEngine, gszConnectionString);
+                db.BeignTransaction();
+                objService.Timeout = iTimeout;
+                obj.SrvStartDate = DateTime.Now.ToString();
+                midaLor.SocialMedia.ResponseResult objResponseResult = objService.RW_GetFacebookProfileDetails(midaLor.SocialMedia.ProfileType.Public, midaLor.SocialMedia.ResponseType.Xml, obj.Screen_Name);
+                obj.SrvEndDate = DateTime.Now.ToString();
+
+                XmlDocument xmlDocObject = getXMLDoc(objResponseResult, obj, db);
+                if (xmlDocObject != null && (obj.Audit == null || obj.Audit.ErrorCode == "0" || obj.Audit.ErrorCode == null || obj.Audit.ErrorCode == ""))
+                {
+                    XmlSerializer mySerializer = new XmlSerializer(typeof(global::XmlObjects.Facebook.FacebookDetails));
+                    global::XmlObjects.Facebook.FacebookDetails myDetails = (global::XmlObjects.Facebook.FacebookDetails)mySerializer.Deserialize(new System.IO.StringReader(objResponseResult.ResponseXML));
+                    string result = new global::XmlObjects.Facebook.FBDTLPost(myDetails.PageDetails, db, obj).Save();
+                    if (result == "")
+                        SetAuditInfo(obj, "0", "", "NULL", "1");
+                    else
+                        SetAuditInfo(obj, "70007", "Username mismatch " + obj.Screen_Name + " *** " + result, "0", "0");
+                }
+                else if (obj.Audit == null)
+                    SetAuditInfo(obj, "20002", "No Record Found", "0", "0");
+                UpdateLastAccessDate(obj, db);
+                db.CommitTranaction();
+            }
+            catch (Exception e)
+            {
+                SetAuditInfo(obj, "30005", e.ToString(), "0", "0");
+                if (db != null)
+                {
+                    UpdateLastAccessDate(obj, db);
+                    db.CommitTranaction();
+                }
+            }
+            finally
+            {
+                if (db != null)
+                    db.Dispose();
+                obj.CallEndDate = DateTime.Now.ToString();
+            }
+        }
     }
 }

@@ -8,7 +8,6 @@ using midaLor.Classes;
 
 using midaLor.SocialMedia;
 using System.Xml.Serialization;
-using midaLor.Classes.XmlObjects.Facebook;
 using midaLor.Classes.XmlObjects.Twitter;
 
 using System.IO;
@@ -889,6 +888,41 @@ System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
             }
         }
 
+        // Tweets of the account (Function 43): stored with their mentions by SMSocial.fnGetTwitterHashTags,
+        // the full form of this job; the audit counts the tweets it added.
+        public void GetTweets(midaLor.SocialMedia.Service objService, Media obj)
+        {
+            obj.CallStartDate = DateTime.Now.ToString();
+            long nBefore = CountTweets(obj.Auto_ID);
+            obj.SrvStartDate = DateTime.Now.ToString();
+            new midaLor.SMSocial().fnGetTwitterHashTags(obj.Screen_Name, obj.Last_Update, obj.Auto_ID, obj.Email, "", "", "");
+            obj.SrvEndDate = DateTime.Now.ToString();
+            long nStored = CountTweets(obj.Auto_ID) - nBefore;
+            if (nStored > 0)
+                SetAuditInfo(obj, "0", "", "NULL", nStored.ToString());
+            else
+                SetAuditInfo(obj, "20002", "No Record Found", "0", "0");
+            DBAccess db = new DBAccess(CONF.APP_DBENGINE, CONF.APP_FTDBCON);
+            try
+            {
+                UpdateLastAccessDate(obj, db);
+            }
+            finally
+            {
+                db.Dispose();
+                obj.CallEndDate = DateTime.Now.ToString();
+            }
+        }
+
+        private long CountTweets(string szAutoId)
+        {
+            System.Collections.Generic.Dictionary<string, object> dicParams = new System.Collections.Generic.Dictionary<string, object>();
+            dicParams.Add("@AUTO_ID", szAutoId ?? "");
+            DBReader objReader = new DBReader(CONF.APP_DBENGINE, CONF.APP_FTDBCON, false, CONF.GetQueryFromXML("COUNT_SM_TWITTER_ST"), 0, dicParams);
+            long nCount = objReader.Read() ? long.Parse(objReader.GetString(0)) : 0;
+            objReader.Close();
+            return nCount;
+        }
     }
         
 }

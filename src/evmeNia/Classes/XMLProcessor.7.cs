@@ -14,11 +14,6 @@ namespace evmeNia.Classes
     public partial class XMLProcessor
     {
         //! Doubles single quotes so a value can sit inside a quoted SQL literal
-        private static string EscapeSqlLiteral(string strValue)
-        {
-            return strValue == null ? strValue : strValue.Replace("'", "''");
-        }
-
         //! Get News Feeds
         public void GetNewsFeeds(midaLor.SocialMedia.Service objService, midaLor.SocialMedia.Search[] objKeywords, Media obj)
         {
@@ -211,7 +206,7 @@ namespace evmeNia.Classes
                                         try
                                         {
                                             strPublishedDate = node.SelectSingleNode("PUBLISHED_DATE").InnerXml;
-                                            strPublishedDate = strPublishedDate.Replace("EDT", "+07:00");
+                                            strPublishedDate = strPublishedDate.Replace("EDT", "-04:00");
                                             strPublishedDate = strPublishedDate.Replace(" AM", "");
                                             strPublishedDate = strPublishedDate.Replace(" PM", "");
                                             strPublishedDate = strPublishedDate.Replace(" م", "");
@@ -251,7 +246,7 @@ namespace evmeNia.Classes
                                         {
                                             try
                                             {
-                                                strRowInsertDate = strRowInsertDate.Replace("EDT", "+07:00");
+                                                strRowInsertDate = strRowInsertDate.Replace("EDT", "-04:00");
                                                 strRowInsertDate = strRowInsertDate.Replace(" AM", "");
                                                 strRowInsertDate = strRowInsertDate.Replace(" PM", "");
                                                 strRowInsertDate = DateTime.Parse(strRowInsertDate).ToString();
@@ -629,9 +624,9 @@ namespace evmeNia.Classes
                                 {
                                     is_deleted = node.SelectSingleNode("IS_DELETED").InnerXml;
                                     if (is_deleted.ToUpper() == "FALSE")
-                                        is_deleted = "1";
-                                    else
                                         is_deleted = "0";
+                                    else
+                                        is_deleted = "1";
                                 }
                                 else
                                     is_deleted = "0";
@@ -786,6 +781,8 @@ namespace evmeNia.Classes
             }
             finally
             {
+                if (oDBser != null)
+                    oDBser.Dispose();
             }
         }
     }

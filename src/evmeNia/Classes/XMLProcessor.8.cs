@@ -45,6 +45,9 @@ namespace evmeNia.Classes
 
             try
             {
+                nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
+                gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
+                objDB = new DBAccess(nDBEngine, gszConnectionString);
                 // Null or empty DateFrom leaves the lower bound unset. Convert.ToDateTime parses
                 // with the current culture and throws on text it cannot read, which the catch
                 // records as "5000".
@@ -81,9 +84,6 @@ namespace evmeNia.Classes
 
                 // This writes the whole service response to the ASP.NET trace.
                 HttpContext.Current.Trace.Warn(objResult.ResponseXML); 
-                nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
-                gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
-                objDB = new DBAccess(nDBEngine, gszConnectionString);
                 
                 XmlDocument xDoc = getXMLDoc(objResult, objMedia, objDB);
                 if (xDoc != null)
@@ -291,10 +291,10 @@ namespace evmeNia.Classes
             DBAccess objDB = null;
             try
             {
-                string strFourSquareUserDetails = objService.GetFourSquareUserDetails(objMedia.Screen_Name);
                 nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
                 gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
                 objDB = new DBAccess(nDBEngine, gszConnectionString);
+                string strFourSquareUserDetails = objService.GetFourSquareUserDetails(objMedia.Screen_Name);
 
                 ResponseResult objResult = new ResponseResult();
                 objResult.ResponseXML = strFourSquareUserDetails;
@@ -381,6 +381,9 @@ namespace evmeNia.Classes
             DBAccess objDB = null;
             try
             {
+                nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
+                gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
+                objDB = new DBAccess(nDBEngine, gszConnectionString);
                 // Only null skips the date conversion here. An empty string goes to
                 // Convert.ToDateTime, as does any other non-null value.
                 if (objMedia.DateFrom != null)
@@ -389,9 +392,6 @@ namespace evmeNia.Classes
                     dateTo = Convert.ToDateTime(objMedia.DateTo);
 
                 string strFourSquareVenuePhotos = objService.GetFourSquareVenuesPhotos(objMedia.Screen_Name, dateFrom, dateTo);
-                nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
-                gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
-                objDB = new DBAccess(nDBEngine, gszConnectionString);
 
                 ResponseResult objResult = new ResponseResult();
                 objResult.ResponseXML = strFourSquareVenuePhotos;
@@ -467,6 +467,9 @@ namespace evmeNia.Classes
             DBAccess objDB = null;
             try
             {
+                nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
+                gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
+                objDB = new DBAccess(nDBEngine, gszConnectionString);
                 // Only null skips the date conversion here. An empty string goes to
                 // Convert.ToDateTime, as does any other non-null value.
                 if (objMedia.DateFrom != null)
@@ -475,9 +478,6 @@ namespace evmeNia.Classes
                     dateTo = Convert.ToDateTime(objMedia.DateTo);
 
                 string strFourSquareVenueFeedback = objService.GetFourSquareVenuesFeedback(objMedia.Screen_Name, dateFrom, dateTo);
-                nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
-                gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
-                objDB = new DBAccess(nDBEngine, gszConnectionString);
 
                 ResponseResult objResult = new ResponseResult();
                 objResult.ResponseXML = strFourSquareVenueFeedback;
@@ -556,12 +556,12 @@ namespace evmeNia.Classes
             DBAccess objDB = null;
             try
             {
-                // Both date bounds are passed as null, so no date range is applied to venue
-                // details.
-                string strFourSquareVenueDetails = objService.GetFourSquareVenuesDetails(objMedia.Screen_Name, null, null);
                 nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
                 gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
                 objDB = new DBAccess(nDBEngine, gszConnectionString);
+                // Both date bounds are passed as null, so no date range is applied to venue
+                // details.
+                string strFourSquareVenueDetails = objService.GetFourSquareVenuesDetails(objMedia.Screen_Name, null, null);
 
                 ResponseResult objResult = new ResponseResult();
                 objResult.ResponseXML = strFourSquareVenueDetails;

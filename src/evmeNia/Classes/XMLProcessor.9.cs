@@ -16,10 +16,11 @@ using midaLor.Classes;
 using midaLor.Classes.Solr.Model;
 using midaLor.SocialMedia;
 using System.Net;
-using SharpCompress.Archive;
+using SharpCompress.Archives;
 using SharpCompress.Common;
-using SharpCompress.Reader;
-using SharpCompress.Archive.Zip;
+using SharpCompress.Readers;
+using SharpCompress.Archives.Rar;
+using SharpCompress.Archives.Zip;
 
 
 namespace evmeNia.Classes
@@ -408,7 +409,7 @@ namespace evmeNia.Classes
                             {
                                 HttpContext.Current.Trace.Warn("Before Push Data Solr");
 
-                                objClass.fnPushData(solrRequests, 1);
+                                objClass.fnPushData(solrRequests, 5);
                             }
                                 obj.CallEndDate = DateTime.Now.ToString();
 
@@ -623,19 +624,19 @@ namespace evmeNia.Classes
                                 if (name.IndexOf(".rar") != -1)
                                 {
 
-                                    var archive = ZipArchive.Open(phydowvideo + "\\" + name);
+                                    var archive = RarArchive.OpenArchive(phydowvideo + "\\" + name);
                                     foreach (var entry in archive.Entries)
                                     {
                                         var obj1 = entry;
                                         System.IO.Directory.CreateDirectory(phydvideo);
-                                        obj1.WriteToDirectory(phydvideo, ExtractOptions.Overwrite);
+                                        obj1.WriteToDirectory(phydvideo, new ExtractionOptions { Overwrite = true });
 
                                     }
-                                    physicalImg = phydvideo + "\\" + outputname;
+                                    physicalImg = phydvideo + "/" + outputname;
                                 }
                                 else if (name.IndexOf(".zip") != -1)
                                 {
-                                    var archive = ZipArchive.Open(phydowvideo + "\\" + name);
+                                    var archive = ZipArchive.OpenArchive(phydowvideo + "\\" + name);
 
                                     foreach (var entry in archive.Entries)
                                     {
@@ -644,10 +645,10 @@ namespace evmeNia.Classes
                                         {
                                             System.IO.Directory.CreateDirectory(phydvideo);
                                         }
-                                        obj1.WriteToDirectory(phydvideo, ExtractOptions.Overwrite);
+                                        obj1.WriteToDirectory(phydvideo, new ExtractionOptions { Overwrite = true });
 
                                     }
-                                    physicalImg = phydvideo + "\\" + outputname;
+                                    physicalImg = phydvideo + "/" + outputname;
                                 }
 
                                 else if(name.IndexOf(".tar.gz") != -1 ||name.IndexOf(".gz") != -1 ||name.IndexOf(".tar") != -1)
@@ -659,17 +660,17 @@ namespace evmeNia.Classes
                                         {
                                             System.IO.Directory.CreateDirectory(phydvideo);
                                         }
-                                        var reader = ReaderFactory.Open(stream, Options.KeepStreamsOpen);
+                                        var reader = ReaderFactory.OpenReader(stream, new ReaderOptions { LeaveStreamOpen = true });
                                         while (reader.MoveToNextEntry())
                                         {
                                             if (!reader.Entry.IsDirectory)
                                             {
-                                                Console.WriteLine(reader.Entry.FilePath );
-                                                reader.WriteEntryToDirectory(phydvideo,ExtractOptions.ExtractFullPath | ExtractOptions.Overwrite);
+                                                Console.WriteLine(reader.Entry.Key );
+                                                reader.WriteEntryToDirectory(phydvideo, new ExtractionOptions { ExtractFullPath = true, Overwrite = true });
                                             }
                                         }
                                     }
-                                    physicalImg = phydvideo + "\\" + outputname;
+                                    physicalImg = phydvideo + "/" + outputname;
                                     }
 
                                 /* delete the downloaded archives */

@@ -253,7 +253,7 @@ namespace midaLor.BusinessLogicLayer
         public int SavePhotoToServer(ProfileAlbumPhoto objVkProfileAlbumPhoto)
         {
             int retVal = 0;
-            string strdocPath = string.Empty;
+            string strdocPath = objVkProfileAlbumPhoto.PHOTO_URL;
             try
             {
                 if (objVkProfileAlbumPhoto.PHOTO_URL != null && objVkProfileAlbumPhoto.PHOTO_URL != string.Empty)

@@ -106,6 +106,8 @@ namespace midaLor.Classes
             string result = null;
               
             result = ReturnResult(webClient, postData, "/Proxy/Proxysrv.svc/ObjResult");
+            if (result == null)
+                return null;
             ProxyResp objProxyResp = (ProxyResp)JsonConvert.DeserializeObject(result, typeof(ProxyResp));
             var data = objProxyResp.Result;
             return data;
@@ -140,6 +142,8 @@ namespace midaLor.Classes
             System.Web.HttpContext.Current.Trace.Write("result", result);
 
 
+            if (result == null)
+                return null;
             ProxyResp objProxyResp = (ProxyResp)JsonConvert.DeserializeObject(result, typeof(ProxyResp));
             var data = objProxyResp.ImageByte;
             return data;
@@ -173,6 +177,8 @@ namespace midaLor.Classes
             System.Web.HttpContext.Current.Trace.Write("result", result);
 
 
+            if (result == null)
+                return null;
             ProxyResp objProxyResp = (ProxyResp)JsonConvert.DeserializeObject(result, typeof(ProxyResp));
             var data = objProxyResp.objCallResp;
             return data;
@@ -256,6 +262,8 @@ namespace midaLor.Classes
             System.Web.HttpContext.Current.Trace.Write("result", result);
 
 
+            if (result == null)
+                return null;
             ProxyResp objProxyResp = (ProxyResp)JsonConvert.DeserializeObject(result, typeof(ProxyResp));
             var data = objProxyResp.objVideoResp;
             return data;

@@ -126,6 +126,17 @@ namespace midaLor.SocialMedia {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetDeepWebDetails", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public string GetDeepWebDetails(string id, System.DateTime from, System.DateTime to) {
+            object[] results = this.Invoke("GetDeepWebDetails", new object[] {
+                        id,
+                        from,
+                        to});
+            return ((string)(results[0]));
+        }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetDistibutedServiceURL", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public string GetDistibutedServiceURL(int service, int source) {
             object[] results = this.Invoke("GetDistibutedServiceURL", new object[] {
@@ -141,6 +152,17 @@ namespace midaLor.SocialMedia {
             object[] results = this.Invoke("GetEmails", new object[] {
                         type,
                         screenName});
+            return ((string)(results[0]));
+        }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetFacebookPostComments", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public string GetFacebookPostComments(string postId, System.DateTime from, System.DateTime to) {
+            object[] results = this.Invoke("GetFacebookPostComments", new object[] {
+                        postId,
+                        from,
+                        to});
             return ((string)(results[0]));
         }
         
@@ -216,6 +238,15 @@ namespace midaLor.SocialMedia {
         public string GetGroupRssLinks(string group) {
             object[] results = this.Invoke("GetGroupRssLinks", new object[] {
                         group});
+            return ((string)(results[0]));
+        }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetLinkedInProfile", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public string GetLinkedInProfile(string screenName) {
+            object[] results = this.Invoke("GetLinkedInProfile", new object[] {
+                        screenName});
             return ((string)(results[0]));
         }
         
@@ -319,6 +350,26 @@ namespace midaLor.SocialMedia {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetWebsiteMonitorDetailsContent", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public string GetWebsiteMonitorDetailsContent(string siteId, System.DateTime from, System.DateTime to) {
+            object[] results = this.Invoke("GetWebsiteMonitorDetailsContent", new object[] {
+                        siteId,
+                        from,
+                        to});
+            return ((string)(results[0]));
+        }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetWikiDetails", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public string GetWikiDetails(string keyword) {
+            object[] results = this.Invoke("GetWikiDetails", new object[] {
+                        keyword});
+            return ((string)(results[0]));
+        }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/GetYoutubeFeeds", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public string GetYoutubeFeeds(int page, int postType, string screenName, System.DateTime from, System.DateTime to, out long rate, out long reviews) {
             object[] results = this.Invoke("GetYoutubeFeeds", new object[] {
@@ -370,6 +421,19 @@ namespace midaLor.SocialMedia {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/RW_GetFacebookAlbumPhotos", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public ResponseResult RW_GetFacebookAlbumPhotos(ProfileType profileType, ResponseType responseType, string screenName, System.DateTime from, System.DateTime to) {
+            object[] results = this.Invoke("RW_GetFacebookAlbumPhotos", new object[] {
+                        profileType,
+                        responseType,
+                        screenName,
+                        from,
+                        to});
+            return ((ResponseResult)(results[0]));
+        }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/RW_GetFacebookPosts", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public ResponseResult RW_GetFacebookPosts(ProfileType profileType, ResponseType responseType, string screenName, System.DateTime from, System.DateTime to, int page, out long offset, out long count) {
             object[] results = this.Invoke("RW_GetFacebookPosts", new object[] {
@@ -381,6 +445,17 @@ namespace midaLor.SocialMedia {
                         page});
             offset = ((long)(results[1]));
             count = ((long)(results[2]));
+            return ((ResponseResult)(results[0]));
+        }
+        
+        /// <remarks/>
+        [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://tempuri.org/RW_GetFacebookProfileDetails", RequestNamespace="http://tempuri.org/", ResponseNamespace="http://tempuri.org/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public ResponseResult RW_GetFacebookProfileDetails(ProfileType profileType, ResponseType responseType, string screenName) {
+            object[] results = this.Invoke("RW_GetFacebookProfileDetails", new object[] {
+                        profileType,
+                        responseType,
+                        screenName});
             return ((ResponseResult)(results[0]));
         }
         

@@ -59,7 +59,7 @@ namespace evmeNia.Classes.XmlObjects.News
             foreach (Channel item in obj.GroupRSSLinks)
             {
                 sql = CONF.GetQueryFromXML("INSERT_CHANNEL");
-                sql = sql.Replace("%FTSM%", CONF.APP_FT_SCHEMA);
+                sql = sql.Replace("%FTSM%", CONF.APP_FTSM_SCHEMA);
                 sql = sql.Replace("%CHANNEL_ID%", SqlText(item.CHANNEL_ID));
                 sql = sql.Replace("%PARENT_CHANNEL_ID%", SqlText(item.PARENT_CHANNEL_ID));
                 sql = sql.Replace("%NAME%", SqlText(item.NAME));

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="NewsReport.asmx.cs" Class="midaLor.NewsReport" %>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="SM.asmx.cs" Class="midaLor.SM" %>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="SMSocial.asmx.cs" Class="midaLor.SMSocial" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="Solr.ashx.cs" Class="Stubs.Solr" %>

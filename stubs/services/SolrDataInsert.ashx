@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="SolrDataInsert.ashx.cs" Class="Stubs.SolrDataInsert" %>

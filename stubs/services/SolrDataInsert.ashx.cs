@@ -1,0 +1,88 @@
+// Stand-in for the Solr insert service (SolrDataInsert.svc/InsertData, a REST service the program
+// POSTs index records to: WebForm3.CallSolr with a DataRequest, FamilyTree.InsertPhoto via
+// AS[solrRest] + "InsertData" with an HdpReqRoot; both JSON from DataContractJsonSerializer).
+//   POST <base>/SolrDataInsert.ashx/InsertData   body: {"AutoId":..,"FunctionId":..,"QueueId":..,"SM_Type":..,"objList":[..]}
+// Every request is kept in STUBS.SOLR_INSERT (the header fields, the record count and the body as
+// received); the answer reports the stored row: {"Status":"OK","RequestId":n,"Records":m}.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using System.Web;
+
+namespace Stubs
+{
+    public class SolrDataInsert : IHttpHandler
+    {
+        public bool IsReusable { get { return true; } }
+
+        public void ProcessRequest(HttpContext context)
+        {
+            HttpRequest request = context.Request;
+            string op = request.PathInfo;
+            if (string.IsNullOrEmpty(op))
+            {
+                int i = request.Path.IndexOf("SolrDataInsert.ashx", StringComparison.OrdinalIgnoreCase);
+                op = i >= 0 ? request.Path.Substring(i + "SolrDataInsert.ashx".Length) : "";
+            }
+            op = op.Trim('/');
+            if (!op.Equals("InsertData", StringComparison.OrdinalIgnoreCase))
+            {
+                Answer(context, 404, "{\"Status\":\"ERROR\",\"Message\":" + Str("no operation '" + op + "' (the stand-in has InsertData)") + "}");
+                return;
+            }
+            if (request.HttpMethod != "POST")
+            {
+                Answer(context, 405, "{\"Status\":\"ERROR\",\"Message\":\"InsertData takes a POST\"}");
+                return;
+            }
+
+            string body;
+            request.InputStream.Position = 0;
+            using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                body = reader.ReadToEnd();
+
+            JsonObject root;
+            try
+            {
+                root = SolrJson.Parse(body) as JsonObject;
+            }
+            catch (FormatException e)
+            {
+                Answer(context, 400, "{\"Status\":\"ERROR\",\"Message\":" + Str(e.Message) + "}");
+                return;
+            }
+            if (root == null)
+            {
+                Answer(context, 400, "{\"Status\":\"ERROR\",\"Message\":\"the body must be a JSON object\"}");
+                return;
+            }
+
+            var records = root.Get("objList") as List<object>;
+            int count = records == null ? 0 : records.Count;
+            var row = Store.Rows("INSERT INTO SOLR_INSERT (AUTO_ID, FUNCTION_ID, QUEUE_ID, SM_TYPE, RECORDS, BODY) VALUES (" + Solr.Unhex("@a") + ", " + Solr.Unhex("@f") + ", " + Solr.Unhex("@q") + ", " + Solr.Unhex("@s") + ", @n, " + Solr.Unhex("@b") + ") RETURNING REQUEST_ID",
+                new Dictionary<string, object> {
+                    { "@a", Solr.Hex(SolrJson.Text(root.Get("AutoId"))) }, { "@f", Solr.Hex(SolrJson.Text(root.Get("FunctionId"))) },
+                    { "@q", Solr.Hex(SolrJson.Text(root.Get("QueueId"))) }, { "@s", Solr.Hex(SolrJson.Text(root.Get("SM_Type"))) },
+                    { "@n", count }, { "@b", Solr.Hex(body) } });
+            // (text in hex: see Solr.ashx.cs)
+            Answer(context, 200, "{\"Status\":\"OK\",\"RequestId\":" + row[0]["REQUEST_ID"] + ",\"Records\":" + count.ToString(CultureInfo.InvariantCulture) + "}");
+        }
+
+        static string Str(string s)
+        {
+            var sb = new StringBuilder();
+            SolrJson.WriteString(sb, s);
+            return sb.ToString();
+        }
+
+        static void Answer(HttpContext context, int status, string json)
+        {
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json";
+            context.Response.ContentEncoding = Encoding.UTF8;
+            context.Response.Write(json);
+        }
+    }
+}

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="Relay.ashx.cs" Class="Stubs.Relay" %>
