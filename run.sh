@@ -33,6 +33,7 @@ mariadb -uroot --socket="$RUN/mysqld.sock" -e "CREATE USER IF NOT EXISTS 'midalo
 mariadb -uroot --socket="$RUN/mysqld.sock" < "$ROOT/src/midaLor/App_Data/schema.sql"
 mariadb -uroot --socket="$RUN/mysqld.sock" < "$ROOT/stubs/services/App_Data/stubs.sql"
 mariadb -uroot --socket="$RUN/mysqld.sock" < "$ROOT/stubs/services/App_Data/solr.sql"
+mariadb -uroot --socket="$RUN/mysqld.sock" < "$ROOT/stubs/services/App_Data/dist.sql"
 
 # host
 APPS="/:$ROOT/src/midaLor"

@@ -57,7 +57,7 @@ namespace midaLor.Tests
             var form = System.Text.RegularExpressions.Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\"")
                 .Cast<System.Text.RegularExpressions.Match>().ToDictionary(m => m.Groups[1].Value, m => System.Net.WebUtility.HtmlDecode(m.Groups[2].Value));
             foreach (var f in fields) form[f.Key] = f.Value;
-            form[button] = button;
+            if (button != null) form[button] = button;
             var resp = client.PostAsync(Url + "/" + page, new FormUrlEncodedContent(form)).Result;
             string text = resp.Content.ReadAsStringAsync().Result;
             Assert.True(resp.IsSuccessStatusCode, text);
