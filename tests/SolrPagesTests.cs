@@ -3,7 +3,7 @@ using Xunit;
 
 namespace midaLor.Tests
 {
-    // Solr (set up by Global.asax at start-up, stand-in stubs/services/Solr.ashx) and the small pages.
+    // Solr (set up by Global.asax at start-up, stand-in stubs/services/Solr.ashx), the small pages and NewsReport.
     public class SolrPagesTests
     {
         const string STUBS = "STUBS";
@@ -39,6 +39,14 @@ namespace midaLor.Tests
             Host.Form("WebForm3.aspx", new Dictionary<string, string>(), null);
             Assert.Equal(before + 2, Host.Count(STUBS, "SELECT COUNT(*) FROM SOLR_INSERT WHERE AUTO_ID = '13042'"));
             Assert.Contains("Photo ids", Host.Form("WebForm4.aspx", new Dictionary<string, string>(), null));
+        }
+
+        [Fact]
+        public void FnNewsReportPostsToTheMemberService()
+        {
+            long before = Host.Count(STUBS, "SELECT COUNT(*) FROM MEMBER_CALL WHERE OPERATION = 'fnSendNewsReport'");
+            Host.Post("NewsReport.asmx", "fnNewsReport");
+            Assert.Equal(before + 1, Host.Count(STUBS, "SELECT COUNT(*) FROM MEMBER_CALL WHERE OPERATION = 'fnSendNewsReport'"));
         }
     }
 }

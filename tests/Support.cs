@@ -47,7 +47,7 @@ namespace midaLor.Tests
             var resp = client.PostAsync(Url + "/" + service + "/" + method, new FormUrlEncodedContent(form)).Result;
             string text = resp.Content.ReadAsStringAsync().Result;
             Assert.True(resp.IsSuccessStatusCode, text);
-            return XDocument.Parse(text).Root;
+            return text == "" ? null : XDocument.Parse(text).Root;
         }
 
         // Loads an ASP.NET page, then posts it back with the given fields and the pressed button; returns the page.
