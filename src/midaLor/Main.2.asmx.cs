@@ -671,6 +671,7 @@ namespace midaLor
 
                 if (iRecCount != 0)
                 {
+                    iRecExist = 1;
                     try
                     {
                         strQuery = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_PHONE_VAL");
@@ -737,7 +738,8 @@ namespace midaLor
                 }
                 else if (iRecCount == 0)
                 {
-                    iRecExist = 1;
+                    iRecExist = 0;
+                    vDbAccess.Dispose();
                 }
 
             }
