@@ -169,7 +169,7 @@ namespace midaLor
                             }
                             try
                             {
-                                objSM.fnGetTW_CNT_ID(objparam.AutoId);
+                                objSM.fnGetTW_FOLLOWERS();
                             }
                             catch (Exception ex)
                             {
@@ -205,7 +205,7 @@ namespace midaLor
                             }
                             try
                             {
-                                objSM.fnGetTW_CNT_ID(objparam.AutoId);
+                                objSM.fnGetTW_FOLLOWERS();
                             }
                             catch (Exception ex)
                             {
@@ -295,7 +295,7 @@ namespace midaLor
                         }
                         try
                         {
-                            objSM.fnGetTW_CNT_ID(objparam.AutoId);
+                            objSM.fnGetTW_FOLLOWERS();
                         }
                         catch (Exception ex)
                         {
@@ -359,7 +359,7 @@ namespace midaLor
                         }
                         try
                         {
-                            objSM.fnGetTW_CNT_ID(objparam.AutoId);
+                            objSM.fnGetTW_FOLLOWERS();
                         }
                         catch (Exception ex)
                         {
