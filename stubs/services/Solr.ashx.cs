@@ -14,6 +14,8 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Web;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Stubs
 {
@@ -51,7 +53,7 @@ namespace Stubs
             {
                 Answer(context, e.Code, Error(e.Code, e.Message));
             }
-            catch (Exception e) when (e is FormatException || e is NotSupportedException)
+            catch (Exception e) when (e is FormatException || e is NotSupportedException || e is JsonReaderException)
             {
                 Answer(context, 400, Error(400, e.Message));
             }
@@ -102,7 +104,7 @@ namespace Stubs
         {
             public long Id;
             public string Key;
-            public JsonObject Doc;
+            public JObject Doc;
         }
 
         static List<StoredDoc> Load(string core)
@@ -111,7 +113,7 @@ namespace Stubs
             foreach (var row in Store.Rows("SELECT DOC_ID, UNIQUE_KEY, BODY FROM SOLR_DOC WHERE CORE = @c ORDER BY DOC_ID",
                 new Dictionary<string, object> { { "@c", core } }))
             {
-                var doc = SolrJson.Parse(row["BODY"]) as JsonObject;
+                var doc = Json(row["BODY"]) as JObject;
                 if (doc != null)
                     docs.Add(new StoredDoc { Id = long.Parse(row["DOC_ID"], CultureInfo.InvariantCulture), Key = row["UNIQUE_KEY"], Doc = doc });
             }
@@ -120,7 +122,7 @@ namespace Stubs
 
         // ---- select ----
 
-        static JsonObject Select(HttpRequest request, string core)
+        static JObject Select(HttpRequest request, string core)
         {
             string q = request.Params["q"];
             string[] fqs = request.QueryString.GetValues("fq") ?? request.Form.GetValues("fq") ?? new string[0];
@@ -133,26 +135,26 @@ namespace Stubs
 
             SolrQueryNode query = SolrQueryParser.Parse(q);
             List<SolrQueryNode> filters = fqs.Where(f => !string.IsNullOrWhiteSpace(f)).Select(SolrQueryParser.Parse).ToList();
-            List<JsonObject> hits = Load(core).Select(d => d.Doc)
+            List<JObject> hits = Load(core).Select(d => d.Doc)
                 .Where(d => query.Matches(d) && filters.All(f => f.Matches(d))).ToList();
 
-            var docs = new List<object>();
-            foreach (JsonObject d in hits.Skip((int)Math.Min(start, int.MaxValue)).Take((int)Math.Min(rows, int.MaxValue)))
+            var docs = new JArray();
+            foreach (JObject d in hits.Skip((int)Math.Min(start, int.MaxValue)).Take((int)Math.Min(rows, int.MaxValue)))
                 docs.Add(Project(d, fl));
 
-            var response = new JsonObject();
-            response.Set("numFound", hits.Count);
-            response.Set("start", start);
-            response.Set("docs", docs);
+            var response = new JObject();
+            response["numFound"] = hits.Count;
+            response["start"] = start;
+            response["docs"] = docs;
 
-            var prms = new JsonObject();
-            if (q != null) prms.Set("q", q);
-            if (fl != null) prms.Set("fl", fl);
-            if (wt != null) prms.Set("wt", wt);
-            if (request.Params["start"] != null) prms.Set("start", request.Params["start"]);
-            if (request.Params["rows"] != null) prms.Set("rows", request.Params["rows"]);
-            JsonObject answer = Header(0, prms);
-            answer.Set("response", response);
+            var prms = new JObject();
+            if (q != null) prms["q"] = q;
+            if (fl != null) prms["fl"] = fl;
+            if (wt != null) prms["wt"] = wt;
+            if (request.Params["start"] != null) prms["start"] = request.Params["start"];
+            if (request.Params["rows"] != null) prms["rows"] = request.Params["rows"];
+            JObject answer = Header(0, prms);
+            answer["response"] = response;
             return answer;
         }
 
@@ -166,17 +168,17 @@ namespace Stubs
         }
 
         // fl: field names separated by ',' or ' '; "*" (or none) keeps every field; score is ignored.
-        static JsonObject Project(JsonObject doc, string fl)
+        static JObject Project(JObject doc, string fl)
         {
             if (string.IsNullOrWhiteSpace(fl))
                 return doc;
             var names = fl.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToList();
             if (names.Contains("*"))
                 return doc;
-            var o = new JsonObject();
-            foreach (var m in doc.Members)
-                if (names.Contains(m.Key))
-                    o.Set(m.Key, m.Value);
+            var o = new JObject();
+            foreach (var m in doc.Properties())
+                if (names.Contains(m.Name))
+                    o[m.Name] = m.Value;
             return o;
         }
 
@@ -186,48 +188,48 @@ namespace Stubs
         {
             if (string.IsNullOrWhiteSpace(body))
                 return; // e.g. a bare ?commit=true
-            object root = SolrJson.Parse(body);
-            var adds = new List<JsonObject>();
+            JToken root = Json(body);
+            var adds = new List<JObject>();
             var deleteQueries = new List<string>();
             var deleteIds = new List<string>();
 
-            if (root is List<object>)
+            if (root is JArray)
             {
-                foreach (object d in (List<object>)root)
+                foreach (JToken d in (JArray)root)
                     adds.Add(AsDoc(d));
             }
-            else if (root is JsonObject)
+            else if (root is JObject)
             {
-                var o = (JsonObject)root;
+                var o = (JObject)root;
                 string[] commands = { "add", "delete", "commit", "optimize", "rollback" };
-                if (!o.Members.Any(m => commands.Contains(m.Key)))
+                if (!o.Properties().Any(m => commands.Contains(m.Name)))
                 {
                     adds.Add(o); // a single document
                 }
                 else
                 {
-                    foreach (var m in o.Members)
+                    foreach (var m in o.Properties())
                     {
-                        if (m.Key == "add")
+                        if (m.Name == "add")
                         {
-                            foreach (object a in m.Value is List<object> ? (List<object>)m.Value : new List<object> { m.Value })
+                            foreach (JToken a in m.Value is JArray ? (IEnumerable<JToken>)m.Value : new[] { m.Value })
                             {
-                                var ao = a as JsonObject;
-                                adds.Add(AsDoc(ao != null && ao.Has("doc") ? ao.Get("doc") : a));
+                                var ao = a as JObject;
+                                adds.Add(AsDoc(ao != null && ao.Property("doc") != null ? ao["doc"] : a));
                             }
                         }
-                        else if (m.Key == "delete")
+                        else if (m.Name == "delete")
                         {
-                            foreach (object d in m.Value is List<object> ? (List<object>)m.Value : new List<object> { m.Value })
+                            foreach (JToken d in m.Value is JArray ? (IEnumerable<JToken>)m.Value : new[] { m.Value })
                             {
-                                var dobj = d as JsonObject;
-                                if (dobj != null && dobj.Has("query")) deleteQueries.Add(SolrJson.Text(dobj.Get("query")) ?? "");
-                                else if (dobj != null && dobj.Has("id")) deleteIds.Add(SolrJson.Text(dobj.Get("id")) ?? "");
-                                else if (SolrJson.Text(d) != null) deleteIds.Add(SolrJson.Text(d));
+                                var dobj = d as JObject;
+                                if (dobj != null && dobj.Property("query") != null) deleteQueries.Add(Text(dobj["query"]) ?? "");
+                                else if (dobj != null && dobj.Property("id") != null) deleteIds.Add(Text(dobj["id"]) ?? "");
+                                else if (Text(d) != null) deleteIds.Add(Text(d));
                                 else throw new SolrError(400, "delete: expected {\"query\":..}, {\"id\":..} or ids");
                             }
                         }
-                        else if (m.Key == "rollback")
+                        else if (m.Name == "rollback")
                         {
                             throw new SolrError(400, "rollback is not supported by the Solr stand-in (changes are visible at once)");
                         }
@@ -241,26 +243,23 @@ namespace Stubs
             }
 
             // check every document before writing any
-            var keyed = new List<KeyValuePair<string, JsonObject>>();
-            foreach (JsonObject d in adds)
+            var keyed = new List<KeyValuePair<string, JObject>>();
+            foreach (JObject d in adds)
             {
-                object k = d.Get(keyField);
-                string key = SolrJson.Text(k);
+                string key = Text(d[keyField]);
                 if (string.IsNullOrEmpty(key))
                     throw new SolrError(400, "Document is missing mandatory uniqueKey field: " + keyField);
-                keyed.Add(new KeyValuePair<string, JsonObject>(key, d));
+                keyed.Add(new KeyValuePair<string, JObject>(key, d));
             }
 
-            // Text goes in hex: under the server's NO_BACKSLASH_ESCAPES mode MySqlConnector's
-            // escaping would store every backslash (JSON escapes included) twice.
             foreach (var kd in keyed)
-                Store.Exec("INSERT INTO SOLR_DOC (CORE, UNIQUE_KEY, BODY) VALUES (@c, " + Unhex("@k") + ", " + Unhex("@b") + ") "
+                Store.Exec("INSERT INTO SOLR_DOC (CORE, UNIQUE_KEY, BODY) VALUES (@c, @k, @b) "
                     + "ON DUPLICATE KEY UPDATE BODY = VALUES(BODY), UPDATED_AT = CURRENT_TIMESTAMP",
-                    new Dictionary<string, object> { { "@c", core }, { "@k", Hex(kd.Key) }, { "@b", Hex(SolrJson.Write(kd.Value)) } });
+                    new Dictionary<string, object> { { "@c", core }, { "@k", kd.Key }, { "@b", kd.Value.ToString(Formatting.None) } });
 
             foreach (string id in deleteIds)
-                Store.Exec("DELETE FROM SOLR_DOC WHERE CORE = @c AND UNIQUE_KEY = " + Unhex("@k") + " COLLATE utf8mb4_bin",
-                    new Dictionary<string, object> { { "@c", core }, { "@k", Hex(id) } });
+                Store.Exec("DELETE FROM SOLR_DOC WHERE CORE = @c AND UNIQUE_KEY = @k COLLATE utf8mb4_bin",
+                    new Dictionary<string, object> { { "@c", core }, { "@k", id } });
 
             foreach (string dq in deleteQueries)
             {
@@ -270,23 +269,27 @@ namespace Stubs
             }
         }
 
-        internal static string Hex(string s)
+        // JSON text as sent: dates stay text, decimals keep their digits
+        internal static JToken Json(string text)
         {
-            if (s == null) return null;
-            var sb = new StringBuilder();
-            foreach (byte b in Encoding.UTF8.GetBytes(s))
-                sb.Append(b.ToString("X2", CultureInfo.InvariantCulture));
-            return sb.ToString();
+            using (var reader = new JsonTextReader(new StringReader(text)) { DateParseHandling = DateParseHandling.None, FloatParseHandling = FloatParseHandling.Decimal })
+                return JToken.ReadFrom(reader);
         }
 
-        internal static string Unhex(string param)
+        // The text form of a scalar (string, number, bool); null for others.
+        internal static string Text(JToken v)
         {
-            return "CONVERT(UNHEX(" + param + ") USING utf8mb4)";
+            var j = v as JValue;
+            if (j == null || j.Value == null)
+                return null;
+            if (j.Type == JTokenType.Boolean)
+                return (bool)j ? "true" : "false";
+            return Convert.ToString(j.Value, CultureInfo.InvariantCulture);
         }
 
-        static JsonObject AsDoc(object d)
+        static JObject AsDoc(JToken d)
         {
-            var o = d as JsonObject;
+            var o = d as JObject;
             if (o == null)
                 throw new SolrError(400, "a document must be a JSON object");
             return o;
@@ -294,33 +297,33 @@ namespace Stubs
 
         // ---- answers ----
 
-        static JsonObject Header(int status, JsonObject prms)
+        static JObject Header(int status, JObject prms)
         {
-            var head = new JsonObject();
-            head.Set("status", status);
-            head.Set("QTime", 0);
-            if (prms != null) head.Set("params", prms);
-            var o = new JsonObject();
-            o.Set("responseHeader", head);
+            var head = new JObject();
+            head["status"] = status;
+            head["QTime"] = 0;
+            if (prms != null) head["params"] = prms;
+            var o = new JObject();
+            o["responseHeader"] = head;
             return o;
         }
 
-        static JsonObject Error(int code, string msg)
+        static JObject Error(int code, string msg)
         {
-            JsonObject o = Header(code, null);
-            var err = new JsonObject();
-            err.Set("msg", msg);
-            err.Set("code", code);
-            o.Set("error", err);
+            JObject o = Header(code, null);
+            var err = new JObject();
+            err["msg"] = msg;
+            err["code"] = code;
+            o["error"] = err;
             return o;
         }
 
-        static void Answer(HttpContext context, int status, JsonObject body)
+        static void Answer(HttpContext context, int status, JObject body)
         {
             context.Response.StatusCode = status;
             context.Response.ContentType = "application/json";
             context.Response.ContentEncoding = Encoding.UTF8;
-            context.Response.Write(SolrJson.Write(body));
+            context.Response.Write(body.ToString(Formatting.None));
         }
     }
 }

@@ -10,6 +10,8 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Web;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Stubs
 {
@@ -29,7 +31,7 @@ namespace Stubs
             op = op.Trim('/');
             if (!op.Equals("InsertData", StringComparison.OrdinalIgnoreCase))
             {
-                Answer(context, 404, "{\"Status\":\"ERROR\",\"Message\":" + Str("no operation '" + op + "' (the stand-in has InsertData)") + "}");
+                Answer(context, 404, "{\"Status\":\"ERROR\",\"Message\":" + JsonConvert.ToString("no operation '" + op + "' (the stand-in has InsertData)") + "}");
                 return;
             }
             if (request.HttpMethod != "POST")
@@ -43,14 +45,14 @@ namespace Stubs
             using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
                 body = reader.ReadToEnd();
 
-            JsonObject root;
+            JObject root;
             try
             {
-                root = SolrJson.Parse(body) as JsonObject;
+                root = Solr.Json(body) as JObject;
             }
-            catch (FormatException e)
+            catch (JsonReaderException e)
             {
-                Answer(context, 400, "{\"Status\":\"ERROR\",\"Message\":" + Str(e.Message) + "}");
+                Answer(context, 400, "{\"Status\":\"ERROR\",\"Message\":" + JsonConvert.ToString(e.Message) + "}");
                 return;
             }
             if (root == null)
@@ -59,22 +61,14 @@ namespace Stubs
                 return;
             }
 
-            var records = root.Get("objList") as List<object>;
+            var records = root["objList"] as JArray;
             int count = records == null ? 0 : records.Count;
-            var row = Store.Rows("INSERT INTO SOLR_INSERT (AUTO_ID, FUNCTION_ID, QUEUE_ID, SM_TYPE, RECORDS, BODY) VALUES (" + Solr.Unhex("@a") + ", " + Solr.Unhex("@f") + ", " + Solr.Unhex("@q") + ", " + Solr.Unhex("@s") + ", @n, " + Solr.Unhex("@b") + ") RETURNING REQUEST_ID",
+            var row = Store.Rows("INSERT INTO SOLR_INSERT (AUTO_ID, FUNCTION_ID, QUEUE_ID, SM_TYPE, RECORDS, BODY) VALUES (@a, @f, @q, @s, @n, @b) RETURNING REQUEST_ID",
                 new Dictionary<string, object> {
-                    { "@a", Solr.Hex(SolrJson.Text(root.Get("AutoId"))) }, { "@f", Solr.Hex(SolrJson.Text(root.Get("FunctionId"))) },
-                    { "@q", Solr.Hex(SolrJson.Text(root.Get("QueueId"))) }, { "@s", Solr.Hex(SolrJson.Text(root.Get("SM_Type"))) },
-                    { "@n", count }, { "@b", Solr.Hex(body) } });
-            // (text in hex: see Solr.ashx.cs)
+                    { "@a", Solr.Text(root["AutoId"]) }, { "@f", Solr.Text(root["FunctionId"]) },
+                    { "@q", Solr.Text(root["QueueId"]) }, { "@s", Solr.Text(root["SM_Type"]) },
+                    { "@n", count }, { "@b", body } });
             Answer(context, 200, "{\"Status\":\"OK\",\"RequestId\":" + row[0]["REQUEST_ID"] + ",\"Records\":" + count.ToString(CultureInfo.InvariantCulture) + "}");
-        }
-
-        static string Str(string s)
-        {
-            var sb = new StringBuilder();
-            SolrJson.WriteString(sb, s);
-            return sb.ToString();
         }
 
         static void Answer(HttpContext context, int status, string json)

@@ -12,12 +12,13 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 
 namespace Stubs
 {
     public abstract class SolrQueryNode
     {
-        public abstract bool Matches(JsonObject doc);
+        public abstract bool Matches(JObject doc);
     }
 
     public static class SolrQueryParser
@@ -229,33 +230,33 @@ namespace Stubs
 
         class AllNode : SolrQueryNode
         {
-            public override bool Matches(JsonObject doc) { return true; }
+            public override bool Matches(JObject doc) { return true; }
         }
 
         class NoneNode : SolrQueryNode
         {
-            public override bool Matches(JsonObject doc) { return false; }
+            public override bool Matches(JObject doc) { return false; }
         }
 
         class NotNode : SolrQueryNode
         {
             readonly SolrQueryNode inner;
             public NotNode(SolrQueryNode inner) { this.inner = inner; }
-            public override bool Matches(JsonObject doc) { return !inner.Matches(doc); }
+            public override bool Matches(JObject doc) { return !inner.Matches(doc); }
         }
 
         class AndNode : SolrQueryNode
         {
             readonly List<SolrQueryNode> parts;
             public AndNode(List<SolrQueryNode> parts) { this.parts = parts; }
-            public override bool Matches(JsonObject doc) { return parts.All(n => n.Matches(doc)); }
+            public override bool Matches(JObject doc) { return parts.All(n => n.Matches(doc)); }
         }
 
         class OrNode : SolrQueryNode
         {
             readonly List<SolrQueryNode> parts;
             public OrNode(List<SolrQueryNode> parts) { this.parts = parts; }
-            public override bool Matches(JsonObject doc) { return parts.Any(n => n.Matches(doc)); }
+            public override bool Matches(JObject doc) { return parts.Any(n => n.Matches(doc)); }
         }
 
         class TermNode : SolrQueryNode
@@ -292,21 +293,21 @@ namespace Stubs
                 return sb.ToString();
             }
 
-            public override bool Matches(JsonObject doc)
+            public override bool Matches(JObject doc)
             {
                 if (field != null)
-                    return MatchesValue(doc.Get(field), doc.Has(field));
-                return doc.Members.Any(m => MatchesValue(m.Value, true));
+                    return MatchesValue(doc[field], doc.Property(field) != null);
+                return doc.Properties().Any(m => MatchesValue(m.Value, true));
             }
 
-            bool MatchesValue(object v, bool present)
+            bool MatchesValue(JToken v, bool present)
             {
                 if (exists)
-                    return present && v != null;
-                var list = v as List<object>;
+                    return present && v != null && v.Type != JTokenType.Null;
+                var list = v as JArray;
                 if (list != null)
                     return list.Any(x => MatchesValue(x, true));
-                string t = SolrJson.Text(v);
+                string t = Solr.Text(v);
                 if (t == null)
                     return false;
                 if (pattern != null)
@@ -314,7 +315,7 @@ namespace Stubs
                 if (t == value)
                     return true;
                 decimal a, b;
-                return v is JsonNumber
+                return (v.Type == JTokenType.Integer || v.Type == JTokenType.Float)
                     && decimal.TryParse(t, NumberStyles.Float, CultureInfo.InvariantCulture, out a)
                     && decimal.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out b)
                     && a == b;
