@@ -254,23 +254,22 @@ namespace midaLor
             }
         }
 
-        // Sets status field strField of the member strMID (of every member when strMID is empty).
-        private void fnErrorFieldNew(OA.DB.DBAccess objDataAccess, string strField, string strMID, string strValue)
+        // Sets status field strField of FM_LK to strValue in the rows of strWhere ("" for every row), with UPDATE_FM_LK.
+        protected void fnUpdateFmLk(OA.DB.DBAccess objDataAccess, string strField, string strWhere, string strValue)
         {
-            string strUpdate = "";
-            strUpdate = Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_FM_LK");
-            if (strMID != "" && strMID != null)
-            {
-                strUpdate = strUpdate.Replace("%WHERE%", "WHERE M_ID='" + EscapeSqlLiteral(strMID) + "'");
-            }
-            else
-                strUpdate = strUpdate.Replace("%WHERE%", "");
-
+            string strUpdate = Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_FM_LK");
+            strUpdate = strUpdate.Replace("%WHERE%", strWhere);
             strUpdate = strUpdate.Replace("%FIELD%", strField);
             strUpdate = strUpdate.Replace("%1%", EscapeSqlLiteral(strValue));
 
             objDataAccess.ExecCommand(strUpdate);
             HttpContext.Current.Trace.Write(strUpdate);
+        }
+
+        // Sets status field strField of the member strMID (of every member when strMID is empty).
+        private void fnErrorFieldNew(OA.DB.DBAccess objDataAccess, string strField, string strMID, string strValue)
+        {
+            fnUpdateFmLk(objDataAccess, strField, strMID != "" && strMID != null ? "WHERE M_ID='" + EscapeSqlLiteral(strMID) + "'" : "", strValue);
         }
 
         public void fnErrorTWNew(OA.DB.DBAccess objDataAccess, string strMID, string strValue)

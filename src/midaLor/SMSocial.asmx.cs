@@ -978,13 +978,9 @@ namespace midaLor
             OA.DB.DBAccess objDB = null;
             try
             {
-                string strUpdate = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_FM_LK");
-                strUpdate = strUpdate.Replace("%WHERE%", strId != "" && strId != null ? "WHERE AUTO_ID='" + EscapeSqlLiteral(strId) + "'" : "");
-                strUpdate = strUpdate.Replace("%FIELD%", strField);
-                strUpdate = strUpdate.Replace("%1%", EscapeSqlLiteral(strValue));
                 objDB = new OA.DB.DBAccess(nDBEngine, gszConnectionString);
                 objDB.BeignTransaction();
-                objDB.ExecCommand(strUpdate);
+                fnUpdateFmLk(objDB, strField, strId != "" && strId != null ? "WHERE AUTO_ID='" + EscapeSqlLiteral(strId) + "'" : "", strValue);
                 objDB.CommitTranaction();
                 CommonObj.SaveAuditInfo(strLabel, "", 901, 913, strLabel + " no record for " + strId, "");
             }
@@ -1004,12 +1000,7 @@ namespace midaLor
         /// </summary>
         public void fnErrorStatusNew(OA.DB.DBAccess objDataAccess, string strField, string strMID, string strValue, string strCriteria)
         {
-            string strUpdate = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_FM_LK");
-            strUpdate = strUpdate.Replace("%WHERE%", "WHERE M_ID='" + EscapeSqlLiteral(strMID) + "'");
-            strUpdate = strUpdate.Replace("%FIELD%", strField);
-            strUpdate = strUpdate.Replace("%1%", EscapeSqlLiteral(strValue));
-            objDataAccess.ExecCommand(strUpdate);
-            System.Web.HttpContext.Current.Trace.Write(strUpdate);
+            fnUpdateFmLk(objDataAccess, strField, "WHERE M_ID='" + EscapeSqlLiteral(strMID) + "'", strValue);
         }
 
         /// <summary>
