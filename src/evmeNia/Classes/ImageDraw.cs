@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Security.Cryptography;
@@ -42,7 +41,7 @@ namespace evmeNia.Classes
             {
                 using (WebClient objClient = new WebClient())
                 {
-                    new DistIP().overcomePorxy(objClient, ConfigurationManager.AppSettings["PROXYSWITCH"]);
+                    new DistIP().overcomePorxy(objClient, CONF.APP_PROXY);
                     objData = objClient.DownloadData(url);
                 }
                 TraceWarn("GetPhoto", url + " " + objData.Length.ToString());
@@ -214,7 +213,7 @@ namespace evmeNia.Classes
                 string szName = string.IsNullOrEmpty(id) ? HashName(data) : CleanName(id);
                 string szRelPath = szDir + szName + IMG_EXT;
 
-                string szRoot = ConfigurationManager.AppSettings["ImagePhysicalPath"] ?? ""; // = CONF.APP_IMG_PATH
+                string szRoot = CONF.APP_IMG_PATH ?? "";
                 if (szRoot != "" && !szRoot.EndsWith("/"))
                     szRoot += "/";
                 Directory.CreateDirectory(szRoot + (szDir == "" ? "." : szDir));
