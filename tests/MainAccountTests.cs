@@ -50,6 +50,9 @@ namespace midaLor.Tests
 
             Assert.Equal("2", Host.Post("Main.asmx", "fnMobilePDVReg", form).Value);
             Assert.Equal(1, Host.Count(FT, "SELECT COUNT(*) FROM ACCOUNT WHERE EMAIL = @p0", email));
+            // a password DecryptString can't read
+            form[3] = P("szPass", "abc");
+            Assert.Equal("0", Host.Post("Main.asmx", "fnMobilePDVReg", form).Value);
         }
 
         [Fact]
@@ -78,11 +81,11 @@ namespace midaLor.Tests
             Host.Exec(FT, "INSERT INTO PHONE_VAL (PHONE, VAL_CODE, IS_VALIDATED) VALUES (@p0, 'k7x', 0)", phone);
 
             var wrong = Host.Soap("Main.asmx", "ValidateSMS", "<SearchParamObj><MobilePhone>" + phone + "</MobilePhone><InputValidationCode>zzz</InputValidationCode><ThisisMeAutoID>7001</ThisisMeAutoID></SearchParamObj>", Host.Header(user));
-            Assert.Equal("0", wrong.Descendants("MSG_TYPE").Single().Value);
+            Assert.Equal("1", wrong.Descendants("MSG_TYPE").Single().Value);
             Assert.Equal("False", wrong.Descendants("Result").Single().Value);
 
             var right = Host.Soap("Main.asmx", "ValidateSMS", "<SearchParamObj><MobilePhone>" + phone + "</MobilePhone><InputValidationCode>k7x</InputValidationCode><ThisisMeAutoID>7001</ThisisMeAutoID></SearchParamObj>", Host.Header(user));
-            Assert.Equal("1", right.Descendants("MSG_TYPE").Single().Value);
+            Assert.Equal("0", right.Descendants("MSG_TYPE").Single().Value);
             Assert.Equal("True", right.Descendants("Result").Single().Value);
             Assert.Equal(1, Host.Count(FT, "SELECT COUNT(*) FROM PHONE_VAL WHERE PHONE = @p0 AND IS_VALIDATED = 1", phone));
             Assert.Equal("m-7001", Host.Scalar(FT, "SELECT M_ID FROM ACCOUNT_MEMBER WHERE ACCOUNT_ID = 'acc-val'"));

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Xunit;
 
@@ -73,7 +74,7 @@ namespace midaLor.Tests
             Host.Exec(FT, "DELETE FROM MORTALITY_DETAILS WHERE M_ID LIKE 'mo-%'");
             Host.Exec(FT, "INSERT INTO MORTALITIES VALUES ('mo-1','Ann','a.jpg',5,3,1920,2,1,2001,'2001-01-02'),"
                 + "('mo-2','Ben','',0,0,0,3,1,2000,'2000-01-03'),('mo-3','Cid','c.jpg',1,2,1930,4,1,1999,'1999-01-04')");
-            Host.Exec(FT, "INSERT INTO MORTALITY_DETAILS VALUES ('mo-1','Bank','Dr','Chair','Ann',5,3,1,7,4,1990)");
+            Host.Exec(FT, "INSERT INTO MORTALITY_DETAILS VALUES ('mo-1','Bank','Dr','Chair','Ann',5,3,1,7,4,1990),('mo-1','Club','','Member','Ann',0,0,1,0,0,1995)");
 
             var result = Call("GetMortalitiesList", "<Mode>15</Mode><Date>2001-12-31</Date><PageNo>1</PageNo><PageSize>2</PageSize>");
             var records = result.Descendants("RECORD").ToList();
@@ -82,7 +83,10 @@ namespace midaLor.Tests
             Assert.Equal(new[] { "( D.January 3, 2000)" }, records[1].Elements("FULL_DT").Select(e => e.Value));
             Assert.Equal("http://127.0.0.1:8088/images/a.jpg", (string)records[0].Element("TH_URL"));
             Assert.Contains("From March 5, 1990 To April 7, 1990", (string)records[0].Element("SUM"));
+            Assert.Single(Regex.Matches((string)records[0].Element("SUM"), "From "));
             Assert.Equal("3", Values(result, "PageNo").Single());
+            // each page shows PageSize records, from the page's first row
+            Assert.Equal(new[] { "mo-2" }, Values(Call("GetMortalitiesList", "<Mode>15</Mode><Date>2001-12-31</Date><PageNo>2</PageNo><PageSize>1</PageSize>"), "M_ID"));
 
             Assert.Equal(new[] { "mo-2" }, Call("GetMortalitiesList", "<Date>1/3</Date>").Descendants("M_ID").Select(e => e.Value));
         }
@@ -143,7 +147,7 @@ namespace midaLor.Tests
             Host.Exec(SM, "INSERT INTO INST_MEDIA (MEDIA_ID, AUTO_ID, CREATED_TIME) VALUES ('m1','st-1','2026-01-01 23:00')");
 
             // mode -> the Y values (for modes 10, 12-14 the X labels)
-            var expected = new[] { "10,12,15", "100,130,125", "40,45,47", "300,310", "20,25", "2,1", "50", "60", "70", "ann,bob", "1,1", "9,17", "8", "23", ",30,-5" };
+            var expected = new[] { "10,12,15", "100,130,125", "40,45,47", "300,310", "20,25", "2,1", "50", "60", "70", "ann,bob", "1,1", "9,17", "8", "23", "30,-5" };
             for (int mode = 1; mode <= 15; mode++)
             {
                 var result = Call("fnGetStatistics", "<AutoId>st-1</AutoId><Mode>" + mode + "</Mode>");
@@ -157,6 +161,9 @@ namespace midaLor.Tests
             Assert.Equal("130", Values(tweets, "MAX").Single());
             Assert.Equal(new[] { "Phone", "Web" }, Values(Call("fnGetStatistics", "<AutoId>st-1</AutoId><Mode>6</Mode>"), "X").Select(x => x.Trim()));
             Assert.Equal("100", Values(Call("fnGetStatistics", "<AutoId>st-1</AutoId><Mode>1</Mode>"), "MAX").Single());
+            Assert.Equal("-5", Values(Call("fnGetStatistics", "<AutoId>st-1</AutoId><Mode>15</Mode>"), "MIN").Single());
+            // an error answers ErrorID -1 with its text (a stack trace holds < and >)
+            Assert.Equal("-1", Values(Call("fnGetStatistics", "<AutoId>st-1</AutoId><Mode>99</Mode>"), "ErrorID").Single());
         }
 
         [Fact]
@@ -172,6 +179,7 @@ namespace midaLor.Tests
             Assert.Equal("-1.00", Values(result, "MINS").Single());
             Assert.Equal("3.00", Values(result, "MAXS").Single());
             Assert.Equal(new[] { "7.00" }, Values(Call("GetTwitterSentiments", "<ID>se-1</ID><Mode>2</Mode><Lang>1</Lang>"), "SUM_ALL"));
+            Assert.Equal("-1", Values(Call("GetTwitterSentiments", "<ID>se-1</ID><Mode>3</Mode><Lang>1</Lang>"), "ErrorID").Single());
         }
 
         [Fact]

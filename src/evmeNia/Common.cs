@@ -173,7 +173,7 @@ namespace evmeNia
                 ResponseMessageString = ResponseMessageString.Replace("%ErrorID%", "-1");
                 ResponseMessageString = ResponseMessageString.Replace("%Result%", strSuccess);
             }
-            ResponseMessageString = ResponseMessageString.Replace("%ErrorDesc%", strError);
+            ResponseMessageString = ResponseMessageString.Replace("%ErrorDesc%", System.Security.SecurityElement.Escape(strError));
             return ResponseMessageString;
         }
 

@@ -52,6 +52,8 @@ namespace midaLor
 
             while (Sec.Read())
             {
+                fromdate = "";
+                enddate = "";
                 id = Sec.GetString(0);
                 prefix = Sec.GetString(1);
                 title = Sec.GetString(2);
@@ -671,7 +673,6 @@ namespace midaLor
 
                 if (iRecCount != 0)
                 {
-                    iRecExist = 1;
                     try
                     {
                         strQuery = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_PHONE_VAL");
@@ -738,7 +739,7 @@ namespace midaLor
                 }
                 else if (iRecCount == 0)
                 {
-                    iRecExist = 0;
+                    iRecExist = 1;
                     vDbAccess.Dispose();
                 }
 

@@ -55,6 +55,8 @@ namespace midaLor
                 nDBEngine = nDBEngine = int.Parse(System.Configuration.ConfigurationManager.AppSettings["FTUsersDBEngine"]);
                 szConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
                 szProviderString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
+                //Create Database access Object
+                objDataAccess = new DBAccess(nDBEngine, szProviderString);
                 //Decrypt and hash Password
                 szPass = Common.DecryptString(szPass);
                 szPass = FormsAuthentication.HashPasswordForStoringInConfigFile(szPass, "SHA1");
@@ -66,8 +68,6 @@ namespace midaLor
                 szLName = EncodeFormFieldData(szLName);
 
                 String strOutAccountID = "";
-                //Create Database access Object
-                objDataAccess = new DBAccess(nDBEngine, szProviderString);
                 objDataAccess.BeignTransaction();
                 //Check if user exists in account_rel
                 fnCheckUserPass(szEmail, "1", out strOutAccountID, objDataAccess);
@@ -803,7 +803,7 @@ namespace midaLor
                     System.Web.HttpContext.Current.Trace.Write("XML=", szSqlCmd);
                     szResults.Append("<RECORDS>");
 
-                    while (objDataReader.Read() && nPageN < nPageSizeEntered)
+                    while (objDataReader.Read() && nPageN <= nPageSizeEntered - nStart)
                     {
 
                         int nFields = objDataReader.FieldCount;
