@@ -39,12 +39,17 @@ namespace midaLor.Tests
                 + "<MESSAGE>It's new</MESSAGE><TYPE>status</TYPE><CREATED_TIME>2026-01-05T10:00:00+0000</CREATED_TIME><UPDATED_TIME>2026-01-05T11:00:00+0000</UPDATED_TIME><SHARES_COUNT>3</SHARES_COUNT>"
                 + "<LIKES><LIKES_COUNT>1</LIKES_COUNT><DATA><FROM_ID>u-1</FROM_ID><FROM_NAME>Uma</FROM_NAME></DATA></LIKES>"
                 + "<COMMENTS><COMMENT_COUNT>1</COMMENT_COUNT><DATA><COMMENT_ID>c-1</COMMENT_ID><FROM_ID>u-2</FROM_ID><FROM_NAME>Vic</FROM_NAME><MESSAGE>Nice</MESSAGE><CREATED_TIME>2026-01-05T12:00:00+0000</CREATED_TIME></DATA></COMMENTS>"
-                + "<PLACES><PLACE_ID>pl-1</PLACE_ID><PLACE_NAME>Cafe</PLACE_NAME><LOCATION><STREET>Main</STREET><ZIP>100</ZIP><LATITUDE>33.9</LATITUDE><LONGITUDE>35.5</LONGITUDE></LOCATION></PLACES></FACEBOOK_INFO_DETAIL>");
+                + "<PLACES><PLACE_ID>pl-1</PLACE_ID><PLACE_NAME>Cafe</PLACE_NAME><LOCATION><STREET>Main</STREET><ZIP>100</ZIP><LATITUDE>33.9</LATITUDE><LONGITUDE>35.5</LONGITUDE></LOCATION></PLACES>"
+                + "<TO><TO_ID>t-1</TO_ID><TO_NAME>Tia</TO_NAME></TO></FACEBOOK_INFO_DETAIL>");
+            Record("FB_POST", "fbpage", "2026-01-06", "<FACEBOOK_INFO_DETAIL><DATA_ID>p-3</DATA_ID><CREATED_TIME>2026-01-06T10:00:00+0000</CREATED_TIME><SHARES_COUNT>0</SHARES_COUNT></FACEBOOK_INFO_DETAIL>");
             Record("FB_POST", "fbpage", "2026-02-05", "<FACEBOOK_INFO_DETAIL><DATA_ID>p-2</DATA_ID><CREATED_TIME>2026-02-05T10:00:00+0000</CREATED_TIME><SHARES_COUNT>0</SHARES_COUNT></FACEBOOK_INFO_DETAIL>");
 
             string page = Run("28", "1", "5028", "fbpage");
             Assert.Equal("It's new", Host.Scalar(SM, "SELECT MESSAGE FROM SM_FB WHERE AUTO_ID = '5028' AND DATA_ID = 'p-1'"));
-            Assert.Equal(1, Host.Count(SM, "SELECT COUNT(*) FROM SM_FB WHERE AUTO_ID = '5028'"));
+            Assert.Equal(2, Host.Count(SM, "SELECT COUNT(*) FROM SM_FB WHERE AUTO_ID = '5028'"));
+            Assert.Equal("t-1", Host.Scalar(SM, "SELECT TO_ID FROM SM_FB WHERE AUTO_ID = '5028' AND DATA_ID = 'p-1'"));
+            // the next post keeps its own (no) likes, place and addressee
+            Assert.Equal("//", string.Join("/", Host.Rows(SM, "SELECT LIKE_CNT, PLACE_ID, TO_ID FROM SM_FB WHERE AUTO_ID = '5028' AND DATA_ID = 'p-3'")[0].Values));
             Assert.Equal("Uma", Host.Scalar(SM, "SELECT FROM_NAME FROM SM_FB_LIKE WHERE AUTO_ID = '5028' AND POST_ID = 'p-1'"));
             Assert.Equal("Nice", Host.Scalar(SM, "SELECT MESSAGE FROM SM_FB_COMMENT WHERE AUTO_ID = '5028' AND POST_ID = 'p-1'"));
             Assert.Equal("Cafe", Host.Scalar(SM, "SELECT PLACE_NAME FROM SM_FB_PLACE WHERE AUTO_ID = '5028' AND POST_ID = 'p-1'"));
@@ -131,10 +136,10 @@ namespace midaLor.Tests
             Assert.Equal("70007", Audit("5021"));
         }
 
-        static string TwUser(string screen, string id)
+        static string TwUser(string screen, string id, string followers = "40")
         {
             string body = "<RECORD><ID>" + id + "</ID><UserID>" + id + "</UserID><Name>Tw " + screen + "</Name><ScreenName>" + screen + "</ScreenName><Location>Here</Location>"
-                + "<Description>Bio</Description><FollowersCount>40</FollowersCount><FriendsCount>4</FriendsCount><ListedCount>1</ListedCount><FavoritesCount>2</FavoritesCount>"
+                + "<Description>Bio</Description><FollowersCount>" + followers + "</FollowersCount><FriendsCount>4</FriendsCount><ListedCount>1</ListedCount><FavoritesCount>2</FavoritesCount>"
                 + "<StatusesCount>9</StatusesCount><CreatedAt>25/12/2020 10:00:00</CreatedAt><StatusCreatedAt>01/01/2026 09:00:00</StatusCreatedAt><StatusID>77</StatusID><StatusText>hi</StatusText>"
                 + "<StatusSource><a href=\"http://s\">web</a></StatusSource><StatusCoordinates><Latitude>1</Latitude><Longitude>2</Longitude><Type>Point</Type></StatusCoordinates>"
                 + "<StatusPlace><Country>LB</Country><Name>B</Name></StatusPlace>";
@@ -152,9 +157,10 @@ namespace midaLor.Tests
             Host.Exec(SM, "DELETE FROM TW_DTL_IMPALA WHERE TW_ID = 'f-1'");
             Host.Exec(SM, "DELETE FROM TW_FRIENDS WHERE AUTO_ID = '5019'");
             Record("TW_USER", "twdtl", "2026-01-01", TwUser("twdtl", "501"));
+            Record("TW_USER", "twdtl", "2026-01-02", TwUser("twdtl", "501", "41"));
 
             Run("19", "2", "5019", "twdtl");
-            Assert.Equal("40", Host.Scalar(SM, "SELECT FOLLOWERS_COUNT FROM TW_DTL WHERE TW_ID = 'twdtl' AND AUTO_ID = '5019'").ToString());
+            Assert.Equal("41", Host.Scalar(SM, "SELECT FOLLOWERS_COUNT FROM TW_DTL WHERE TW_ID = 'twdtl' AND AUTO_ID = '5019'").ToString());
             Assert.Equal("2020-12-25 00:00:00", Host.Scalar(SM, "SELECT DATE_FORMAT(CREATED_AT, '%Y-%m-%d %H:%i:%s') FROM TW_DTL WHERE TW_ID = 'twdtl'"));
             Run("91", "2", "5019", "twdtl");
             Assert.Equal(2, Host.Count(SM, "SELECT COUNT(*) FROM TW_DTL WHERE TW_ID = 'twdtl' AND AUTO_ID = '5019'"));
@@ -164,7 +170,7 @@ namespace midaLor.Tests
             Record("TW_USER", "f-1", "2026-01-01", TwUser("f-1", "601"));
             Run("912", "2", "5019", "twdtl");
             Assert.Equal(1, Host.Count(SM, "SELECT COUNT(*) FROM TW_DTL WHERE TW_ID = 'f-1' AND AUTO_ID = (SELECT AUTO_ID FROM SM_DATA WHERE SCREEN_NAME = 'f-1')"));
-            Assert.Equal(1, Host.Count(SM, "SELECT COUNT(*) FROM TW_DTL_IMPALA WHERE TW_ID = 'f-1'"));
+            Assert.Equal("12/25/2020", Host.Scalar(SM, "SELECT CREATED_AT FROM TW_DTL_IMPALA WHERE TW_ID = 'f-1'"));
         }
 
         [Fact]

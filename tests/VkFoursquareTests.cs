@@ -58,6 +58,13 @@ namespace midaLor.Tests
             Assert.Equal(12, Host.Count(SM, "SELECT COUNT(*) FROM VK_ALBUM_PHOTOS WHERE AUTO_ID = '5558' AND ALBUM_ID = '5558'"));
             Assert.Equal("http://vk.test/p12.jpg", Host.Scalar(SM, "SELECT INT_URL FROM VK_ALBUM_PHOTOS WHERE AUTO_ID = '5558' AND PHOTO_ID = '12' AND IS_PROC = 0"));
             Assert.Equal(new Dictionary<string, string> { { "ERROR_CODE", "0" }, { "NO_OF_REC", "12" } }, Audit("5558"));
+
+            // the same job queued for Distributions1: the queue hands the AUTO_ID on as the album's Data_ID
+            Host.Exec(SM, "DELETE FROM VK_ALBUM_PHOTOS WHERE AUTO_ID = '5558'");
+            Host.Exec(LIVE, "DELETE FROM SM_DATA_PROCESS WHERE AUTO_ID = '5558'");
+            Host.Exec(LIVE, "INSERT INTO SM_DATA_PROCESS (SM_D_ID, AUTO_ID, FUNCTION_ID, MODULE_ID, INSTANCE_ID, SCREEN_NAME, LAST_UP) VALUES ('d-5558', '5558', '558', '16', '7', 'vkacct', '2026-01-01')");
+            Host.Form("Distributions1.aspx", new Dictionary<string, string> { { "instanceID", "7" }, { "functionID", "558" }, { "moduleID", "16" }, { "autoID", "5558" } }, "Button1");
+            Assert.Equal(12, Host.Count(SM, "SELECT COUNT(*) FROM VK_ALBUM_PHOTOS WHERE AUTO_ID = '5558' AND ALBUM_ID = '5558'"));
         }
 
         [Fact]

@@ -19,8 +19,8 @@
 // FB_DETAILS (page name)        RW_GetFacebookProfileDetails     ResponseResult.ResponseXML = <DocumentElement> + <PageDetails> (latest)
 // FB_PHOTO (page name)          RW_GetFacebookAlbumPhotos        ResponseResult.ResponseXML = <DocumentElement> + <FACEBOOK_PHOTO>*
 // FB_COMMENT (post id)          GetFacebookPostComments          <DocumentElement> + <FACEBOOK_COMMENT>*
-// TW_USER (screen name / id)    GetTwiterUserDetails             <TwitterUserDetails> + <UserInfo>*
-//                               GetTwiterUserDetailsEx           <RECORDS> + <RECORD>* (keywords = "id,id,..." = SCREEN_NAMEs)
+// TW_USER (screen name / id)    GetTwiterUserDetails             <TwitterUserDetails> + <UserInfo> (latest)
+//                               GetTwiterUserDetailsEx           <RECORDS> + <RECORD>* (the latest of each; keywords = "id,id,..." = SCREEN_NAMEs)
 // TW_FOLLOWER / TW_FOLLOWING    GetTwitterFollowers / -Following <DocumentElement> + each record as <TwitterFriends> (XMLProcessor.5)
 //                                                                and again as <Friends> (SM.asmx fnGetTweetsFollowers)
 // TW_TWEET (screen name)        GetOnlineTweets                  <DocumentElement> + <HashTag>*
@@ -35,7 +35,7 @@
 // RSS_LINK (group)              GetGroupRssLinks                 <DocumentElement> + <GroupRSSLinks>*
 // MAIL (screen name)            GetEmails                        <WikiHackTeamEmails> + <SolrWikiHackTeamEmailsUsersRead>*;
 //                                                                empty = "<WikiHackTeamEmails />"
-// CONTENT_DB (screen name)      GetContentDBDetails              <DocumentElements> + <RECORD>*
+// CONTENT_DB (screen name)      GetContentDBDetails              <DocumentElements> + <RECORD> (latest)
 // WEBSITE (site id)             GetWebsiteMonitorDetailsContent  <DocumentElement> + <WebsiteContent>*
 // DEEP_WEB (id)                 GetDeepWebDetails                <DocumentElement> + <DeepWebDetails>*
 // WIKI (name)                   GetWikiDetails                   <DocumentElement> + <WikiDetails>*
@@ -53,7 +53,7 @@
 //                               <ProfileAlbumPhotosList> + <ProfileAlbumPhoto>* (dataId != 0: only bodies with <ALBUM_ID>dataId</ALBUM_ID>)
 // SERVICE_URL ("service/source") GetDistibutedServiceURL         BODY is the URL itself; without a record, this service's own URL
 //
-// Single-valued readers (TwitterUserDetails, ContentDBDTL, Foursquare details) keep the last record, i.e. the latest.
+// A single-valued answer (marked "latest") holds only the latest record; the Foursquare details readers keep the last one.
 // ObtainInstagramUserDetails has no page argument and its caller repeats it until an empty answer, so the
 // records are answered once and the next call for the same screen name within a minute answers empty.
 using System;
@@ -123,8 +123,7 @@ namespace Stubs
         [WebMethod, SoapHeader("AuthHeaderValue")]
         public ResponseResult RW_GetFacebookProfileDetails(ProfileType profileType, ResponseType responseType, string screenName)
         {
-            var rows = Bodies(Records("FB_DETAILS", new[] { screenName }));
-            return Result(Wrap("DocumentElement", rows.Skip(Math.Max(0, rows.Count - 1)), "PageDetails"));
+            return Result(Wrap("DocumentElement", Latest(Bodies(Records("FB_DETAILS", new[] { screenName }))), "PageDetails"));
         }
 
         [WebMethod, SoapHeader("AuthHeaderValue")]
@@ -144,7 +143,7 @@ namespace Stubs
         [WebMethod, SoapHeader("AuthHeaderValue")]
         public string GetTwiterUserDetails(string screenName)
         {
-            return Wrap("TwitterUserDetails", Bodies(Records("TW_USER", new[] { screenName })), "UserInfo");
+            return Wrap("TwitterUserDetails", Latest(Bodies(Records("TW_USER", new[] { screenName }))), "UserInfo");
         }
 
         [WebMethod, SoapHeader("AuthHeaderValue")]
@@ -152,7 +151,8 @@ namespace Stubs
         {
             var screens = new List<string> { screenName };
             screens.AddRange((keywords ?? "").Split(','));
-            return Wrap("RECORDS", Bodies(Records("TW_USER", screens)), "RECORD");
+            var latest = Records("TW_USER", screens).GroupBy(r => r["SCREEN_NAME"], StringComparer.OrdinalIgnoreCase).Select(g => g.Last()).ToList();
+            return Wrap("RECORDS", Bodies(latest), "RECORD");
         }
 
         [WebMethod, SoapHeader("AuthHeaderValue")]
@@ -286,7 +286,7 @@ namespace Stubs
         [WebMethod, SoapHeader("AuthHeaderValue")]
         public string GetContentDBDetails(string screenName)
         {
-            return Wrap("DocumentElements", Bodies(Records("CONTENT_DB", new[] { screenName })), "RECORD");
+            return Wrap("DocumentElements", Latest(Bodies(Records("CONTENT_DB", new[] { screenName }))), "RECORD");
         }
 
         // ---------------- public sources ----------------
@@ -312,8 +312,7 @@ namespace Stubs
         [WebMethod, SoapHeader("AuthHeaderValue")]
         public string GetLinkedInProfile(string screenName)
         {
-            var rows = Bodies(Records("LI_PROFILE", new[] { screenName }));
-            return Wrap("DocumentElement", rows.Skip(Math.Max(0, rows.Count - 1)), "LinkedInProfile");
+            return Wrap("DocumentElement", Latest(Bodies(Records("LI_PROFILE", new[] { screenName }))), "LinkedInProfile");
         }
 
         // ---------------- VK, Foursquare ----------------
@@ -325,7 +324,7 @@ namespace Stubs
             var rows = Records("VK_" + postType, new[] { screenName }, from, to);
             if (postType == 8 && dataId != 0)
                 rows = rows.Where(r => r["BODY"].Replace(" ", "").Contains("<ALBUM_ID>" + dataId + "</ALBUM_ID>")).ToList();
-            var p = Page(postType == 1 ? rows.Skip(Math.Max(0, rows.Count - 1)).ToList() : rows, page);   // 1: the latest only
+            var p = Page(postType == 1 ? Latest(rows) : rows, page);   // 1: the latest only
             pages = p.Pages; records = p.Total;
             string[] shape;
             switch (postType)
@@ -396,6 +395,12 @@ namespace Stubs
         static List<string> Bodies(List<Dictionary<string, string>> rows)
         {
             return rows.Select(r => r["BODY"]).ToList();
+        }
+
+        // the last record (rows are ordered by CREATED_AT), i.e. the latest
+        static List<T> Latest<T>(List<T> rows)
+        {
+            return rows.Skip(Math.Max(0, rows.Count - 1)).ToList();
         }
 
         class Cut { public List<string> Bodies; public int Number, Offset, Total, Pages; public bool More; }

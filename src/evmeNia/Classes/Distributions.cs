@@ -68,6 +68,7 @@ namespace evmeNia.Classes
                 Media objMedia = new Media();
                 objMedia.Sm_d_ID = objReader.GetString(0);
                 objMedia.Auto_ID = objReader.GetString(1);
+                objMedia.Data_ID = objMedia.Auto_ID;
                 objMedia.Screen_Name = objReader.GetString(2);
                 objMedia.Last_Update = objReader.GetString(3) == "" ? szLastUpdate : objReader.GetString(3);
                 objMedia.DateFrom = objMedia.Last_Update;

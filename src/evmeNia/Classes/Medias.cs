@@ -21,13 +21,9 @@ namespace evmeNia.Classes
             switch (objMedia.Function_ID)
             {
                 case FUNC_ID.FB_POSTS:
-                    objProcessor.GetFacebookPosts(objService, objMedia);
-                    break;
                 case FUNC_ID.FB_PROFILEINFO:
-                    objProcessor.GetFacebookDetails(objService, objMedia);
-                    break;
                 case FUNC_ID.TW_TWEETS:
-                    objProcessor.GetTweets(objService, objMedia);
+                    objProcessor.Process(objService, objMedia);
                     break;
                 case FUNC_ID.TW_DTL:
                     objProcessor.GetTwitterDetails(objService, objMedia);

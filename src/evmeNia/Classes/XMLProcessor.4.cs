@@ -174,6 +174,7 @@ namespace evmeNia.Classes
 									{
 										PhotoUrlLocOwn = "";
 										VideoUrlLocOwn = "";
+										strLikeCount = strCommCount = strSourceID = strSourceName = strToID = strToName = strToCat = "";
 
 										SolrRequest objSolrData = new SolrRequest();
 										objSolrData.SM_TYPE = 1;
