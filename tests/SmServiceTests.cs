@@ -232,12 +232,17 @@ namespace midaLor.Tests
             Assert.True(UpdatedToday(id, "INST_DETAIL_LAST_UP"));
         }
 
+        static string Friend(string id, string screen)
+        {
+            return "<Friends><TWITTER_FRIENDS_ID>" + id + "</TWITTER_FRIENDS_ID><NAME>" + screen + "</NAME><SCREEN_NAME>" + screen + "</SCREEN_NAME>"
+                + "<PICTURE_URL>http://127.0.0.1/b.jpg</PICTURE_URL><DESCRIPTION>Fan</DESCRIPTION><ADDRESS>Beirut</ADDRESS></Friends>";
+        }
+
         [Fact]
         public void FnGetTW_FOLLOWERSStoresTheFollowersOfTheAccounts()
         {
             Member(9851, "TW_SCREEN_NAME", "smt_flw");
-            Records("TW_FOLLOWER", "smt_flw", "<Friends><TWITTER_FRIENDS_ID>7</TWITTER_FRIENDS_ID><NAME>Bob</NAME><SCREEN_NAME>bob</SCREEN_NAME>"
-                + "<PICTURE_URL>http://127.0.0.1/b.jpg</PICTURE_URL><DESCRIPTION>Fan</DESCRIPTION><ADDRESS>Beirut</ADDRESS></Friends>");
+            Records("TW_FOLLOWER", "smt_flw", Friend("7", "bob"));
 
             Assert.Contains(">1<", Call("SMSocial.asmx", "fnGetTW_FOLLOWERS"));
             Assert.Equal("u9851@sm.test", Host.Scalar(SM, "SELECT USER_ID FROM SM_TWITTER_FOLLOW WHERE AUTO_ID = '9851' AND FOLLOWER_SCREEN_NAME = 'bob'"));
@@ -253,6 +258,8 @@ namespace midaLor.Tests
             Member(id, "TW_SCREEN_NAME, FB_NAME, INST_SCREEN_NAME, YT_NAME", s, s, s, s);
             Records("TW_TWEET", s, Tweet(id + "01", "live"));
             Records("FRIENDS_COUNT", s, "<Friends><Followers>11</Followers><Following>4</Following><Tweets_Count>20</Tweets_Count></Friends>");
+            Records("TW_FOLLOWER", s, Friend("7", "bob"));
+            Records("TW_FOLLOWING", s, Friend("8", "idol"));
             Records("TW_RETWEET", s + "_t", Retweet);
             Records("FB_PHOTO", s, "<FACEBOOK_PHOTO><DATA_ID>" + s + "_ph</DATA_ID><PICTURE>http://127.0.0.1/p.jpg</PICTURE></FACEBOOK_PHOTO>");
             Records("INST_USER", s, "<InstagramUserDetails><INSTAGRAM_ID>" + s + "_i</INSTAGRAM_ID><Followers_Count>5</Followers_Count></InstagramUserDetails>");
@@ -260,7 +267,7 @@ namespace midaLor.Tests
             Records("NEWS_FEED", s + "_kw", "<News><NEWS_ID>" + s + "_n</NEWS_ID><TITLE>N</TITLE></News>");
             Host.Exec(FT, "DELETE FROM FT_NEWS_LK WHERE AUTO_ID = @p0", id);
             Host.Exec(FT, "INSERT INTO FT_NEWS_LK (AUTO_ID, KEYWORD) VALUES (@p0, @p1)", id, s + "_kw");
-            foreach (string table in new[] { "SM_TWITTER_ST", "SM_TW_COUNT", "SM_TW_RT", "SM_TWITTER", "SM_FB", "INST_DETAILS", "YOUTUBE_VIDEOS", "SM_NEWS" })
+            foreach (string table in new[] { "SM_TWITTER_ST", "SM_TW_COUNT", "SM_TW_RT", "SM_TWITTER", "SM_FB", "INST_DETAILS", "YOUTUBE_VIDEOS", "SM_NEWS", "SM_TWITTER_FOLLOW", "SM_TWITTER_FOLLOWING" })
                 Host.Exec(SM, "DELETE FROM " + table + " WHERE AUTO_ID = @p0", id.ToString());
             Host.Exec(SM, "INSERT INTO SM_TWITTER (AUTO_ID, TWEET_ID, RT_ST_ID) VALUES (@p0, @p1, 0)", id.ToString(), s + "_t");
         }
@@ -273,11 +280,16 @@ namespace midaLor.Tests
         [InlineData("fnGetLiveSocialMedia", "4", 9864, "YOUTUBE_VIDEOS")]
         [InlineData("fnGetLiveSocialMedia", "5", 9865, "SM_NEWS")]
         [InlineData("fnGetLiveSocialMedia", "0", 9860, "SM_FB SM_TWITTER_ST SM_TW_COUNT SM_TW_RT INST_DETAILS YOUTUBE_VIDEOS SM_NEWS")]
-        [InlineData("fnGetLiveSocialMedia1", "2", 9866, "SM_TWITTER_ST SM_TW_COUNT")]
-        [InlineData("fnGetLiveSocialMedia2", "0", 9867, "SM_FB SM_TWITTER_ST SM_TW_COUNT INST_DETAILS YOUTUBE_VIDEOS")]
+        [InlineData("fnGetLiveSocialMedia1", "2", 9866, "SM_TWITTER_ST SM_TW_COUNT SM_TWITTER_FOLLOW SM_TWITTER_FOLLOWING")]
+        [InlineData("fnGetLiveSocialMedia2", "0", 9867, "SM_FB SM_TWITTER_ST SM_TW_COUNT INST_DETAILS YOUTUBE_VIDEOS SM_TWITTER_FOLLOW SM_TWITTER_FOLLOWING")]
         public void LiveTriggersFetchTheSourcesOfTheirType(string method, string type, int id, string tables)
         {
             LiveAccount(id);
+            // another account with followers due: the trigger leaves its rows and status alone
+            int other = id + 30;
+            Member(other, "TW_SCREEN_NAME, TW_FLWR_ID", "smt_" + other, "7");
+            Records("TW_FOLLOWER", "smt_" + other, Friend("9", "zed"));
+            Host.Exec(SM, "DELETE FROM SM_TWITTER_FOLLOW WHERE AUTO_ID = @p0", other.ToString());
             string env = "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Header>"
                 + "<SoapCredentials xmlns=\"http://tempuri.org/\"><UserID>smt</UserID><Field3>" + Host.Field3 + "</Field3></SoapCredentials></soap:Header><soap:Body>"
                 + "<" + method + " xmlns=\"http://tempuri.org/\"><objparam><Type>" + type + "</Type><AutoId>" + id + "</AutoId></objparam></" + method + "></soap:Body></soap:Envelope>";
@@ -287,6 +299,8 @@ namespace midaLor.Tests
             Assert.True(resp.IsSuccessStatusCode, resp.Content.ReadAsStringAsync().Result);
             foreach (string table in tables.Split(' '))
                 Assert.True(Rows(SM, table, "AUTO_ID = @p0", id.ToString()) > 0, table);
+            Assert.Equal(0, Rows(SM, "SM_TWITTER_FOLLOW", "AUTO_ID = @p0", other.ToString()));
+            Assert.Equal("7", Host.Scalar(FT, "SELECT TW_FLWR_ID FROM FM_LK WHERE AUTO_ID = @p0", other));
         }
     }
 }

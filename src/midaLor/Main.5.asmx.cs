@@ -161,7 +161,7 @@ namespace midaLor
                        
                             try
                             {
-                                objSM.fnGetTW_CNT_ID(objparam.AutoId);
+                                objSM.fnGetTW_FLWG_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -169,7 +169,7 @@ namespace midaLor
                             }
                             try
                             {
-                                objSM.fnGetTW_FOLLOWERS();
+                                objSM.fnGetTW_FLWR_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -197,7 +197,7 @@ namespace midaLor
 
                             try
                             {
-                                objSM.fnGetTW_CNT_ID(objparam.AutoId);
+                                objSM.fnGetTW_FLWG_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -205,7 +205,7 @@ namespace midaLor
                             }
                             try
                             {
-                                objSM.fnGetTW_FOLLOWERS();
+                                objSM.fnGetTW_FLWR_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -287,7 +287,7 @@ namespace midaLor
                         }
                         try
                         {
-                            objSM.fnGetTW_CNT_ID(objparam.AutoId);
+                            objSM.fnGetTW_FLWG_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -295,7 +295,7 @@ namespace midaLor
                         }
                         try
                         {
-                            objSM.fnGetTW_FOLLOWERS();
+                            objSM.fnGetTW_FLWR_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -351,7 +351,7 @@ namespace midaLor
 
                         try
                         {
-                            objSM.fnGetTW_CNT_ID(objparam.AutoId);
+                            objSM.fnGetTW_FLWG_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {
@@ -359,7 +359,7 @@ namespace midaLor
                         }
                         try
                         {
-                            objSM.fnGetTW_FOLLOWERS();
+                            objSM.fnGetTW_FLWR_ID(objparam.AutoId);
                         }
                         catch (Exception ex)
                         {

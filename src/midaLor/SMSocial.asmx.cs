@@ -778,6 +778,20 @@ namespace midaLor
                 GetFriendsCount(arrRow[0], arrRow[1], arrRow[2], arrRow[3], arrRow[4], ""));
         }
 
+        // The followers of one account (Main's live triggers); columns: screen name, last update, M_ID, account, e-mail.
+        public string fnGetTW_FLWR_ID(string strId)
+        {
+            return fnForIdRows("SELECT_SM_TW_ID_FLWR", "100", strId, "TW_FLWR_ID", "TW FOLLOWERS", arrRow =>
+                fnGetTweetsFollowers(arrRow[0], arrRow[1], arrRow[3], arrRow[4], arrRow[2]));
+        }
+
+        // The following list of one account (Main's live triggers): the crawler's job for function 11.
+        public string fnGetTW_FLWG_ID(string strId)
+        {
+            return fnForIdRows("SELECT_SM_TW_ID_FLWR", "11", strId, "TW_FLWR_ID", "TW FOLLOWING", arrRow =>
+                new evmeNia.Classes.XMLProcessor().GetTweetsFollowing1(new evmeNia.Classes.Utils().PrepareClient(), fnGetMedia(arrRow[0], arrRow[1], arrRow[3], arrRow[4], "11")));
+        }
+
         [WebMethod]
         public string fnGetTW_RTW_ID(string strId)
         {
