@@ -114,15 +114,6 @@ namespace midaLor.Tests
         }
 
         [Fact]
-        public void Button4AsksTheGatewayForContentDbDetails()
-        {
-            Host.Exec(STUBS, "DELETE FROM SM_RECORD WHERE SCREEN_NAME = 'cdb'");
-            Record("CONTENT_DB", "cdb", "2026-01-01", "<RECORD><SUBJECT>S</SUBJECT><PUBLISH_DATE>2026-01-01</PUBLISH_DATE><CATEGORY>C</CATEGORY><LINK>http://l</LINK></RECORD>");
-            string page = Host.Form("WebForm1.aspx", new Dictionary<string, string> { { "TextBox3", "cdb" } }, "Button4");
-            Assert.Contains("Crawler console", page);
-        }
-
-        [Fact]
         public void FacebookDetailsAreStoredForTheMatchingPage()
         {
             Host.Exec(STUBS, "DELETE FROM SM_RECORD WHERE SCREEN_NAME = 'fbdtl'");

@@ -72,8 +72,8 @@ namespace midaLor
             }
             else
             {
-                strSQL_SM_AUDIT = strSQL_SM_AUDIT.Replace("%CONDITION%", " ").Replace("%AUTO_ID%", "0");
-                strSQL_SM_DATA_PROCESS = strSQL_SM_DATA_PROCESS.Replace("%CONDITION%", " ").Replace("%AUTO_ID%", "0");
+                strSQL_SM_AUDIT = strSQL_SM_AUDIT.Replace("%CONDITION%", " ");
+                strSQL_SM_DATA_PROCESS = strSQL_SM_DATA_PROCESS.Replace("%CONDITION%", " ");
             }
             Table table = null;
             TableRow tr = null;

@@ -575,6 +575,9 @@ namespace midaLor
             return bAdmin;
         }
 
+        /// <summary>
+        /// Doubles single quotes so a value can be placed inside a quoted SQL literal
+        /// </summary>
         private static string EscapeSqlValue(string strValue)
         {
             if (strValue == null)

@@ -243,11 +243,6 @@ namespace midaLor
 
         }
 
-        /// <summary>
-        /// Doubles single quotes so a value can be placed inside a quoted SQL literal
-        /// </summary>
-        /// <param name="szValue"></param>
-        /// <returns></returns>
         public string EncodeFormFieldData(string strFieldValString)
         {
             strFieldValString = strFieldValString.Replace("&", "&amp;");

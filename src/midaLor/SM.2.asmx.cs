@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Collections.Generic;
 using System.Web;
 using System.Web.Services;
 using evmeNia;
@@ -254,37 +255,57 @@ namespace midaLor
             }
         }
 
-        // Sets status field strField of FM_LK to strValue in the rows of strWhere ("" for every row), with UPDATE_FM_LK.
-        protected void fnUpdateFmLk(OA.DB.DBAccess objDataAccess, string strField, string strWhere, string strValue)
+        // Sets status field strField of FM_LK to strValue with UPDATE_FM_LK, in the rows of strWhere ("" for every row); @ID is strId.
+        protected void fnUpdateFmLk(OA.DB.DBAccess objDataAccess, string strField, string strWhere, string strId, string strValue)
         {
             string strUpdate = Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_FM_LK");
             strUpdate = strUpdate.Replace("%WHERE%", strWhere);
             strUpdate = strUpdate.Replace("%FIELD%", strField);
             strUpdate = strUpdate.Replace("%1%", EscapeSqlLiteral(strValue));
 
-            objDataAccess.ExecCommand(strUpdate);
+            objDataAccess.ExecCommand(strUpdate, new Dictionary<string, object> { { "@ID", strId ?? "" } });
             HttpContext.Current.Trace.Write(strUpdate);
-        }
-
-        // Sets status field strField of the member strMID (of every member when strMID is empty).
-        private void fnErrorFieldNew(OA.DB.DBAccess objDataAccess, string strField, string strMID, string strValue)
-        {
-            fnUpdateFmLk(objDataAccess, strField, strMID != "" && strMID != null ? "WHERE M_ID='" + EscapeSqlLiteral(strMID) + "'" : "", strValue);
         }
 
         public void fnErrorTWNew(OA.DB.DBAccess objDataAccess, string strMID, string strValue)
         {
-            fnErrorFieldNew(objDataAccess, "B_TW_TWEET", strMID, strValue);
+            string strUpdate = "";
+            strUpdate = Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_FM_LK");
+            if (strMID != "" && strMID != null)
+            {
+                strUpdate = strUpdate.Replace("%WHERE%", "WHERE M_ID='" + EscapeSqlLiteral(strMID) + "'");
+            }
+            else
+                strUpdate = strUpdate.Replace("%WHERE%", "");
+
+            strUpdate = strUpdate.Replace("%FIELD%", "B_TW_TWEET");
+            strUpdate = strUpdate.Replace("%1%", EscapeSqlLiteral(strValue));
+
+            objDataAccess.ExecCommand(strUpdate);
+            HttpContext.Current.Trace.Write(strUpdate);
         }
 
         public void fnErrorPhotoNew(OA.DB.DBAccess objDataAccess, string strMID, string strValue)
         {
-            fnErrorFieldNew(objDataAccess, "FB_PH_ST_ID", strMID, strValue);
+            string strUpdate = "";
+            strUpdate = Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_FM_LK");
+            if (strMID != "" && strMID != null)
+            {
+                strUpdate = strUpdate.Replace("%WHERE%", "WHERE M_ID='" + EscapeSqlLiteral(strMID) + "'");
+            }
+            else
+                strUpdate = strUpdate.Replace("%WHERE%", "");
+
+            strUpdate = strUpdate.Replace("%FIELD%", "FB_PH_ST_ID");
+            strUpdate = strUpdate.Replace("%1%", EscapeSqlLiteral(strValue));
+
+            objDataAccess.ExecCommand(strUpdate);
+            HttpContext.Current.Trace.Write(strUpdate);
         }
 
         public void fnErrorFBNew(OA.DB.DBAccess objDataAccess, string strMID, string strValue)
         {
-            fnErrorFieldNew(objDataAccess, "FB_ST_ID", strMID, strValue);
+            fnUpdateFmLk(objDataAccess, "FB_ST_ID", strMID != "" && strMID != null ? "WHERE M_ID = @ID" : "", strMID, strValue);
         }
 
         public void fnInsertXMLTW(OA.DB.DBAccess objDBAccess, string strAutoId, string strXML, string strType)

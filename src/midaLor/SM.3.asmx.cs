@@ -110,8 +110,7 @@ namespace midaLor
             }
             finally
             {
-                if (odrReader != null)
-                    odrReader.Close();
+                odrReader.Close();
             }
 
 
@@ -193,8 +192,7 @@ namespace midaLor
             }
             finally
             {
-                if (odrReader != null)
-                    odrReader.Close();
+                odrReader.Close();
             }
             for (int i = 0; i < arrFBL.Count; i++)
             {
@@ -295,8 +293,7 @@ namespace midaLor
             }
             finally
             {
-                if (odrReader != null)
-                    odrReader.Close();
+                odrReader.Close();
             }
 
 
@@ -458,8 +455,7 @@ namespace midaLor
             }
             finally
             {
-                if (odrReader != null)
-                    odrReader.Close();
+                odrReader.Close();
             }
 
 
@@ -613,8 +609,7 @@ namespace midaLor
             }
             finally
             {
-                if (odrReader != null)
-                    odrReader.Close();
+                odrReader.Close();
             }
 
             for (int i = 0; i < arrGroupIDs.Count; i++)

@@ -763,7 +763,7 @@ namespace midaLor
                             {
 
                                 System.Web.HttpContext.Current.Trace.Warn("Done true query: " + sResult);
-                                sResult = "UPDATE FM_LK SET TW_HASH_LAST_UP%NB% = '" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "',TW_PST_ID=1 WHERE M_ID = '" + sMIDSql + "'";
+                                sResult = "UPDATE FM_LK SET TW_HASH_LAST_UP = '" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "',TW_PST_ID=1 WHERE M_ID = '" + sMIDSql + "'";
                                 sResult = sResult.Replace("%NB%", (accountNbr ?? "").Replace("'", "''"));
                                 System.Web.HttpContext.Current.Trace.Write("in DB 2", sResult);
                                 objDBAccess.ExecCommand(sResult);

@@ -967,8 +967,8 @@ namespace midaLor
         }
 
         /// <summary>
-        /// The %%CRITERIA%% condition of the SM queries for function strCode: none, since one instance
-        /// here serves every account and function.
+        /// Answers the %%CRITERIA%% condition of the SM queries for instance strInstance and function
+        /// strCode: the empty string, so the queries select the accounts of every instance.
         /// </summary>
         public string getCriteria(string strInstance, string strCode, string strId)
         {
@@ -994,7 +994,7 @@ namespace midaLor
             {
                 objDB = new OA.DB.DBAccess(nDBEngine, gszConnectionString);
                 objDB.BeignTransaction();
-                fnUpdateFmLk(objDB, strField, strId != "" && strId != null ? "WHERE AUTO_ID='" + EscapeSqlLiteral(strId) + "'" : "", strValue);
+                fnUpdateFmLk(objDB, strField, strId != "" && strId != null ? "WHERE AUTO_ID = @ID" : "", strId, strValue);
                 objDB.CommitTranaction();
                 CommonObj.SaveAuditInfo(strLabel, "", 901, 913, strLabel + " no record for " + strId, "");
             }
@@ -1014,7 +1014,7 @@ namespace midaLor
         /// </summary>
         public void fnErrorStatusNew(OA.DB.DBAccess objDataAccess, string strField, string strMID, string strValue, string strCriteria)
         {
-            fnUpdateFmLk(objDataAccess, strField, "WHERE M_ID='" + EscapeSqlLiteral(strMID) + "'", strValue);
+            fnUpdateFmLk(objDataAccess, strField, "WHERE M_ID = @ID", strMID, strValue);
         }
 
         /// <summary>

@@ -101,7 +101,7 @@ namespace midaLor
                 SocialMedia.Search[] arrKeywords = new SocialMedia.Search[strKeyword.Length];
                 for (int i = 0; i < strKeyword.Length; i++)
                 {
-                Context.Trace.Write("strKeyword", strKeyword[i]);
+                    Context.Trace.Write("strKeyword", strKeyword[i]);
                     arrKeywords[i] = new SocialMedia.Search();
                     arrKeywords[i].Keyword = strKeyword[i];
                 }

@@ -835,12 +835,14 @@ namespace midaLor
                                      HttpContext.Current.Trace.Warn("UPDATE: " + szUpdateSql);
 
                                      string[] updateFS = new string[5];
-                                     updateFS[0] = "UPDATE FM_lK SET INST_DETAIL_LAST_UP%NBR% = CONVERT(varchar(10),'";
+                                     updateFS[0] = "UPDATE FM_lK SET INST_DETAIL_LAST_UP = CONVERT(varchar(10),'";
                                      updateFS[1] = System.DateTime.Now.ToString("MM/dd/yyyy");
                                      updateFS[2] = "',101) WHERE M_ID = '";
                                      updateFS[3] = EscapeSqlLiteral(strMID);
                                      updateFS[4] = "'";
                                      szUpdateSql = string.Concat(updateFS);
+                                     // The built statement holds no %NBR% token, so this
+                                     // replacement leaves it unchanged.
                                      szUpdateSql = szUpdateSql.Replace("%NBR%", accountNbr);
                                      HttpContext.Current.Trace.Write("in DB 2", szUpdateSql);
                                      sz.ExecCommand(szUpdateSql);

@@ -1,5 +1,5 @@
 // Stand-in for the maker's private OA library: turns the SQL Server idioms the given SQL uses
-// (gaps/data.md §e) into MariaDB, in this one place.
+// into MariaDB, in this one place.
 using System.Text.RegularExpressions;
 
 namespace OA.DB

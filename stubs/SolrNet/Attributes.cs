@@ -1,6 +1,6 @@
 // Stand-in for SolrNet (the package is not served here): the two mapping attributes the tree's
 // index models use. Written from the callers (src/midaLor/Classes/Solr/Model/*.cs,
-// src/midaLor/SolrRequest.cs), not from SolrNet's source.
+// src/midaLor/SolrRequest.cs).
 using System;
 
 namespace SolrNet.Attributes

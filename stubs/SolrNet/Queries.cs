@@ -1,10 +1,8 @@
 // Stand-in for SolrNet (the package is not served here): the query objects the tree builds
 // (src/midaLor/Classes/Solr/Saisam.cs). Each renders itself to Solr's standard query syntax, the
-// text sent as q= to <core>/select. Written from the callers, not from SolrNet's source.
-using System;
+// text sent as q= to <core>/select. Written from the callers.
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 
 namespace SolrNet
 {
@@ -15,17 +13,13 @@ namespace SolrNet
         string Render();
     }
 
-    /// <summary>field:value. Quoted (the default) sends field:"value"; otherwise the value's
-    /// special characters are backslash-escaped.</summary>
+    /// <summary>field:value; Quoted sends field:"value".</summary>
     public class SolrQueryByField : ISolrQuery
     {
         public SolrQueryByField(string field, string value)
         {
-            if (string.IsNullOrEmpty(field))
-                throw new ArgumentException("field name is required", "field");
             FieldName = field;
             FieldValue = value;
-            Quoted = true;
         }
 
         public string FieldName { get; private set; }
@@ -35,60 +29,26 @@ namespace SolrNet
         public string Render()
         {
             string v = FieldValue ?? "";
-            return FieldName + ":" + (Quoted ? Quote(v) : Escape(v));
-        }
-
-        public override string ToString()
-        {
-            return Render();
-        }
-
-        internal static string Quote(string value)
-        {
-            return "\"" + value.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
-        }
-
-        const string Special = "+-&|!(){}[]^\"~*?:\\/";
-
-        internal static string Escape(string value)
-        {
-            var sb = new StringBuilder(value.Length + 8);
-            foreach (char c in value)
-            {
-                if (Special.IndexOf(c) >= 0 || char.IsWhiteSpace(c))
-                    sb.Append('\\');
-                sb.Append(c);
-            }
-            return sb.ToString();
+            return FieldName + ":" + (Quoted ? "\"" + v.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"" : v);
         }
     }
 
-    /// <summary>The given queries joined by an operator ("AND", "OR"), in parentheses:
-    /// (A AND B). A blank operator joins with a space (Solr's default operator).</summary>
+    /// <summary>The given queries joined by an operator ("AND", "OR"), in parentheses: (A AND B);
+    /// "" when there are none.</summary>
     public class SolrMultipleCriteriaQuery : ISolrQuery
     {
         public SolrMultipleCriteriaQuery(IEnumerable<ISolrQuery> queries, string oper)
         {
-            Queries = (queries ?? Enumerable.Empty<ISolrQuery>()).Where(q => q != null).ToList();
+            Queries = queries.ToList();
             Oper = oper;
         }
 
         public IList<ISolrQuery> Queries { get; private set; }
         public string Oper { get; private set; }
 
-        /// <summary>"" when there are no criteria (callers send *:* then).</summary>
         public string Render()
         {
-            var parts = Queries.Select(q => q.Render()).Where(s => !string.IsNullOrWhiteSpace(s)).ToList();
-            if (parts.Count == 0)
-                return "";
-            string sep = string.IsNullOrWhiteSpace(Oper) ? " " : " " + Oper.Trim() + " ";
-            return "(" + string.Join(sep, parts) + ")";
-        }
-
-        public override string ToString()
-        {
-            return Render();
+            return Queries.Count == 0 ? "" : "(" + string.Join(" " + Oper + " ", Queries.Select(q => q.Render())) + ")";
         }
     }
 }

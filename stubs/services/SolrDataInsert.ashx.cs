@@ -22,13 +22,7 @@ namespace Stubs
         public void ProcessRequest(HttpContext context)
         {
             HttpRequest request = context.Request;
-            string op = request.PathInfo;
-            if (string.IsNullOrEmpty(op))
-            {
-                int i = request.Path.IndexOf("SolrDataInsert.ashx", StringComparison.OrdinalIgnoreCase);
-                op = i >= 0 ? request.Path.Substring(i + "SolrDataInsert.ashx".Length) : "";
-            }
-            op = op.Trim('/');
+            string op = VdRest.Operation(context, "SolrDataInsert.ashx");
             if (!op.Equals("InsertData", StringComparison.OrdinalIgnoreCase))
             {
                 Answer(context, 404, "{\"Status\":\"ERROR\",\"Message\":" + JsonConvert.ToString("no operation '" + op + "' (the stand-in has InsertData)") + "}");

@@ -13,7 +13,6 @@ namespace evmeNia.Classes
 {
     public partial class XMLProcessor
     {
-        //! Doubles single quotes so a value can sit inside a quoted SQL literal
         //! Get News Feeds
         public void GetNewsFeeds(midaLor.SocialMedia.Service objService, midaLor.SocialMedia.Search[] objKeywords, Media obj)
         {

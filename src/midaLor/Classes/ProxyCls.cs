@@ -106,8 +106,6 @@ namespace midaLor.Classes
             string result = null;
               
             result = ReturnResult(webClient, postData, "/Proxy/Proxysrv.svc/ObjResult");
-            if (result == null)
-                return null;
             ProxyResp objProxyResp = (ProxyResp)JsonConvert.DeserializeObject(result, typeof(ProxyResp));
             var data = objProxyResp.Result;
             return data;
@@ -142,8 +140,6 @@ namespace midaLor.Classes
             System.Web.HttpContext.Current.Trace.Write("result", result);
 
 
-            if (result == null)
-                return null;
             ProxyResp objProxyResp = (ProxyResp)JsonConvert.DeserializeObject(result, typeof(ProxyResp));
             var data = objProxyResp.ImageByte;
             return data;
@@ -177,8 +173,6 @@ namespace midaLor.Classes
             System.Web.HttpContext.Current.Trace.Write("result", result);
 
 
-            if (result == null)
-                return null;
             ProxyResp objProxyResp = (ProxyResp)JsonConvert.DeserializeObject(result, typeof(ProxyResp));
             var data = objProxyResp.objCallResp;
             return data;
@@ -262,8 +256,6 @@ namespace midaLor.Classes
             System.Web.HttpContext.Current.Trace.Write("result", result);
 
 
-            if (result == null)
-                return null;
             ProxyResp objProxyResp = (ProxyResp)JsonConvert.DeserializeObject(result, typeof(ProxyResp));
             var data = objProxyResp.objVideoResp;
             return data;

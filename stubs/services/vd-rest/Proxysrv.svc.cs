@@ -24,6 +24,7 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Text;
 using System.Web;
+using Newtonsoft.Json;
 
 namespace Stubs
 {
@@ -65,7 +66,7 @@ namespace Stubs
                 return;
             }
 
-            string head = "{\"Flag\":" + VdRest.Json(req.Flag) + ",\"Url\":" + VdRest.Json(req.Url);
+            string head = "{\"Flag\":" + JsonConvert.ToString(req.Flag) + ",\"Url\":" + JsonConvert.ToString(req.Url);
             try
             {
                 string contentType;
@@ -109,7 +110,7 @@ namespace Stubs
                 return "null";
             var parts = new List<string>();
             foreach (string f in MetaFields)
-                parts.Add("\"" + f + "\":" + VdRest.Json(rows[0][f]));
+                parts.Add("\"" + f + "\":" + JsonConvert.ToString(rows[0][f]));
             return "{" + string.Join(",", parts) + "}";
         }
 
@@ -141,7 +142,7 @@ namespace Stubs
                 new Dictionary<string, object> { { "@t", token }, { "@n", zipName }, { "@u", req.Url }, { "@b", zip } });
 
             string baseUrl = context.Request.Url.Authority + context.Request.FilePath + "/VideoFile/" + token;
-            return "{\"url\":" + VdRest.Json(req.Url) + ",\"fileurl\":[" + VdRest.Json(baseUrl + "/" + zipName) + "],\"delurl\":" + VdRest.Json(baseUrl) + "}";
+            return "{\"url\":" + JsonConvert.ToString(req.Url) + ",\"fileurl\":[" + JsonConvert.ToString(baseUrl + "/" + zipName) + "],\"delurl\":" + JsonConvert.ToString(baseUrl) + "}";
         }
 
         static void VideoFile(HttpContext context, string token, string method)
@@ -170,7 +171,7 @@ namespace Stubs
 
         static string Error(int id, string description)
         {
-            return ",\"Error\":{\"ERROR_ID\":" + id + ",\"ERROR_DESCRIPTION\":" + VdRest.Json(description) + "}}";
+            return ",\"Error\":{\"ERROR_ID\":" + id + ",\"ERROR_DESCRIPTION\":" + JsonConvert.ToString(description) + "}}";
         }
 
         static void Json(HttpContext context, string json)

@@ -43,22 +43,5 @@ namespace Stubs
                 return data;
             }
         }
-
-        public static string Json(string s)
-        {
-            if (s == null)
-                return "null";
-            var sb = new StringBuilder("\"");
-            foreach (char c in s)
-            {
-                if (c == '"' || c == '\\')
-                    sb.Append('\\').Append(c);
-                else if (c < ' ')
-                    sb.Append("\\u").Append(((int)c).ToString("x4"));
-                else
-                    sb.Append(c);
-            }
-            return sb.Append('"').ToString();
-        }
     }
 }

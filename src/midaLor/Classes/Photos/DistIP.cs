@@ -216,9 +216,8 @@ namespace midaLor.Classes.Photos
             dist.DATE = DateTime.Today.ToShortDateString();
             dist.TIME_STAMP = DateTime.Today.ToShortDateString();
                        
-            // No IP was handed out (GetDistributedIP failed): there is nothing to report on.
-            if (IP == null || IP.RECORDS == null || IP.RECORDS.RECORD == null)
-                return;
+            // IP must be a non-null response from GetDistributedIP with a RECORD, or this line
+            // throws.
             dist.IP_ID = IP.RECORDS.RECORD.IP_ID;
             dist.IP =  IP.RECORDS.RECORD.IP;
             dist.USER_IP = dist.IP;
