@@ -2,7 +2,7 @@
 # Builds, starts MariaDB (own data directory), loads the schema, starts the host (fastcgi-mono-server4 behind nginx)
 # and the stand-ins, all on 127.0.0.1.
 #   bash run.sh        start and stay up (Ctrl-C stops)
-#   bash run.sh test   start, run the tests, stop
+#   bash run.sh test [dotnet test args, e.g. --filter NAME]   start, run the tests, stop
 set -euo pipefail
 ROOT="$(cd "$(dirname "$0")" && pwd)"
 RUN="$ROOT/.run"
@@ -69,7 +69,7 @@ for i in $(seq 120); do curl -sf -o /dev/null "$BASE/Main.asmx" && break; sleep 
 
 if [ "${1:-}" = "test" ]; then
   MIDALOR_URL="$BASE" MIDALOR_WEBROOT="$ROOT/src/midaLor" MIDALOR_DB="Server=127.0.0.1;Port=$DB_PORT;User ID=midalor;Password=midalor;ConvertZeroDateTime=True" \
-    dotnet test "$ROOT/tests/tests.csproj" -nologo
+    dotnet test "$ROOT/tests/tests.csproj" -nologo "${@:2}"
   exit $?
 fi
 echo "midaLor is up:"
