@@ -35,13 +35,18 @@ namespace midaLor.Tests
             Host.Exec(STUBS, "DELETE FROM SM_RECORD WHERE SCREEN_NAME = 'fbpage'");
             foreach (var t in new[] { "SM_FB", "SM_FB_LIKE", "SM_FB_COMMENT", "SM_FB_PLACE" })
                 Host.Exec(SM, "DELETE FROM " + t + " WHERE AUTO_ID = '5028'");
+            // the account streams to one group table
+            Host.Exec(SM, "CREATE TABLE IF NOT EXISTS SM_STREAM_FB (AUTO_ID VARCHAR(50), ID VARCHAR(100), SOURCE_ID VARCHAR(10))");
+            Host.Exec(SM, "DELETE FROM SM_STREAM_FB WHERE AUTO_ID = '5028'");
+            Host.Exec(SM, "DELETE FROM SM_GROUP_STREAM WHERE AUTO_ID = '5028'");
+            Host.Exec(SM, "INSERT INTO SM_GROUP_STREAM VALUES ('5028', 'SM_STREAM_FB')");
             Record("FB_POST", "fbpage", "2026-01-05", "<FACEBOOK_INFO_DETAIL><DETAIL_ID>1</DETAIL_ID><DATA_ID>p-1</DATA_ID><FROM_ID>f-9</FROM_ID><FROM_NAME>Page</FROM_NAME>"
                 + "<MESSAGE>It's new</MESSAGE><TYPE>status</TYPE><CREATED_TIME>2026-01-05T10:00:00+0000</CREATED_TIME><UPDATED_TIME>2026-01-05T11:00:00+0000</UPDATED_TIME><SHARES_COUNT>3</SHARES_COUNT>"
                 + "<LIKES><LIKES_COUNT>1</LIKES_COUNT><DATA><FROM_ID>u-1</FROM_ID><FROM_NAME>Uma</FROM_NAME></DATA></LIKES>"
                 + "<COMMENTS><COMMENT_COUNT>1</COMMENT_COUNT><DATA><COMMENT_ID>c-1</COMMENT_ID><FROM_ID>u-2</FROM_ID><FROM_NAME>Vic</FROM_NAME><MESSAGE>Nice</MESSAGE><CREATED_TIME>2026-01-05T12:00:00+0000</CREATED_TIME></DATA></COMMENTS>"
                 + "<PLACES><PLACE_ID>pl-1</PLACE_ID><PLACE_NAME>Cafe</PLACE_NAME><LOCATION><STREET>Main</STREET><ZIP>100</ZIP><LATITUDE>33.9</LATITUDE><LONGITUDE>35.5</LONGITUDE></LOCATION></PLACES>"
                 + "<TO><TO_ID>t-1</TO_ID><TO_NAME>Tia</TO_NAME></TO></FACEBOOK_INFO_DETAIL>");
-            Record("FB_POST", "fbpage", "2026-01-06", "<FACEBOOK_INFO_DETAIL><DATA_ID>p-3</DATA_ID><CREATED_TIME>2026-01-06T10:00:00+0000</CREATED_TIME><SHARES_COUNT>0</SHARES_COUNT></FACEBOOK_INFO_DETAIL>");
+            Record("FB_POST", "fbpage", "2026-01-06", "<FACEBOOK_INFO_DETAIL><DATA_ID>p'3</DATA_ID><MESSAGE>Say &quot;hi&quot;</MESSAGE><CREATED_TIME>2026-01-06T10:00:00+0000</CREATED_TIME><SHARES_COUNT>0</SHARES_COUNT></FACEBOOK_INFO_DETAIL>");
             Record("FB_POST", "fbpage", "2026-02-05", "<FACEBOOK_INFO_DETAIL><DATA_ID>p-2</DATA_ID><CREATED_TIME>2026-02-05T10:00:00+0000</CREATED_TIME><SHARES_COUNT>0</SHARES_COUNT></FACEBOOK_INFO_DETAIL>");
 
             string page = Run("28", "1", "5028", "fbpage");
@@ -49,7 +54,9 @@ namespace midaLor.Tests
             Assert.Equal(2, Host.Count(SM, "SELECT COUNT(*) FROM SM_FB WHERE AUTO_ID = '5028'"));
             Assert.Equal("t-1", Host.Scalar(SM, "SELECT TO_ID FROM SM_FB WHERE AUTO_ID = '5028' AND DATA_ID = 'p-1'"));
             // the next post keeps its own (no) likes, place and addressee
-            Assert.Equal("//", string.Join("/", Host.Rows(SM, "SELECT LIKE_CNT, PLACE_ID, TO_ID FROM SM_FB WHERE AUTO_ID = '5028' AND DATA_ID = 'p-3'")[0].Values));
+            Assert.Equal("//", string.Join("/", Host.Rows(SM, "SELECT LIKE_CNT, PLACE_ID, TO_ID FROM SM_FB WHERE AUTO_ID = '5028' AND DATA_ID = 'p''3'")[0].Values));
+            Assert.Equal("Say \"hi\"", Host.Scalar(SM, "SELECT MESSAGE FROM SM_FB WHERE AUTO_ID = '5028' AND DATA_ID = 'p''3'"));
+            Assert.Equal("p'3/p-1", string.Join("/", Host.Rows(SM, "SELECT ID FROM SM_STREAM_FB WHERE AUTO_ID = '5028' ORDER BY ID").ConvertAll(r => r["ID"])));
             Assert.Equal("Uma", Host.Scalar(SM, "SELECT FROM_NAME FROM SM_FB_LIKE WHERE AUTO_ID = '5028' AND POST_ID = 'p-1'"));
             Assert.Equal("Nice", Host.Scalar(SM, "SELECT MESSAGE FROM SM_FB_COMMENT WHERE AUTO_ID = '5028' AND POST_ID = 'p-1'"));
             Assert.Equal("Cafe", Host.Scalar(SM, "SELECT PLACE_NAME FROM SM_FB_PLACE WHERE AUTO_ID = '5028' AND POST_ID = 'p-1'"));
@@ -84,9 +91,17 @@ namespace midaLor.Tests
             Host.Exec(SM, "DELETE FROM INST_MEDIA WHERE AUTO_ID = '5024'");
             Record("INST_MEDIA", "instacct", "2026-01-03", "<InstagramPopularMedia><ROW>1</ROW><POPULAR_MEDIA_RECORD_ID>77</POPULAR_MEDIA_RECORD_ID><Media_ID>m-77</Media_ID>"
                 + "<Media_Link>http://i/m77</Media_Link><Created_time>2026-01-03 08:00:00</Created_time><Type>image</Type><Low_Res_URL>http://i/l.jpg</Low_Res_URL>"
-                + "<Thumbnail_URL>http://i/t.jpg</Thumbnail_URL><Standard_Res_URL>http://i/s.jpg</Standard_Res_URL><Media_By>ann</Media_By><Likes_Count>5</Likes_Count></InstagramPopularMedia>");
+                + "<Thumbnail_URL>http://i/t.jpg</Thumbnail_URL><Standard_Res_URL>http://i/s.jpg</Standard_Res_URL><Media_By>ann</Media_By><Likes_Count>5</Likes_Count>"
+                + "<Caption_Text>Sunset</Caption_Text><Caption_CreatedTime>2026-01-03T08:00:00+0300</Caption_CreatedTime></InstagramPopularMedia>");
+            // the next item has neither a record id nor a caption time
+            Record("INST_MEDIA", "instacct", "2026-01-03", "<InstagramPopularMedia><ROW>2</ROW><Media_ID>m-78</Media_ID><Created_time>2026-01-03 09:00:00</Created_time><Likes_Count>1</Likes_Count></InstagramPopularMedia>");
             Run("24", "3", "5024", "instacct");
             Assert.Equal("5", Host.Scalar(SM, "SELECT LIKES_COUNT FROM INST_MEDIA WHERE AUTO_ID = '5024' AND MEDIA_ID = 'm-77'"));
+            Assert.Equal("Sunset/2026-01-03/08:00:00/+0300", string.Join("/", Host.Rows(SM, "SELECT CAPTION_TEXT, SPLIT_DATE_D, SPLIT_DATE_T, SPLIT_DATE_G FROM INST_MEDIA WHERE AUTO_ID = '5024' AND MEDIA_ID = 'm-77'")[0].Values));
+            Assert.Equal("///", string.Join("/", Host.Rows(SM, "SELECT CAPTION_TEXT, SPLIT_DATE_D, SPLIT_DATE_T, SPLIT_DATE_G FROM INST_MEDIA WHERE AUTO_ID = '5024' AND MEDIA_ID = 'm-78'")[0].Values));
+            // a second run stores neither item again
+            Run("24", "3", "5024", "instacct");
+            Assert.Equal(2, Host.Count(SM, "SELECT COUNT(*) FROM INST_MEDIA WHERE AUTO_ID = '5024'"));
             Assert.Equal("0", Audit("5024"));
         }
 
@@ -176,8 +191,10 @@ namespace midaLor.Tests
 
             Record("YT_VIDEO", "ytchan", "2026-01-04", "<SolrYoutubeVideos><YOUTUBE_ID>y1</YOUTUBE_ID><VIDEO_ID>v1</VIDEO_ID><TITLE>Clip</TITLE><DATE_UPLOADED>2026-01-04</DATE_UPLOADED>"
                 + "<WATCH_PAGE>http://yt/v1</WATCH_PAGE><VIEW_COUNT>10</VIEW_COUNT></SolrYoutubeVideos>");
+            Record("YT_VIDEO", "ytchan", "2026-01-05", "<SolrYoutubeVideos><YOUTUBE_ID>y2</YOUTUBE_ID><VIDEO_ID>v2</VIDEO_ID><TITLE>Undated</TITLE><WATCH_PAGE>http://yt/v2</WATCH_PAGE><VIEW_COUNT>1</VIEW_COUNT></SolrYoutubeVideos>");
             Run("902", "4", "5902", "ytchan");
             Assert.Equal("Clip", Host.Scalar(SM, "SELECT TITLE FROM YOUTUBE_VIDEOS WHERE AUTO_ID = '5902' AND VIDEO_ID = 'v1'"));
+            Assert.Equal(1, Host.Count(SM, "SELECT COUNT(*) FROM YOUTUBE_VIDEOS WHERE AUTO_ID = '5902' AND VIDEO_ID = 'v2' AND DATE_UPLOADED IS NULL"));
 
             Record("NEWS_FEED", "elections", "2026-01-06", "<News><NEWS_ID>n1</NEWS_ID><CHANNEL_ID>c1</CHANNEL_ID><TITLE>Vote</TITLE><PUBLISHED_DATE>2026-01-06</PUBLISHED_DATE>"
                 + "<IS_DELETED>false</IS_DELETED><GROUP_ID>grp</GROUP_ID></News>");

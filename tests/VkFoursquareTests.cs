@@ -15,12 +15,12 @@ namespace midaLor.Tests
         }
 
         // Button1 for one account; VK's post type is the function's last digit.
-        static void Run(string function, string module, string autoId, string screen)
+        static void Run(string function, string module, string autoId, string screen, string from = "2026-01-01")
         {
             Host.Exec(LIVE, "DELETE FROM SM_AUDIT WHERE AUTO_ID = @p0", autoId);
             string postType = function.StartsWith("55") ? function.Substring(2) : "1";
             Host.Form("WebForm1.aspx", new Dictionary<string, string> {
-                { "TextBox1", "d-" + autoId }, { "TextBox2", autoId }, { "TextBox3", screen }, { "TextBox4", "2026-01-01" }, { "TextBox5", "2026-01-31" },
+                { "TextBox1", "d-" + autoId }, { "TextBox2", autoId }, { "TextBox3", screen }, { "TextBox4", from }, { "TextBox5", "2026-01-31" },
                 { "DropDownList1", function }, { "DropDownList2", module }, { "DropDownList3", postType } }, "Button1");
         }
 
@@ -88,6 +88,14 @@ namespace midaLor.Tests
             Assert.Equal("Beirut/33.89/1", string.Join("/", Host.Rows(SM, "SELECT CITY, LATITUDE, VERIFIED FROM FS_VENUE WHERE AUTO_ID = '5090'")[0].Values));
             foreach (var id in new[] { "5087", "5088", "5089", "5090" })
                 Assert.Equal("0", Audit(id)["ERROR_CODE"]);
+
+            // an empty From date leaves the lower bound unset
+            Host.Exec(SM, "DELETE FROM FS_VENUE_PHOTOS WHERE AUTO_ID = '5088'");
+            Host.Exec(SM, "DELETE FROM FS_VENUE_FEEDBACK WHERE AUTO_ID = '5089'");
+            Run("88", "17", "5088", "fsvenue", "");
+            Run("89", "17", "5089", "fsvenue", "");
+            Assert.Equal(2, Host.Count(SM, "SELECT COUNT(*) FROM FS_VENUE_PHOTOS WHERE AUTO_ID = '5088'") + Host.Count(SM, "SELECT COUNT(*) FROM FS_VENUE_FEEDBACK WHERE AUTO_ID = '5089'"));
+            Assert.Equal("0/0", Audit("5088")["ERROR_CODE"] + "/" + Audit("5089")["ERROR_CODE"]);
         }
     }
 }

@@ -162,7 +162,7 @@ namespace evmeNia.Classes
                                     strResponse = strResponse.Replace(" & ", " &amp; ");
 
                                 strResponse = strResponse.Replace("&amp;", "#XY@");
-                                strResponse = strResponse.Replace("&", "&amp;");
+                                strResponse = System.Text.RegularExpressions.Regex.Replace(strResponse, "&(?!(amp|lt|gt|quot|apos|#[0-9]+|#x[0-9a-fA-F]+);)", "&amp;");
                                 strResponse = strResponse.Replace("#XY@", "&amp;");
 
                                 szXml = new XmlDocument();

@@ -40,10 +40,10 @@ namespace evmeNia.Classes
                 HttpContext.Current.Trace.Warn("Unique ID Key long", n.ToString());
             }
             catch (Exception) {
-                GetSolrIDEx(szFunctionId, nCountId, szQueueId);
+                // As GetSolrID does, the ID is built once more without its middle part (milli).
+                n = Convert.ToInt64(timestamp.ToString() + nCountId.ToString());
             }
             
-            // Stays 0 whenever the conversion above failed.
             return n;
 
         }
@@ -153,7 +153,8 @@ namespace evmeNia.Classes
             }
             finally
             {
-                objDB.Dispose();
+                if (objDB != null)
+                    objDB.Dispose();
             }
             
             // Traces the final SQL text after the attempt, whether or not the insert succeeded.

@@ -777,15 +777,21 @@ namespace evmeNia.Classes
 				catch (Exception ex)
 				{
 					SetAuditInfo(obj, "20004", "Service Exception: "+ex.ToString(),"0","0");
-					UpdateLastAccessDate(obj, objDBAccess);
-					objDBAccess.CommitTranaction();
+					if (objDBAccess != null)
+					{
+						UpdateLastAccessDate(obj, objDBAccess);
+						objDBAccess.CommitTranaction();
+					}
 					obj.CallEndDate = DateTime.Now.ToString();
 				}
 			}
 			finally
 			{				
-				objDBAccess.CleanUp();
-				objDBAccess.Dispose();			
+				if (objDBAccess != null)
+				{
+					objDBAccess.CleanUp();
+					objDBAccess.Dispose();			
+				}
 			}
 		}
 

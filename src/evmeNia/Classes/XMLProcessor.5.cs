@@ -121,14 +121,20 @@ namespace evmeNia.Classes
             {
                 SetAuditInfo(obj, "30005",
                     e.ToString(), "0", "0");
-                this.UpdateLastAccessDate(obj, db);
-                db.CommitTranaction();
+                if (db != null)
+                {
+                    this.UpdateLastAccessDate(obj, db);
+                    db.CommitTranaction();
+                }
                 obj.CallEndDate = DateTime.Now.ToString();
             }
             finally
             {
-                db.CleanUp();
-                db.Dispose();
+                if (db != null)
+                {
+                    db.CleanUp();
+                    db.Dispose();
+                }
             }
         }
 
@@ -247,15 +253,21 @@ namespace evmeNia.Classes
             {
                 SetAuditInfo(obj, "30005",
                     e.ToString(), "0", "0");
-                if (nBatch == 1)
-                    this.UpdateLastAccessDate(obj, db);
-                db.CommitTranaction();
+                if (db != null)
+                {
+                    if (nBatch == 1)
+                        this.UpdateLastAccessDate(obj, db);
+                    db.CommitTranaction();
+                }
                 obj.CallEndDate = DateTime.Now.ToString();
             }
             finally
             {
-                db.CleanUp();
-                db.Dispose();
+                if (db != null)
+                {
+                    db.CleanUp();
+                    db.Dispose();
+                }
             }
         }
 
@@ -401,15 +413,21 @@ namespace evmeNia.Classes
             {
                 SetAuditInfo(obj, "30005",
                     e.ToString(), "0", "0");
-                if (nBatch == 1)
-                    this.UpdateLastAccessDate(obj, db);
-                db.CommitTranaction();
+                if (db != null)
+                {
+                    if (nBatch == 1)
+                        this.UpdateLastAccessDate(obj, db);
+                    db.CommitTranaction();
+                }
                 obj.CallEndDate = DateTime.Now.ToString();
             }
             finally
             {
-                db.CleanUp();
-                db.Dispose();
+                if (db != null)
+                {
+                    db.CleanUp();
+                    db.Dispose();
+                }
             }
 
             if (szImpalaInserts != "")
@@ -645,13 +663,19 @@ System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
             {
                 SetAuditInfo(obj, "20004",
                     "Service Exception: " + e.ToString(), "0", "0");
-                UpdateLastAccessDate(obj, db);
-                db.CommitTranaction();
+                if (db != null)
+                {
+                    UpdateLastAccessDate(obj, db);
+                    db.CommitTranaction();
+                }
             }
             finally
             {
-                db.CleanUp();
-                db.Dispose();
+                if (db != null)
+                {
+                    db.CleanUp();
+                    db.Dispose();
+                }
             }
         }
 
@@ -878,13 +902,19 @@ System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
             {
                 SetAuditInfo(obj, "20004",
                     "Service Exception: " + e.ToString(), "0", "0");
-                UpdateLastAccessDate(obj, db);
-                db.CommitTranaction();
+                if (db != null)
+                {
+                    UpdateLastAccessDate(obj, db);
+                    db.CommitTranaction();
+                }
             }
             finally
             {
-                db.CleanUp();
-                db.Dispose();
+                if (db != null)
+                {
+                    db.CleanUp();
+                    db.Dispose();
+                }
             }
         }
 

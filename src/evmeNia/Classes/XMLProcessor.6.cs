@@ -146,6 +146,7 @@ namespace evmeNia.Classes
                                 foreach (XmlNode xNodeStat in nodeList)
                                 {                                       
                                          IS_PROC = 0;
+                                         SplitDateD = SplitDateT = SplitDateG = "";
 
                                         if (xNodeStat.SelectSingleNode("ROW") != null)
                                             ROW_ID = xNodeStat.SelectSingleNode("ROW").InnerXml;
@@ -294,6 +295,14 @@ namespace evmeNia.Classes
                                         else
                                             LIKES_COUNT = "";
 
+                                        if (xNodeStat.SelectSingleNode("Caption_Text") != null)
+                                        {
+                                            CAPTION_TEXT = xNodeStat.SelectSingleNode("Caption_Text").InnerXml;
+                                            CAPTION_TEXT = CommonObj.EncodeFormFieldData(CAPTION_TEXT);
+                                        }
+                                        else
+                                            CAPTION_TEXT = "";
+
                                         if (xNodeStat.SelectSingleNode("Caption_ID") != null)
                                         {
                                             CAPTION_ID = xNodeStat.SelectSingleNode("Caption_ID").InnerXml;
@@ -373,7 +382,7 @@ namespace evmeNia.Classes
                                             CAPTION_CREATED_BY_PROFILE_PICTURE_URL = "";
 
                                         //QUERY TO CHECK IF RECORD EXISITS. 
-                                        SQL = "IF EXISTS (SELECT 1 FROM " + FTSM_SCHEMA + "INST_MEDIA (NOLOCK) where MEDIA_ID='" + MEDIA_ID + "' AND POP_MEDIA_ID =" + POP_MEDIA_RECORD_ID + " and INST_Flag = " + FLAG + " and auto_id = '" + obj.Auto_ID + "')  SELECT 1 ELSE SELECT 0";
+                                        SQL = "IF EXISTS (SELECT 1 FROM " + FTSM_SCHEMA + "INST_MEDIA (NOLOCK) where MEDIA_ID='" + MEDIA_ID + "' AND POP_MEDIA_ID ='" + POP_MEDIA_RECORD_ID + "' and INST_Flag = " + FLAG + " and auto_id = '" + obj.Auto_ID + "')  SELECT 1 ELSE SELECT 0";
 
                                         if (CheckData(SQL) == "0")
                                         {
@@ -521,14 +530,20 @@ namespace evmeNia.Classes
                 #region Audit
 
                 SetAuditInfo( obj,  "20004", "Service Exception: " + ex.ToString(), "0",  "0");
-                this.UpdateLastAccessDate(obj, oDB);
-                oDB.CommitTranaction();
+                if (oDB != null)
+                {
+                    this.UpdateLastAccessDate(obj, oDB);
+                    oDB.CommitTranaction();
+                }
                 #endregion
             }
             finally
             {
-                oDB.CleanUp();
-                oDB.Dispose();
+                if (oDB != null)
+                {
+                    oDB.CleanUp();
+                    oDB.Dispose();
+                }
             }
             #endregion
         }

@@ -142,11 +142,11 @@ namespace evmeNia.Classes
                                     }
                                     else
                                         strNewsId = "";
-                                    //! Replace a too long id with a time based one
+                                    //! Replace a too long id with a time based one, moved on by the item's mark so that items of the same millisecond differ
                                     if (strNewsId.Length > 10)
                                     {
                                         TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0);
-                                        long lMilliseconds = (long)ts.TotalMilliseconds;
+                                        long lMilliseconds = (long)ts.TotalMilliseconds + iMark;
                                         strNewsId = lMilliseconds.ToString();
                                         strNewsId = strNewsId.Substring(3);
                                     }
@@ -407,7 +407,7 @@ namespace evmeNia.Classes
                                 obj.CallEndDate = System.DateTime.Now.ToString();
                             }
                             currentPage++;
-                            if (currentPage > iInvokeIter)
+                            if (!bUpdated && currentPage > iInvokeIter)
                             {
                                 SetAuditInfo(obj, "0", "DONE", "NULL", nRecords.ToString());
                                 bUpdated = true;
@@ -463,14 +463,20 @@ namespace evmeNia.Classes
             catch (Exception ex)
             {
                 SetAuditInfo(obj, "20004", "Service Exception: " + ex.ToString(), "0", "0");
-                UpdateKeywordsLastAccessDate(obj, oDBser, "");
-                oDBser.CommitTranaction();
+                if (oDBser != null)
+                {
+                    UpdateKeywordsLastAccessDate(obj, oDBser, "");
+                    oDBser.CommitTranaction();
+                }
                 obj.CallEndDate = System.DateTime.Now.ToString();
             }
             finally
             {
-                oDBser.CleanUp();
-                oDBser.Dispose();
+                if (oDBser != null)
+                {
+                    oDBser.CleanUp();
+                    oDBser.Dispose();
+                }
             }
         }
 
@@ -551,12 +557,16 @@ namespace evmeNia.Classes
             catch (Exception ex)
             {
                 SetAuditInfo(obj, "20004", "Service Exception: " + ex.ToString(), "0", "0");
-                oDBser.CommitTranaction();
+                if (oDBser != null)
+                    oDBser.CommitTranaction();
             }
             finally
             {
-                oDBser.CleanUp();
-                oDBser.Dispose();
+                if (oDBser != null)
+                {
+                    oDBser.CleanUp();
+                    oDBser.Dispose();
+                }
             }
         }
 
@@ -702,13 +712,19 @@ namespace evmeNia.Classes
             catch (Exception ex)
             {
                 SetAuditInfo(obj, "30005", ex.ToString(), "0", "0");
-                UpdateLastAccessDate(obj, oDBser);
-                oDBser.CommitTranaction();
+                if (oDBser != null)
+                {
+                    UpdateLastAccessDate(obj, oDBser);
+                    oDBser.CommitTranaction();
+                }
             }
             finally
             {
-                oDBser.CleanUp();
-                oDBser.Dispose();
+                if (oDBser != null)
+                {
+                    oDBser.CleanUp();
+                    oDBser.Dispose();
+                }
             }
         }
 
@@ -781,7 +797,10 @@ namespace evmeNia.Classes
             finally
             {
                 if (oDBser != null)
+                {
+                    oDBser.RollBackTransaction();
                     oDBser.Dispose();
+                }
             }
         }
     }

@@ -263,7 +263,8 @@ namespace evmeNia.Classes
                 // exc.ToString() keeps the exception type, message and stack trace in the audit
                 // text.
                 SetAuditInfo(objMedia, "5000", exc.ToString(), "0", "0");
-                UpdateLastAccessDate(objMedia, objDB);
+                if (objDB != null)
+                    UpdateLastAccessDate(objMedia, objDB);
             }
             finally
             {
@@ -345,7 +346,8 @@ namespace evmeNia.Classes
                                                             MethodBase.GetCurrentMethod().Name, exc.Message, exc.StackTrace));
 
                 SetAuditInfo(objMedia, "5000", exc.ToString(), "0", "0");
-                UpdateLastAccessDate(objMedia, objDB);
+                if (objDB != null)
+                    UpdateLastAccessDate(objMedia, objDB);
 
                 try
                 {
@@ -384,11 +386,10 @@ namespace evmeNia.Classes
                 nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
                 gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
                 objDB = new DBAccess(nDBEngine, gszConnectionString);
-                // Only null skips the date conversion here. An empty string goes to
-                // Convert.ToDateTime, as does any other non-null value.
-                if (objMedia.DateFrom != null)
+                // Null or empty leaves the bound unset, as in GetVk_New.
+                if (objMedia.DateFrom != null && objMedia.DateFrom != "")
                     dateFrom = Convert.ToDateTime(objMedia.DateFrom);
-                if (objMedia.DateTo != null)
+                if (objMedia.DateTo != null && objMedia.DateTo != "")
                     dateTo = Convert.ToDateTime(objMedia.DateTo);
 
                 string strFourSquareVenuePhotos = objService.GetFourSquareVenuesPhotos(objMedia.Screen_Name, dateFrom, dateTo);
@@ -442,7 +443,8 @@ namespace evmeNia.Classes
                                                             MethodBase.GetCurrentMethod().Name, exc.Message, exc.StackTrace));
 
                 SetAuditInfo(objMedia, "5000", exc.ToString(), "0", "0");
-                UpdateLastAccessDate(objMedia, objDB);
+                if (objDB != null)
+                    UpdateLastAccessDate(objMedia, objDB);
             }
             finally
             {
@@ -470,11 +472,10 @@ namespace evmeNia.Classes
                 nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
                 gszConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
                 objDB = new DBAccess(nDBEngine, gszConnectionString);
-                // Only null skips the date conversion here. An empty string goes to
-                // Convert.ToDateTime, as does any other non-null value.
-                if (objMedia.DateFrom != null)
+                // Null or empty leaves the bound unset, as in GetVk_New.
+                if (objMedia.DateFrom != null && objMedia.DateFrom != "")
                     dateFrom = Convert.ToDateTime(objMedia.DateFrom);
-                if (objMedia.DateTo != null)
+                if (objMedia.DateTo != null && objMedia.DateTo != "")
                     dateTo = Convert.ToDateTime(objMedia.DateTo);
 
                 string strFourSquareVenueFeedback = objService.GetFourSquareVenuesFeedback(objMedia.Screen_Name, dateFrom, dateTo);
@@ -525,7 +526,8 @@ namespace evmeNia.Classes
                                                             MethodBase.GetCurrentMethod().Name, exc.Message, exc.StackTrace));
 
                 SetAuditInfo(objMedia, "5000", exc.ToString(), "0", "0");
-                UpdateLastAccessDate(objMedia, objDB);
+                if (objDB != null)
+                    UpdateLastAccessDate(objMedia, objDB);
                 try
                 {
                     objDB.RollBackTransaction();
@@ -606,7 +608,8 @@ namespace evmeNia.Classes
                                                             MethodBase.GetCurrentMethod().Name, exc.Message, exc.StackTrace));
 
                 SetAuditInfo(objMedia, "5000", exc.ToString(), "0", "0");
-                UpdateLastAccessDate(objMedia, objDB);
+                if (objDB != null)
+                    UpdateLastAccessDate(objMedia, objDB);
 
                 try
                 {

@@ -319,7 +319,10 @@ namespace evmeNia.Classes
                                     strXMLQuery = strXMLQuery.Replace("%VIDEO_ID%", VIDEO_ID);
                                     strXMLQuery = strXMLQuery.Replace("%TITLE%", TITLE);
                                     strXMLQuery = strXMLQuery.Replace("%DESCRIPTION%", DESCRIPTION);
-                                    strXMLQuery = strXMLQuery.Replace("%DATE_UPLOADED%", Convert.ToDateTime(DATE_UPLOADED).ToString("MM/dd/yyyy"));
+                                    if (DATE_UPLOADED != "")
+                                        strXMLQuery = strXMLQuery.Replace("%DATE_UPLOADED%", Convert.ToDateTime(DATE_UPLOADED).ToString("MM/dd/yyyy"));
+                                    else
+                                        strXMLQuery = strXMLQuery.Replace("'%DATE_UPLOADED%'", "NULL");
                                     strXMLQuery = strXMLQuery.Replace("%RATINGS%", RATINGS);
                                     strXMLQuery = strXMLQuery.Replace("%NO_OF_COMMENTS%", NO_OF_COMMENTS);
                                     strXMLQuery = strXMLQuery.Replace("%DURATION%", DURATION);
@@ -510,12 +513,15 @@ namespace evmeNia.Classes
             
                     SetAuditInfo(obj, "20004", "Service Exception: " + ex.ToString(), "0", "0");
               
+                if (objDBAccess != null)
+                {
                     if (keyword != null)
                         UpdateKeywordsLastAccessDate(obj, objDBAccess, "");
                     else
                         UpdateLastAccessDate(obj, objDBAccess);
 
-                objDBAccess.CommitTranaction();
+                    objDBAccess.CommitTranaction();
+                }
                 obj.CallEndDate = DateTime.Now.ToString();
     
             }
@@ -523,8 +529,11 @@ namespace evmeNia.Classes
             {               
 
             
-                objDBAccess.CleanUp();
-                objDBAccess.Dispose();
+                if (objDBAccess != null)
+                {
+                    objDBAccess.CleanUp();
+                    objDBAccess.Dispose();
+                }
             }
         }
 
@@ -632,6 +641,7 @@ namespace evmeNia.Classes
                                         obj1.WriteToDirectory(phydvideo, new ExtractionOptions { Overwrite = true });
 
                                     }
+                                    archive.Dispose();
                                     physicalImg = phydvideo + "/" + outputname;
                                 }
                                 else if (name.IndexOf(".zip") != -1)
@@ -648,6 +658,7 @@ namespace evmeNia.Classes
                                         obj1.WriteToDirectory(phydvideo, new ExtractionOptions { Overwrite = true });
 
                                     }
+                                    archive.Dispose();
                                     physicalImg = phydvideo + "/" + outputname;
                                 }
 
@@ -749,7 +760,8 @@ namespace evmeNia.Classes
                 }
                 finally
                 {
-                    objDBAcces.Dispose();
+                    if (objDBAcces != null)
+                        objDBAcces.Dispose();
                 }
             }
         }

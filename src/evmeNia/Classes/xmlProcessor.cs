@@ -177,11 +177,11 @@ namespace evmeNia.Classes
         if (szIndex == "0")
            {
             szQuery = Common.GetQueryFromXML(strNEWQueriesFilePath, "SELECT_GROUPS_STREAMING");
-            szQuery = szQuery.Replace("%AUTOID%", szAutoId);
             szQuery = szQuery.Replace("%%FTSM%%", FTSM_SCHEMA);
+            System.Collections.Generic.Dictionary<string, object> dicAutoId = new System.Collections.Generic.Dictionary<string, object>();
+            dicAutoId.Add("@AUTOID", szAutoId);
 
-
-            DBReader TableReader = new DBReader(nDBEngine, gszConnectionString, false, szQuery, 0, null);
+            DBReader TableReader = new DBReader(nDBEngine, gszConnectionString, false, szQuery, 0, dicAutoId);
 
             TableArray = new string[TableReader.RecordsCount];
             while (TableReader.Read())
@@ -199,10 +199,11 @@ namespace evmeNia.Classes
            {
                DBAccess stream_con = new DBAccess(nDBEngine, gszConnectionString);
                szQuery = Common.GetQueryFromXML(strNEWQueriesFilePath, "INSERT_STREAMING_GP");
-               szQuery = szQuery.Replace("%AUTO_ID%", szAutoId);
-               szQuery = szQuery.Replace("%ID%", szId);
-               szQuery = szQuery.Replace("%SOURCE_ID%", szSourceID);
                szQuery = szQuery.Replace("%%FTSM%%", FTSM_SCHEMA);
+               System.Collections.Generic.Dictionary<string, object> dicParams = new System.Collections.Generic.Dictionary<string, object>();
+               dicParams.Add("@AUTO_ID", szAutoId);
+               dicParams.Add("@ID", szId);
+               dicParams.Add("@SOURCE_ID", szSourceID);
 
                stream_con.BeignTransaction();
 
@@ -214,7 +215,7 @@ namespace evmeNia.Classes
 
                        szWorkStrsetArr = szWorkStrsetArr.Replace("%TB%", TableArray[x]);
 
-                       stream_con.ExecCommand(szWorkStrsetArr);
+                       stream_con.ExecCommand(szWorkStrsetArr, dicParams);
                    }
 
                    stream_con.CommitTranaction();
@@ -222,10 +223,12 @@ namespace evmeNia.Classes
                catch (Exception)
                {
                    stream_con.RollBackTransaction();
-    
+                   throw;
                }
-
-               stream_con.Dispose();
+               finally
+               {
+                   stream_con.Dispose();
+               }
            }
         }
         public string compareDataID(string data1, Media obj, Service objService)
@@ -456,7 +459,8 @@ namespace evmeNia.Classes
                     }
                     finally
                     {
-                        DBConn.Dispose();
+                        if (DBConn != null)
+                            DBConn.Dispose();
 
                     }
 
@@ -589,7 +593,8 @@ namespace evmeNia.Classes
                 }
                 finally
                 {
-                    DBConn.Dispose();
+                    if (DBConn != null)
+                        DBConn.Dispose();
 
                 }
 
@@ -713,7 +718,8 @@ namespace evmeNia.Classes
                     }
                     finally
                     {
-                        DBConn.Dispose();
+                        if (DBConn != null)
+                            DBConn.Dispose();
 
                     }
 
@@ -847,7 +853,8 @@ namespace evmeNia.Classes
                 }
                 finally
                 {
-                    DBConn.Dispose();
+                    if (DBConn != null)
+                        DBConn.Dispose();
 
                 }
 
