@@ -62,10 +62,15 @@ namespace midaLor.Tests
             Host.Exec(FT, "DELETE FROM PHONE_VAL WHERE PHONE = @p0", phone);
             Host.Exec(STUBS, "DELETE FROM MAIL_LOG WHERE MOBILES = @p0", phone);
             var result = Host.Soap("Main.asmx", "GenerateSMS", "<SearchParamObj><MobilePhone>" + phone + "</MobilePhone><ThisisMeAutoID>7001</ThisisMeAutoID><AppID>008</AppID></SearchParamObj>", Host.Header("smsuser"));
-            string code = result.Descendants("VAL").Single().Value;
+            string code = (string)Host.Scalar(FT, "SELECT VAL_CODE FROM PHONE_VAL WHERE PHONE = @p0 AND USER_NAME = 'smsuser' AND IS_VALIDATED = 0", phone);
             Assert.NotEqual("", code);
-            Assert.Equal("smsuser", Host.Scalar(FT, "SELECT USER_NAME FROM PHONE_VAL WHERE PHONE = @p0 AND VAL_CODE = @p1 AND IS_VALIDATED = 0", phone, code));
+            // the code goes to the phone only, not back to the caller
+            Assert.Equal("True", result.Descendants("Result").Single().Value);
+            Assert.Equal("", result.Descendants("VAL").Single().Value);
             Assert.Contains(code, (string)Host.Scalar(STUBS, "SELECT XML_PARAM FROM MAIL_LOG WHERE MOBILES = @p0 AND SEND_SMS = 1", phone));
+            // a user name with an apostrophe
+            Host.Soap("Main.asmx", "GenerateSMS", "<SearchParamObj><MobilePhone>" + phone + "</MobilePhone><ThisisMeAutoID>7001</ThisisMeAutoID><AppID>008</AppID></SearchParamObj>", Host.Header("d'souza"));
+            Assert.Equal(1, Host.Count(FT, "SELECT COUNT(*) FROM PHONE_VAL WHERE PHONE = @p0 AND USER_NAME = 'd''souza'", phone));
         }
 
         [Fact]
@@ -113,13 +118,13 @@ namespace midaLor.Tests
             }
             string record = "<RECORD><DeviceNo>ck-dev</DeviceNo><Remarks>{0}</Remarks><LONGT>35.5</LONGT><LATITUDE>33.9</LATITUDE><VENDOR_ID>v1</VENDOR_ID>"
                 + "<IS_PIC>1</IS_PIC><L_DATE>2026-12-01</L_DATE><PIC_DATA>" + jpeg + "</PIC_DATA><IMG_WIDTH>320</IMG_WIDTH><IMG_HEIGHT>240</IMG_HEIGHT><PIC_DATE>2026-12-01 10:00</PIC_DATE></RECORD>";
-            string xml = "<RECORDS>" + string.Format(record, "first") + string.Format(record, "second") + "</RECORDS>";
+            string xml = "<RECORDS>" + string.Format(record, "first") + string.Format(record, "Al's &amp; Co") + "</RECORDS>";
             var result = Host.Soap("Main.asmx", "InsertCheckIN", "<SearchParamObj><XML>" + SecurityElement.Escape(xml) + "</XML><Mode>1</Mode><Type>MOB</Type><AutoId>7100</AutoId><AppID>008</AppID></SearchParamObj>", Host.Header("walker"));
             Assert.True("1" == result.Descendants("SAVED").Single().Value, result.ToString());
 
             Assert.Equal(seq + 2, Convert.ToInt64(Host.Scalar(FT, "SELECT SEQ_NO FROM L_SEQ_NO WHERE SEQ_ID = '002'")));
             Assert.Equal((seq + 1) + "," + (seq + 2), Host.Scalar(FT, "SELECT GROUP_CONCAT(L_ID ORDER BY L_ID) FROM CHECKIN WHERE DEVICE_NO = 'ck-dev'"));
-            Assert.Equal("first,second", Host.Scalar(FT, "SELECT GROUP_CONCAT(REMARKS ORDER BY L_ID) FROM CHECKIN WHERE DEVICE_NO = 'ck-dev'"));
+            Assert.Equal("first,Al's & Co", Host.Scalar(FT, "SELECT GROUP_CONCAT(REMARKS ORDER BY L_ID) FROM CHECKIN WHERE DEVICE_NO = 'ck-dev'"));
             Assert.Equal(1, Host.Count(FT, "SELECT COUNT(*) FROM IMAGE_ALBUM WHERE SM_AUTO_ID = '7100' AND ALBUM_TYPE = 'MOB'"));
             string webRoot = Environment.GetEnvironmentVariable("MIDALOR_WEBROOT") ?? "../../../../src/midaLor";
             string images = Path.Combine(webRoot, "images");

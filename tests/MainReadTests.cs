@@ -26,12 +26,12 @@ namespace midaLor.Tests
             Host.Exec(FT, "DELETE FROM USER_ALBUM WHERE USER_ID = 'alb-1'");
             Host.Exec(FT, "DELETE FROM ACCOUNT WHERE ACCOUNT_ID = 901");
             Host.Exec(FT, "INSERT INTO ACCOUNT (ACCOUNT_ID, USER_NAME, IS_ADMIN) VALUES (901, 'boss', 1)");
-            Host.Exec(FT, "INSERT INTO USER_ALBUM VALUES (1,'alb-1','Trips','رحلات',1,1,3,'c1'),(2,'alb-1','Private','خاص',1,0,1,'c2'),(3,'alb-1','Insta','انستا',2,1,5,'c3')");
+            Host.Exec(FT, "INSERT INTO USER_ALBUM VALUES (1,'alb-1','Trips & Tours','رحلات',1,1,3,'c1'),(2,'alb-1','Private','خاص',1,0,1,'c2'),(3,'alb-1','Insta','انستا',2,1,5,'c3')");
 
             var result = Call("GetCategorizedAlbumsList", "<ID>alb-1</ID><CatID>1</CatID><Lang>1</Lang>");
-            Assert.Equal(new[] { "Trips" }, Values(result, "ALBUM_NAME"));
+            Assert.Equal(new[] { "Trips & Tours" }, Values(result, "ALBUM_NAME"));
             Assert.Equal("0", Values(result, "ErrorID").Single());
-            Assert.Equal(new[] { "Trips", "Private" }, Values(Call("GetCategorizedAlbumsList", "<ID>alb-1</ID><CatID>1</CatID><Lang>1</Lang>", "Boss"), "ALBUM_NAME"));
+            Assert.Equal(new[] { "Trips & Tours", "Private" }, Values(Call("GetCategorizedAlbumsList", "<ID>alb-1</ID><CatID>1</CatID><Lang>1</Lang>", "Boss"), "ALBUM_NAME"));
             Assert.Equal(new[] { "انستا" }, Values(Call("GetCategorizedAlbumsList", "<ID>alb-1</ID><CatID>2</CatID><Lang>0</Lang>"), "ALBUM_NAME"));
             Assert.Empty(Values(Call("GetCategorizedAlbumsList", "<ID>alb-1</ID><CatID>3</CatID><Lang>1</Lang>"), "ALBUM_NAME"));
 
@@ -45,16 +45,16 @@ namespace midaLor.Tests
         {
             Host.Exec(FT, "DELETE FROM MAIN_ADS WHERE APP_ID = '001'");
             Host.Exec(FT, "DELETE FROM MAIN_CATEGORY WHERE APP_ID = '001'");
-            Host.Exec(FT, "DELETE FROM QUOTES WHERE APP_ID = '001'");
+            Host.Exec(FT, "DELETE FROM QUOTES WHERE APP_ID IN ('001','008')");
             Host.Exec(FT, "DELETE FROM FM_LK WHERE M_ID = 'q-1'");
-            Host.Exec(FT, "INSERT INTO MAIN_ADS VALUES (1,'001','Old','a1','l1',1,0,1),(2,'001','New','a2','l2',2,0,2),(3,'001','Members','a3','l3',2,1,3)");
-            Host.Exec(FT, "INSERT INTO MAIN_CATEGORY VALUES (5,'001','News','i',0,0,1),(7,'001','Sports','i',0,0,2),(1,'001','Fav','i',1,0,0)");
+            Host.Exec(FT, "INSERT INTO MAIN_ADS VALUES (1,'001','Old','a1','l1',1,0,1),(2,'001','New & <b>','a2','l2',2,0,2),(3,'001','Members','a3','l3',2,1,3)");
+            Host.Exec(FT, "INSERT INTO MAIN_CATEGORY VALUES (5,'001','News & Views','i',0,0,1),(7,'001','Sports','i',0,0,2),(1,'001','Fav','i',1,0,0)");
             Host.Exec(FT, "INSERT INTO FM_LK (M_ID, FULL_NAME, COUNTRY_ID) VALUES ('q-1','Gibran & co',321)");
-            Host.Exec(FT, "INSERT INTO QUOTES VALUES (11,'001','q-1','Love <all>','EN')");
+            Host.Exec(FT, "INSERT INTO QUOTES VALUES (11,'001','q-1','Love <all>','EN'),(12,'008','q-1','Hope','EN')");
 
             var result = Call("GetAdsList", "<AppID>001</AppID><VersionID>2</VersionID>");
-            Assert.Equal(new[] { "Old", "New" }, Values(result, "AD_NAME"));
-            Assert.Equal("News, Sports", Values(result, "CAT").Single());
+            Assert.Equal(new[] { "Old", "New & <b>" }, Values(result, "AD_NAME"));
+            Assert.Equal("News & Views, Sports", Values(result, "CAT").Single());
             Assert.Equal("5", Values(result, "MIN_CAT").Single());
             Assert.Equal("1", Values(result, "VERSION").Single());
             Assert.Equal("Love <all>", Values(result, "Q_TEXT").Single());
@@ -65,6 +65,10 @@ namespace midaLor.Tests
             var login = Call("GetAdsList", "<AppID>001</AppID><VersionID>2</VersionID><Categories>7</Categories>");
             Assert.Equal(3, Values(login, "AD_NAME").Length);
             Assert.Equal("Sports", Values(login, "CAT").Single());
+            // an app other than 001 and 009 gets a quote of any country
+            var other = Call("GetAdsList", "<AppID>008</AppID><VersionID>2</VersionID>");
+            Assert.Equal("Hope", Values(other, "Q_TEXT").Single());
+            Assert.Equal("0", Values(other, "ErrorID").Single());
         }
 
         [Fact]
@@ -73,7 +77,7 @@ namespace midaLor.Tests
             Host.Exec(FT, "DELETE FROM MORTALITIES WHERE M_ID LIKE 'mo-%'");
             Host.Exec(FT, "DELETE FROM MORTALITY_DETAILS WHERE M_ID LIKE 'mo-%'");
             Host.Exec(FT, "INSERT INTO MORTALITIES VALUES ('mo-1','Ann','a.jpg',5,3,1920,2,1,2001,'2001-01-02'),"
-                + "('mo-2','Ben','',0,0,0,3,1,2000,'2000-01-03'),('mo-3','Cid','c.jpg',1,2,1930,4,1,1999,'1999-01-04')");
+                + "('mo-2','Ben & Bo','',0,0,0,3,1,2000,'2000-01-03'),('mo-3','Cid','c.jpg',1,2,1930,4,1,1999,'1999-01-04')");
             Host.Exec(FT, "INSERT INTO MORTALITY_DETAILS VALUES ('mo-1','Bank','Dr','Chair','Ann',5,3,1,7,4,1990),('mo-1','Club','','Member','Ann',0,0,1,0,0,1995)");
 
             var result = Call("GetMortalitiesList", "<Mode>15</Mode><Date>2001-12-31</Date><PageNo>1</PageNo><PageSize>2</PageSize>");
@@ -81,6 +85,7 @@ namespace midaLor.Tests
             Assert.Equal(new[] { "mo-1", "mo-2" }, records.Select(r => (string)r.Element("M_ID")));
             Assert.Equal(new[] { "( B.March 5, 1920,D.January 2, 2001)" }, records[0].Elements("FULL_DT").Select(e => e.Value));
             Assert.Equal(new[] { "( D.January 3, 2000)" }, records[1].Elements("FULL_DT").Select(e => e.Value));
+            Assert.Equal("Ben & Bo", (string)records[1].Element("FULL_NAME"));
             Assert.Equal("http://127.0.0.1:8088/images/a.jpg", (string)records[0].Element("TH_URL"));
             Assert.Contains("From March 5, 1990 To April 7, 1990", (string)records[0].Element("SUM"));
             Assert.Single(Regex.Matches((string)records[0].Element("SUM"), "From "));
@@ -95,9 +100,9 @@ namespace midaLor.Tests
         public void GetLinksAnswersTheProfileLinks()
         {
             Host.Exec(FT, "DELETE FROM USER_PROFILE_LINKS WHERE M_ID = 'lk-1'");
-            Host.Exec(FT, "INSERT INTO USER_PROFILE_LINKS VALUES ('lk-1','TW','Twitter','http://t/x'),('lk-1','FB','Facebook','http://f/x')");
+            Host.Exec(FT, "INSERT INTO USER_PROFILE_LINKS VALUES ('lk-1','TW','Twitter','http://t/x'),('lk-1','FB','Facebook','http://f/x?a=1&b=2')");
             var result = Call("GetLinks", "<ID>lk-1</ID>");
-            Assert.Equal(new[] { "http://f/x", "http://t/x" }, Values(result, "LINK_URL"));
+            Assert.Equal(new[] { "http://f/x?a=1&b=2", "http://t/x" }, Values(result, "LINK_URL"));
             Assert.Equal("0", Values(result, "ErrorID").Single());
         }
 
@@ -111,6 +116,10 @@ namespace midaLor.Tests
             Assert.Equal(new[] { "سام", "توم" }, Values(result, "NAME"));
             Assert.Equal(new[] { "http://127.0.0.1:8088/images/p/sam.jpg", "http://x/tom.jpg" }, Values(result, "IMAGE_URL"));
             Assert.Equal("2", Values(result, "COUNT").Single());
+            Assert.Equal("0", Values(result, "ErrorID").Single());
+            // a failure answers its error
+            var refused = Host.Soap("Main.asmx", "GetSuspectedMembers", "<rcp><Username>o'neil</Username></rcp>", Host.Header("reader", "bad"));
+            Assert.Equal("-1", Values(refused, "ErrorID").Single());
         }
 
         [Fact]
@@ -164,6 +173,7 @@ namespace midaLor.Tests
             Assert.Equal("-5", Values(Call("fnGetStatistics", "<AutoId>st-1</AutoId><Mode>15</Mode>"), "MIN").Single());
             // an error answers ErrorID -1 with its text (a stack trace holds < and >)
             Assert.Equal("-1", Values(Call("fnGetStatistics", "<AutoId>st-1</AutoId><Mode>99</Mode>"), "ErrorID").Single());
+            Assert.Equal("-1", Values(Call("fnGetStatistics", "<AutoId>st-1</AutoId><Mode>1</Mode>", "reader", "bad"), "ErrorID").Single());
         }
 
         [Fact]
@@ -187,10 +197,10 @@ namespace midaLor.Tests
         {
             Host.Exec(SM, "DELETE FROM SM_TW_RT WHERE AUTO_ID = 'rt-1'");
             Host.Exec(SM, "INSERT INTO SM_TW_RT (AUTO_ID, TWEET_ID, FL, RT_SCREEN_NAME, RT_NAME, RT_PICTURE, TWEET, CREATED_AT) VALUES "
-                + "('rt-1','9','12','zed','Zed','z.jpg','RT hi','2026-02-01 08:05'),('rt-1','9','3','amy','Amy','a.jpg','RT yo','2026-02-02 08:05')");
+                + "('rt-1','9','12','zed','Zed & Co','z.jpg','RT <3 hi','2026-02-01 08:05'),('rt-1','9','3','amy','Amy','a.jpg','RT yo','2026-02-02 08:05')");
             var result = Host.Soap("Main.asmx", "fnGetRetweets", "<RetweetObj><AutoId>rt-1</AutoId><Date>2026-02-01</Date></RetweetObj>", Host.Header("reader"));
             var rec = result.Descendants("RECORD").Single();
-            Assert.Equal(new[] { "2026-02-01 08:05", "Zed", "RT hi", "12", "zed", "z.jpg" }, rec.Elements().Select(e => e.Value));
+            Assert.Equal(new[] { "2026-02-01 08:05", "Zed & Co", "RT <3 hi", "12", "zed", "z.jpg" }, rec.Elements().Select(e => e.Value));
         }
 
         [Fact]

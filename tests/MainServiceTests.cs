@@ -21,7 +21,7 @@ namespace midaLor.Tests
         {
             Host.Exec(FT, "DELETE FROM MAIN_CATEGORY WHERE APP_ID IN ('008','009')");
             Host.Exec(FT, "INSERT INTO MAIN_CATEGORY VALUES (1,'008','Favourites','http://127.0.0.1/images/favorites.png',1,0,1),"
-                + "(2,'008','People%pw%','http://127.0.0.1/images/people.png',0,0,2),(3,'008','Art','http://127.0.0.1/images/art.png',0,1,3),"
+                + "(2,'008','People%pw%','http://127.0.0.1/images/people.png',0,0,2),(3,'008','Arts & Crafts','http://127.0.0.1/images/art.png',0,1,3),"
                 + "(1,'009','Favourites','http://127.0.0.1/images/favorites.png',1,0,1),(2,'009','People%pw%','http://127.0.0.1/images/people.png',0,0,2)");
 
             var result = Host.Soap("Main.asmx", "GetCategoryList", "<SearchParamObj><AppID>008</AppID><VersionID>1</VersionID></SearchParamObj>", Host.Header("alice"));

@@ -340,7 +340,8 @@ namespace midaLor
             }
             finally
             {
-                DBReaderObj.Close();
+                if (DBReaderObj != null)
+                    DBReaderObj.Close();
                 DBReaderObj = null;
             }
 
@@ -498,7 +499,8 @@ namespace midaLor
             }
             finally
             {
-                DBReaderObj.Close();
+                if (DBReaderObj != null)
+                    DBReaderObj.Close();
                 DBReaderObj = null;
             }
 
@@ -552,13 +554,11 @@ namespace midaLor
                     strQuery = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "INSERT_SMS_VAL");
                     strQuery = strQuery.Replace("%1%", SearchParamObj.MobilePhone);
                     strQuery = strQuery.Replace("%2%", validationCode);
-                    strQuery = strQuery.Replace("%3%", sessionuser);
                     strQuery = strQuery.Replace("%4%", System.DateTime.Now.ToString("MM/dd/yyyy HH:mm:ss"));
                     strQuery = strQuery.Replace("%5%", "0");
-                    strQuery = strQuery.Replace("%6%", SearchParamObj.ThisisMeAutoID);
                     strQuery = strQuery.Replace("%7%", sHostNameAddress);
 
-                    vDbAccess.ExecCommand(strQuery);
+                    vDbAccess.ExecCommand(strQuery, new System.Collections.Generic.Dictionary<string, object> { { "@USER_NAME", sessionuser }, { "@THISISME_AUTO_ID", SearchParamObj.ThisisMeAutoID ?? "" } });
 
                     vDbAccess.CommitTranaction();
 
@@ -566,7 +566,7 @@ namespace midaLor
                     string SMSPath = objCommon.GetWebConfigValue("SMSPath", "0");
                     objSMSObj.fnSendSMSMobile(SearchParamObj.MobilePhone, validationCode, sessionuser, SearchParamObj.AppID);
 
-                    objresultinit = "<VAL>" + validationCode + "</VAL>";
+                    objresultinit = "<VAL></VAL>";
                     bSendSms = true;
                 }
                 catch (Exception ex)
@@ -740,6 +740,7 @@ namespace midaLor
                 else if (iRecCount == 0)
                 {
                     iRecExist = 1;
+                    vDbAccess.RollBackTransaction();
                     vDbAccess.Dispose();
                 }
 

@@ -147,7 +147,7 @@ namespace midaLor
         /// <summary>
         /// Returns suspected members for rcp.Username as
         /// &lt;ServiceResponse&gt;&lt;RECORDS&gt;…&lt;/RECORDS&gt;
-        /// &lt;COUNT&gt;n&lt;/COUNT&gt;&lt;/ServiceResponse&gt;. Records are read only when the
+        /// &lt;COUNT&gt;n&lt;/COUNT&gt; &lt;RequestResult&gt;…&lt;/RequestResult&gt;&lt;/ServiceResponse&gt;. Records are read only when the
         /// SOAP header passes validation; otherwise RECORDS is absent and COUNT is 0.
         /// </summary>
         [WebMethod(Description = "Get Suspected Members", EnableSession = true)]
@@ -165,7 +165,7 @@ namespace midaLor
             string strConnectionString = "";
             string strError = "";
             string strUserName = "";
-            string strPutData = "<ServiceResponse>%Result% %REC%</ServiceResponse>";
+            string strPutData = "<ServiceResponse>%Result% %REC% %RequestResult%</ServiceResponse>";
             string strData = "";
             string strLog = "InsertCheckin:Attempting to add feedbacks on profiles Version ID=" + rcp.VersionID + " AppID=" + rcp.AppID + " Device Number = " + rcp.DeviceNo + " -- IPAD WS";
             int nModuleID = 901;
@@ -291,6 +291,8 @@ namespace midaLor
                 nModuleID = 901;
                 nActionID = 912;
                 System.Web.HttpContext.Current.Trace.Write("Exception=" + exception.ToString());
+                // records left open by a failure part way are dropped
+                sbRecords.Length = 0;
 
             }
             finally
@@ -310,15 +312,16 @@ namespace midaLor
             strData = sbRecords.ToString();
             strResponse = Common.GetResponseResult(flag.ToString(), strError);
 
-            // %REC% is replaced before %Result%. This way, record text that happens to contain
-            // "%REC%" is never turned into a count element. With 3 rows the tail reads "
-            // <COUNT>3</COUNT>".
+            // %REC% and %RequestResult% are replaced before %Result%. This way, record text that
+            // happens to contain them is never turned into a count or result element. With 3 rows
+            // the tail reads " <COUNT>3</COUNT> <RequestResult>...</RequestResult>".
             strPutData=strPutData.Replace("%REC%","<COUNT>" +  RecordCount + "</COUNT>");
+            strPutData = strPutData.Replace("%RequestResult%", strResponse);
             strPutData = strPutData.Replace("%Result%", strData);
 
             System.Web.HttpContext.Current.Trace.Write("strResponseXML=" + strData);
             // When validation fails, strData is empty, so the document is "<ServiceResponse>
-            // <COUNT>0</COUNT></ServiceResponse>".
+            // <COUNT>0</COUNT> <RequestResult>...</RequestResult></ServiceResponse>" with the error.
             doc.LoadXml(strPutData);
             return doc;
 

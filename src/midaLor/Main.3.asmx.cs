@@ -276,6 +276,7 @@ namespace midaLor
             {
                 if (szCountType == "15")
                     Context.Trace.Write("Follower Diff Exp: " + Exc.ToString());
+                resultXmlDocument.LoadXml("<ServiceResponse>" + Common.GetResponseResult(false.ToString(), Exc.ToString()) + "</ServiceResponse>");
             }
 
             return resultXmlDocument;
@@ -393,7 +394,7 @@ namespace midaLor
                             szValue = drData.GetValue(i).ToString();
 
 
-                            oSb.Append("<" + szField + ">" + szValue + "</" + szField + ">");
+                            oSb.Append("<" + szField + ">" + objCommon.EncodeFormFieldData(szValue) + "</" + szField + ">");
                             if (szField == "SUM_ALL" && szValue != null && szValue != "")
                             {
                                 imintot = decimal.Parse(szValue);
@@ -554,7 +555,7 @@ namespace midaLor
                         {
                             szField = drData.GetName(i);
                             szValue = drData.GetValue(i).ToString();
-                            oSb.Append("<" + szField + ">" + szValue + "</" + szField + ">");
+                            oSb.Append("<" + szField + ">" + objCommon.EncodeFormFieldData(szValue) + "</" + szField + ">");
                         }
                         oSb.Append("</RECORD>");
                     }

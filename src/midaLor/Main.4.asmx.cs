@@ -42,12 +42,12 @@ namespace midaLor
             GetGeneralInfoAjax("", out szVersionNo, out szMacAdress, out szTimezone, out szClient);
             szXML = objCommonHelper.DecodeFormFieldData(ref szXML);
             szXML = szXML.Replace("(null)", "");
-            szXML = szXML.Replace("'", "&apos;");
             szXML = szXML.Replace("%20", "");
             szXML = szXML.Replace("&amp;", "&");
 
 
             szXML = szXML.Replace("&", "&amp;");
+            szXML = szXML.Replace("'", "&apos;");
 
             HttpContext.Current.Trace.Write("szMode", szMode);
 
@@ -128,22 +128,22 @@ namespace midaLor
                             iCounter++;
                             szLocID = iNextID.ToString();
                             HttpContext.Current.Trace.Write("strLocID", szLocID);
-                            if (aNode1.SelectNodes("DeviceNo").Count > 0) szDeviceNo = aNode1.SelectSingleNode("DeviceNo").InnerXml; else szDeviceNo = "";
-                            if (aNode1.SelectNodes("VersionID").Count > 0) szVersionID = aNode1.SelectSingleNode("VersionID").InnerXml; else szVersionID = "";
-                            if (aNode1.SelectNodes("Remarks").Count > 0) szRemarks = aNode1.SelectSingleNode("Remarks").InnerXml; else szRemarks = "";
-                            if (aNode1.SelectNodes("LONGT").Count > 0) szLONGT = aNode1.SelectSingleNode("LONGT").InnerXml; else szLONGT = "";
-                            if (aNode1.SelectNodes("LATITUDE").Count > 0) szLATITUDE = aNode1.SelectSingleNode("LATITUDE").InnerXml; else szLATITUDE = "";
-                            if (aNode1.SelectNodes("VENDOR_ID").Count > 0) szVENDOR_ID = aNode1.SelectSingleNode("VENDOR_ID").InnerXml; else szVENDOR_ID = "";
-                            if (aNode1.SelectNodes("IS_PIC").Count > 0) szIS_PIC = aNode1.SelectSingleNode("IS_PIC").InnerXml; else szIS_PIC = "";
-                            if (aNode1.SelectNodes("L_DATE").Count > 0) szL_DATE = aNode1.SelectSingleNode("L_DATE").InnerXml; else szL_DATE = "";
-                            if (aNode1.SelectNodes("TARGET_ID").Count > 0) szTARGET_ID = aNode1.SelectSingleNode("TARGET_ID").InnerXml; else szTARGET_ID = "";
-                            if (aNode1.SelectNodes("PIC_DATA").Count > 0) szPIC_DATA = aNode1.SelectSingleNode("PIC_DATA").InnerXml; else szPIC_DATA = "";
-                            if (aNode1.SelectNodes("L_ID").Count > 0) szLID = aNode1.SelectSingleNode("L_ID").InnerXml; else szLID = "";
-                            if (aNode1.SelectNodes("IMG_HEIGHT").Count > 0) szImgHeight = aNode1.SelectSingleNode("IMG_HEIGHT").InnerXml; else szImgHeight = "";
-                            if (aNode1.SelectNodes("IMG_WIDTH").Count > 0) szImgWidth = aNode1.SelectSingleNode("IMG_WIDTH").InnerXml; else szImgWidth = "";
-                            if (aNode1.SelectNodes("USER_ID").Count > 0) szD_ID = aNode1.SelectSingleNode("USER_ID").InnerXml; else szD_ID = "";
-                            if (aNode1.SelectNodes("L_DATE").Count > 0) szL_DATE = aNode1.SelectSingleNode("L_DATE").InnerXml; else szL_DATE = "";
-                            if (aNode1.SelectNodes("PIC_DATE").Count > 0) szPicDate = aNode1.SelectSingleNode("PIC_DATE").InnerXml; else szPicDate = "";
+                            if (aNode1.SelectNodes("DeviceNo").Count > 0) szDeviceNo = aNode1.SelectSingleNode("DeviceNo").InnerText; else szDeviceNo = "";
+                            if (aNode1.SelectNodes("VersionID").Count > 0) szVersionID = aNode1.SelectSingleNode("VersionID").InnerText; else szVersionID = "";
+                            if (aNode1.SelectNodes("Remarks").Count > 0) szRemarks = aNode1.SelectSingleNode("Remarks").InnerText; else szRemarks = "";
+                            if (aNode1.SelectNodes("LONGT").Count > 0) szLONGT = aNode1.SelectSingleNode("LONGT").InnerText; else szLONGT = "";
+                            if (aNode1.SelectNodes("LATITUDE").Count > 0) szLATITUDE = aNode1.SelectSingleNode("LATITUDE").InnerText; else szLATITUDE = "";
+                            if (aNode1.SelectNodes("VENDOR_ID").Count > 0) szVENDOR_ID = aNode1.SelectSingleNode("VENDOR_ID").InnerText; else szVENDOR_ID = "";
+                            if (aNode1.SelectNodes("IS_PIC").Count > 0) szIS_PIC = aNode1.SelectSingleNode("IS_PIC").InnerText; else szIS_PIC = "";
+                            if (aNode1.SelectNodes("L_DATE").Count > 0) szL_DATE = aNode1.SelectSingleNode("L_DATE").InnerText; else szL_DATE = "";
+                            if (aNode1.SelectNodes("TARGET_ID").Count > 0) szTARGET_ID = aNode1.SelectSingleNode("TARGET_ID").InnerText; else szTARGET_ID = "";
+                            if (aNode1.SelectNodes("PIC_DATA").Count > 0) szPIC_DATA = aNode1.SelectSingleNode("PIC_DATA").InnerText; else szPIC_DATA = "";
+                            if (aNode1.SelectNodes("L_ID").Count > 0) szLID = aNode1.SelectSingleNode("L_ID").InnerText; else szLID = "";
+                            if (aNode1.SelectNodes("IMG_HEIGHT").Count > 0) szImgHeight = aNode1.SelectSingleNode("IMG_HEIGHT").InnerText; else szImgHeight = "";
+                            if (aNode1.SelectNodes("IMG_WIDTH").Count > 0) szImgWidth = aNode1.SelectSingleNode("IMG_WIDTH").InnerText; else szImgWidth = "";
+                            if (aNode1.SelectNodes("USER_ID").Count > 0) szD_ID = aNode1.SelectSingleNode("USER_ID").InnerText; else szD_ID = "";
+                            if (aNode1.SelectNodes("L_DATE").Count > 0) szL_DATE = aNode1.SelectSingleNode("L_DATE").InnerText; else szL_DATE = "";
+                            if (aNode1.SelectNodes("PIC_DATE").Count > 0) szPicDate = aNode1.SelectSingleNode("PIC_DATE").InnerText; else szPicDate = "";
 
                             if (szMode == "1")
                             {
@@ -281,11 +281,11 @@ namespace midaLor
                     {
 
                         DEATH_DATE = objDBReader.GetString(0);
-                        Z_NAME = objDBReader.GetString(1);
-                        Z_LINKS = objDBReader.GetString(2);
+                        Z_NAME = objCommon.EncodeFormFieldData(objDBReader.GetString(1));
+                        Z_LINKS = objCommon.EncodeFormFieldData(objDBReader.GetString(2));
                         NUM_OF_LIKES = objDBReader.GetString(3);
-                        D_NAME = objDBReader.GetString(4);
-                        PIC_LINKS = objDBReader.GetString(5);
+                        D_NAME = objCommon.EncodeFormFieldData(objDBReader.GetString(4));
+                        PIC_LINKS = objCommon.EncodeFormFieldData(objDBReader.GetString(5));
 
                         strRes.Append("<RECORD>");
                         strRes.Append("<" + objDBReader.GetName(0) + ">" + DEATH_DATE + "</" + objDBReader.GetName(0) + ">");
@@ -313,7 +313,8 @@ namespace midaLor
                 }
                 finally
                 {
-
+                    if (objDBReader != null)
+                        objDBReader.Close();
                 }
             }
 

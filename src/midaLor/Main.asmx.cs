@@ -158,7 +158,7 @@ namespace midaLor
                         for (int iCounter = 0; iCounter < iTotalFields; iCounter++)
                         {
                             strFieldName = Recordset.GetName(iCounter);
-                            strFieldValue = Recordset.GetValue(iCounter).ToString();
+                            strFieldValue = objCommon.EncodeFormFieldData(Recordset.GetValue(iCounter).ToString());
 
                             strXML.Append("<" + strFieldName + ">" + strFieldValue + "</" + strFieldName + ">");
                         }
@@ -302,7 +302,7 @@ namespace midaLor
                             else
                                 strFieldValue = strFieldValue.Replace("%pw%", "");
 
-                            strXML.Append("<" + strFieldName + ">" + strFieldValue + "</" + strFieldName + ">");
+                            strXML.Append("<" + strFieldName + ">" + objCommon.EncodeFormFieldData(strFieldValue) + "</" + strFieldName + ">");
                         }
 
                         strXML.Append("</Category>");
@@ -442,7 +442,7 @@ namespace midaLor
                         {
 
                             strFieldName = Recordset.GetName(iCounter);
-                            strFieldValue = Recordset.GetValue(iCounter).ToString();
+                            strFieldValue = objCommon.EncodeFormFieldData(Recordset.GetValue(iCounter).ToString());
 
                             strXML.Append("<" + strFieldName + ">" + strFieldValue + "</" + strFieldName + ">");
                         }
@@ -473,7 +473,7 @@ namespace midaLor
                     Recordset = new DBReader(iEngine, strConnString, false, strSQL, dQueryCacheDuration);
                     while (Recordset.Read())
                     {
-                        strFieldName = Recordset.GetString(0);
+                        strFieldName = objCommon.EncodeFormFieldData(Recordset.GetString(0));
                         strMinCat = Recordset.GetString(1);
 
                         if (strCatError == "" || strCatError == null)
@@ -506,6 +506,8 @@ namespace midaLor
                         strSQL = strSQL.Replace("%%COUNTRY3%%", "");
                     else if (strRequestAppID == "001")
                         strSQL = strSQL.Replace("%%COUNTRY3%%", " AND FM.COUNTRY_ID = 321");
+                    else
+                        strSQL = strSQL.Replace("%%COUNTRY3%%", "");
                     
                     Recordset = new DBReader(iEngine, strConnString, false, strSQL, dQueryCacheDuration);
                     if (Recordset.Read())

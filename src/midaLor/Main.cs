@@ -155,7 +155,8 @@ namespace midaLor
                 objCommon.SaveAuditInfo(szEmail, szDevice, 0, nAuditTypeID, szAuditTrailDesc, "");
                 try
                 {
-                    objDataAccess.RollBackTransaction();
+                    if (objDataAccess != null)
+                        objDataAccess.RollBackTransaction();
                 }
                 catch (Exception ex)
                 {
@@ -173,7 +174,8 @@ namespace midaLor
             finally
             {
                 //Close Database access
-                objDataAccess.Dispose();
+                if (objDataAccess != null)
+                    objDataAccess.Dispose();
             }
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.LoadXml(szReturnXML);
@@ -889,7 +891,7 @@ namespace midaLor
 
 
                             if (szTag != "DEATH_MONTH" && szTag != "DEATH_DAY" && szTag != "DEATH_YEAR" && szTag != "BIRTH_DAY" && szTag != "BIRTH_MONTH" && szTag != "BIRTH_YEAR")
-                                szResults.Append("<" + szTag + ">" + szValue + "</" + szTag + ">");
+                                szResults.Append("<" + szTag + ">" + objCommon.EncodeFormFieldData(szValue) + "</" + szTag + ">");
                             else
                                 if (szTag == "DEATH_YEAR" && szYearBirth != "" && szYearBirth != null)
                                     szResults.Append("<FULL_DT>" + szYearBirth + "</FULL_DT>");
