@@ -92,6 +92,18 @@ namespace midaLor.Tests
             Assert.Equal(user, Host.Scalar(FT, "SELECT EMAIL FROM FM_LK WHERE AUTO_ID = 7001"));
             Assert.Equal("f-70", Host.Scalar(FT, "SELECT F_ID FROM ACCOUNT WHERE ACCOUNT_ID = 'acc-val'"));
             Assert.Equal(1, Host.Count(FT, "SELECT COUNT(*) FROM USERS_RESOURCES U JOIN RESOURCES R ON R.RES_ID = U.RES_ID WHERE U.USER_ID = @p0 AND R.RESOURCE_NAME = 'WS.FT.7001.f-70.BRANCH.ADMIN'", user));
+
+            // a user name with an apostrophe
+            const string user2 = "o'neil@reg.test";
+            Host.Exec(FT, "DELETE FROM ACCOUNT WHERE ACCOUNT_ID = 'acc-val2'");
+            Host.Exec(FT, "DELETE FROM ACCOUNT_MEMBER WHERE ACCOUNT_ID = 'acc-val2'");
+            Host.Exec(FT, "INSERT INTO ACCOUNT (ACCOUNT_ID, USER_NAME) VALUES ('acc-val2', @p0)", user2);
+            Host.Exec(FT, "UPDATE PHONE_VAL SET IS_VALIDATED = 0 WHERE PHONE = @p0", phone);
+            var named = Host.Soap("Main.asmx", "ValidateSMS", "<SearchParamObj><MobilePhone>" + phone + "</MobilePhone><InputValidationCode>k7x</InputValidationCode><ThisisMeAutoID>7001</ThisisMeAutoID></SearchParamObj>", Host.Header(user2));
+            Assert.Equal("True", named.Descendants("Result").Single().Value);
+            Assert.Equal("m-7001", Host.Scalar(FT, "SELECT M_ID FROM ACCOUNT_MEMBER WHERE ACCOUNT_ID = 'acc-val2' AND USER_ID = @p0", user2));
+            Assert.Equal(user2, Host.Scalar(FT, "SELECT EMAIL FROM FM_LK WHERE AUTO_ID = 7001"));
+            Assert.Equal(1, Host.Count(FT, "SELECT COUNT(*) FROM USERS_RESOURCES WHERE USER_ID = @p0", user2));
         }
 
         [Fact]
@@ -114,7 +126,7 @@ namespace midaLor.Tests
             string record = "<RECORD><DeviceNo>ck-dev</DeviceNo><Remarks>{0}</Remarks><LONGT>35.5</LONGT><LATITUDE>33.9</LATITUDE><VENDOR_ID>v1</VENDOR_ID>"
                 + "<IS_PIC>1</IS_PIC><L_DATE>2026-12-01</L_DATE><PIC_DATA>" + jpeg + "</PIC_DATA><IMG_WIDTH>320</IMG_WIDTH><IMG_HEIGHT>240</IMG_HEIGHT><PIC_DATE>2026-12-01 10:00</PIC_DATE></RECORD>";
             string xml = "<RECORDS>" + string.Format(record, "first") + string.Format(record, "second") + "</RECORDS>";
-            var result = Host.Soap("Main.asmx", "InsertCheckIN", "<SearchParamObj><XML>" + SecurityElement.Escape(xml) + "</XML><Mode>1</Mode><Type>MOB</Type><AutoId>7100</AutoId><AppID>008</AppID></SearchParamObj>", Host.Header("walker"));
+            var result = Host.Soap("Main.asmx", "InsertCheckIN", "<SearchParamObj><XML>" + SecurityElement.Escape(xml) + "</XML><Mode>1</Mode><Type>MOB</Type><AutoId>7100</AutoId><AppID>008</AppID></SearchParamObj>", Host.Header("o'walker"));
             Assert.True("1" == result.Descendants("SAVED").Single().Value, result.ToString());
 
             Assert.Equal(seq + 2, Convert.ToInt64(Host.Scalar(FT, "SELECT SEQ_NO FROM L_SEQ_NO WHERE SEQ_ID = '002'")));
@@ -123,8 +135,9 @@ namespace midaLor.Tests
             Assert.Equal(1, Host.Count(FT, "SELECT COUNT(*) FROM IMAGE_ALBUM WHERE SM_AUTO_ID = '7100' AND ALBUM_TYPE = 'MOB'"));
             string webRoot = Environment.GetEnvironmentVariable("MIDALOR_WEBROOT") ?? "../../../../src/midaLor";
             string images = Path.Combine(webRoot, "images");
-            foreach (var row in Host.Rows(FT, "SELECT IMAGE_ID, IMAGE_PATH, THUMB_URL, IMG_WIDTH, IMG_HEIGHT FROM IMAGE_UPLOAD WHERE SM_AUTO_ID = '7100'"))
+            foreach (var row in Host.Rows(FT, "SELECT IMAGE_ID, IMAGE_PATH, THUMB_URL, IMG_WIDTH, IMG_HEIGHT, CREATED_USER_ID FROM IMAGE_UPLOAD WHERE SM_AUTO_ID = '7100'"))
             {
+                Assert.Equal("o'walker", row["CREATED_USER_ID"]);
                 Assert.Equal("320", row["IMG_WIDTH"]);
                 Assert.Equal("240", row["IMG_HEIGHT"]);
                 Assert.Equal(row["IMAGE_ID"], (string)Host.Scalar(FT, "SELECT IMAGE_ID FROM CHECKIN WHERE IMAGE_ID = @p0", row["IMAGE_ID"]));

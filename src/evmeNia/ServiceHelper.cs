@@ -74,8 +74,8 @@ namespace evmeNia
 
             string jsResult = js.ToString();
 
-            // Removes every backslash, including escapes that belong inside string values.
-            jsResult = jsResult.Replace("\\", "");
+            // Undoes the literal's escapes once, so escapes that belong inside string values stay.
+            jsResult = new JavaScriptSerializer { MaxJsonLength = int.MaxValue }.Deserialize<string>("\"" + jsResult + "\"");
             // WebOperationContext.Current is null outside a WCF web operation, so this line throws
             // when called elsewhere.
             WebOperationContext.Current.OutgoingResponse.ContentType = "application/json; charset=utf-8";

@@ -121,7 +121,7 @@ namespace XmlObjects.Instagram
 
                 is_proc = physicalImg != "" ? "1" : "2";
 
-                if (physicalImg.Contains("Image exception"))
+                if (physicalImg == "" || physicalImg.Contains("Image exception"))
                 {
                     is_proc = "2";
                     physicalImg = picture;

@@ -180,6 +180,7 @@ namespace evmeNia.Classes
             }
             catch (Exception ex)
             {
+                throw;
             }
 
             return objPerson;
@@ -191,14 +192,15 @@ namespace evmeNia.Classes
 
             string sQuery;
             sQuery = Common.GetQueryFromXML(strQueriesFilePath, "GET_FAMILY_MEMEBERS_DT_1");
-            sQuery = sQuery.Replace("%1%", szUserName);
             sQuery = sQuery.Replace("%%WITHNO%%", " with(nolock)");
+            Dictionary<string, object> dicParams = new Dictionary<string, object>();
+            dicParams.Add("@USER_NAME", szUserName);
 
             OA.DB.DBReader objDataReader = null;
 
             try
             {
-                objDataReader = new DBReader(nDBEngine, gszConnectionString, false, sQuery, 0, null);
+                objDataReader = new DBReader(nDBEngine, gszConnectionString, false, sQuery, 0, dicParams);
                 if (objDataReader.Read())
                 {
                     objPerson.AccountID = objDataReader.GetString(0);
@@ -209,6 +211,7 @@ namespace evmeNia.Classes
             }
             catch (Exception ex)
             {
+                throw;
             }
 
             return objPerson;
@@ -278,6 +281,8 @@ namespace evmeNia.Classes
             string szUserResources = "";
             string szResourceID = "";
             string szAdminResource = "";
+            Dictionary<string, object> dicParams = new Dictionary<string, object>();
+            dicParams.Add("@USER_ID", szUserID);
 
             Person_Account objpersonThisMe = GetPersonDetailsByAutoID(szThisMeAutoID, szAppID);
             string szDefaultAutoId = GetDefaultMember(objpersonThisMe.FamilyID);
@@ -298,7 +303,6 @@ namespace evmeNia.Classes
                     szResourceID = Common.GetQueryFromXML(strQueriesFilePath, "INSERT_RESOURCES");
                     szResourceID = szResourceID.Replace("%A%", szAdminResourceName);
                     szResourceID = szResourceID.Replace("%B%", szAdminResource);
-                    szResourceID = szResourceID.Replace("%1%", szUserID);
                     szResourceID = szResourceID.Replace("%2%", szCreateDate);
                     szResourceID = szResourceID.Replace("%3%", szCreateBy);
                     szResourceID = szResourceID.Replace("%4%", szCreateDate);
@@ -308,7 +312,6 @@ namespace evmeNia.Classes
                 //**********userresources start********************
                 szUserResources = Common.GetQueryFromXML(strQueriesFilePath, "INSERT_USERS_RESOURCES_WITHCHECK");
                 szUserResources = szUserResources.Replace("%B%", szAdminResource);
-                szUserResources = szUserResources.Replace("%A%", szUserID);
                 szUserResources = szUserResources.Replace("%1%", szUserID);
                 szUserResources = szUserResources.Replace("%2%", szCreateDate);
                 szUserResources = szUserResources.Replace("%3%", szCreateBy);
@@ -329,24 +332,22 @@ namespace evmeNia.Classes
 
                 sQuery = Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_MEMBER_EMAIL");
                 sQuery = sQuery.Replace("%%2%%", objpersonThisMe.AutoId);
-                sQuery = sQuery.Replace("%%1%%", szUserID);
-                objDataAccess.ExecCommand(sQuery);
+                objDataAccess.ExecCommand(sQuery, dicParams);
                 //ADD into member.
                 sQuery = Common.GetQueryFromXML(strQueriesFilePath, "INSERT_MEMBER_NOMEMBER");
                 sQuery = sQuery.Replace("%1%", objpersonCurUser.AccountID);
                 sQuery = sQuery.Replace("%2%", objpersonThisMe.MemberID);
                 sQuery = sQuery.Replace("%3%", objpersonThisMe.FamilyID);
-                sQuery = sQuery.Replace("%4%", szUserID);
                 sQuery = sQuery.Replace("%5%", szCreateDate);
                 sQuery = sQuery.Replace("%6%", szCreateBy);
                 sQuery = sQuery.Replace("%7%", szCreateDate);
                 sQuery = sQuery.Replace("%8%", szModBy);
                 sQuery = sQuery.Replace("%9%", objpersonCurUser.AutoId);
                 sQuery = sQuery.Replace("%10%", objpersonThisMe.AutoId);
-                objDataAccess.ExecCommand(sQuery);
+                objDataAccess.ExecCommand(sQuery, dicParams);
 
-                if (szResourceID != "") objDataAccess.ExecCommand(szResourceID);
-                if (szUserResources != "") objDataAccess.ExecCommand(szUserResources);
+                if (szResourceID != "") objDataAccess.ExecCommand(szResourceID, dicParams);
+                if (szUserResources != "") objDataAccess.ExecCommand(szUserResources, dicParams);
 
                 bRetVal = true;
                 if (bOwnTransaction)
@@ -587,35 +588,36 @@ namespace evmeNia.Classes
 
                 HttpContext.Current.Trace.Write("szSaved ");
                 sQuery = Common.GetQueryFromXML(strQueriesFilePath, "INSERT_IMAGE_UPLOAD");
-                sQuery = sQuery.Replace("%A%", szIMAGE_ID);	//Gateway
-                sQuery = sQuery.Replace("%B%", objPerson.FamilyID);
-                sQuery = sQuery.Replace("%C%", objPerson.MemberID);
-                sQuery = sQuery.Replace("%D%", szAlbumID);//ALBUM
-                sQuery = sQuery.Replace("%E%", szimgpath);//szImagePath
-                sQuery = sQuery.Replace("%F%", szSize); //comments
-                sQuery = sQuery.Replace("%G%", szTHUMB_ID);
-                sQuery = sQuery.Replace("%H%", szThumbUrl);
-                sQuery = sQuery.Replace("%I%", szTitle);
-                sQuery = sQuery.Replace("%J%", szCoordintates);
-                sQuery = sQuery.Replace("%K%", fileBytes.Length.ToString());
-                sQuery = sQuery.Replace("%L%", "image/pjpeg");
-                sQuery = sQuery.Replace("%M%", szWidth);
-                sQuery = sQuery.Replace("%N%", szHeight);
-                sQuery = sQuery.Replace("%1%", szUserID);       //CREATED_USER_ID
-                sQuery = sQuery.Replace("%2%", oIP);            //CREATED_USER 
-                sQuery = sQuery.Replace("%3%", oIP);            //MODIFIED_USER
-                sQuery = sQuery.Replace("%4%", oIP);            //IP_ADDRESS
-                sQuery = sQuery.Replace("%5%", "");             //LAT
-                sQuery = sQuery.Replace("%6%", "");             //LON
-                sQuery = sQuery.Replace("%7%", szType);         //TYPE
-                sQuery = sQuery.Replace("%P%", szLong);         //Longitude
-                sQuery = sQuery.Replace("%Q%", szLat);          //Latitude
-                sQuery = sQuery.Replace("%R%", szLoc);          //Location
-                sQuery = sQuery.Replace("%S%", szServerUploadDate); //Date Uploaded
-                sQuery = sQuery.Replace("%8%", szAutoID);       //SM_AUTO_ID
-                sQuery = sQuery.Replace("%9%", szAdd);          //TO BE ADDED TO ALBUM
+                Dictionary<string, object> dicParams = new Dictionary<string, object>();
+                dicParams.Add("@IMAGE_ID", szIMAGE_ID);	//Gateway
+                dicParams.Add("@F_ID", objPerson.FamilyID);
+                dicParams.Add("@M_ID", objPerson.MemberID);
+                dicParams.Add("@ALBUM_ID", szAlbumID);//ALBUM
+                dicParams.Add("@IMAGE_PATH", szimgpath);//szImagePath
+                dicParams.Add("@COMMENTS", szSize); //comments
+                dicParams.Add("@THUMB_ID", szTHUMB_ID);
+                dicParams.Add("@THUMB_URL", szThumbUrl);
+                dicParams.Add("@TITLE", szTitle);
+                dicParams.Add("@COORDINATES", szCoordintates);
+                dicParams.Add("@IMG_SIZE", fileBytes.Length);
+                dicParams.Add("@MIME", "image/pjpeg");
+                dicParams.Add("@IMG_WIDTH", szWidth);
+                dicParams.Add("@IMG_HEIGHT", szHeight);
+                dicParams.Add("@CREATED_USER_ID", szUserID);       //CREATED_USER_ID
+                dicParams.Add("@CREATED_USER", oIP);            //CREATED_USER 
+                dicParams.Add("@MODIFIED_USER", oIP);            //MODIFIED_USER
+                dicParams.Add("@IP_ADDRESS", oIP);            //IP_ADDRESS
+                dicParams.Add("@LAT", "");             //LAT
+                dicParams.Add("@LON", "");             //LON
+                dicParams.Add("@IMG_TYPE", szType);         //TYPE
+                dicParams.Add("@LONGITUDE", szLong);         //Longitude
+                dicParams.Add("@LATITUDE", szLat);          //Latitude
+                dicParams.Add("@LOCATION", szLoc);          //Location
+                dicParams.Add("@UPLOAD_DATE", szServerUploadDate); //Date Uploaded
+                dicParams.Add("@SM_AUTO_ID", szAutoID);       //SM_AUTO_ID
+                dicParams.Add("@ADD_TO_ALBUM", szAdd);          //TO BE ADDED TO ALBUM
                 HttpContext.Current.Trace.Write("szSQL " + sQuery);
-                objDataAccess.ExecCommand(sQuery);
+                objDataAccess.ExecCommand(sQuery, dicParams);
 
                 sQuery = Common.GetQueryFromXML(strQueriesFilePath, "UPDATE_FAMILY_MEMBER_SR");
                 sQuery = sQuery.Replace("%%A%%", szAutoID);
@@ -631,6 +633,7 @@ namespace evmeNia.Classes
 
                 HttpContext.Current.Trace.Write("Hadoop Photo");
                 hdpres = InsertPhoto(objList, szAutoID);
+                success = true;
             }
 
             return success;
@@ -668,7 +671,8 @@ namespace evmeNia.Classes
             sQuery = sQuery.Replace("%F%", szServerUploadDate);
             sQuery = sQuery.Replace("%H%", "");
             sQuery = sQuery.Replace("%J%", "");
-            sQuery = sQuery.Replace("%1%", szUserID);
+            Dictionary<string, object> dicParams = new Dictionary<string, object>();
+            dicParams.Add("@CREATED_USER_ID", szUserID);
             sQuery = sQuery.Replace("%2%", oIP);
             sQuery = sQuery.Replace("%3%", oIP);
             sQuery = sQuery.Replace("%4%", oIP);
@@ -687,7 +691,7 @@ namespace evmeNia.Classes
                 sQuery = sQuery.Replace("%D%", "Mobile Album");
             }
             sQuery = sQuery.Replace("%7%", szAutoID);
-            objDataAccess.ExecCommand(sQuery);
+            objDataAccess.ExecCommand(sQuery, dicParams);
             success = true;
             HttpContext.Current.Trace.Write("insidecreateAlbum", szIMAGE_ID);
             return szIMAGE_ID;

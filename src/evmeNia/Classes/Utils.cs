@@ -156,7 +156,7 @@ namespace evmeNia.Classes
                 xmlstr = xmlstr.Replace("<", "&lt;");
                 xmlstr = xmlstr.Replace(">", "&gt;");
                 xmlstr = xmlstr.Replace("\"", "&quot;");
-                xmlstr = xmlstr.Replace("'", "&quot;");
+                xmlstr = xmlstr.Replace("'", "&apos;");
 
             }
             return xmlstr;

@@ -1,5 +1,6 @@
 using OA.DB;
 using System;
+using System.Collections.Generic;
 
 using System.Xml;
 using System.Xml.Schema;
@@ -55,6 +56,7 @@ namespace evmeNia.Classes.XmlObjects.Wahtsapp
             foreach (MOBILE objs in obj.MOBILE)
             {
                 strSQL = CONF.GetQueryFromXML("INSERT_WAHTSAPP_DTL");
+                Dictionary<string, object> dicParams = new Dictionary<string, object>();
                 strSQL = strSQL.Replace("%FTSM%", CONF.APP_FTSM_SCHEMA);
                 strSQL = strSQL.Replace("%AUTO_ID%", SqlEscape(objMedia.Auto_ID));
                 strSQL = strSQL.Replace("%MOBILE_NO%", SqlEscape(objs.MOBILE_NO));
@@ -63,7 +65,7 @@ namespace evmeNia.Classes.XmlObjects.Wahtsapp
 
                 if (objs.PROFILE_PHOTO != null && objs.PROFILE_PHOTO != "")
                 {
-                    strSQL = strSQL.Replace("%PROFILE_PHOTO%", SqlEscape(DrawImage(objs.PROFILE_PHOTO, objMedia.Auto_ID)));
+                    strSQL = strSQL.Replace("%PROFILE_PHOTO%", SqlEscape(DrawImage(objs.PROFILE_PHOTO, objs.MOBILE_NO)));
                 }
                 else
                     strSQL = strSQL.Replace("%PROFILE_PHOTO%", "");
@@ -75,14 +77,15 @@ namespace evmeNia.Classes.XmlObjects.Wahtsapp
                     String base64result = System.Text.RegularExpressions.Regex.Replace(objs.PROFILE_PHOTO, @"data:image/[^;]+;base64,", String.Empty, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                     byte[] outputb = Convert.FromBase64String(base64result);
 
-                    strSQL = strSQL.Replace("%IMGBNR%", outputb.ToString());
+                    strSQL = strSQL.Replace("'%IMGBNR%'", "@IMGBNR");
+                    dicParams.Add("@IMGBNR", outputb);
                 }
                 else
                     strSQL = strSQL.Replace("%IMGBNR%", "");
 
                 System.Web.HttpContext.Current.Trace.Warn("sql", strSQL);
 
-                objDA.ExecCommand(strSQL);
+                objDA.ExecCommand(strSQL, dicParams);
             }
         }
 
