@@ -46,8 +46,8 @@ namespace midaLor.Tests
                     + "<PHOTO_URL>http://vk.test/p" + i + ".jpg</PHOTO_URL><CREATED_TIME>2026-01-05T10:00:00</CREATED_TIME><LIKES_COUNT>3</LIKES_COUNT></ProfileAlbumPhoto>");
 
             Run("551", "16", "5551", "vkacct");
-            var user = Host.Rows(SM, "SELECT FIRST_NAME, LAST_NAME, FOLLOWERS_COUNT FROM VK_USER WHERE AUTO_ID = '5551'");
-            Assert.Equal("Ivan/O'Neil/12", user[0]["FIRST_NAME"] + "/" + user[0]["LAST_NAME"] + "/" + user[0]["FOLLOWERS_COUNT"]);
+            var user = Host.Rows(SM, "SELECT FIRST_NAME, LAST_NAME, FOLLOWERS_COUNT, BIRTH_DATE FROM VK_USER WHERE AUTO_ID = '5551'");
+            Assert.Equal("Ivan/O'Neil/12/1990-01-05 00:00:00", user[0]["FIRST_NAME"] + "/" + user[0]["LAST_NAME"] + "/" + user[0]["FOLLOWERS_COUNT"] + "/" + user[0]["BIRTH_DATE"]);
             Assert.Equal("0", Audit("5551")["ERROR_CODE"]);
 
             Run("552", "16", "5552", "vkacct");

@@ -23,8 +23,8 @@ namespace midaLor.BusinessLogicLayer
                 {
                     try
                     {
-                        var date = DateTime.Parse(objVkUser.BIRTH_DATE);
-                        objVkUser.BIRTH_DATE = date.ToString();
+                        var date = DateTime.ParseExact(objVkUser.BIRTH_DATE, "d.M.yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                        objVkUser.BIRTH_DATE = date.ToString("M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                         HttpContext.Current.Trace.Warn("BIRTH_DATE1", objVkUser.BIRTH_DATE);
                     }
                     catch (Exception exx)

@@ -114,8 +114,7 @@ namespace midaLor.Classes
         }
 
         /// <summary>
-        /// Runs Query as set by a constructor. Failures only reach the trace, so callers cannot
-        /// tell whether it ran.
+        /// Runs Query as set by a constructor. A failure is traced and thrown on to the caller.
         /// </summary>
         public void ExecuteNon()
         {
@@ -133,6 +132,7 @@ namespace midaLor.Classes
             catch (Exception exp)
             {
                 HttpContext.Current.Trace.Warn("exp", exp.ToString());
+                throw;
             }
             finally
             {
@@ -162,6 +162,7 @@ namespace midaLor.Classes
             catch (Exception exp)
             {
                 HttpContext.Current.Trace.Warn("exp", exp.ToString());
+                throw;
             }
             finally
             {

@@ -94,8 +94,9 @@ namespace midaLor.Classes
         
         
         /// <summary>
-        /// Posts a paged request and returns only the Result text of the response. The image,
-        /// metadata and video overloads read other members of the same response type.
+        /// Posts a paged request and returns only the Result text of the response, or null when the
+        /// call fails. The image, metadata and video overloads read other members of the same
+        /// response type, and also give null when the call fails.
         /// </summary>
         public static string getProxyResponse(string flag, string url, string paging, string page, string pagesize)
         {
@@ -106,6 +107,8 @@ namespace midaLor.Classes
             string result = null;
               
             result = ReturnResult(webClient, postData, "/Proxy/Proxysrv.svc/ObjResult");
+            if (result == null)
+                return null;
             ProxyResp objProxyResp = (ProxyResp)JsonConvert.DeserializeObject(result, typeof(ProxyResp));
             var data = objProxyResp.Result;
             return data;
@@ -140,6 +143,8 @@ namespace midaLor.Classes
             System.Web.HttpContext.Current.Trace.Write("result", result);
 
 
+            if (result == null)
+                return null;
             ProxyResp objProxyResp = (ProxyResp)JsonConvert.DeserializeObject(result, typeof(ProxyResp));
             var data = objProxyResp.ImageByte;
             return data;
@@ -173,6 +178,8 @@ namespace midaLor.Classes
             System.Web.HttpContext.Current.Trace.Write("result", result);
 
 
+            if (result == null)
+                return null;
             ProxyResp objProxyResp = (ProxyResp)JsonConvert.DeserializeObject(result, typeof(ProxyResp));
             var data = objProxyResp.objCallResp;
             return data;
@@ -256,6 +263,8 @@ namespace midaLor.Classes
             System.Web.HttpContext.Current.Trace.Write("result", result);
 
 
+            if (result == null)
+                return null;
             ProxyResp objProxyResp = (ProxyResp)JsonConvert.DeserializeObject(result, typeof(ProxyResp));
             var data = objProxyResp.objVideoResp;
             return data;

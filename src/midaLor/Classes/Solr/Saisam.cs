@@ -377,8 +377,8 @@ namespace midaLor.Classes.Solr
                     {
                         col = drDBReader.GetName(j);
                         value = drDBReader.GetValue(j).ToString();
-                        sbone.Append("<" + col + ">" + value + "</" + col + ">");
-                        jsBody.Append("\"" + col + "\":\"" + value + "\",");
+                        sbone.Append("<" + col + ">" + System.Security.SecurityElement.Escape(value) + "</" + col + ">");
+                        jsBody.Append((j == 0 ? "" : ",") + "\"" + col + "\":" + JsonConvert.ToString(value));
                     }
                     sbone.Append("</People_Search>");
                     if (recCnt == bcnt - 1)
@@ -408,8 +408,8 @@ namespace midaLor.Classes.Solr
             jsBody.Append("]}");
 
             System.Web.HttpContext.Current.Trace.Warn("PEOPLE SEARCH", szXPathPeopleSearchResult);
-            // The XML copy is only parsed, never returned. LoadXml throws on malformed markup,
-            // which then fails the whole call.
+            // The XML copy is only parsed, never returned; its values are escaped, so LoadXml reads
+            // any row.
             System.Xml.XmlDocument xmldoc = new System.Xml.XmlDocument();
             xmldoc.LoadXml(szXPathPeopleSearchResult);
             return jsBody.ToString();

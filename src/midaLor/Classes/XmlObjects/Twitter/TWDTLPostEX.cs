@@ -134,7 +134,8 @@ namespace midaLor.Classes.XmlObjects.Twitter
                 try
                 {
                     actDate1 = DateTime.ParseExact(temp1Date[0].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString();
-                    actDate2 = DateTime.ParseExact(temp2Date[0].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString();
+                    if (temp2Date != null)
+                        actDate2 = DateTime.ParseExact(temp2Date[0].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString();
                 }
                 catch (Exception ex)
                 {
@@ -300,7 +301,7 @@ namespace midaLor.Classes.XmlObjects.Twitter
                     strCommand2 = strCommand2.Replace("%IN_REPLY_STATUS_ID%", EscapeSqlText(obj.InReplyToStatusID));
                     strCommand2 = strCommand2.Replace("%IN_REPLY_STATUS_STRID%", EscapeSqlText(obj.InReplyToStatusIDStr));
                     strCommand2 = strCommand2.Replace("%IN_REPLY_USER_ID%", EscapeSqlText(obj.InReplyToUserID));
-                    strCommand2 = strCommand2.Replace("%IN_REPLY_USER_STRID%", EscapeSqlText(obj.InReplyToStatusIDStr));
+                    strCommand2 = strCommand2.Replace("%IN_REPLY_USER_STRID%", EscapeSqlText(obj.InReplyToUserIDStr));
                     strCommand2 = strCommand2.Replace("%IN_REPLY_SCREEN%", EscapeSqlText(obj.InReplyToScreenName));
                     strCommand2 = strCommand2.Replace("%CONTRIBUTORS%", EscapeSqlText(obj.Contributors));
                     strCommand2 = strCommand2.Replace("%CONTRIBUTORS_ENABLED%", obj.ContributorsEnabled.ToUpper() == "TRUE" ? "1" : "0");
@@ -451,7 +452,7 @@ namespace midaLor.Classes.XmlObjects.Twitter
                     criteria2 = criteria2.Replace("%IN_REPLY_STATUS_ID%", obj.InReplyToStatusID);
                     criteria2 = criteria2.Replace("%IN_REPLY_STATUS_STRID%", obj.InReplyToStatusIDStr);
                     criteria2 = criteria2.Replace("%IN_REPLY_USER_ID%", obj.InReplyToUserID);
-                    criteria2 = criteria2.Replace("%IN_REPLY_USER_STRID%", obj.InReplyToStatusIDStr);
+                    criteria2 = criteria2.Replace("%IN_REPLY_USER_STRID%", obj.InReplyToUserIDStr);
                     criteria2 = criteria2.Replace("%IN_REPLY_SCREEN%", obj.InReplyToScreenName);
                     criteria2 = criteria2.Replace("%CONTRIBUTORS%", obj.Contributors);
                     criteria2 = criteria2.Replace("%CONTRIBUTORS_ENABLED%", obj.ContributorsEnabled.ToUpper() == "TRUE" ? "1" : "0");

@@ -148,8 +148,8 @@ namespace midaLor.Classes.XmlObjects.Twitter
         }
 
         /// <summary>
-        /// Sends every friend in one multi-row insert over a direct ODBC connection. Any exception
-        /// is only written to the trace, so callers never see a failure.
+        /// Sends every friend in one multi-row insert over a direct ODBC connection. An exception
+        /// is written to the trace and thrown on to the caller.
         /// </summary>
         public void SaveI(string session, string[] friends)
         {
@@ -218,16 +218,19 @@ namespace midaLor.Classes.XmlObjects.Twitter
             catch (Exception ex)
             {
                 HttpContext.Current.Trace.Warn("exp",ex.ToString());
+                throw;
             }
-            // Close runs after the catch as well, so the connection is closed on success and when
-            // the insert throws.
-            conn.Close();
+            finally
+            {
+                // The connection is closed on success and when the insert throws.
+                conn.Close();
+            }
            
         }
 
         /// <summary>
         /// Same batch as SaveI, but it goes through DBHelper inside a transaction that is rolled
-        /// back on error. Exceptions are still swallowed.
+        /// back on error, and the error is thrown on to the caller.
         /// </summary>
         public void SaveI2(string session, string[] friends)
         {
@@ -331,6 +334,7 @@ namespace midaLor.Classes.XmlObjects.Twitter
                 catch
                 {
                 }
+                throw;
             }
             finally
             {
