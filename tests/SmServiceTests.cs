@@ -79,7 +79,11 @@ namespace midaLor.Tests
             Records("TW_TWEET", "smt_live", Tweet("980101", "first"), Tweet("980102", "second"));
             Host.Exec(SM, "DELETE FROM SM_TWITTER_ST WHERE AUTO_ID = '9801'");
             Host.Exec(SM, "DELETE FROM SM_TW_HMT WHERE AUTO_ID = '9801'");
+            // a queued account row without AUTO_ID besides it
+            Host.Exec(FT, "DELETE FROM FM_LK WHERE M_ID = 'm9802'");
+            Host.Exec(FT, "INSERT INTO FM_LK (M_ID, TW_SCREEN_NAME, B_TW_TWEET) VALUES ('m9802', 'smt_live_none', '1')");
             Assert.Equal("1", Host.Post("SM.asmx", "fnGetPublicTweetLive").Value);
+            Host.Exec(FT, "DELETE FROM FM_LK WHERE M_ID = 'm9802'");
             Assert.Equal("first,second", Host.Scalar(SM, "SELECT GROUP_CONCAT(TWEET ORDER BY TWEET_ID) FROM SM_TWITTER_ST WHERE AUTO_ID = '9801'"));
             Assert.Equal(2, Rows(SM, "SM_TW_HMT", "AUTO_ID = '9801' AND HashTag = 'smt'"));
             Assert.True(UpdatedToday(9801, "TW_HASH_LAST_UP"));
@@ -105,7 +109,8 @@ namespace midaLor.Tests
         public void FnGetHashTweetsStoresTheTweetsOrTheGatewayError()
         {
             Member(9804, "");
-            Records("TW_TWEET", "smt_hash", Tweet("980401", "tagged"));
+            Records("TW_TWEET", "smt_hash", Tweet("980401", "tagged").Replace("</T>", "<OriginalTweetBy>smt_org</OriginalTweetBy></T>"),
+                Tweet("980402", "undated").Replace("<CREATED_AT>2024-05-01 10:00:00</CREATED_AT>", ""));
             Records("TW_TWEET", "smt_hash_err", "Logged errorId = 9");
             Host.Exec(SM, "DELETE FROM SM_TWITTER_ST WHERE AUTO_ID IN ('9804', '9814')");
             Host.Exec(SM, "DELETE FROM SM_TW_ERR WHERE autoId IN ('9804', '9814')");
@@ -114,6 +119,7 @@ namespace midaLor.Tests
                 Call("SM.asmx", "fnGetHashTweets", "strScreenName", account[0], "strLastUpdDate", "2000-01-01", "strAutoId", account[1],
                     "strEmail", "u9804@sm.test", "strMID", "m9804", "accountNbr", "");
             Assert.Equal("tagged", Host.Scalar(SM, "SELECT TWEET FROM SM_TWITTER_ST WHERE AUTO_ID = '9804' AND TWEET_ID = '980401'"));
+            Assert.Equal("", Host.Scalar(SM, "SELECT ORG_TWEET_ID FROM SM_TWITTER_ST WHERE AUTO_ID = '9804' AND TWEET_ID = '980402'"));
             Assert.True(UpdatedToday(9804, "TW_HASH_LAST_UP"));
             Assert.Equal(1, Rows(SM, "SM_TW_ERR", "autoId = '9814'"));
             Assert.Equal(0, Rows(SM, "SM_TWITTER_ST", "AUTO_ID = '9814'"));
@@ -129,8 +135,12 @@ namespace midaLor.Tests
             Member(id, column, "smt_" + kind);
             Records(kind, "smt_" + kind, "<" + element + "><TITLE>Found</TITLE><FULL_NAME>Found</FULL_NAME></" + element + ">");
             Host.Exec(SM, "DELETE FROM " + table + " WHERE AUTO_ID = @p0", id);
+            // an account row without AUTO_ID besides it
+            Host.Exec(FT, "DELETE FROM FM_LK WHERE M_ID = 'm9802'");
+            Host.Exec(FT, "INSERT INTO FM_LK (M_ID, " + column + ") VALUES ('m9802', 'smt_none')");
 
             Assert.Equal("1", Host.Post("SM.asmx", method).Value);
+            Host.Exec(FT, "DELETE FROM FM_LK WHERE M_ID = 'm9802'");
             Assert.Equal(1, Rows(SM, table, "AUTO_ID = @p0", id));
             Assert.True(UpdatedToday(id, lastUp));
         }

@@ -233,15 +233,28 @@ namespace midaLor
                 }
 
                 objDB = new OA.DB.DBAccess(nDBEngine, gszConnectionString);
-                objDB.BeignTransaction();
-                strUpdate = "UPDATE SM_Twitter SET RT_ST_ID = 1 WHERE AUTO_ID = '%1%' and TWEET_ID = '%2%'";
+                try
+                {
+                    objDB.BeignTransaction();
+                    strUpdate = "UPDATE SM_Twitter SET RT_ST_ID = 1 WHERE AUTO_ID = '%1%' and TWEET_ID = '%2%'";
 
-                strUpdate = strUpdate.Replace("%1%", EscapeSqlLiteral(strAutoId));
-                strUpdate = strUpdate.Replace("%2%", EscapeSqlLiteral(strTweetId));
-                HttpContext.Current.Trace.Write("in DB 2", strUpdate);
-                objDB.ExecCommand(strUpdate);
+                    strUpdate = strUpdate.Replace("%1%", EscapeSqlLiteral(strAutoId));
+                    strUpdate = strUpdate.Replace("%2%", EscapeSqlLiteral(strTweetId));
+                    HttpContext.Current.Trace.Write("in DB 2", strUpdate);
+                    objDB.ExecCommand(strUpdate);
 
-                objDB.CommitTranaction();
+                    objDB.CommitTranaction();
+                }
+                catch
+                {
+                    objDB.RollBackTransaction();
+                    throw;
+                }
+                finally
+                {
+                    objDB.CleanUp();
+                    objDB.Dispose();
+                }
             }
 
             catch (Exception ex)
@@ -387,7 +400,7 @@ namespace midaLor
 
             ((IDisposable)ObjSF).Dispose();
 
-
+            OA.DB.DBAccess objDB = null;
             try
             {
 
@@ -410,7 +423,7 @@ namespace midaLor
 
 
 
-                OA.DB.DBAccess objDB = new OA.DB.DBAccess(nDBEngine, gszConnectionString);
+                objDB = new OA.DB.DBAccess(nDBEngine, gszConnectionString);
                 objDB.BeignTransaction();
 
                 if (strGetOBJ.Contains("Logged errorId") == true)
@@ -504,7 +517,7 @@ namespace midaLor
                                     strTwitterUserID = "";
                                 //last updated
 
-                                if (xNode.SelectSingleNode("CREATED_AT").InnerXml != null)
+                                if (xNode.SelectSingleNode("CREATED_AT") != null)
                                 {
                                     strReplyCnt = xNode.SelectSingleNode("CREATED_AT").InnerXml;
                                     strReplyCnt = strReplyCnt.Replace("'", "");
@@ -517,6 +530,8 @@ namespace midaLor
                                     strOrgTweet = xNode.SelectSingleNode("OriginalTweetBy").InnerXml;
                                     strOrgTweet = strOrgTweet.Replace("'", " ");
                                 }
+                                else
+                                    strOrgTweet = "";
 
                                 strTweet = strTweet.Replace("'", "''");
 
@@ -560,6 +575,14 @@ namespace midaLor
                 strStatus = ex.Message;
                 HttpContext.Current.Trace.Write("error", ex.Message);
                 return;
+            }
+            finally
+            {
+                if (objDB != null)
+                {
+                    objDB.CleanUp();
+                    objDB.Dispose();
+                }
             }
         }
 
@@ -611,6 +634,7 @@ namespace midaLor
             svc.AuthHeaderValue = SMAuthHeader;
             ((IDisposable)ObjSF).Dispose();
 
+            OA.DB.DBAccess objDB = null;
             try
             {
 
@@ -624,7 +648,7 @@ namespace midaLor
                 HttpContext.Current.Trace.Write("datefrom", DateTime.Parse(strLastUpdDate).ToString());
                 HttpContext.Current.Trace.Write("dateto", System.DateTime.Now.ToString());
 
-                OA.DB.DBAccess objDB = new OA.DB.DBAccess(nDBEngine, gszConnectionString);
+                objDB = new OA.DB.DBAccess(nDBEngine, gszConnectionString);
                 objDB.BeignTransaction();
 
                 if (strGetOBJ.IndexOf("Logged errorId =") > -1)
@@ -723,6 +747,14 @@ namespace midaLor
                 strStatus = ex.Message;
                 HttpContext.Current.Trace.Write("error", ex.Message);
                 return;
+            }
+            finally
+            {
+                if (objDB != null)
+                {
+                    objDB.CleanUp();
+                    objDB.Dispose();
+                }
             }
         }
 

@@ -59,6 +59,8 @@ namespace midaLor
                             arrFB9LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB9ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB9ID.Add(String.Empty);
                     }
                     if (odrReader[2] != DBNull.Value && odrReader.GetString(2) != "")
                     {
@@ -69,6 +71,8 @@ namespace midaLor
                             arrFB8LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB8ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB8ID.Add(String.Empty);
                     }
                     if (odrReader[4] != DBNull.Value && odrReader.GetString(4) != "")
                     {
@@ -79,6 +83,8 @@ namespace midaLor
                             arrFB7LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB7ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB7ID.Add(String.Empty);
                     }
                     if (odrReader[6] != DBNull.Value && odrReader.GetString(6) != "")
                     {
@@ -89,6 +95,8 @@ namespace midaLor
                             arrFB6LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB6ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB6ID.Add(String.Empty);
                     }
                     if (odrReader[8] != DBNull.Value && odrReader.GetString(8) != "")
                     {
@@ -99,6 +107,8 @@ namespace midaLor
                             arrFB5LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB5ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB5ID.Add(String.Empty);
                     }
                 }
 
@@ -110,7 +120,8 @@ namespace midaLor
             }
             finally
             {
-                odrReader.Close();
+                if (odrReader != null)
+                    odrReader.Close();
             }
 
 
@@ -176,6 +187,8 @@ namespace midaLor
                             arrFBD.Add(BrLastUpdatedDate);
                         if (odrReader[2] != DBNull.Value && odrReader.GetString(2) != "")
                             arrFBBID.Add(odrReader.GetString(2));
+                        else
+                            arrFBBID.Add(String.Empty);
                         if (odrReader[3] != DBNull.Value && odrReader.GetString(3) != "")
                             arrFBB.Add(odrReader.GetString(3));
                         else
@@ -192,7 +205,8 @@ namespace midaLor
             }
             finally
             {
-                odrReader.Close();
+                if (odrReader != null)
+                    odrReader.Close();
             }
             for (int i = 0; i < arrFBL.Count; i++)
             {
@@ -242,6 +256,8 @@ namespace midaLor
                             arrFB9LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB9ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB9ID.Add(String.Empty);
                     }
                     if (odrReader[2] != DBNull.Value && odrReader.GetString(2) != "")
                     {
@@ -252,6 +268,8 @@ namespace midaLor
                             arrFB8LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB8ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB8ID.Add(String.Empty);
                     }
                     if (odrReader[4] != DBNull.Value && odrReader.GetString(4) != "")
                     {
@@ -262,6 +280,8 @@ namespace midaLor
                             arrFB7LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB7ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB7ID.Add(String.Empty);
                     }
                     if (odrReader[6] != DBNull.Value && odrReader.GetString(6) != "")
                     {
@@ -272,6 +292,8 @@ namespace midaLor
                             arrFB6LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB6ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB6ID.Add(String.Empty);
                     }
                     if (odrReader[8] != DBNull.Value && odrReader.GetString(8) != "")
                     {
@@ -282,6 +304,8 @@ namespace midaLor
                             arrFB5LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB5ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB5ID.Add(String.Empty);
                     }
                 }
 
@@ -293,7 +317,8 @@ namespace midaLor
             }
             finally
             {
-                odrReader.Close();
+                if (odrReader != null)
+                    odrReader.Close();
             }
 
 
@@ -379,6 +404,8 @@ namespace midaLor
                             arrFB9LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB9ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB9ID.Add(String.Empty);
                         if (odrReader[11] != DBNull.Value && odrReader.GetString(11) != "")
                             arrFB9I.Add(odrReader.GetString(11));
                         else
@@ -395,6 +422,8 @@ namespace midaLor
                             arrFB8LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB8ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB8ID.Add(String.Empty);
                         if (odrReader[11] != DBNull.Value && odrReader.GetString(11) != "")
                             arrFB8I.Add(odrReader.GetString(11));
                         else
@@ -410,6 +439,8 @@ namespace midaLor
                             arrFB7LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB7ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB7ID.Add(String.Empty);
                         if (odrReader[11] != DBNull.Value && odrReader.GetString(11) != "")
                             arrFB7I.Add(odrReader.GetString(11));
                         else
@@ -425,6 +456,8 @@ namespace midaLor
                             arrFB6LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB6ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB6ID.Add(String.Empty);
                         if (odrReader[11] != DBNull.Value && odrReader.GetString(11) != "")
                             arrFB6I.Add(odrReader.GetString(11));
                         else
@@ -440,6 +473,8 @@ namespace midaLor
                             arrFB5LDate.Add(BrLastUpdatedDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
                             arrFB5ID.Add(odrReader.GetString(10));
+                        else
+                            arrFB5ID.Add(String.Empty);
                         if (odrReader[11] != DBNull.Value && odrReader.GetString(11) != "")
                             arrFB5I.Add(odrReader.GetString(11));
                         else
@@ -455,7 +490,8 @@ namespace midaLor
             }
             finally
             {
-                odrReader.Close();
+                if (odrReader != null)
+                    odrReader.Close();
             }
 
 
@@ -609,7 +645,8 @@ namespace midaLor
             }
             finally
             {
-                odrReader.Close();
+                if (odrReader != null)
+                    odrReader.Close();
             }
 
             for (int i = 0; i < arrGroupIDs.Count; i++)

@@ -84,6 +84,8 @@ namespace midaLor
                                 arrListLastUpdDateFFBM.Add(strDate);
                             if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
                                 arrListAIdFFBM.Add(dbAccess.GetString(10));
+                            else
+                                arrListAIdFFBM.Add(string.Empty);
                             if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
                                 arrListEmailFFBM.Add(dbAccess.GetString(11));
                             else
@@ -100,6 +102,8 @@ namespace midaLor
                                 arrListLastUpdDateCFBM.Add(strDate);
                             if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
                                 arrListAIdCFBM.Add(dbAccess.GetString(10));
+                            else
+                                arrListAIdCFBM.Add(string.Empty);
                             if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
                                 arrListEmailCFBM.Add(dbAccess.GetString(11));
                             else
@@ -116,6 +120,8 @@ namespace midaLor
                                 arrListLastUpdDateD.Add(strDate);
                             if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
                                 arrListAIdD.Add(dbAccess.GetString(10));
+                            else
+                                arrListAIdD.Add(string.Empty);
                             if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
                                 arrListEmailD.Add(dbAccess.GetString(11));
                             else
@@ -132,6 +138,8 @@ namespace midaLor
                                 arrListLastUpdDateLkFBM.Add(strDate);
                             if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
                                 arrListAIdLkFBM.Add(dbAccess.GetString(10));
+                            else
+                                arrListAIdLkFBM.Add(string.Empty);
                             if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
                                 arrListEmailLkFBM.Add(dbAccess.GetString(11));
                             else
@@ -149,6 +157,8 @@ namespace midaLor
                                 arrListLastUpdDateNSFBM.Add(strDate);
                             if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
                                 arrListAIdNSFBM.Add(dbAccess.GetString(10));
+                            else
+                                arrListAIdNSFBM.Add(string.Empty);
                             if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
                                 arrListEmailNSFBM.Add(dbAccess.GetString(11));
                             else
@@ -176,6 +186,8 @@ namespace midaLor
                                     arrListLastUpdDateFFBM.Add(strDate);
                                 if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
                                     arrListAIdFFBM.Add(dbAccess.GetString(10));
+                                else
+                                    arrListAIdFFBM.Add(string.Empty);
                                 if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
                                     arrListEmailFFBM.Add(dbAccess.GetString(11));
                                 else
@@ -192,6 +204,8 @@ namespace midaLor
                                     arrListLastUpdDateCFBM.Add(strDate);
                                 if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
                                     arrListAIdCFBM.Add(dbAccess.GetString(10));
+                                else
+                                    arrListAIdCFBM.Add(string.Empty);
                                 if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
                                     arrListEmailCFBM.Add(dbAccess.GetString(11));
                                 else
@@ -208,6 +222,8 @@ namespace midaLor
                                     arrListLastUpdDateD.Add(strDate);
                                 if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
                                     arrListAIdD.Add(dbAccess.GetString(10));
+                                else
+                                    arrListAIdD.Add(string.Empty);
                                 if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
                                     arrListEmailD.Add(dbAccess.GetString(11));
                                 else
@@ -224,6 +240,8 @@ namespace midaLor
                                     arrListLastUpdDateLkFBM.Add(strDate);
                                 if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
                                     arrListAIdLkFBM.Add(dbAccess.GetString(10));
+                                else
+                                    arrListAIdLkFBM.Add(string.Empty);
                                 if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
                                     arrListEmailLkFBM.Add(dbAccess.GetString(11));
                                 else
@@ -241,6 +259,8 @@ namespace midaLor
                                     arrListLastUpdDateNSFBM.Add(strDate);
                                 if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
                                     arrListAIdNSFBM.Add(dbAccess.GetString(10));
+                                else
+                                    arrListAIdNSFBM.Add(string.Empty);
                                 if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
                                     arrListEmailNSFBM.Add(dbAccess.GetString(11));
                                 else
@@ -353,6 +373,9 @@ namespace midaLor
             catch (Exception ex)
             {
                 HttpContext.Current.Trace.Write("strSQL ",ex.ToString());
+            }
+            finally
+            {
                 if (dbAccess != null)
                 {
                     dbAccess.Close();
@@ -504,8 +527,8 @@ namespace midaLor
                             dbaccess.ExecCommand(strSQL);
                             k++;
                         }
-                        dbaccess.CommitTranaction();
                     }
+                    dbaccess.CommitTranaction();
                 }
                 catch (Exception errors)
                 {
@@ -524,6 +547,11 @@ namespace midaLor
                             " was encountered while attempting to roll back the transaction.");
                         }
                     }
+                }
+                finally
+                {
+                    dbaccess.CleanUp();
+                    dbaccess.Dispose();
                 }
             }
             catch (Exception ex)
@@ -676,6 +704,8 @@ namespace midaLor
                                 rowCount++;
                             }
                             dbaccess.CommitTranaction();
+                            dbaccess.CleanUp();
+                            dbaccess.Dispose();
                             gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
                             dbaccess = new DBAccess(nDBEngine, gszConnectionString);
                             dbaccess.BeignTransaction();
@@ -702,6 +732,11 @@ namespace midaLor
                                 " was encountered while attempting to roll back the transaction.");
                             }
                         }
+                    }
+                    finally
+                    {
+                        dbaccess.CleanUp();
+                        dbaccess.Dispose();
                     }
                     count++;
                 }
