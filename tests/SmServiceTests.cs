@@ -217,6 +217,23 @@ namespace midaLor.Tests
             Assert.Equal("Nice", Host.Scalar(SM, "SELECT MESSAGE FROM SM_FB_COMMENT WHERE AUTO_ID = '9835' AND POST_ID = 'smt_post35' AND CMT_ID = 'smt_c1'"));
         }
 
+        [Fact]
+        public void FnGetTW_PST_IDStoresEachTweetWithOnlyItsOwnMentions()
+        {
+            Member(9836, "TW_SCREEN_NAME", "smt_tw_pst");
+            string hashTags = "<HashTagMentions><Hash_0><HashTag>smt</HashTag><Start>0</Start><End>4</End></Hash_0></HashTagMentions>";
+            Records("TW_TWEET", "smt_tw_pst", Tweet("983601", "first").Replace(hashTags, hashTags
+                + "<UserMentions><User_0><Screen_Name>bob</Screen_Name></User_0></UserMentions><UrlMentions><URL_0><url>http://127.0.0.1/a</url></URL_0></UrlMentions>"),
+                Tweet("983602", "second").Replace(hashTags, ""));
+            foreach (string table in new[] { "SM_TWITTER_ST", "SM_TW_HMT", "SM_TW_USRMT", "SM_TW_UMT" })
+                Host.Exec(SM, "DELETE FROM " + table + " WHERE AUTO_ID = '9836'");
+
+            Assert.Contains(">1<", Call("SMSocial.asmx", "fnGetTW_PST_ID", "strId", "9836"));
+            Assert.Equal(2, Rows(SM, "SM_TWITTER_ST", "AUTO_ID = '9836'"));
+            foreach (string table in new[] { "SM_TW_HMT", "SM_TW_USRMT", "SM_TW_UMT" })
+                Assert.Equal(table + " 983601", table + " " + string.Join(",", Host.Rows(SM, "SELECT TWEET_ID FROM " + table + " WHERE AUTO_ID = '9836'").Select(r => r["TWEET_ID"])));
+        }
+
         [Theory]
         [InlineData("fnGetINST_User_DTL", 9841)]
         [InlineData("fnGetINST_User_DTL_ID", 9842)]

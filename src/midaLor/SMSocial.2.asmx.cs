@@ -337,6 +337,8 @@ namespace midaLor
                                 foreach (XmlNode Entitiesnode in pnodeU)
                                 {
                                     string name = "";
+                                    // each tweet stores only its own mentions, none of the previous tweet's
+                                    arr_Users = new UserMentions[0]; arr_Hts = new HTMentions[0]; arr_Med = new MedMentions[0]; arr_Urls = new UrlMentions[0];
                                     _nodeURLs = Entitiesnode.SelectNodes("UserMentions");
                                     foreach (XmlNode Usernodes in _nodeURLs)
                                     {
@@ -804,6 +806,8 @@ namespace midaLor
             }
             catch (Exception ex)
             {
+                if (objDBAccess != null)
+                    objDBAccess.CleanUp();
                 objDBAccess = new DBAccess(nDBEngine, gszConnectionString);
                 objDBAccess.BeignTransaction();
                 fnErrorStatusNew(objDBAccess, "TW_PST_ID", strMID, "1", criteria);
@@ -812,6 +816,14 @@ namespace midaLor
                 System.Web.HttpContext.Current.Trace.Write("error", ex.Message);
                 objDBAccess.CleanUp();
                 objDBAccess.Dispose();
+            }
+            finally
+            {
+                if (objDBAccess != null)
+                {
+                    objDBAccess.CleanUp();
+                    objDBAccess.Dispose();
+                }
             }
         }
     }

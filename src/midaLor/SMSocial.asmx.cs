@@ -57,7 +57,11 @@ namespace midaLor
             ArrayList arFacebookTrackPageCreatedTimeIDs = new ArrayList();
             ArrayList arFacebookTrackPageDOITIDs = new ArrayList();
 
-            ArrayList arFacebookCommID = new ArrayList();
+            ArrayList arFacebookFanCommIDs = new ArrayList();
+            ArrayList arFacebookWallCommIDs = new ArrayList();
+            ArrayList arFacebookEventCommIDs = new ArrayList();
+            ArrayList arFacebookNotePageCommIDs = new ArrayList();
+            ArrayList arFacebookTrackPageCommIDs = new ArrayList();
 
             strLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
             strFBPSTQuery = evmeNia.Common.GetQueryFromXML(strSMQueriesFilePath, "SELECT_SM_FB_ID_PST");
@@ -89,6 +93,12 @@ namespace midaLor
                     // stores them in its own lists.
                     while (dbReader.Read())
                     {
+                        // The comment id (column 13, "" when empty) is shared the same way: each
+                        // group the row fills keeps it in its own list, in step with its ids.
+                        string strCommID = "";
+                        if (!dbReader.IsDBNull(13) && dbReader.GetString(13) != "")
+                            strCommID = dbReader.GetString(13);
+
                         if (!dbReader.IsDBNull(0) && dbReader.GetString(0) != "")
                         {
                             arFacebookIDs.Add(dbReader.GetString(0));
@@ -102,15 +112,18 @@ namespace midaLor
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
                                 arFacebookFanIDs.Add(dbReader.GetString(10));
-                            // The secondary date falls back to "" rather than the configured date.
-                            // Columns 10 and 11 are stored only when the id in the same row is
-                            // present.
+                            else
+                                arFacebookFanIDs.Add("");
+                            // Columns 10 and 11 fall back to "" rather than the configured date, so
+                            // they stay in step with the ids. They are stored only when the id in
+                            // the same row is present.
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
                                 arFacebookFanDepIDs.Add(dbReader.GetString(11));
                             else
                                 arFacebookFanDepIDs.Add("");
 
                             arFacebookFanPageColIDs.Add(dbReader.GetString(12));
+                            arFacebookFanCommIDs.Add(strCommID);
                         }
 
                         if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
@@ -124,12 +137,15 @@ namespace midaLor
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
                                 arFacebookLPageIDs.Add(dbReader.GetString(10));
+                            else
+                                arFacebookLPageIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
                                 arFacebookLPageDepIDs.Add(dbReader.GetString(11));
                             else
                                 arFacebookLPageDepIDs.Add("");
 
                             arFacebookNotePageColIDs.Add(dbReader.GetString(12));
+                            arFacebookWallCommIDs.Add(strCommID);
 
                         }
 
@@ -144,12 +160,15 @@ namespace midaLor
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
                                 arFacebookGroupIDs.Add(dbReader.GetString(10));
+                            else
+                                arFacebookGroupIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
                                 arFacebookGroupDepIDs.Add(dbReader.GetString(11));
                             else
                                 arFacebookGroupDepIDs.Add("");
 
                             arFacebookTrackPageColIDs.Add(dbReader.GetString(12));
+                            arFacebookEventCommIDs.Add(strCommID);
 
                         }
 
@@ -164,12 +183,15 @@ namespace midaLor
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
                                 arFacebookNotePageCreatedTimeIDs.Add(dbReader.GetString(10));
+                            else
+                                arFacebookNotePageCreatedTimeIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
                                 arFacebookNotePageDOITIDs.Add(dbReader.GetString(11));
                             else
                                 arFacebookNotePageDOITIDs.Add("");
 
                             arFacebookNotePageFollowLinkIDs.Add(dbReader.GetString(12));
+                            arFacebookNotePageCommIDs.Add(strCommID);
 
                         }
 
@@ -184,22 +206,17 @@ namespace midaLor
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
                                 arFacebookTrackPageCreatedTimeIDs.Add(dbReader.GetString(10));
+                            else
+                                arFacebookTrackPageCreatedTimeIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
                                 arFacebookTrackPageDOITIDs.Add(dbReader.GetString(11));
                             else
                                 arFacebookTrackPageDOITIDs.Add("");
 
                             arFacebookTrackPageFollowLinkIDs.Add(dbReader.GetString(12));
+                            arFacebookTrackPageCommIDs.Add(strCommID);
 
                         }
-
-                        // The comment id is added for every row, including rows where no id column
-                        // is set, using "" when the column is empty. This list is therefore
-                        // indexed by row, while the other lists are indexed by the ids they hold.
-                        if (!dbReader.IsDBNull(13) && dbReader.GetString(13) != "")
-                            arFacebookCommID.Add(dbReader.GetString(13));
-                        else
-                            arFacebookCommID.Add("");
                     }
                 }
             }
@@ -209,6 +226,8 @@ namespace midaLor
                 string strErrorMsg = "GET Public FB ERROR for  " + Err.Message;
                 int errType = 901;
                 int notFoundErrType = 913;
+                // A failed query fetches and marks nothing; the error goes on to the caller.
+                throw;
             }
             finally
             {
@@ -233,13 +252,13 @@ namespace midaLor
                 for (x = 0; x < arFacebookTrackPageIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookTrackPageIDs[x].ToString());
-                    fnGetFacebookPosts(arFacebookTrackPageIDs[x].ToString(), arFacebookTrackPageDepIDs[x].ToString(), arFacebookTrackPageCreatedTimeIDs[x].ToString(), arFacebookTrackPageDOITIDs[x].ToString(), arFacebookTrackPageFollowLinkIDs[x].ToString(), "", arFacebookCommID[x].ToString());
+                    fnGetFacebookPosts(arFacebookTrackPageIDs[x].ToString(), arFacebookTrackPageDepIDs[x].ToString(), arFacebookTrackPageCreatedTimeIDs[x].ToString(), arFacebookTrackPageDOITIDs[x].ToString(), arFacebookTrackPageFollowLinkIDs[x].ToString(), "", arFacebookTrackPageCommIDs[x].ToString());
                 }
                 x = 0;
                 for (x = 0; x < arFacebookNotePageIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookNotePageIDs[x].ToString());
-                    fnGetFacebookPosts(arFacebookNotePageIDs[x].ToString(), arFacebookNotePageDepIDs[x].ToString(), arFacebookNotePageCreatedTimeIDs[x].ToString(), arFacebookNotePageDOITIDs[x].ToString(), arFacebookNotePageFollowLinkIDs[x].ToString(), "2", arFacebookCommID[x].ToString());
+                    fnGetFacebookPosts(arFacebookNotePageIDs[x].ToString(), arFacebookNotePageDepIDs[x].ToString(), arFacebookNotePageCreatedTimeIDs[x].ToString(), arFacebookNotePageDOITIDs[x].ToString(), arFacebookNotePageFollowLinkIDs[x].ToString(), "2", arFacebookNotePageCommIDs[x].ToString());
                 }
                 x = 0;
                 for (x = 0; x < arFacebookEventIDs.Count; x++)
@@ -247,7 +266,7 @@ namespace midaLor
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookEventIDs[x].ToString());
                     // Events pass the group lists and the tracked-page column list. Those lists
                     // were filled in the same block as the event ids, so they line up with them.
-                    fnGetFacebookPosts(arFacebookEventIDs[x].ToString(), arFacebookEventDepIDs[x].ToString(), arFacebookGroupIDs[x].ToString(), arFacebookGroupDepIDs[x].ToString(), arFacebookTrackPageColIDs[x].ToString(), "3", arFacebookCommID[x].ToString());
+                    fnGetFacebookPosts(arFacebookEventIDs[x].ToString(), arFacebookEventDepIDs[x].ToString(), arFacebookGroupIDs[x].ToString(), arFacebookGroupDepIDs[x].ToString(), arFacebookTrackPageColIDs[x].ToString(), "3", arFacebookEventCommIDs[x].ToString());
                 }
                 x = 0;
                 for (x = 0; x < arFacebookWallIDs.Count; x++)
@@ -255,15 +274,13 @@ namespace midaLor
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookWallIDs[x].ToString());
                     // Walls pass the lists filled alongside the wall ids. Despite its name,
                     // arFacebookNotePageColIDs holds column 12 for walls.
-                    fnGetFacebookPosts(arFacebookWallIDs[x].ToString(), arFacebookWallDepIDs[x].ToString(), arFacebookLPageIDs[x].ToString(), arFacebookLPageDepIDs[x].ToString(), arFacebookNotePageColIDs[x].ToString(), "4", arFacebookCommID[x].ToString());
+                    fnGetFacebookPosts(arFacebookWallIDs[x].ToString(), arFacebookWallDepIDs[x].ToString(), arFacebookLPageIDs[x].ToString(), arFacebookLPageDepIDs[x].ToString(), arFacebookNotePageColIDs[x].ToString(), "4", arFacebookWallCommIDs[x].ToString());
                 }
                 x = 0;
                 for (x = 0; x < arFacebookIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookIDs[x].ToString());
-                    // x indexes arFacebookCommID here too, so each group reads the comment id at
-                    // the same position as its own id.
-                    fnGetFacebookPosts(arFacebookIDs[x].ToString(), arFacebookDepIDs[x].ToString(), arFacebookFanIDs[x].ToString(), arFacebookFanDepIDs[x].ToString(), arFacebookFanPageColIDs[x].ToString(), "5", arFacebookCommID[x].ToString());
+                    fnGetFacebookPosts(arFacebookIDs[x].ToString(), arFacebookDepIDs[x].ToString(), arFacebookFanIDs[x].ToString(), arFacebookFanDepIDs[x].ToString(), arFacebookFanPageColIDs[x].ToString(), "5", arFacebookFanCommIDs[x].ToString());
                 }
 
             }
@@ -343,6 +360,8 @@ namespace midaLor
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
                                 arFacebookFanIDs.Add(dbReader.GetString(10));
+                            else
+                                arFacebookFanIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
                                 arFacebookFanDepIDs.Add(dbReader.GetString(11));
                             else
@@ -360,6 +379,8 @@ namespace midaLor
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
                                 arFacebookLPageIDs.Add(dbReader.GetString(10));
+                            else
+                                arFacebookLPageIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
                                 arFacebookLPageDepIDs.Add(dbReader.GetString(11));
                             else
@@ -379,6 +400,8 @@ namespace midaLor
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
                                 arFacebookGroupIDs.Add(dbReader.GetString(10));
+                            else
+                                arFacebookGroupIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
                                 arFacebookGroupDepIDs.Add(dbReader.GetString(11));
                             else
@@ -398,6 +421,8 @@ namespace midaLor
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
                                 arFacebookNotePageCreatedTimeIDs.Add(dbReader.GetString(10));
+                            else
+                                arFacebookNotePageCreatedTimeIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
                                 arFacebookNotePageDOITIDs.Add(dbReader.GetString(11));
                             else
@@ -417,6 +442,8 @@ namespace midaLor
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
                                 arFacebookTrackPageCreatedTimeIDs.Add(dbReader.GetString(10));
+                            else
+                                arFacebookTrackPageCreatedTimeIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
                                 arFacebookTrackPageDOITIDs.Add(dbReader.GetString(11));
                             else
@@ -537,6 +564,8 @@ namespace midaLor
 
                             if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
                                 arFacebookFanIDs.Add(dbReader.GetString(2));
+                            else
+                                arFacebookFanIDs.Add("");
                             if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
                                 arFacebookFanDepIDs.Add(dbReader.GetString(3));
                             else
@@ -629,6 +658,8 @@ namespace midaLor
 
                             if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
                                 arFacebookFanIDs.Add(dbReader.GetString(2));
+                            else
+                                arFacebookFanIDs.Add("");
                             if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
                                 arFacebookFanDepIDs.Add(dbReader.GetString(3));
                             else
@@ -703,8 +734,11 @@ namespace midaLor
                    
                     while (dbReader.Read())
                     {
+                        // A row without a post id has no comments to fetch and adds to no list.
                         if (!dbReader.IsDBNull(0) && dbReader.GetString(0) != "")
                             arFacebookIDs.Add(dbReader.GetString(0));
+                        else
+                            continue;
                         // Unlike the other queries, a missing date becomes "" rather than the
                         // configured LASTUPDATEDDATE.
                         if (!dbReader.IsDBNull(1) && dbReader.GetString(1) != "")

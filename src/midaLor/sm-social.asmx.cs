@@ -543,9 +543,10 @@ namespace midaLor
             }
             catch (Exception ex)
             {
-                // Unlike the batch method, a read failure here is only traced; processing
-                // continues with whatever rows were read, or with none.
+                // As in the batch method, a read failure returns the exception message and no
+                // account is processed.
                 HttpContext.Current.Trace.Write("fnGetINST_PH_ID_New Error=", ex.Message);
+                return ex.Message;
             }
             finally
             {
@@ -683,9 +684,8 @@ namespace midaLor
                 {
                     if (st != "" && st != null)
                     {
-                        // Because the detail request has no page argument, each non-empty reply
-                        // leads to the same request being sent again, and the loop ends only on an
-                        // empty reply or an exception.
+                        // The detail request has no page argument, so the loop ends after the first
+                        // reply: its details are stored and the refresh date is committed.
                         while (!blprocess)
                         {
                             st = CommonObj.SpecialEncodeFormFieldData(st);
@@ -715,7 +715,7 @@ namespace midaLor
                                 if (searchesnodeList.Count > 0)
                                 {
                                     //Initial processing of scrape
-                                    blprocess = false;
+                                    blprocess = true;
                                     MAX_ID++;
 
                                     // LOOP FOR GETTING DATA
@@ -821,8 +821,7 @@ namespace midaLor
                                 }
                                 else
                                 {
-                                    // Only an empty first reply counts as a failure; an empty
-                                    // reply after stored details is a normal finish.
+                                    // An empty reply counts as a failure.
                                     if (MAX_ID <= 1)
                                         fnErrorStatus(sz, "INST_DTL_ST_ID", strMID, szSource);
 
@@ -846,8 +845,8 @@ namespace midaLor
                                      szUpdateSql = szUpdateSql.Replace("%NBR%", accountNbr);
                                      HttpContext.Current.Trace.Write("in DB 2", szUpdateSql);
                                      sz.ExecCommand(szUpdateSql);
-                                     // The commit covers every detail row inserted in earlier
-                                     // passes together with the refresh date, so they succeed or
+                                     // The commit covers the detail rows inserted above
+                                     // together with the refresh date, so they succeed or
                                      // roll back as one.
                                      sz.CommitTranaction();
                                  }
