@@ -173,13 +173,13 @@ namespace midaLor.Tests
 
             // EX2: the unscreened friends of the account, read over ODBC, are fetched and stored, also in the Impala table
             Host.Exec(SM, "INSERT INTO TW_FRIENDS VALUES ('5019', 'f-1', 0)");
-            // a reply, with no status date: the account's own date is kept
+            // a reply, with no status date: the account's own date is kept; a place name with an apostrophe
             Record("TW_USER", "f-1", "2026-01-01", TwUser("f-1", "601").Replace("<StatusCreatedAt>01/01/2026 09:00:00</StatusCreatedAt>",
-                "<InReplyToStatusIDStr>s-5</InReplyToStatusIDStr><InReplyToUserIDStr>u-5</InReplyToUserIDStr>"));
+                "<InReplyToStatusIDStr>s-5</InReplyToStatusIDStr><InReplyToUserIDStr>u-5</InReplyToUserIDStr>").Replace("<Name>B</Name>", "<Name>Martha's</Name>"));
             Run("912", "2", "5019", "twdtl");
             Assert.Equal(1, Host.Count(SM, "SELECT COUNT(*) FROM TW_DTL WHERE TW_ID = 'f-1' AND AUTO_ID = (SELECT AUTO_ID FROM SM_DATA WHERE SCREEN_NAME = 'f-1')"));
             Assert.Equal("12/25/2020", Host.Scalar(SM, "SELECT CREATED_AT FROM TW_DTL_IMPALA WHERE TW_ID = 'f-1'"));
-            Assert.Equal("u-5/u-5", Host.Scalar(SM, "SELECT CONCAT(d.IN_REPLY_USER_STRID, '/', i.IN_REPLY_USER_STRID) FROM TW_DTL d JOIN TW_DTL_IMPALA i ON i.TW_ID = d.TW_ID WHERE d.TW_ID = 'f-1'"));
+            Assert.Equal("u-5/u-5/Martha's", Host.Scalar(SM, "SELECT CONCAT(d.IN_REPLY_USER_STRID, '/', i.IN_REPLY_USER_STRID, '/', i.STATUS_NAME) FROM TW_DTL d JOIN TW_DTL_IMPALA i ON i.TW_ID = d.TW_ID WHERE d.TW_ID = 'f-1'"));
         }
 
         [Fact]

@@ -439,7 +439,14 @@ namespace evmeNia.Classes
 System.Web.HttpContext.Current.Trace.Warn("Save to Impala" );
 System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
                 Impala objImpala = new Impala(szInsert);
-                objImpala.ExecuteNon();
+                try
+                {
+                    objImpala.ExecuteNon();
+                }
+                catch (Exception e)
+                {
+                    SetAuditInfo(obj, "30005", e.ToString(), "0", "0");
+                }
                 }
                 }
         }

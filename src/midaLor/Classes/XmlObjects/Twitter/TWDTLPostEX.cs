@@ -316,26 +316,26 @@ namespace midaLor.Classes.XmlObjects.Twitter
                         criteria2 = criteria2.Replace("%AUTO_ID%", fID);
 
                     HttpContext.Current.Trace.Warn("3");
-                    criteria2 = criteria2.Replace("%TW_ID%", obj.ScreenName);
+                    criteria2 = criteria2.Replace("%TW_ID%", TWFRNDSPost.ImpalaText(obj.ScreenName));
                     HttpContext.Current.Trace.Warn("4");
-                    criteria2 = criteria2.Replace("%TW_USER_ID%", obj.UserID);
+                    criteria2 = criteria2.Replace("%TW_USER_ID%", TWFRNDSPost.ImpalaText(obj.UserID));
                     HttpContext.Current.Trace.Warn("5");
                     criteria2 = criteria2.Replace("%USER_NAME%", obj.Name);
                     HttpContext.Current.Trace.Warn("6");
                     criteria2 = criteria2.Replace("%DESCR%", obj.Description);
                     HttpContext.Current.Trace.Warn("7");
-                    criteria2 = criteria2.Replace("%PICTURE_URL%", DrawImage(obj.ProfileImageUrl));
+                    criteria2 = criteria2.Replace("%PICTURE_URL%", TWFRNDSPost.ImpalaText(DrawImage(obj.ProfileImageUrl)));
                     HttpContext.Current.Trace.Warn("8");
                     criteria2 = criteria2.Replace("%LOCATION%", obj.Location);
                     HttpContext.Current.Trace.Warn("9");
-                    criteria2 = criteria2.Replace("%URL%", obj.Url);
+                    criteria2 = criteria2.Replace("%URL%", TWFRNDSPost.ImpalaText(obj.Url));
                     HttpContext.Current.Trace.Warn("10");
 
 
                     if (actDate1 != "" && actDate1 != null)
                     {
                         criteria2 = criteria2.Replace("%CREATED_AT%", actDate1);
-                        criteria2 = criteria2.Replace("%CREATED_TIME%", temp1Date[1]);
+                        criteria2 = criteria2.Replace("%CREATED_TIME%", TWFRNDSPost.ImpalaText(temp1Date[1]));
                     }
                     else
                     {
@@ -344,17 +344,17 @@ namespace midaLor.Classes.XmlObjects.Twitter
 
                     }
                     HttpContext.Current.Trace.Warn("11");
-                    criteria2 = criteria2.Replace("%TIMEZONE%", obj.TimeZone);
+                    criteria2 = criteria2.Replace("%TIMEZONE%", TWFRNDSPost.ImpalaText(obj.TimeZone));
                     HttpContext.Current.Trace.Warn("12");
-                    criteria2 = criteria2.Replace("%FOLLOWERS_COUNT%", obj.FollowersCount);
+                    criteria2 = criteria2.Replace("%FOLLOWERS_COUNT%", TWFRNDSPost.ImpalaText(obj.FollowersCount));
                     HttpContext.Current.Trace.Warn("13");
-                    criteria2 = criteria2.Replace("%FOLLOWING_COUNT%", obj.FriendsCount);
+                    criteria2 = criteria2.Replace("%FOLLOWING_COUNT%", TWFRNDSPost.ImpalaText(obj.FriendsCount));
                     HttpContext.Current.Trace.Warn("14");
-                    criteria2 = criteria2.Replace("%TWEETS_COUNT%", obj.StatusesCount);
+                    criteria2 = criteria2.Replace("%TWEETS_COUNT%", TWFRNDSPost.ImpalaText(obj.StatusesCount));
                     HttpContext.Current.Trace.Warn("15");
-                    criteria2 = criteria2.Replace("%LISTED_COUNT%", obj.ListedCount);
+                    criteria2 = criteria2.Replace("%LISTED_COUNT%", TWFRNDSPost.ImpalaText(obj.ListedCount));
                     HttpContext.Current.Trace.Warn("16");
-                    criteria2 = criteria2.Replace("%FAVORITES_COUNT%", obj.FavoritesCount);
+                    criteria2 = criteria2.Replace("%FAVORITES_COUNT%", TWFRNDSPost.ImpalaText(obj.FavoritesCount));
                     HttpContext.Current.Trace.Warn("17");
                     criteria2 = criteria2.Replace("%VERIFIED%", obj.Verified.ToUpper() == "TRUE" ? "1" : "0");
                     HttpContext.Current.Trace.Warn("18");
@@ -362,35 +362,35 @@ namespace midaLor.Classes.XmlObjects.Twitter
                     HttpContext.Current.Trace.Warn("19");
                     criteria2 = criteria2.Replace("%STATUS%", obj.StatusText);
                     HttpContext.Current.Trace.Warn("20");
-                    criteria2 = criteria2.Replace("%INT_URL%", obj.ProfileImageUrl);
+                    criteria2 = criteria2.Replace("%INT_URL%", TWFRNDSPost.ImpalaText(obj.ProfileImageUrl));
                     HttpContext.Current.Trace.Warn("21");
                     criteria2 = criteria2.Replace("%IS_PROC%", "0");
                     HttpContext.Current.Trace.Warn("22");
                     criteria2 = criteria2.Replace("%TIME_STAMP%", System.DateTime.Now.ToString());
                     HttpContext.Current.Trace.Warn("23");
-                    criteria2 = criteria2.Replace("%UTC_OFFSET%", obj.UtcOffset);
+                    criteria2 = criteria2.Replace("%UTC_OFFSET%", TWFRNDSPost.ImpalaText(obj.UtcOffset));
                     HttpContext.Current.Trace.Warn("24");
                     criteria2 = criteria2.Replace("%GEO_ENABLED%", obj.GeoEnabled.ToUpper() == "TRUE" ? "1" : "0");
                     HttpContext.Current.Trace.Warn("25");
-                    criteria2 = criteria2.Replace("%PICTURE_URL_HTTPS%", obj.ProfileImageUrlHttps);
+                    criteria2 = criteria2.Replace("%PICTURE_URL_HTTPS%", TWFRNDSPost.ImpalaText(obj.ProfileImageUrlHttps));
                     HttpContext.Current.Trace.Warn("26");
-                    criteria2 = criteria2.Replace("%BACK_COLOR%", obj.ProfileBackgroundColor);
+                    criteria2 = criteria2.Replace("%BACK_COLOR%", TWFRNDSPost.ImpalaText(obj.ProfileBackgroundColor));
                     HttpContext.Current.Trace.Warn("27");
-                    criteria2 = criteria2.Replace("%BACK_IMG%", obj.ProfileBackgroundImageUrl);
+                    criteria2 = criteria2.Replace("%BACK_IMG%", TWFRNDSPost.ImpalaText(obj.ProfileBackgroundImageUrl));
                     HttpContext.Current.Trace.Warn("28");
-                    criteria2 = criteria2.Replace("%BACK_IMG_HTTPS%", obj.ProfileBackgroundImageUrlHttps);
+                    criteria2 = criteria2.Replace("%BACK_IMG_HTTPS%", TWFRNDSPost.ImpalaText(obj.ProfileBackgroundImageUrlHttps));
                     HttpContext.Current.Trace.Warn("29");
-                    criteria2 = criteria2.Replace("%BACK_TITLE%", obj.ProfileBackgroundTile);
+                    criteria2 = criteria2.Replace("%BACK_TITLE%", TWFRNDSPost.ImpalaText(obj.ProfileBackgroundTile));
                     HttpContext.Current.Trace.Warn("30");
-                    criteria2 = criteria2.Replace("%BANNER_URL%", obj.ProfileBannerUrl);
+                    criteria2 = criteria2.Replace("%BANNER_URL%", TWFRNDSPost.ImpalaText(obj.ProfileBannerUrl));
                     HttpContext.Current.Trace.Warn("31");
-                    criteria2 = criteria2.Replace("%LINK_COLOR%", obj.ProfileLinkColor);
+                    criteria2 = criteria2.Replace("%LINK_COLOR%", TWFRNDSPost.ImpalaText(obj.ProfileLinkColor));
                     HttpContext.Current.Trace.Warn("32");
-                    criteria2 = criteria2.Replace("%SIDEBAR_BCOLOR%", obj.ProfileSidebarBorderColor);
+                    criteria2 = criteria2.Replace("%SIDEBAR_BCOLOR%", TWFRNDSPost.ImpalaText(obj.ProfileSidebarBorderColor));
                     HttpContext.Current.Trace.Warn("33");
-                    criteria2 = criteria2.Replace("%SIDEBAR_FCOLOR%", obj.ProfileSidebarFillColor);
+                    criteria2 = criteria2.Replace("%SIDEBAR_FCOLOR%", TWFRNDSPost.ImpalaText(obj.ProfileSidebarFillColor));
                     HttpContext.Current.Trace.Warn("34");
-                    criteria2 = criteria2.Replace("%TEXT_FCOLOR%", obj.ProfileTextColor);
+                    criteria2 = criteria2.Replace("%TEXT_FCOLOR%", TWFRNDSPost.ImpalaText(obj.ProfileTextColor));
                     HttpContext.Current.Trace.Warn("35");
                     criteria2 = criteria2.Replace("%USE_BACK_IMG%", obj.ProfileUseBackgroundImage.ToUpper() == "TRUE" ? "1" : "0");
                     HttpContext.Current.Trace.Warn("36");
@@ -407,16 +407,16 @@ namespace midaLor.Classes.XmlObjects.Twitter
                         criteria2 = criteria2.Replace("'%STATUS_CREATED_AT%'", "NULL");
                     }
                     HttpContext.Current.Trace.Warn("39");
-                    criteria2 = criteria2.Replace("%STATUS_ID%", obj.StatusID);
+                    criteria2 = criteria2.Replace("%STATUS_ID%", TWFRNDSPost.ImpalaText(obj.StatusID));
                     HttpContext.Current.Trace.Warn("40");
                     criteria2 = criteria2.Replace("%STATUS_TRUNCATED%", obj.StatusTruncated.ToUpper() == "TRUE" ? "1" : "0");
                     HttpContext.Current.Trace.Warn("41");
 
                     if (obj.StatusSource.A != null)
                     {
-                        criteria2 = criteria2.Replace("%STATUS_SRC_TEXT%", obj.StatusSource.A.Text);
+                        criteria2 = criteria2.Replace("%STATUS_SRC_TEXT%", TWFRNDSPost.ImpalaText(obj.StatusSource.A.Text));
                         HttpContext.Current.Trace.Warn("42");
-                        criteria2 = criteria2.Replace("%STATUS_SRC_URL%", obj.StatusSource.A.Href);
+                        criteria2 = criteria2.Replace("%STATUS_SRC_URL%", TWFRNDSPost.ImpalaText(obj.StatusSource.A.Href));
                     }
                     else
                     {
@@ -426,39 +426,39 @@ namespace midaLor.Classes.XmlObjects.Twitter
                     }
 
                     HttpContext.Current.Trace.Warn("43");
-                    criteria2 = criteria2.Replace("%RETWEETED_STATUS_COUNT%", obj.RetweetedStatusCount);
+                    criteria2 = criteria2.Replace("%RETWEETED_STATUS_COUNT%", TWFRNDSPost.ImpalaText(obj.RetweetedStatusCount));
                     HttpContext.Current.Trace.Warn("44");
-                    criteria2 = criteria2.Replace("%STATUS_FAV_COUNT%", obj.StatusFavoriteCount);
+                    criteria2 = criteria2.Replace("%STATUS_FAV_COUNT%", TWFRNDSPost.ImpalaText(obj.StatusFavoriteCount));
                     HttpContext.Current.Trace.Warn("45");
                     criteria2 = criteria2.Replace("%STATUS_FAV%", obj.StatusFavorited.ToUpper() == "TRUE" ? "1" : "0");
                     HttpContext.Current.Trace.Warn("46");
                     criteria2 = criteria2.Replace("%STATUS_RET%", obj.StatusRetweeted.ToUpper() == "TRUE" ? "1" : "0");
                     HttpContext.Current.Trace.Warn("47");
-                    criteria2 = criteria2.Replace("%STATUS_LANG%", obj.StatusLang);
+                    criteria2 = criteria2.Replace("%STATUS_LANG%", TWFRNDSPost.ImpalaText(obj.StatusLang));
                     HttpContext.Current.Trace.Warn("48");
-                    criteria2 = criteria2.Replace("%STATUS_LON%", obj.StatusCoordinates.Longitude);
-                    criteria2 = criteria2.Replace("%STATUS_LAT%", obj.StatusCoordinates.Latitude);
-                    criteria2 = criteria2.Replace("%STATUS_TYPE%", obj.StatusCoordinates.Type);
-                    criteria2 = criteria2.Replace("%STATUS_COUNTRY%", obj.StatusPlace.Country);
-                    criteria2 = criteria2.Replace("%STATUS_COUNTRY_CODE%", obj.StatusPlace.CountryCode);
-                    criteria2 = criteria2.Replace("%STATUS_FULL_NAME%", obj.StatusPlace.FullName);
-                    criteria2 = criteria2.Replace("%STATUS_NAME%", obj.StatusPlace.Name);
-                    criteria2 = criteria2.Replace("%STATUS_PLACE_TYPE%", obj.StatusPlace.PlaceType);
-                    criteria2 = criteria2.Replace("%STATUS_PLACE_URL%", obj.StatusPlace.Url);
-                    criteria2 = criteria2.Replace("%STATUS_PLACE_ID%", obj.StatusPlace.ID);
+                    criteria2 = criteria2.Replace("%STATUS_LON%", TWFRNDSPost.ImpalaText(obj.StatusCoordinates.Longitude));
+                    criteria2 = criteria2.Replace("%STATUS_LAT%", TWFRNDSPost.ImpalaText(obj.StatusCoordinates.Latitude));
+                    criteria2 = criteria2.Replace("%STATUS_TYPE%", TWFRNDSPost.ImpalaText(obj.StatusCoordinates.Type));
+                    criteria2 = criteria2.Replace("%STATUS_COUNTRY%", TWFRNDSPost.ImpalaText(obj.StatusPlace.Country));
+                    criteria2 = criteria2.Replace("%STATUS_COUNTRY_CODE%", TWFRNDSPost.ImpalaText(obj.StatusPlace.CountryCode));
+                    criteria2 = criteria2.Replace("%STATUS_FULL_NAME%", TWFRNDSPost.ImpalaText(obj.StatusPlace.FullName));
+                    criteria2 = criteria2.Replace("%STATUS_NAME%", TWFRNDSPost.ImpalaText(obj.StatusPlace.Name));
+                    criteria2 = criteria2.Replace("%STATUS_PLACE_TYPE%", TWFRNDSPost.ImpalaText(obj.StatusPlace.PlaceType));
+                    criteria2 = criteria2.Replace("%STATUS_PLACE_URL%", TWFRNDSPost.ImpalaText(obj.StatusPlace.Url));
+                    criteria2 = criteria2.Replace("%STATUS_PLACE_ID%", TWFRNDSPost.ImpalaText(obj.StatusPlace.ID));
                     criteria2 = criteria2.Replace("%FLWG%", obj.Following.ToUpper() == "TRUE" ? "1" : "0");
                     criteria2 = criteria2.Replace("%FLWG_REQ_SENT%", obj.FollowRequestSent.ToUpper() == "TRUE" ? "1" : "0");
                     criteria2 = criteria2.Replace("%NOTIFICATIONS%", obj.Notifications.ToUpper() == "TRUE" ? "1" : "0");
-                    criteria2 = criteria2.Replace("%IN_REPLY_STATUS_ID%", obj.InReplyToStatusID);
-                    criteria2 = criteria2.Replace("%IN_REPLY_STATUS_STRID%", obj.InReplyToStatusIDStr);
-                    criteria2 = criteria2.Replace("%IN_REPLY_USER_ID%", obj.InReplyToUserID);
-                    criteria2 = criteria2.Replace("%IN_REPLY_USER_STRID%", obj.InReplyToUserIDStr);
-                    criteria2 = criteria2.Replace("%IN_REPLY_SCREEN%", obj.InReplyToScreenName);
-                    criteria2 = criteria2.Replace("%CONTRIBUTORS%", obj.Contributors);
+                    criteria2 = criteria2.Replace("%IN_REPLY_STATUS_ID%", TWFRNDSPost.ImpalaText(obj.InReplyToStatusID));
+                    criteria2 = criteria2.Replace("%IN_REPLY_STATUS_STRID%", TWFRNDSPost.ImpalaText(obj.InReplyToStatusIDStr));
+                    criteria2 = criteria2.Replace("%IN_REPLY_USER_ID%", TWFRNDSPost.ImpalaText(obj.InReplyToUserID));
+                    criteria2 = criteria2.Replace("%IN_REPLY_USER_STRID%", TWFRNDSPost.ImpalaText(obj.InReplyToUserIDStr));
+                    criteria2 = criteria2.Replace("%IN_REPLY_SCREEN%", TWFRNDSPost.ImpalaText(obj.InReplyToScreenName));
+                    criteria2 = criteria2.Replace("%CONTRIBUTORS%", TWFRNDSPost.ImpalaText(obj.Contributors));
                     criteria2 = criteria2.Replace("%CONTRIBUTORS_ENABLED%", obj.ContributorsEnabled.ToUpper() == "TRUE" ? "1" : "0");
                     criteria2 = criteria2.Replace("%IS_TRANSLATOR%", obj.IsTranslator.ToUpper() == "TRUE" ? "1" : "0");
                     criteria2 = criteria2.Replace("%IS_TRANSLATOR_ENABLED%", obj.IsTranslationEnabled.ToUpper() == "TRUE" ? "1" : "0");
-                    criteria2 = criteria2.Replace("%LANG%", obj.Lang);
+                    criteria2 = criteria2.Replace("%LANG%", TWFRNDSPost.ImpalaText(obj.Lang));
 
                     strCommand1 = strCommand1 + criteria2 + ",";
                     tw = tw + criteria2 + ",";

@@ -101,7 +101,7 @@ namespace midaLor.Classes.XmlObjects.Twitter
             return value == null ? null : value.Replace("'", "''");
         }
 
-        private static string ImpalaText(string value)
+        internal static string ImpalaText(string value)
         {
             // Backslashes are doubled before quotes are escaped. Doing it in the other order would
             // double the backslash that was just added in front of each quote.
