@@ -278,14 +278,8 @@ namespace midaLor
                             System.Web.HttpContext.Current.Trace.Warn("PushSM,obj is not null,obj1.URlExternal", obj.URlExternal);
                             if (obj1 != null)
                             {
-                                // Only whole space-separated ids equal to the old id are swapped,
-                                // matched against the ids as first read, so a new id is not swapped again.
-                                string[] arrOld = objSolr.PIC_URL.Split(' ');
-                                string[] arrPics = szPics.Split(' ');
-                                for (int k = 0; k < arrOld.Length; k++)
-                                    if (arrOld[k] == obj.Id)
-                                        arrPics[k] = obj1.Id;
-                                szPics = string.Join(" ", arrPics);
+                                // Only whole space-separated ids equal to the old id are swapped.
+                                szPics = evmeNia.Classes.XMLProcessor.SwapListId(objSolr.PIC_URL, szPics, obj.Id, obj1.Id);
                             }
                         }
                         else

@@ -54,8 +54,6 @@
 // SERVICE_URL ("service/source") GetDistibutedServiceURL         BODY is the URL itself; without a record, this service's own URL
 //
 // A single-valued answer (marked "latest") holds only the latest record; the Foursquare details readers keep the last one.
-// ObtainInstagramUserDetails has no page argument and its caller repeats it until an empty answer, so the
-// records are answered once and the next call for the same screen name within a minute answers empty.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -219,24 +217,10 @@ namespace Stubs
             return Wrap("DocumentElement", p.Bodies, "InstagramPopularMedia");
         }
 
-        static readonly Dictionary<string, DateTime> instDetailsServed = new Dictionary<string, DateTime>();
-
         [WebMethod, SoapHeader("AuthHeaderValue")]
         public string ObtainInstagramUserDetails(string screenName)
         {
-            string key = (screenName ?? "").Trim().ToLowerInvariant();
-            lock (instDetailsServed)
-            {
-                DateTime at;
-                if (instDetailsServed.TryGetValue(key, out at) && DateTime.Now - at < TimeSpan.FromMinutes(1))
-                {
-                    instDetailsServed.Remove(key);
-                    return NoRecord;
-                }
-                var bodies = Bodies(Records("INST_USER", new[] { screenName }));
-                if (bodies.Count > 0) instDetailsServed[key] = DateTime.Now;
-                return Wrap("DocumentElement", bodies, "InstagramUserDetails");
-            }
+            return Wrap("DocumentElement", Bodies(Records("INST_USER", new[] { screenName })), "InstagramUserDetails");
         }
 
         // maxId = page; apiCallsUsed = records on this page, limit = records in all

@@ -492,6 +492,18 @@ namespace evmeNia.Classes
             oDbReader.Dispose();
         }
 
+        // Swaps, in the space-separated id list szIds, each whole id that stands as szId in szFirstIds
+        // (the list as first read, so an id just swapped in is not swapped again) for szNewId.
+        public static string SwapListId(string szFirstIds, string szIds, string szId, string szNewId)
+        {
+            string[] arrFirst = szFirstIds.Split(' ');
+            string[] arrIds = szIds.Split(' ');
+            for (int k = 0; k < arrFirst.Length; k++)
+                if (arrFirst[k] == szId)
+                    arrIds[k] = szNewId;
+            return string.Join(" ", arrIds);
+        }
+
         private static string EscapeSqlLiteral(string value)
         {
             return value == null ? null : value.Replace("'", "''");
@@ -609,7 +621,7 @@ namespace evmeNia.Classes
                                     {
                                         if (szId != "" && szId != null)
                                         {
-                                            szId = szId.Replace(objP.Id, objPhoto.Id);
+                                            szId = SwapListId(objSolr1.PIC_URL, szId, objP.Id, objPhoto.Id);
                                         }
                                     }
                                 }
@@ -712,7 +724,7 @@ namespace evmeNia.Classes
                                     {
                                         if (szId != "" && szId != null)
                                         {
-                                            szId = szId.Replace(objPhoto.Id, objP.Id);
+                                            szId = SwapListId(objSolr1.VIDEO_URL, szId, objPhoto.Id, objP.Id);
                                         }
                                     }
                                 }
