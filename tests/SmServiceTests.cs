@@ -269,10 +269,12 @@ namespace midaLor.Tests
         public void FnGetTW_FOLLOWERSStoresTheFollowersOfTheAccounts()
         {
             Member(9851, "TW_SCREEN_NAME", "smt_flw");
-            Records("TW_FOLLOWER", "smt_flw", Friend("7", "bob"));
+            // the second follower's description and address are left out
+            Records("TW_FOLLOWER", "smt_flw", Friend("7", "bob"), Friend("9", "cal").Replace("<DESCRIPTION>Fan</DESCRIPTION><ADDRESS>Beirut</ADDRESS>", ""));
 
             Assert.Contains(">1<", Call("SMSocial.asmx", "fnGetTW_FOLLOWERS"));
             Assert.Equal("u9851@sm.test", Host.Scalar(SM, "SELECT USER_ID FROM SM_TWITTER_FOLLOW WHERE AUTO_ID = '9851' AND FOLLOWER_SCREEN_NAME = 'bob'"));
+            Assert.Equal(1, Host.Count(SM, "SELECT COUNT(*) FROM SM_TWITTER_FOLLOW WHERE AUTO_ID = '9851' AND FOLLOWER_SCREEN_NAME = 'cal'"));
             Assert.True(UpdatedToday(9851, "TW_FLER_UP"));
         }
 

@@ -631,7 +631,7 @@ namespace midaLor
                         {
                             foreach (XmlNode node in xmlnode)
                             {
-                                if (node.SelectSingleNode("TWITTER_FRIENDS_ID").InnerXml != null)
+                                if (node.SelectSingleNode("TWITTER_FRIENDS_ID") != null)
                                 {
                                     twitterId = node.SelectSingleNode("TWITTER_FRIENDS_ID").InnerXml;
                                     twitterId = twitterId.Replace("'", "");
@@ -641,7 +641,7 @@ namespace midaLor
                                 {
                                     twitterId = "";
                                 }
-                                if (node.SelectSingleNode("NAME").InnerXml != null)
+                                if (node.SelectSingleNode("NAME") != null)
                                 {
                                     userName = node.SelectSingleNode("NAME").InnerXml;
                                     userName = userName.Replace("'", "");
@@ -651,7 +651,7 @@ namespace midaLor
                                 {
                                     userName = "";
                                 }
-                                if (node.SelectSingleNode("SCREEN_NAME").InnerXml != null)
+                                if (node.SelectSingleNode("SCREEN_NAME") != null)
                                 {
                                     screenName = node.SelectSingleNode("SCREEN_NAME").InnerXml;
                                     screenName = screenName.Replace("'", "");
@@ -660,7 +660,7 @@ namespace midaLor
                                 {
                                     screenName = "";
                                 }
-                                if (node.SelectSingleNode("PICTURE_URL").InnerXml != null)
+                                if (node.SelectSingleNode("PICTURE_URL") != null)
                                 {
                                     picUrl = node.SelectSingleNode("PICTURE_URL").InnerXml;
                                     picUrl = picUrl.Replace("'", "");
@@ -669,7 +669,7 @@ namespace midaLor
                                 {
                                     picUrl = "";
                                 }
-                                if (node.SelectSingleNode("DESCRIPTION").InnerXml != null)
+                                if (node.SelectSingleNode("DESCRIPTION") != null)
                                 {
                                     description = node.SelectSingleNode("DESCRIPTION").InnerXml;
                                     description = description.Replace("'", "");
@@ -679,7 +679,7 @@ namespace midaLor
                                 {
                                     description = "";
                                 }
-                                if (node.SelectSingleNode("ADDRESS").InnerXml != null)
+                                if (node.SelectSingleNode("ADDRESS") != null)
                                 {
                                     address = node.SelectSingleNode("ADDRESS").InnerXml;
                                     address = address.Replace("'", "");
