@@ -129,7 +129,7 @@ namespace evmeNia
         }
 
 
-        public enum WSFomrIDTypes
+        public enum WSFormIDTypes
         {
             Authenticate = 900,
             GetCategories = 901,
@@ -967,7 +967,7 @@ namespace evmeNia
         }
     }
 
-    // Audit codes fed to Common.SaveAuditInfo (same values as Common.WSFomrIDTypes / WSActionTypes).
+    // Audit codes fed to Common.SaveAuditInfo (same values as Common.WSFormIDTypes / WSActionTypes).
     public enum DocType
     {
         evmeNia = 901
