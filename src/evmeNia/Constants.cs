@@ -24,7 +24,7 @@ namespace evmeNia
         public const string INVALIDSOAPUSER = "Soap user id is invalid in request!";
         public const string INVALIDSOAPPASSWRD = "Soap passowrd id is invalid in request!";
 
-        public const int ACTIONHST_REMAKRS_MAXLENGTH = 500;
+        public const int ACTIONHST_REMARKS_MAXLENGTH = 500;
     }
     public class METHODS
     {
