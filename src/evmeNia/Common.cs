@@ -936,8 +936,8 @@ namespace evmeNia
         {
             try
             {
-                string a = ConfigurationManager.AppSettings["SMTPServer"];
-                if (a != null && a != "")
+                string szSMTPServer = ConfigurationManager.AppSettings["SMTPServer"];
+                if (szSMTPServer != null && szSMTPServer != "")
                 {
                     MailService ms = new MailService();
                     string szMailServer = ConfigurationManager.AppSettings["MailerServerName"].ToString();
