@@ -6,7 +6,7 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 
-namespace evmeNia.Classes.XmlObjects.Wahtsapp
+namespace evmeNia.Classes.XmlObjects.Whatsapp
 {
 
     public class WHTSDetails
