@@ -21,7 +21,7 @@ namespace evmeNia.Classes
             ACLMain acl = new ACLMain();
             // The proxy is applied before the URL and header so the client is fully configured
             // before it is returned.
-            overcomePorxy(objClient);
+            overcomeProxy(objClient);
             
             objClient.Url = CONF.SRV_URL;
             HttpContext.Current.Trace.Write(CONF.SRV_URL);
@@ -48,7 +48,7 @@ namespace evmeNia.Classes
             midaLor.Whatsapp.WhatsAppServices objClient = new midaLor.Whatsapp.WhatsAppServices();
             midaLor.Whatsapp.AuthHeader objAuthHeader = new midaLor.Whatsapp.AuthHeader();
             ACLMain acl = new ACLMain();
-            overcomePorxy2(objClient);
+            overcomeProxy2(objClient);
             objClient.Url = CONF.WHATSAPP_URL;
             objAuthHeader.userName = acl.ACL_EncryptData(CONF.WHATSAPP_USR);
             objAuthHeader.passWord = acl.ACL_EncryptData(CONF.WHATSAPP_PASS);
@@ -67,7 +67,7 @@ namespace evmeNia.Classes
             midaLor.ImgProc.ImgProc objClient = new midaLor.ImgProc.ImgProc();
             midaLor.Whatsapp.AuthHeader objAuthHeader = new midaLor.Whatsapp.AuthHeader();
             ACLMain acl = new ACLMain();
-            overcomePorxy3(objClient);
+            overcomeProxy3(objClient);
             objClient.Url = CONF.IMGPROC_URL;
             objAuthHeader.userName = acl.ACL_EncryptData(CONF.WHATSAPP_USR);
             objAuthHeader.passWord = acl.ACL_EncryptData(CONF.WHATSAPP_PASS);
@@ -78,7 +78,7 @@ namespace evmeNia.Classes
             return objClient;
         }
 
-        public void overcomePorxy(Service objClient)
+        public void overcomeProxy(Service objClient)
         {
             HttpContext.Current.Trace.Write("overcomePorxy");
             try
@@ -95,7 +95,7 @@ namespace evmeNia.Classes
             catch (Exception ex) { }
         }
 
-        public void overcomePorxy2(midaLor.Whatsapp.WhatsAppServices objClient)
+        public void overcomeProxy2(midaLor.Whatsapp.WhatsAppServices objClient)
         {
             try
             {
@@ -109,7 +109,7 @@ namespace evmeNia.Classes
             catch (Exception ex) { }
         }
 
-        public void overcomePorxy3(midaLor.ImgProc.ImgProc objClient)
+        public void overcomeProxy3(midaLor.ImgProc.ImgProc objClient)
         {
             try
             {
