@@ -530,7 +530,7 @@ namespace evmeNia.Classes
             {
                 szPart3 = "0" + szPart3;
             }
-            string szthumbPart1 = szPart3.ToString();
+            string szthumbPart1 = szPart3;
 
             //Generate szTHUMB_ID
 
@@ -542,7 +542,7 @@ namespace evmeNia.Classes
             HttpContext.Current.Trace.Write("szTHUMB_ID " + szTHUMB_ID);
             if (Directory.Exists(szPhysicalPath))
             {
-                FileStream outfile = new FileStream(szPhysicalPath + "/" + szIMAGE_ID.ToString() + ".jpg", FileMode.Create);
+                FileStream outfile = new FileStream(szPhysicalPath + "/" + szIMAGE_ID + ".jpg", FileMode.Create);
                 HttpContext.Current.Trace.Write("Exists "); outfile.Write(fileBytes, 0, fileBytes.Length);
                 outfile.Close();
                 szThumbPath = "1";
@@ -552,13 +552,13 @@ namespace evmeNia.Classes
             {
                 HttpContext.Current.Trace.Write("Exists3 ");
                 Directory.CreateDirectory(szPhysicalPath);
-                FileStream outfile = new FileStream(szPhysicalPath + "/" + szIMAGE_ID.ToString() + ".jpg", FileMode.Create);
+                FileStream outfile = new FileStream(szPhysicalPath + "/" + szIMAGE_ID + ".jpg", FileMode.Create);
                 outfile.Write(fileBytes, 0, fileBytes.Length);
                 outfile.Close();
                 szThumbPath = "1";
                 HttpContext.Current.Trace.Write("Exists4 ");
             }
-            szimgpath = szImagePath + "/" + szIMAGE_ID.ToString() + ".jpg";
+            szimgpath = szImagePath + "/" + szIMAGE_ID + ".jpg";
             szThumbUrl = szImagePath + "/Thumb";
             szThumbPath = fnGenerateThumb(szPhysicalPath, szIMAGE_ID, szTHUMB_ID);
             szThumbUrl = szThumbUrl + "/" + szTHUMB_ID + ".gif";
