@@ -458,7 +458,7 @@ namespace evmeNia.Classes
             string szPicDate = objPerson.PicDate;
 
             szIMAGE_ID = "";
-            string szCoordintates = "Long: " + szLong + ", Lat " + szLat + ", Loc " + szLoc + ", Date Uploaded " + szServerUploadDate + ", Date Taken " + szPicDate;
+            string szCoordinates = "Long: " + szLong + ", Lat " + szLat + ", Loc " + szLoc + ", Date Uploaded " + szServerUploadDate + ", Date Taken " + szPicDate;
             szImageDir = objCommon.GetWebConfigValue("PHOTO_ALBUM_FOLDER", "0");
             szPhysicalDir = objCommon.GetWebConfigValue("PHYSICALPATH_IMAGES", "0") + "/" + szImageDir;
             fileBytes = null;
@@ -598,7 +598,7 @@ namespace evmeNia.Classes
                 dicParams.Add("@THUMB_ID", szTHUMB_ID);
                 dicParams.Add("@THUMB_URL", szThumbUrl);
                 dicParams.Add("@TITLE", szTitle);
-                dicParams.Add("@COORDINATES", szCoordintates);
+                dicParams.Add("@COORDINATES", szCoordinates);
                 dicParams.Add("@IMG_SIZE", fileBytes.Length);
                 dicParams.Add("@MIME", "image/pjpeg");
                 dicParams.Add("@IMG_WIDTH", szWidth);
@@ -852,7 +852,7 @@ namespace evmeNia.Classes
 
             //Create the thumb path
 
-            Image szImage = System.Drawing.Image.FromFile(szImagePath + "/" + szIMAGE_ID + ".jpg");
+            Image objImage = System.Drawing.Image.FromFile(szImagePath + "/" + szIMAGE_ID + ".jpg");
             string szThumbDir = szImagePath + "/Thumb";
 
             int maxHeight = 0;
@@ -864,10 +864,10 @@ namespace evmeNia.Classes
             maxWidth = 107;
             maxHeight = 200;
 
-            if (szImage != null)
+            if (objImage != null)
             {
-                originalWidth = szImage.Width;
-                originalHeight = szImage.Height;
+                originalWidth = objImage.Width;
+                originalHeight = objImage.Height;
                 if (originalWidth > maxWidth || originalHeight > maxHeight)
                 {
                     width = maxWidth;
@@ -886,7 +886,7 @@ namespace evmeNia.Classes
 
                 string szThumbPhysicalPath = szImagePath + "/Thumb";
                 //Create thumb with right aspect ratio
-                img = szImage.GetThumbnailImage(width, height, null, new IntPtr());
+                img = objImage.GetThumbnailImage(width, height, null, new IntPtr());
 
                 MemoryStream imageStream = new MemoryStream();
                 img.Save(imageStream, ImageFormat.Jpeg);
