@@ -485,8 +485,8 @@ namespace evmeNia.Classes
 
     /// <summary>
     /// The Serializable attribute is needed on the base class and on each derived class. Audit and
-    /// Keyword are not marked Serializable in the shown code, so binary serialization needs them to
-    /// be serializable too.
+    /// Keyword are not marked Serializable, so binary serialization needs them to be serializable
+    /// too.
     /// </summary>
     [Serializable]
     public class Media
