@@ -25,7 +25,7 @@ namespace midaLor.Classes
         /// A proxy is attached only when the setting is exactly "1". Any other value, including
         /// null, leaves the client's default proxy in place.
         /// </summary>
-        public static void overcomePorxy(WebClient webClient, string Proxy)
+        public static void overcomeProxy(WebClient webClient, string Proxy)
         {
             System.Web.HttpContext.Current.Trace.Write("overcomePorxy");
             System.Web.HttpContext.Current.Trace.Write("Proxy", Proxy);
@@ -68,7 +68,7 @@ namespace midaLor.Classes
             WebClient webClient = new System.Net.WebClient();
             webClient.Headers["Content-type"] = "application/json";
             webClient.Encoding = System.Text.Encoding.UTF8;
-            overcomePorxy(webClient, szIsProxy);
+            overcomeProxy(webClient, szIsProxy);
             return webClient;
         }
 

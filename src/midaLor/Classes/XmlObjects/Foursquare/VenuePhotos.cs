@@ -20,7 +20,7 @@ namespace midaLor.Classes.XmlObjects.Foursquare
         private string _sourceurl;
         private string _photourl;
         private string _visibility;
-        private string _fousquareuserid;
+        private string _foursquareuserid;
         private string _firstname;
         private string _lastname;
         private string _gender;
@@ -47,7 +47,7 @@ namespace midaLor.Classes.XmlObjects.Foursquare
         public string SourceUrl { get => _sourceurl; set => _sourceurl = value; }
         public string PhotoUrl { get => _photourl; set => _photourl = value; }
         public string Visibility { get => _visibility; set => _visibility = value; }
-        public string FoursquareUserId { get => _fousquareuserid; set => _fousquareuserid = value; }
+        public string FoursquareUserId { get => _foursquareuserid; set => _foursquareuserid = value; }
         public string FirstName { get => _firstname; set => _firstname = value; }
         public string LastName { get => _lastname; set => _lastname = value; }
         public string Gender { get => _gender; set => _gender = value; }
