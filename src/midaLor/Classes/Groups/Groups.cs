@@ -60,13 +60,13 @@ namespace midaLor.Classes.Groups
         public void Save()
         {
             string strSQL = "";
-            foreach (GROUP old_ in obj.GROUP)
+            foreach (GROUP objGroup in obj.GROUP)
             {
                 strSQL = CONF.GetQueryFromXML("INSERT_FT_GRP");
                 strSQL = strSQL.Replace("%FTSM%", CONF.APP_FTSM_SCHEMA);
-                strSQL = strSQL.Replace("%GROUP_ID%", EscapeSql(old_.GROUP_ID));
-                strSQL = strSQL.Replace("%GROUP_NAME%", EscapeSql(old_.GROUP_NAME));
-                strSQL = strSQL.Replace("%CREATE_AT%", EscapeSql(old_.CREATED_DATE));
+                strSQL = strSQL.Replace("%GROUP_ID%", EscapeSql(objGroup.GROUP_ID));
+                strSQL = strSQL.Replace("%GROUP_NAME%", EscapeSql(objGroup.GROUP_NAME));
+                strSQL = strSQL.Replace("%CREATE_AT%", EscapeSql(objGroup.CREATED_DATE));
                 HttpContext.Current.Trace.Warn("sql", strSQL);
                 objDA.ExecCommand(strSQL);
 

@@ -182,31 +182,31 @@ namespace midaLor.Classes.Solr
                     {
 
                         // A hit means the index already holds this record.
-                        var aa = ditem.Find(x => x.UNIQUEID == UniqueIds[i]);
-                        if (aa != null)
+                        var objIndexedDoc = ditem.Find(x => x.UNIQUEID == UniqueIds[i]);
+                        if (objIndexedDoc != null)
                         {
                             // Copying the index ID onto the request ties the pushed document to
                             // the entry that is already indexed.
-                            var aaeee = ListSolr.Find(x => x.UNIQUEID == UniqueIds[i]);
-                            aaeee.ID = aa.ID;
+                            var objSolrRequest = ListSolr.Find(x => x.UNIQUEID == UniqueIds[i]);
+                            objSolrRequest.ID = objIndexedDoc.ID;
 
                             // Type 4 never re-sends records the index already has. Every other
                             // type re-sends them carrying the index ID.
                             if (nSMType != 4)
                             {
-                                _ListSolr.Add(aaeee);
+                                _ListSolr.Add(objSolrRequest);
                             }
                             else
                             {
-                                System.Web.HttpContext.Current.Trace.Warn("fnPushData , Id from SOlr", aa.ID.ToString() + " Not Inserted again");
+                                System.Web.HttpContext.Current.Trace.Warn("fnPushData , Id from SOlr", objIndexedDoc.ID.ToString() + " Not Inserted again");
                             }
 
                         }
                         else
                         {
                             // Records the index lacks are always queued.
-                            var TempVar = ListSolr.Find(x => x.UNIQUEID == UniqueIds[i]);
-                            _ListSolr.Add(TempVar);
+                            var objSolrRequest = ListSolr.Find(x => x.UNIQUEID == UniqueIds[i]);
+                            _ListSolr.Add(objSolrRequest);
 
                         }
 
@@ -214,8 +214,8 @@ namespace midaLor.Classes.Solr
                     // From here on only the filtered list is pushed.
                     ListSolr = new List<SolrRequest>();
                     ListSolr = _ListSolr;
-                    string json11 = new JavaScriptSerializer().Serialize(ListSolr);
-                    System.Web.HttpContext.Current.Trace.Warn("fnPushData,ListSolr =" + json11);
+                    string jsonFiltered = new JavaScriptSerializer().Serialize(ListSolr);
+                    System.Web.HttpContext.Current.Trace.Warn("fnPushData,ListSolr =" + jsonFiltered);
                     System.Web.HttpContext.Current.Trace.Warn("SolrSelect,ListSolr.count", ListSolr.Count().ToString());
                 }
                 catch (Exception ex)
@@ -434,8 +434,8 @@ namespace midaLor.Classes.Solr
                 {
 
 
-                    SolrNews _SolrRequest = new SolrNews();
-                    _SolrRequest = new SolrNews
+                    SolrNews _SolrNews = new SolrNews();
+                    _SolrNews = new SolrNews
                     {
                         ROW_ID = item.AUTO_ID,
                         FIND_SOURCE = item.SRC,
@@ -455,7 +455,7 @@ namespace midaLor.Classes.Solr
                         GENDER_ID = item.GENDER_ID,
                         SPOUSE_NAME = item.SPOUSE_NAME
                     };
-                    ListSolr.Add(_SolrRequest);
+                    ListSolr.Add(_SolrNews);
                 }
 
 
@@ -496,14 +496,14 @@ namespace midaLor.Classes.Solr
                     DocNo = item.AUTO_ID2.ToString();
                     q2 = "DOCNO:" + DocNo;
                     List<SolrNews> ListSolr = new List<SolrNews>();
-                    SolrNews _SolrRequest = new SolrNews();
+                    SolrNews _SolrNews = new SolrNews();
                     ListSolr = SolrHelperUsage.SelectFromIndex(DocNo);
                     // Entries with no match are skipped, yet still count as handled, so the result
                     // is true even when nothing was deleted.
                     if (ListSolr.Count > 0)
                     {
-                        _SolrRequest = ListSolr[0];
-                        SolrHelper.SolrDelete<SolrNews>(_SolrRequest, q2);
+                        _SolrNews = ListSolr[0];
+                        SolrHelper.SolrDelete<SolrNews>(_SolrNews, q2);
                     }
                     isRecordDeleted = true;
                 }
