@@ -427,7 +427,6 @@ namespace midaLor.Classes.Solr
             {
                 List<SolrNews> ListSolr = new List<SolrNews>();
                 People_Searchs lstSrcs = new People_Searchs();
-                lstSrcs = new People_Searchs();
                 lstSrcs = JsonConvert.DeserializeObject<People_Searchs>(json);
 
                 foreach (var item in lstSrcs.PeopleSRC)
@@ -489,7 +488,6 @@ namespace midaLor.Classes.Solr
             try
             {
                 People_Searchs lstSrcs = new People_Searchs();
-                lstSrcs = new People_Searchs();
                 lstSrcs = JsonConvert.DeserializeObject<People_Searchs>(json);
                 foreach (var item in lstSrcs.PeopleSRC)
                 {
@@ -551,7 +549,6 @@ namespace midaLor.Classes.Solr
             {
                 People_Searchs lstSrcs = new People_Searchs();
 
-                lstSrcs = new People_Searchs();
                 lstSrcs = JsonConvert.DeserializeObject<People_Searchs>(json);
                 // Each AUTO_ID must parse as an invariant-culture integer before it is placed in
                 // the SQL text. One bad value aborts the whole batch before any command runs.

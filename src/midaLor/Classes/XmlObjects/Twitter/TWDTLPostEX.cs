@@ -133,9 +133,9 @@ namespace midaLor.Classes.XmlObjects.Twitter
                 string[] formatString = { "MM/dd/yyyy" };
                 try
                 {
-                    actDate1 = DateTime.ParseExact(temp1Date[0].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString();
+                    actDate1 = DateTime.ParseExact(temp1Date[0], "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     if (temp2Date != null)
-                        actDate2 = DateTime.ParseExact(temp2Date[0].ToString(), "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString();
+                        actDate2 = DateTime.ParseExact(temp2Date[0], "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture).ToString("MM/dd/yyyy", System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch (Exception ex)
                 {
