@@ -11,109 +11,109 @@ namespace midaLor.SocialMedia {
     
     public partial class Service : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
-        private SendAvatarInstagram_GCM_notificationCompletedEventHandler atx;
+        private SendAvatarInstagram_GCM_notificationCompletedEventHandler sendAvatarInstagram_GCM_notificationCompleted;
         
-        private ObtainInstagramUserMediaCommentsCompletedEventHandler aty;
+        private ObtainInstagramUserMediaCommentsCompletedEventHandler obtainInstagramUserMediaCommentsCompleted;
         
-        private IsEmailExistCompletedEventHandler atz;
+        private IsEmailExistCompletedEventHandler isEmailExistCompleted;
         
-        private GetEmailDetailInfoCompletedEventHandler aua;
+        private GetEmailDetailInfoCompletedEventHandler getEmailDetailInfoCompleted;
         
-        private GetFourSquareUserDetailsCompletedEventHandler aub;
+        private GetFourSquareUserDetailsCompletedEventHandler getFourSquareUserDetailsCompleted;
         
-        private GetFourSquareVenuesPhotosCompletedEventHandler auc;
+        private GetFourSquareVenuesPhotosCompletedEventHandler getFourSquareVenuesPhotosCompleted;
         
-        private GetFourSquareVenuesFeedbackCompletedEventHandler aud;
+        private GetFourSquareVenuesFeedbackCompletedEventHandler getFourSquareVenuesFeedbackCompleted;
         
-        private GetFourSquareVenuesDetailsCompletedEventHandler aue;
+        private GetFourSquareVenuesDetailsCompletedEventHandler getFourSquareVenuesDetailsCompleted;
         
-        private GetTwiterUserDetailsExCompletedEventHandler auf;
+        private GetTwiterUserDetailsExCompletedEventHandler getTwiterUserDetailsExCompleted;
         
-        private GetKuwaitMortaitiesDetailsCompletedEventHandler aug;
+        private GetKuwaitMortaitiesDetailsCompletedEventHandler getKuwaitMortaitiesDetailsCompleted;
         
-        private GetUSTreasuryDetailsCompletedEventHandler auh;
+        private GetUSTreasuryDetailsCompletedEventHandler getUSTreasuryDetailsCompleted;
         
-        private ACL_EncryptDataCompletedEventHandler aui;
+        private ACL_EncryptDataCompletedEventHandler acl_EncryptDataCompleted;
         
-        private GetDistibutedServiceURLCompletedEventHandler auj;
+        private GetDistibutedServiceURLCompletedEventHandler getDistibutedServiceURLCompleted;
         
-        private GetSitesListCompletedEventHandler auk;
+        private GetSitesListCompletedEventHandler getSitesListCompleted;
         
-        private GetOnlineTweetsCompletedEventHandler aul;
+        private GetOnlineTweetsCompletedEventHandler getOnlineTweetsCompleted;
         
-        private GetOfflineTweetsCompletedEventHandler aum;
+        private GetOfflineTweetsCompletedEventHandler getOfflineTweetsCompleted;
         
-        private GetOnlineTweetsExCompletedEventHandler aun;
+        private GetOnlineTweetsExCompletedEventHandler getOnlineTweetsExCompleted;
         
-        private GetTweetStatisticsCompletedEventHandler auo;
+        private GetTweetStatisticsCompletedEventHandler getTweetStatisticsCompleted;
         
-        private GetTweetsWithEntitiesCompletedEventHandler aup;
+        private GetTweetsWithEntitiesCompletedEventHandler getTweetsWithEntitiesCompleted;
         
-        private TwitterKeywordSearchCompletedEventHandler auq;
+        private TwitterKeywordSearchCompletedEventHandler twitterKeywordSearchCompleted;
         
-        private TwitterKeywordSearchExCompletedEventHandler aur;
+        private TwitterKeywordSearchExCompletedEventHandler twitterKeywordSearchExCompleted;
         
-        private GetTwitterUserMentionsCompletedEventHandler aus;
+        private GetTwitterUserMentionsCompletedEventHandler getTwitterUserMentionsCompleted;
         
-        private GetTwitterUserMentionsExCompletedEventHandler aut;
+        private GetTwitterUserMentionsExCompletedEventHandler getTwitterUserMentionsExCompleted;
         
-        private GetOnlineFacebookPostsCompletedEventHandler auu;
+        private GetOnlineFacebookPostsCompletedEventHandler getOnlineFacebookPostsCompleted;
         
-        private GetFacebookGroupPostsCompletedEventHandler auv;
+        private GetFacebookGroupPostsCompletedEventHandler getFacebookGroupPostsCompleted;
         
-        private RW_GetFacebookPostsCompletedEventHandler auw;
+        private RW_GetFacebookPostsCompletedEventHandler rw_GetFacebookPostsCompleted;
         
-        private RW_GetFacebookProfileDetailsCompletedEventHandler aux;
+        private RW_GetFacebookProfileDetailsCompletedEventHandler rw_GetFacebookProfileDetailsCompleted;
         
-        private RW_GetFacebookAlbumPhotosCompletedEventHandler auy;
+        private RW_GetFacebookAlbumPhotosCompletedEventHandler rw_GetFacebookAlbumPhotosCompleted;
         
-        private GetFacebookLivePostsCompletedEventHandler auz;
+        private GetFacebookLivePostsCompletedEventHandler getFacebookLivePostsCompleted;
         
-        private GetFacebookPostCommentsCompletedEventHandler ava;
+        private GetFacebookPostCommentsCompletedEventHandler getFacebookPostCommentsCompleted;
         
-        private GetFacebookProfileInfoCompletedEventHandler avb;
+        private GetFacebookProfileInfoCompletedEventHandler getFacebookProfileInfoCompleted;
         
-        private GetFacebookGroupInfoCompletedEventHandler avc;
+        private GetFacebookGroupInfoCompletedEventHandler getFacebookGroupInfoCompleted;
         
-        private GetLinkedInProfileCompletedEventHandler avd;
+        private GetLinkedInProfileCompletedEventHandler getLinkedInProfileCompleted;
         
-        private GetBingSearchDetailsCompletedEventHandler ave;
+        private GetBingSearchDetailsCompletedEventHandler getBingSearchDetailsCompleted;
         
-        private GetNewsChannelsCompletedEventHandler avf;
+        private GetNewsChannelsCompletedEventHandler getNewsChannelsCompleted;
         
-        private GetNewsFeedCompletedEventHandler avg;
+        private GetNewsFeedCompletedEventHandler getNewsFeedCompleted;
         
-        private GetMonitorNewsFeedCompletedEventHandler avh;
+        private GetMonitorNewsFeedCompletedEventHandler getMonitorNewsFeedCompleted;
         
-        private GetGlobalSearchCompletedEventHandler avi;
+        private GetGlobalSearchCompletedEventHandler getGlobalSearchCompleted;
         
-        private GetGroupNewsFeedCompletedEventHandler avj;
+        private GetGroupNewsFeedCompletedEventHandler getGroupNewsFeedCompleted;
         
-        private GetGroupRssLinksCompletedEventHandler avk;
+        private GetGroupRssLinksCompletedEventHandler getGroupRssLinksCompleted;
         
-        private CreateNewsFeedMonitorCompletedEventHandler avl;
+        private CreateNewsFeedMonitorCompletedEventHandler createNewsFeedMonitorCompleted;
         
-        private GetYoutubeFeedsCompletedEventHandler avm;
+        private GetYoutubeFeedsCompletedEventHandler getYoutubeFeedsCompleted;
         
-        private ProcessYoutubeCompletedEventHandler avn;
+        private ProcessYoutubeCompletedEventHandler processYoutubeCompleted;
         
-        private GetTwitterFollowersCompletedEventHandler avo;
+        private GetTwitterFollowersCompletedEventHandler getTwitterFollowersCompleted;
         
-        private GetTwitterFollowingCompletedEventHandler avp;
+        private GetTwitterFollowingCompletedEventHandler getTwitterFollowingCompleted;
         
-        private GetFriendsCountCompletedEventHandler avq;
+        private GetFriendsCountCompletedEventHandler getFriendsCountCompleted;
         
-        private GetTwitterSubscribedListsCompletedEventHandler avr;
+        private GetTwitterSubscribedListsCompletedEventHandler getTwitterSubscribedListsCompleted;
         
-        private GetTwitterOwnedListsCompletedEventHandler avs;
+        private GetTwitterOwnedListsCompletedEventHandler getTwitterOwnedListsCompleted;
         
-        private GetInstagramUserProfileCompletedEventHandler avt;
+        private GetInstagramUserProfileCompletedEventHandler getInstagramUserProfileCompleted;
         
-        private GetInstagramUserSearchCompletedEventHandler avu;
+        private GetInstagramUserSearchCompletedEventHandler getInstagramUserSearchCompleted;
         
-        private GetTwiterUserDetailsCompletedEventHandler avv;
+        private GetTwiterUserDetailsCompletedEventHandler getTwiterUserDetailsCompleted;
         
-        private GetTwitterUserDetailsForIDCompletedEventHandler avw;
+        private GetTwitterUserDetailsForIDCompletedEventHandler getTwitterUserDetailsForIDCompleted;
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]

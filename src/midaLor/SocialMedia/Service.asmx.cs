@@ -17,144 +17,145 @@ namespace midaLor.SocialMedia {
             // Delegates are immutable, so += builds a new invocation list. A null field simply
             // becomes the single handler. Adding the same handler twice makes it run twice per
             // completion.
-            add { aux += value; }
+            add { rw_GetFacebookProfileDetailsCompleted += value; }
             // Removing a handler that was never added leaves the list unchanged. If a handler was
             // added more than once, only its last occurrence is dropped. Removing the final
             // handler sets the field back to null.
-            remove { aux -= value; }
+            remove { rw_GetFacebookProfileDetailsCompleted -= value; }
         }
         
         public event RW_GetFacebookAlbumPhotosCompletedEventHandler RW_GetFacebookAlbumPhotosCompleted {
-            add { auy += value; }
-            remove { auy -= value; }
+            add { rw_GetFacebookAlbumPhotosCompleted += value; }
+            remove { rw_GetFacebookAlbumPhotosCompleted -= value; }
         }
         
         public event GetFacebookLivePostsCompletedEventHandler GetFacebookLivePostsCompleted {
-            add { auz += value; }
-            remove { auz -= value; }
+            add { getFacebookLivePostsCompleted += value; }
+            remove { getFacebookLivePostsCompleted -= value; }
         }
         
         public event GetFacebookPostCommentsCompletedEventHandler GetFacebookPostCommentsCompleted {
-            add { ava += value; }
-            remove { ava -= value; }
+            add { getFacebookPostCommentsCompleted += value; }
+            remove { getFacebookPostCommentsCompleted -= value; }
         }
         
         public event GetFacebookProfileInfoCompletedEventHandler GetFacebookProfileInfoCompleted {
-            add { avb += value; }
-            remove { avb -= value; }
+            add { getFacebookProfileInfoCompleted += value; }
+            remove { getFacebookProfileInfoCompleted -= value; }
         }
         
         public event GetFacebookGroupInfoCompletedEventHandler GetFacebookGroupInfoCompleted {
-            add { avc += value; }
-            remove { avc -= value; }
+            add { getFacebookGroupInfoCompleted += value; }
+            remove { getFacebookGroupInfoCompleted -= value; }
         }
         
         public event GetLinkedInProfileCompletedEventHandler GetLinkedInProfileCompleted {
-            add { avd += value; }
-            remove { avd -= value; }
+            add { getLinkedInProfileCompleted += value; }
+            remove { getLinkedInProfileCompleted -= value; }
         }
         
         public event GetBingSearchDetailsCompletedEventHandler GetBingSearchDetailsCompleted {
-            add { ave += value; }
-            remove { ave -= value; }
+            add { getBingSearchDetailsCompleted += value; }
+            remove { getBingSearchDetailsCompleted -= value; }
         }
         
         public event GetNewsChannelsCompletedEventHandler GetNewsChannelsCompleted {
-            add { avf += value; }
-            remove { avf -= value; }
+            add { getNewsChannelsCompleted += value; }
+            remove { getNewsChannelsCompleted -= value; }
         }
         
         public event GetNewsFeedCompletedEventHandler GetNewsFeedCompleted {
-            add { avg += value; }
-            remove { avg -= value; }
+            add { getNewsFeedCompleted += value; }
+            remove { getNewsFeedCompleted -= value; }
         }
         
         public event GetMonitorNewsFeedCompletedEventHandler GetMonitorNewsFeedCompleted {
-            add { avh += value; }
-            remove { avh -= value; }
+            add { getMonitorNewsFeedCompleted += value; }
+            remove { getMonitorNewsFeedCompleted -= value; }
         }
         
         public event GetGlobalSearchCompletedEventHandler GetGlobalSearchCompleted {
-            add { avi += value; }
-            remove { avi -= value; }
+            add { getGlobalSearchCompleted += value; }
+            remove { getGlobalSearchCompleted -= value; }
         }
         
         public event GetGroupNewsFeedCompletedEventHandler GetGroupNewsFeedCompleted {
-            add { avj += value; }
-            remove { avj -= value; }
+            add { getGroupNewsFeedCompleted += value; }
+            remove { getGroupNewsFeedCompleted -= value; }
         }
         
         public event GetGroupRssLinksCompletedEventHandler GetGroupRssLinksCompleted {
-            add { avk += value; }
-            remove { avk -= value; }
+            add { getGroupRssLinksCompleted += value; }
+            remove { getGroupRssLinksCompleted -= value; }
         }
         
         public event CreateNewsFeedMonitorCompletedEventHandler CreateNewsFeedMonitorCompleted {
-            add { avl += value; }
-            remove { avl -= value; }
+            add { createNewsFeedMonitorCompleted += value; }
+            remove { createNewsFeedMonitorCompleted -= value; }
         }
 
         public event GetYoutubeFeedsCompletedEventHandler GetYoutubeFeedsCompleted {
-            add { avm += value; }
-            remove { avm -= value; }
+            add { getYoutubeFeedsCompleted += value; }
+            remove { getYoutubeFeedsCompleted -= value; }
         }
 
         public event ProcessYoutubeCompletedEventHandler ProcessYoutubeCompleted {
-            add { avn += value; }
-            remove { avn -= value; }
+            add { processYoutubeCompleted += value; }
+            remove { processYoutubeCompleted -= value; }
         }
 
         /// <summary>
-        /// Followers and following look alike but use separate fields, avo and avp, so a handler on
-        /// one never receives the other's results.
+        /// Followers and following look alike but use separate fields, getTwitterFollowersCompleted
+        /// and getTwitterFollowingCompleted, so a handler on one never receives the other's results.
         /// </summary>
         public event GetTwitterFollowersCompletedEventHandler GetTwitterFollowersCompleted {
-            add { avo += value; }
-            remove { avo -= value; }
+            add { getTwitterFollowersCompleted += value; }
+            remove { getTwitterFollowersCompleted -= value; }
         }
         
         public event GetTwitterFollowingCompletedEventHandler GetTwitterFollowingCompleted {
-            add { avp += value; }
-            remove { avp -= value; }
+            add { getTwitterFollowingCompleted += value; }
+            remove { getTwitterFollowingCompleted -= value; }
         }
         
         public event GetFriendsCountCompletedEventHandler GetFriendsCountCompleted {
-            add { avq += value; }
-            remove { avq -= value; }
+            add { getFriendsCountCompleted += value; }
+            remove { getFriendsCountCompleted -= value; }
         }
         
         public event GetTwitterSubscribedListsCompletedEventHandler GetTwitterSubscribedListsCompleted {
-            add { avr += value; }
-            remove { avr -= value; }
+            add { getTwitterSubscribedListsCompleted += value; }
+            remove { getTwitterSubscribedListsCompleted -= value; }
         }
         
         public event GetTwitterOwnedListsCompletedEventHandler GetTwitterOwnedListsCompleted {
-            add { avs += value; }
-            remove { avs -= value; }
+            add { getTwitterOwnedListsCompleted += value; }
+            remove { getTwitterOwnedListsCompleted -= value; }
         }
         
         public event GetInstagramUserProfileCompletedEventHandler GetInstagramUserProfileCompleted {
-            add { avt += value; }
-            remove { avt -= value; }
+            add { getInstagramUserProfileCompleted += value; }
+            remove { getInstagramUserProfileCompleted -= value; }
         }
         
         public event GetInstagramUserSearchCompletedEventHandler GetInstagramUserSearchCompleted {
-            add { avu += value; }
-            remove { avu -= value; }
+            add { getInstagramUserSearchCompleted += value; }
+            remove { getInstagramUserSearchCompleted -= value; }
         }
         
         /// <summary>
         /// GetTwiterUserDetailsCompleted and GetTwitterUserDetailsForIDCompleted are distinct
-        /// events with separate fields, avv and avw. Subscribing to one does not cover the other.
+        /// events with separate fields, getTwiterUserDetailsCompleted and
+        /// getTwitterUserDetailsForIDCompleted. Subscribing to one does not cover the other.
         /// </summary>
         public event GetTwiterUserDetailsCompletedEventHandler GetTwiterUserDetailsCompleted {
-            add { avv += value; }
-            remove { avv -= value; }
+            add { getTwiterUserDetailsCompleted += value; }
+            remove { getTwiterUserDetailsCompleted -= value; }
         }
         
         public event GetTwitterUserDetailsForIDCompletedEventHandler GetTwitterUserDetailsForIDCompleted {
-            add { avw += value; }
-            remove { avw -= value; }
+            add { getTwitterUserDetailsForIDCompleted += value; }
+            remove { getTwitterUserDetailsForIDCompleted -= value; }
         }
     }
 }
