@@ -89,10 +89,10 @@ namespace midaLor
             WebClient client = new WebClient();
             client.Headers["Content-type"] = "application/json";
             client.Encoding = Encoding.UTF8;
-            overcomePorxy(client, proxy);
+            overcomeProxy(client, proxy);
             return client;
         }
-        public static void overcomePorxy(WebClient webClient, string Proxy)
+        public static void overcomeProxy(WebClient webClient, string Proxy)
         {
 
 
