@@ -70,25 +70,25 @@ namespace midaLor
 
 
             List<SolrRequest1> objList = new List<SolrRequest1>();
-            SolrRequest1 SolrRequest = new SolrRequest1();
+            SolrRequest1 objRecord = new SolrRequest1();
 
-            SolrRequest.ACCOUNT_USER_ID = "Testuser";
-            SolrRequest.AUTO_ID = 13042;
+            objRecord.ACCOUNT_USER_ID = "Testuser";
+            objRecord.AUTO_ID = 13042;
             // CREATED_AT and TIME_STAMP read the clock separately, so they can differ by a few
             // ticks.
-            SolrRequest.CREATED_AT = DateTime.Now;
-            SolrRequest.TIME_STAMP = DateTime.Now;
+            objRecord.CREATED_AT = DateTime.Now;
+            objRecord.TIME_STAMP = DateTime.Now;
             // Several video links go in one field, separated by commas.
-            SolrRequest.VIDEO_URL = ("https://www.youtube.com/watch?v=ZsAgmUxZ0TI,https://twitter.com/sampleaccount/status/825030145304035328/video/1");
+            objRecord.VIDEO_URL = ("https://www.youtube.com/watch?v=ZsAgmUxZ0TI,https://twitter.com/sampleaccount/status/825030145304035328/video/1");
 
-            objList.Add(SolrRequest);
+            objList.Add(objRecord);
             obj.objList = objList;
 
             //create a MemoryStream and write the data Contract into the stream using the .NET Built in Data Contract Serialization. 
 
             var serializer = new DataContractJsonSerializer(typeof(DataRequest));
             MemoryStream stream1 = new MemoryStream();
-            string json123 = Encoding.UTF8.GetString(stream1.ToArray(), 0, (int)stream1.Length);
+            string szJson = Encoding.UTF8.GetString(stream1.ToArray(), 0, (int)stream1.Length);
 
             // Only this second serializer and stream produce the body. The string built above
             // always comes from an empty stream.
@@ -97,7 +97,7 @@ namespace midaLor
             serializer.WriteObject(stream1, obj);
             // DataContractJsonSerializer writes UTF-8, so the bytes are decoded with the same
             // encoding before they are sent.
-            json123 = Encoding.UTF8.GetString(stream1.ToArray(), 0, (int)stream1.Length);
+            szJson = Encoding.UTF8.GetString(stream1.ToArray(), 0, (int)stream1.Length);
 
             WebClient clientService = new WebClient();
             // The client encoding must match the UTF-8 body so that non-ASCII text survives the
@@ -107,7 +107,7 @@ namespace midaLor
             try
             {
 
-                string strResponse1 = clientService.UploadString(ConfigurationManager.AppSettings["solrRest"] + "InsertData", "POST", json123);
+                string strResponse = clientService.UploadString(ConfigurationManager.AppSettings["solrRest"] + "InsertData", "POST", szJson);
 
 
             }
