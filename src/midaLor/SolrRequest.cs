@@ -10,7 +10,7 @@ namespace midaLor
     /// UNIQUEID is the index's unique key, so inserting a second record with the same UNIQUEID
     /// replaces the first.
     /// </summary>
-    public class SolrRequest1
+    public class SolrInsertRecord
     {
         #region Properties 
         [SolrField("ID")]
@@ -175,7 +175,7 @@ namespace midaLor
     public class DataRequest
     {
         #region Properties
-        public List<SolrRequest1> objList
+        public List<SolrInsertRecord> objList
         {
             get;
             set;

@@ -69,8 +69,8 @@ namespace midaLor
 
 
 
-            List<SolrRequest1> objList = new List<SolrRequest1>();
-            SolrRequest1 objRecord = new SolrRequest1();
+            List<SolrInsertRecord> objList = new List<SolrInsertRecord>();
+            SolrInsertRecord objRecord = new SolrInsertRecord();
 
             objRecord.ACCOUNT_USER_ID = "Testuser";
             objRecord.AUTO_ID = 13042;
