@@ -34,8 +34,7 @@ namespace midaLor
         /// </summary>
         public int WordsCount(string str)
         {
-            var charsCount = str.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Length;
-            return charsCount;
+            return str.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Length;
         }
 
 
