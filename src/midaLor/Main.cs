@@ -267,7 +267,7 @@ namespace midaLor
         {
             string szSql = "";
             String strTempAccountId = "";
-            String strTempIkatgakog = "";
+            String strTempIkatagog = "";
             String strTempAlbum = "";
             String strTempGeneaOnline = "";
             szOutAccountID = "";
@@ -286,7 +286,7 @@ namespace midaLor
             if (objDataReader.Read())
             {
                 strTempAccountId = objDataReader.GetString(0);
-                strTempIkatgakog = objDataReader.GetString(1);
+                strTempIkatagog = objDataReader.GetString(1);
                 strTempAlbum = objDataReader.GetString(2);
                 strTempGeneaOnline = objDataReader.GetString(3);
                 fUserExists = true;//found
@@ -307,11 +307,11 @@ namespace midaLor
             {
                 if (szAppType == "1" || szAppType == "" || szAppType == null)
                 {
-                    if (strTempIkatgakog == null || strTempIkatgakog == "" || strTempIkatgakog == "0")
+                    if (strTempIkatagog == null || strTempIkatagog == "" || strTempIkatagog == "0")
                     {
                         szOutAccountID = strTempAccountId;//not registered or nothing stored
                     }
-                    else if (strTempIkatgakog == "1")
+                    else if (strTempIkatagog == "1")
                         szOutAccountID = "0";//registered already
                 }
                 else if (szAppType == "2")
@@ -590,9 +590,9 @@ namespace midaLor
             string szMinsPart = "";
             szMinsPart = System.DateTime.Now.Minute.ToString().Substring(1);
 
-            int nInt = GetSecureRandomNumber(0, 9);
+            int nRandomDigit = GetSecureRandomNumber(0, 9);
             string szMilliSecondPart;
-            szMilliSecondPart = Convert.ToString(nInt).Substring(1);
+            szMilliSecondPart = Convert.ToString(nRandomDigit).Substring(1);
 
             string szRandomPart;
             szRandomPart = szMobilePhone.Substring(5, 1) + Convert.ToString(GetSecureRandomNumber(0, 10));
@@ -643,7 +643,7 @@ namespace midaLor
             string szPDVReturnedData = "";
             double nCacheDateInSec = int.Parse(System.Configuration.ConfigurationManager.AppSettings["LISTING_CACHE"]);
             string strCheckSum = "";
-            String fromDBState = "";
+            String strMID = "";
             string strAccountId = "";
             szConnString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
             nDBEngine = int.Parse(System.Configuration.ConfigurationManager.AppSettings["FTUsersDBEngine"]);
@@ -658,10 +658,10 @@ namespace midaLor
 
                     if (SearchParamObj.Lang == "0") strLang = "AR"; else strLang = "EN";
 
-                    fromDBState = SearchParamObj.ID; 
+                    strMID = SearchParamObj.ID; 
                     strAccountId = Common.GetCachedData(Common.GetCacheKey(Credentials, Common.CacheTypes.UserName));
                     szSqlCmd = Common.GetQueryFromXML(strQueriesFilePath, "INSERT_FEEDBACK");
-                    szSqlCmd = szSqlCmd.Replace("%1%", EscapeSqlValue(fromDBState));
+                    szSqlCmd = szSqlCmd.Replace("%1%", EscapeSqlValue(strMID));
                     szSqlCmd = szSqlCmd.Replace("%2%", EscapeSqlValue(Credentials.Field1));
                     szSqlCmd = szSqlCmd.Replace("%3%", strDateToday);
                     szSqlCmd = szSqlCmd.Replace("%4%", EscapeSqlValue(SearchParamObj.Subject));
@@ -712,7 +712,7 @@ namespace midaLor
             StringBuilder szResults = new StringBuilder();
             Common objAuditCommon = new Common();
             string szSqlCmd = "";
-            string szErrDesc = "";
+            string szRecords = "";
             string szData = "";
             string szMonth = "";
             string szBirthYear = "";
@@ -735,10 +735,10 @@ namespace midaLor
             int nKatalogyAppID = Convert.ToInt32(DocType.evmeNia);
             int nAuditTypeID = Convert.ToInt32(AuditTrailLog.select);
             int nDBEngine = 0;
-            string szErrDesc1 = "";
+            string szErrDesc = "";
             bool isResult = false;
             double nCacheDateInSec = int.Parse(System.Configuration.ConfigurationManager.AppSettings["MORTALITIES_CACHE"]);
-            int pndb = 0;
+            int nNextLevel = 0;
 
             String strMode = SearchParamObj.Mode;
             string szAuditTrailDesc = "GetMortalities:Attempting to get Mortalities " + SearchParamObj.ID + " Lookup Data Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
@@ -914,7 +914,7 @@ namespace midaLor
 
                     }
                     szResults.Append("</RECORDS>");
-                    szErrDesc = szResults.ToString();
+                    szRecords = szResults.ToString();
                     isResult = true;
                     szAuditTrailDesc = "GetMortalities:Successfully Fetched Mortalities Data Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + "-- IPAD WS";
                     nKatalogyAppID = Convert.ToInt32(DocType.evmeNia); nAuditTypeID = Convert.ToInt32(AuditTrailLog.moreinfo);
@@ -923,8 +923,8 @@ namespace midaLor
                 }
                 else
                 {
-                    szErrDesc1 = "Profile does not exists";
-                    szAuditTrailDesc = "GetMortalities:" + szErrDesc1 + " and SQL=" + szSqlCmd + " and Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
+                    szErrDesc = "Profile does not exists";
+                    szAuditTrailDesc = "GetMortalities:" + szErrDesc + " and SQL=" + szSqlCmd + " and Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
                     nKatalogyAppID = Convert.ToInt32(DocType.evmeNia); nAuditTypeID = Convert.ToInt32(AuditTrailLog.error);
                     objAuditCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, nKatalogyAppID, nAuditTypeID, szAuditTrailDesc, "");
 
@@ -934,8 +934,8 @@ namespace midaLor
             }
             catch (Exception excep)
             {
-                szErrDesc1 = excep.Message;
-                szAuditTrailDesc = szErrDesc1; nKatalogyAppID = Convert.ToInt32(DocType.evmeNia); nAuditTypeID = Convert.ToInt32(AuditTrailLog.error);
+                szErrDesc = excep.Message;
+                szAuditTrailDesc = szErrDesc; nKatalogyAppID = Convert.ToInt32(DocType.evmeNia); nAuditTypeID = Convert.ToInt32(AuditTrailLog.error);
                 objAuditCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, nKatalogyAppID, nAuditTypeID, szAuditTrailDesc, "");
             }
             finally
@@ -945,15 +945,15 @@ namespace midaLor
                 objDataReader = null;
             }
 
-            pndb = 0;
+            nNextLevel = 0;
             if (nPageN < nPageSize)
             {
-                pndb = 999;
+                nNextLevel = 999;
             }
             string szResp = "";
-            szResp = Common.GetResponseResult(isResult.ToString(), szErrDesc1);
-            szResponse = szResponse.Replace("%PageCount%", "<PageNo>" + PageN.ToString() + "</PageNo><NEXT_LEVEL>" + pndb.ToString() + "</NEXT_LEVEL>");
-            szResponse = szResponse.Replace("%Results%", szErrDesc);
+            szResp = Common.GetResponseResult(isResult.ToString(), szErrDesc);
+            szResponse = szResponse.Replace("%PageCount%", "<PageNo>" + PageN.ToString() + "</PageNo><NEXT_LEVEL>" + nNextLevel.ToString() + "</NEXT_LEVEL>");
+            szResponse = szResponse.Replace("%Results%", szRecords);
             szResponse = szResponse.Replace("%RequestResult%", szResp);
             xmlDoc.LoadXml(szResponse);
             return xmlDoc;
