@@ -173,7 +173,7 @@ namespace midaLor
             System.Web.HttpContext.Current.Trace.Write("nModuleID=" + nModuleID);
             System.Web.HttpContext.Current.Trace.Write("nActionID=" + nActionID);
             int nDBEngine = 0;
-            bool flag = false;
+            bool bSuccess = false;
             // LISTING_CACHE and FTUsersDBEngine must parse as integers. These reads sit outside
             // the try, so a missing or non-numeric setting throws before any response document is
             // built.
@@ -267,9 +267,9 @@ namespace midaLor
                         sbRecords.Append("</RECORD>");
                     }
                     sbRecords.Append("</RECORDS>");
-                    // flag is set only after every row has been written, so an exception mid-read
+                    // bSuccess is set only after every row has been written, so an exception mid-read
                     // leaves it false.
-                    flag = true;
+                    bSuccess = true;
 
                 }
                 else
@@ -310,7 +310,7 @@ namespace midaLor
 
             string strResponse = "";
             strData = sbRecords.ToString();
-            strResponse = Common.GetResponseResult(flag.ToString(), strError);
+            strResponse = Common.GetResponseResult(bSuccess.ToString(), strError);
 
             // %REC% and %RequestResult% are replaced before %Result%. This way, record text that
             // happens to contain them is never turned into a count or result element. With 3 rows
