@@ -35,7 +35,7 @@ namespace midaLor
             string strConnString = "";
             string strQueryError = "";
             string strRet = "<ServiceResponse>%MyDocumentCatego% %LogsCatego% %OffDocumentCatego% %RequestResult%</ServiceResponse>";
-            int iStep = 901;
+            int iFormID = 901;
             int iMessageCode = 911;
             int iEngine = 0;
             bool bSuccess = false;
@@ -49,7 +49,7 @@ namespace midaLor
             {
                 if (evmeNia.Common.ValidateSoapTickleHeader(ref Credentials))
                 {
-                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iStep, iMessageCode, strAuditMessage, "");
+                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
 
                     if (SearchParamObj.Lang == "0")
                         strLang = "AR";
@@ -171,26 +171,26 @@ namespace midaLor
                     strRet = strRet.Replace("%MyDocumentCatego%", strXML.ToString());
 
                     strAuditMessage = "GetAlbum:Successfully Fetched Categories Data " + strAlbumUserID + " Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + "-- IPAD WS";
-                    iStep = 901;
+                    iFormID = 901;
                     iMessageCode = 913;
-                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iStep, iMessageCode, strAuditMessage, "");
+                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 }
                 else
                 {
                     strQueryError = "Profile does not exists";
                     strAuditMessage = "getAlbum:" + strQueryError + " and SQL=" + strSQL + " and Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
-                    iStep = 901;
+                    iFormID = 901;
                     iMessageCode = 912;
-                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iStep, iMessageCode, strAuditMessage, "");
+                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 }
             }
             catch (Exception ex)
             {
                 strQueryError = ex.Message;
                 strAuditMessage = strQueryError;
-                iStep = 901;
+                iFormID = 901;
                 iMessageCode = 912;
-                objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3,  iStep, iMessageCode, strAuditMessage, "");
+                objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3,  iFormID, iMessageCode, strAuditMessage, "");
             }
             finally
             {
@@ -224,7 +224,7 @@ namespace midaLor
             string strConnString = "";
             string strQueryError = "";
             string strRet = "<ServiceResponse>%Result% %RequestResult%</ServiceResponse>";
-            int iStep = 901;
+            int iFormID = 901;
             int iMessageCode = 911;
 
             string strAuditMessage = "GetCategoryList:Attempting to get Categories of Home Page Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
@@ -242,7 +242,7 @@ namespace midaLor
             {
                 if (evmeNia.Common.ValidateSoapTickleHeader(ref Credentials))
                 {
-                    objCommon.SaveAuditInfo(Credentials.UserID, Credentials.Field3, iStep, iMessageCode, strAuditMessage, "");
+                    objCommon.SaveAuditInfo(Credentials.UserID, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                     if (SearchParamObj.Lang == "0")
                         strLang = "AR";
                     else
@@ -316,17 +316,17 @@ namespace midaLor
                     strRet = strRet.Replace("%Result%", strXML.ToString());
 
                     strAuditMessage = "GetCategoryList:Successfully Fetched Categories Data Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + "-- IPAD WS";
-                    iStep = 901;
+                    iFormID = 901;
                     iMessageCode = 913;
-                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iStep, iMessageCode, strAuditMessage, "");
+                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 }
                 else
                 {
                     strQueryError = "Profile does not exists";
                     strAuditMessage = "GetCategoryList:" + strQueryError + " and SQL=" + strSQL + " and Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
-                    iStep = 901;
+                    iFormID = 901;
                     iMessageCode = 912;
-                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iStep, iMessageCode, strAuditMessage, "");
+                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 }
 
             }
@@ -334,9 +334,9 @@ namespace midaLor
             {
                 strQueryError = ex.Message;
                 strAuditMessage = strQueryError;
-                iStep = 901;
+                iFormID = 901;
                 iMessageCode = 912;
-                objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iStep, iMessageCode, strAuditMessage, "");
+                objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
             }
 
             finally
@@ -366,7 +366,7 @@ namespace midaLor
             string strQueryError = "";
             string strResult = "";
             string strRet = "<ServiceResponse>%Result% %RequestResult% %CAT%%QUOTES%</ServiceResponse>";
-            int iStep = 901;
+            int iFormID = 901;
             int iMessageCode = 911;
             string strAuditMessage = "GetAdsList:Attempting to get Ads of Home Page Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
             int iEngine = 0;
@@ -376,7 +376,7 @@ namespace midaLor
             string strQuoteAuthor = "";
             string strQuoteID = "";
             string strQuoteUserID = "";
-            string strCatError = "";
+            string strCatNames = "";
             string strMinCat = "";
             string strFolderPath = "";
             string strPOLVersion = this.objCommon.GetWebConfigValue("POL_VERSION", "0");
@@ -393,7 +393,7 @@ namespace midaLor
             {
                 if (evmeNia.Common.ValidateSoapTickleHeader(ref Credentials))
                 {
-                    objCommon.SaveAuditInfo(Credentials.UserID, Credentials.Field3, iStep, iMessageCode, strAuditMessage, "");
+                    objCommon.SaveAuditInfo(Credentials.UserID, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                     if (SearchParamObj.Lang == "0")
                         strLang = "AR";
                     else
@@ -476,10 +476,10 @@ namespace midaLor
                         strFieldName = objCommon.EncodeFormFieldData(Recordset.GetString(0));
                         strMinCat = Recordset.GetString(1);
 
-                        if (strCatError == "" || strCatError == null)
-                            strCatError = strFieldName;
+                        if (strCatNames == "" || strCatNames == null)
+                            strCatNames = strFieldName;
                         else
-                            strCatError = strCatError + ", " + strFieldName;
+                            strCatNames = strCatNames + ", " + strFieldName;
 
                         bSuccess = true;
                     }
@@ -524,33 +524,33 @@ namespace midaLor
                     strQuoteText = this.objCommon.EncodeFormFieldData(strQuoteText);
 
                     strAuditMessage = "GetAdsList:Successfully Fetched Ads Data Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + "-- IPAD WS";
-                    iStep = 901;
+                    iFormID = 901;
                     iMessageCode = 913;
-                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iStep, iMessageCode, strAuditMessage, "");
+                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 }
                 else
                 {
                     strQueryError = "Profile does not exists";
                     strAuditMessage = "GetAdsList:" + strQueryError + " and SQL=" + strSQL + " and Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
-                    iStep = 901;
+                    iFormID = 901;
                     iMessageCode = 912;
-                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iStep, iMessageCode, strAuditMessage, "");
+                    objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 }
             }
             catch (Exception ex)
             {
                 strQueryError = ex.Message;
                 strAuditMessage = strQueryError;
-                iStep = 901;
+                iFormID = 901;
                 iMessageCode = 912;
-                objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iStep, iMessageCode, strAuditMessage, "");
+                objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 System.Web.HttpContext.Current.Trace.Write("ads error=", strQueryError);
             }
             finally
             {
                 Recordset = null;
             }
-            strCatError = "<CAT>" + strCatError + "</CAT><MIN_CAT>" + strMinCat + "</MIN_CAT><VERSION>" + strVersion + "</VERSION>";
+            strCatNames = "<CAT>" + strCatNames + "</CAT><MIN_CAT>" + strMinCat + "</MIN_CAT><VERSION>" + strVersion + "</VERSION>";
 
             string strQuote = "";
 
@@ -559,7 +559,7 @@ namespace midaLor
             string strRequestResult = evmeNia.Common.GetResponseResult(bSuccess.ToString(), strQueryError);
             strRet = strRet.Replace("%RequestResult%", strRequestResult);
             strRet = strRet.Replace("%Result%", strResult);
-            strRet = strRet.Replace(" %CAT%", strCatError);
+            strRet = strRet.Replace(" %CAT%", strCatNames);
             strRet = strRet.Replace("%QUOTES%", strQuote);
             System.Web.HttpContext.Current.Trace.Write("ads=", strRet);
             myXD.LoadXml(strRet);
