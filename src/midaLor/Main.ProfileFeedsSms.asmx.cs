@@ -48,22 +48,22 @@ namespace midaLor
             int FTUsersDBEngine = int.Parse(ConfigurationManager.AppSettings["FTUsersDBEngine"]);
 
             allDesc = "<P style='font-Family:helvetica neue;font-size:11'><table cellspacing=0 cellpadding=0 width=100% height=100% style='font-Family:helvetica neue;font-size:11'>";
-            DBReader Sec = new DBReader(FTUsersDBEngine, FTUsersConnectionString, false, strSel, 0, null);
+            DBReader DBReaderObj = new DBReader(FTUsersDBEngine, FTUsersConnectionString, false, strSel, 0, null);
 
-            while (Sec.Read())
+            while (DBReaderObj.Read())
             {
                 fromdate = "";
                 enddate = "";
-                id = Sec.GetString(0);
-                prefix = Sec.GetString(1);
-                title = Sec.GetString(2);
-                firstName = Sec.GetString(3);
-                day = Sec.GetString(4);
-                month = Sec.GetString(5);
-                datetype = Sec.GetString(6);
-                endday = Sec.GetString(7);
-                endmonth = Sec.GetString(8);
-                year = Sec.GetString(9);
+                id = DBReaderObj.GetString(0);
+                prefix = DBReaderObj.GetString(1);
+                title = DBReaderObj.GetString(2);
+                firstName = DBReaderObj.GetString(3);
+                day = DBReaderObj.GetString(4);
+                month = DBReaderObj.GetString(5);
+                datetype = DBReaderObj.GetString(6);
+                endday = DBReaderObj.GetString(7);
+                endmonth = DBReaderObj.GetString(8);
+                year = DBReaderObj.GetString(9);
                 if (id != previd)
                 {
                     allDesc = allDesc + "<tr><td style='font-Family:helvetica neue;font-size:11'><B>" + id + "</B></BR>";
@@ -109,8 +109,8 @@ namespace midaLor
 
                 allDesc = allDesc + "</BR>";
             }
-            Sec.Dispose();
-            Sec.Close();
+            DBReaderObj.Dispose();
+            DBReaderObj.Close();
 
             allDesc = allDesc + "</td></tr></table></P>";
 
@@ -201,19 +201,19 @@ namespace midaLor
             String catquery = "";
             String inner1query = "";
             string strResponse = "<DocumentElement>%RequestResult%</DocumentElement>";
-            int PageNo = 901;
-            int ErrNo = 911;
+            int nFormID = 901;
+            int nActionID = 911;
             int iProvider = 0;
             double cachetime = int.Parse(ConfigurationManager.AppSettings["LISTING_CACHE"]);
 
             string auditNote = "";
 
-            string id1 = "";
+            string nodeId = "";
             auditNote = SearchParamObj.ID;
-            id1 = SearchParamObj.ID;
+            nodeId = SearchParamObj.ID;
             auditNote = "GetFacebookNews:Facebook News " + auditNote + " Data Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
 
-            string queryId = this.objCommon.EncodeFormFieldData(id1);
+            string queryId = this.objCommon.EncodeFormFieldData(nodeId);
 
             string tickleconnectionstring = objCommon.GetWebConfigValue("SM_CONNECTIONSTRING", "0");
 
@@ -259,13 +259,13 @@ namespace midaLor
                     ismultipleparent = DBReaderObj.GetString(4);
                     doc.Element("DocumentElement")
                      .Add(new XElement("data",
-                         new XAttribute("id", id1),
+                         new XAttribute("id", nodeId),
                          new XAttribute("NodeBgColor", "Red"),
                          new XAttribute("NodeForeColor", "White"),
                          new XAttribute("NodeFontFamily", "Verdana"),
                          new XAttribute("NodeFontSize", "12"),
                          new XAttribute("NodeTextAlign", "center"),
-                         new XElement("ID", id1),
+                         new XElement("ID", nodeId),
                          new XElement("NAME", category_name),
                          new XElement("DEFINITION", "5550100000"),
                          new XElement("PICTURE", category_file_name),
@@ -292,10 +292,10 @@ namespace midaLor
 
                     string strColor = "Aqua";
 
-                    var relation = new XAttribute("id", id1);
+                    var relation = new XAttribute("id", nodeId);
 
                     // then create element
-                    var focuselement = new XElement("RELATION", id1);
+                    var focuselement = new XElement("RELATION", nodeId);
                     focuselement.Add(relation);
 
                     // add relation to root
@@ -326,8 +326,8 @@ namespace midaLor
                 strResponse = strResponse.Replace("%RequestResult%", strfinalResponse);
 
                 auditNote = "GetFacebookNews:Successfully Fetched Facbook Data Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + "-- IPAD WS";
-                PageNo = 901;
-                ErrNo = 913;
+                nFormID = 901;
+                nActionID = 913;
             }
             catch (Exception ex)
             {
@@ -335,8 +335,8 @@ namespace midaLor
                 strErr = ex.Message;
                 string errStr = strErr;
                 auditNote = errStr;
-                PageNo = 901;
-                ErrNo = 912;
+                nFormID = 901;
+                nActionID = 912;
             }
             finally
             {
@@ -360,19 +360,19 @@ namespace midaLor
             String catquery = "";
             String inner1query = "";
             string strResponse = "<DocumentElement>%RequestResult%</DocumentElement>";
-            int PageNo = 901;
-            int ErrNo = 911;
+            int nFormID = 901;
+            int nActionID = 911;
             int iProvider = 0;
             double cachetime = int.Parse(ConfigurationManager.AppSettings["LISTING_CACHE"]);
 
             string auditNote = "";
 
-            string id1 = "";
+            string nodeId = "";
             auditNote = SearchParamObj.ID;
-            id1 = SearchParamObj.ID;
+            nodeId = SearchParamObj.ID;
             auditNote = "GetYouTube:You Tube Links " + auditNote + " Data Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
 
-            string queryId = this.objCommon.EncodeFormFieldData(id1);
+            string queryId = this.objCommon.EncodeFormFieldData(nodeId);
 
             string tickleconnectionstring = objCommon.GetWebConfigValue("SM_CONNECTIONSTRING", "0");
 
@@ -418,13 +418,13 @@ namespace midaLor
                     ismultipleparent = DBReaderObj.GetString(4);
                     doc.Element("DocumentElement")
                      .Add(new XElement("data",
-                         new XAttribute("id", id1),
+                         new XAttribute("id", nodeId),
                          new XAttribute("NodeBgColor", "Red"),
                          new XAttribute("NodeForeColor", "White"),
                          new XAttribute("NodeFontFamily", "Verdana"),
                          new XAttribute("NodeFontSize", "12"),
                          new XAttribute("NodeTextAlign", "center"),
-                         new XElement("ID", id1),
+                         new XElement("ID", nodeId),
                          new XElement("NAME", category_name),
                          new XElement("DEFINITION", "5550100000"),
                          new XElement("PICTURE", category_file_name),
@@ -451,10 +451,10 @@ namespace midaLor
 
                     string strColor = "Aqua";
 
-                    var relation = new XAttribute("id", id1);
+                    var relation = new XAttribute("id", nodeId);
 
                     // then create element
-                    var focuselement = new XElement("RELATION", id1);
+                    var focuselement = new XElement("RELATION", nodeId);
                     focuselement.Add(relation);
 
                     // add relation to root
@@ -485,8 +485,8 @@ namespace midaLor
                 strResponse = strResponse.Replace("%RequestResult%", strfinalResponse);
 
                 auditNote = "GetYouTube:Successfully Fetched You Tube Data Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + "-- IPAD WS";
-                PageNo = 901;
-                ErrNo = 913;
+                nFormID = 901;
+                nActionID = 913;
             }
             catch (Exception ex)
             {
@@ -494,8 +494,8 @@ namespace midaLor
                 strErr = ex.Message;
                 string errStr = strErr;
                 auditNote = errStr;
-                PageNo = 901;
-                ErrNo = 912;
+                nFormID = 901;
+                nActionID = 912;
             }
             finally
             {
@@ -518,8 +518,8 @@ namespace midaLor
             evmeNia.Common objCommonAudit = new evmeNia.Common();
             string ErrStr = "";
             string ResponseResult = "";
-            int PageNo = 901;
-            int ErrNo = 911;
+            int nFormID = 901;
+            int nActionID = 911;
             bool bSendSms = false;
             string auditNote = "InsertFeedbacks:Attempting to add feedbacks on profiles Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
 
@@ -537,7 +537,7 @@ namespace midaLor
 
             if (evmeNia.Common.ValidateSoapTickleHeader(ref Credentials))
             {
-                objCommonAudit.SaveAuditInfo(Credentials.Field1, Credentials.Field3, PageNo, ErrNo, auditNote, "");
+                objCommonAudit.SaveAuditInfo(Credentials.Field1, Credentials.Field3, nFormID, nActionID, auditNote, "");
                 sessionuser = evmeNia.Common.GetCachedData(evmeNia.Common.GetCacheKey(Credentials, evmeNia.Common.CacheTypes.UserName));
 
                 sHostNameAddress = Context.Request.UserHostAddress.ToString();
@@ -573,10 +573,10 @@ namespace midaLor
                 {
                     ErrStr = ex.Message;
                     auditNote = ErrStr;
-                    PageNo = 901;
-                    ErrNo = 912;
+                    nFormID = 901;
+                    nActionID = 912;
 
-                    objCommonAudit.SaveAuditInfo(Credentials.Field1, Credentials.Field3, PageNo, ErrNo, auditNote, "");
+                    objCommonAudit.SaveAuditInfo(Credentials.Field1, Credentials.Field3, nFormID, nActionID, auditNote, "");
 
                     System.Web.HttpContext.Current.Trace.Warn("ERROR SENDING SMS", ex.ToString());
                     try
@@ -646,8 +646,8 @@ namespace midaLor
             bool bValidSMS = false;
 
             string auditNote = "";
-            int PageNo = 901;
-            int ErrNo = 911;
+            int nFormID = 901;
+            int nActionID = 911;
             int iRecExist = 0;
 
             if (evmeNia.Common.ValidateSoapTickleHeader(ref Credentials))
@@ -702,10 +702,10 @@ namespace midaLor
                         {
                             vDbAccess.RollBackTransaction();
                             auditNote = ErrStr;
-                            PageNo = 901;
-                            ErrNo = 912;
+                            nFormID = 901;
+                            nActionID = 912;
 
-                            objCommonAudit.SaveAuditInfo(Credentials.Field1, Credentials.Field3, PageNo, ErrNo, auditNote, "");
+                            objCommonAudit.SaveAuditInfo(Credentials.Field1, Credentials.Field3, nFormID, nActionID, auditNote, "");
                         }
                         catch (Exception ex2)
                         {
