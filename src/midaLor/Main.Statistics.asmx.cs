@@ -294,7 +294,7 @@ namespace midaLor
             string szConn = "";
             string szErr = "";
             int dbengine = 0;
-            bool sw = false;
+            bool bSuccess = false;
             string szResults = "";
 
             int iCacheTime = 0;
@@ -450,7 +450,7 @@ namespace midaLor
                     fnScale(szScoreMin, szScoreMax, out scoremin, out scoremax);
                     if (iMax < 100) iMax = 100;
 
-                    sw = true;
+                    bSuccess = true;
                     oSb.Append("</RECORDS>");
                     szResults = oSb.ToString();
                 }
@@ -471,16 +471,16 @@ namespace midaLor
             XmlDocument Response = new XmlDocument();
 
 
-            string szRequestResult = Common.GetResponseResult(sw.ToString(), szErr);
-            string XmlGetAccountEngagedParties = xmlResponse;
-            XmlGetAccountEngagedParties = XmlGetAccountEngagedParties.Replace("%Results%", szResults);
-            XmlGetAccountEngagedParties = XmlGetAccountEngagedParties.Replace("%MAX%", "<MAX>" + iMax.ToString() + "</MAX>");
-            XmlGetAccountEngagedParties = XmlGetAccountEngagedParties.Replace("%MIN%", "<MIN>" + iMin.ToString() + "</MIN>");
-            XmlGetAccountEngagedParties = XmlGetAccountEngagedParties.Replace("%MAXSCORE%", "<MAXS>" + scoremax.ToString() + "</MAXS>");
-            XmlGetAccountEngagedParties = XmlGetAccountEngagedParties.Replace("%MINSCORE%", "<MINS>" + scoremin.ToString() + "</MINS>");
+            string szRequestResult = Common.GetResponseResult(bSuccess.ToString(), szErr);
+            string szResponseXml = xmlResponse;
+            szResponseXml = szResponseXml.Replace("%Results%", szResults);
+            szResponseXml = szResponseXml.Replace("%MAX%", "<MAX>" + iMax.ToString() + "</MAX>");
+            szResponseXml = szResponseXml.Replace("%MIN%", "<MIN>" + iMin.ToString() + "</MIN>");
+            szResponseXml = szResponseXml.Replace("%MAXSCORE%", "<MAXS>" + scoremax.ToString() + "</MAXS>");
+            szResponseXml = szResponseXml.Replace("%MINSCORE%", "<MINS>" + scoremin.ToString() + "</MINS>");
 
-            XmlGetAccountEngagedParties = XmlGetAccountEngagedParties.Replace("%RequestResult%", szRequestResult);
-            Response.LoadXml(XmlGetAccountEngagedParties);
+            szResponseXml = szResponseXml.Replace("%RequestResult%", szRequestResult);
+            Response.LoadXml(szResponseXml);
 
 
             return Response;
@@ -498,7 +498,7 @@ namespace midaLor
             string szConn = "";
             string szErr = "";
             int dbengine = 0;
-            bool sw = false;
+            bool bSuccess = false;
             string szResults = "";
 
             int iCacheTime = 0;
@@ -561,7 +561,7 @@ namespace midaLor
                     }
 
 
-                    sw = true;
+                    bSuccess = true;
                     oSb.Append("</RECORDS>");
                     szResults = oSb.ToString();
                     szActionInfo = "Get Links:Successfully for ID #" + szID;
@@ -587,12 +587,12 @@ namespace midaLor
 
             XmlDocument Response = new XmlDocument();
 
-            string szRequestResult = Common.GetResponseResult(sw.ToString(), szErr);
-            string XmlGetUserProfile = xmlResponse;
+            string szRequestResult = Common.GetResponseResult(bSuccess.ToString(), szErr);
+            string szResponseXml = xmlResponse;
 
-            XmlGetUserProfile = XmlGetUserProfile.Replace("%Results%", szResults);
-            XmlGetUserProfile = XmlGetUserProfile.Replace("%RequestResult%", szRequestResult);
-            Response.LoadXml(XmlGetUserProfile);
+            szResponseXml = szResponseXml.Replace("%Results%", szResults);
+            szResponseXml = szResponseXml.Replace("%RequestResult%", szRequestResult);
+            Response.LoadXml(szResponseXml);
 
 
             return Response;
