@@ -23,23 +23,23 @@ namespace midaLor
             string szDBConnectionStr = "";
             string szErrorMsg = "";
             string szQuery = "";
-            string szXmlString = "";
+            string szSqlCmd = "";
             string szXMLContent = "<ServiceResponse>%Result% %RequestResult%</ServiceResponse>";
             OA.DB.DBAccess objDBAccess = null;
             int iDBEngine = 0;
             bool bIsSaved = false;
             string szRecordCountCB = System.Configuration.ConfigurationManager.AppSettings["LISTING_CACHE"];
-            double szCacheT = int.Parse(szRecordCountCB);
+            double dCacheTime = int.Parse(szRecordCountCB);
 
             string szXML = SearchParamObj.XML;
             string szMode = SearchParamObj.Mode;
             string szUserID = Credentials.Field1;
             HttpContext.Current.Trace.Write("strXML", szXML);
-            string szVersionNo = "";
-            string szMacAdress = "";
-            string szTimezone = "";
-            string szClient = "";
-            GetGeneralInfoAjax("", out szVersionNo, out szMacAdress, out szTimezone, out szClient);
+            string szComputerName = "";
+            string szIP = "";
+            string szClientUserId = "";
+            string szCheckSum = "";
+            GetGeneralInfoAjax("", out szComputerName, out szIP, out szClientUserId, out szCheckSum);
             szXML = objCommonHelper.DecodeFormFieldData(ref szXML);
             szXML = szXML.Replace("(null)", "");
             szXML = szXML.Replace("%20", "");
@@ -117,7 +117,7 @@ namespace midaLor
                         string szNewLocID = "";
                         int iNextID = 0;
                         int iCounter = 1;
-                        foreach (XmlNode aNode1 in XmlRecords)
+                        foreach (XmlNode aRecordNode in XmlRecords)
                         {
                             szNewLocID = "";
 
@@ -128,22 +128,22 @@ namespace midaLor
                             iCounter++;
                             szLocID = iNextID.ToString();
                             HttpContext.Current.Trace.Write("strLocID", szLocID);
-                            if (aNode1.SelectNodes("DeviceNo").Count > 0) szDeviceNo = aNode1.SelectSingleNode("DeviceNo").InnerText; else szDeviceNo = "";
-                            if (aNode1.SelectNodes("VersionID").Count > 0) szVersionID = aNode1.SelectSingleNode("VersionID").InnerText; else szVersionID = "";
-                            if (aNode1.SelectNodes("Remarks").Count > 0) szRemarks = aNode1.SelectSingleNode("Remarks").InnerText; else szRemarks = "";
-                            if (aNode1.SelectNodes("LONGT").Count > 0) szLONGT = aNode1.SelectSingleNode("LONGT").InnerText; else szLONGT = "";
-                            if (aNode1.SelectNodes("LATITUDE").Count > 0) szLATITUDE = aNode1.SelectSingleNode("LATITUDE").InnerText; else szLATITUDE = "";
-                            if (aNode1.SelectNodes("VENDOR_ID").Count > 0) szVENDOR_ID = aNode1.SelectSingleNode("VENDOR_ID").InnerText; else szVENDOR_ID = "";
-                            if (aNode1.SelectNodes("IS_PIC").Count > 0) szIS_PIC = aNode1.SelectSingleNode("IS_PIC").InnerText; else szIS_PIC = "";
-                            if (aNode1.SelectNodes("L_DATE").Count > 0) szL_DATE = aNode1.SelectSingleNode("L_DATE").InnerText; else szL_DATE = "";
-                            if (aNode1.SelectNodes("TARGET_ID").Count > 0) szTARGET_ID = aNode1.SelectSingleNode("TARGET_ID").InnerText; else szTARGET_ID = "";
-                            if (aNode1.SelectNodes("PIC_DATA").Count > 0) szPIC_DATA = aNode1.SelectSingleNode("PIC_DATA").InnerText; else szPIC_DATA = "";
-                            if (aNode1.SelectNodes("L_ID").Count > 0) szLID = aNode1.SelectSingleNode("L_ID").InnerText; else szLID = "";
-                            if (aNode1.SelectNodes("IMG_HEIGHT").Count > 0) szImgHeight = aNode1.SelectSingleNode("IMG_HEIGHT").InnerText; else szImgHeight = "";
-                            if (aNode1.SelectNodes("IMG_WIDTH").Count > 0) szImgWidth = aNode1.SelectSingleNode("IMG_WIDTH").InnerText; else szImgWidth = "";
-                            if (aNode1.SelectNodes("USER_ID").Count > 0) szD_ID = aNode1.SelectSingleNode("USER_ID").InnerText; else szD_ID = "";
-                            if (aNode1.SelectNodes("L_DATE").Count > 0) szL_DATE = aNode1.SelectSingleNode("L_DATE").InnerText; else szL_DATE = "";
-                            if (aNode1.SelectNodes("PIC_DATE").Count > 0) szPicDate = aNode1.SelectSingleNode("PIC_DATE").InnerText; else szPicDate = "";
+                            if (aRecordNode.SelectNodes("DeviceNo").Count > 0) szDeviceNo = aRecordNode.SelectSingleNode("DeviceNo").InnerText; else szDeviceNo = "";
+                            if (aRecordNode.SelectNodes("VersionID").Count > 0) szVersionID = aRecordNode.SelectSingleNode("VersionID").InnerText; else szVersionID = "";
+                            if (aRecordNode.SelectNodes("Remarks").Count > 0) szRemarks = aRecordNode.SelectSingleNode("Remarks").InnerText; else szRemarks = "";
+                            if (aRecordNode.SelectNodes("LONGT").Count > 0) szLONGT = aRecordNode.SelectSingleNode("LONGT").InnerText; else szLONGT = "";
+                            if (aRecordNode.SelectNodes("LATITUDE").Count > 0) szLATITUDE = aRecordNode.SelectSingleNode("LATITUDE").InnerText; else szLATITUDE = "";
+                            if (aRecordNode.SelectNodes("VENDOR_ID").Count > 0) szVENDOR_ID = aRecordNode.SelectSingleNode("VENDOR_ID").InnerText; else szVENDOR_ID = "";
+                            if (aRecordNode.SelectNodes("IS_PIC").Count > 0) szIS_PIC = aRecordNode.SelectSingleNode("IS_PIC").InnerText; else szIS_PIC = "";
+                            if (aRecordNode.SelectNodes("L_DATE").Count > 0) szL_DATE = aRecordNode.SelectSingleNode("L_DATE").InnerText; else szL_DATE = "";
+                            if (aRecordNode.SelectNodes("TARGET_ID").Count > 0) szTARGET_ID = aRecordNode.SelectSingleNode("TARGET_ID").InnerText; else szTARGET_ID = "";
+                            if (aRecordNode.SelectNodes("PIC_DATA").Count > 0) szPIC_DATA = aRecordNode.SelectSingleNode("PIC_DATA").InnerText; else szPIC_DATA = "";
+                            if (aRecordNode.SelectNodes("L_ID").Count > 0) szLID = aRecordNode.SelectSingleNode("L_ID").InnerText; else szLID = "";
+                            if (aRecordNode.SelectNodes("IMG_HEIGHT").Count > 0) szImgHeight = aRecordNode.SelectSingleNode("IMG_HEIGHT").InnerText; else szImgHeight = "";
+                            if (aRecordNode.SelectNodes("IMG_WIDTH").Count > 0) szImgWidth = aRecordNode.SelectSingleNode("IMG_WIDTH").InnerText; else szImgWidth = "";
+                            if (aRecordNode.SelectNodes("USER_ID").Count > 0) szD_ID = aRecordNode.SelectSingleNode("USER_ID").InnerText; else szD_ID = "";
+                            if (aRecordNode.SelectNodes("L_DATE").Count > 0) szL_DATE = aRecordNode.SelectSingleNode("L_DATE").InnerText; else szL_DATE = "";
+                            if (aRecordNode.SelectNodes("PIC_DATE").Count > 0) szPicDate = aRecordNode.SelectSingleNode("PIC_DATE").InnerText; else szPicDate = "";
 
                             if (szMode == "1")
                             {
@@ -158,27 +158,27 @@ namespace midaLor
                                       SearchParamObj.Type, szImgWidth, szImgHeight);
                             }
 
-                            szXmlString = szQuery;
-                            szXmlString = szXmlString.Replace("%1%", EscapeSqlValue(szDeviceNo));
-                            szXmlString = szXmlString.Replace("%2%", EscapeSqlValue(szL_DATE));
-                            szXmlString = szXmlString.Replace("%3%", EscapeSqlValue(szTARGET_ID));
-                            szXmlString = szXmlString.Replace("%4%", EscapeSqlValue(szIS_PIC));
-                            szXmlString = szXmlString.Replace("%5%", EscapeSqlValue(szVENDOR_ID));
-                            szXmlString = szXmlString.Replace("%6%", EscapeSqlValue(szLATITUDE));
-                            szXmlString = szXmlString.Replace("%7%", EscapeSqlValue(szLONGT));
-                            szXmlString = szXmlString.Replace("%8%", EscapeSqlValue(SearchParamObj.VersionID));
-                            szXmlString = szXmlString.Replace("%9%", EscapeSqlValue(szVENDOR_ID));
-                            szXmlString = szXmlString.Replace("%B%", EscapeSqlValue(szD_ID));
-                            szXmlString = szXmlString.Replace("%C%", szNewLocID);
-                            szXmlString = szXmlString.Replace("%D%", EscapeSqlValue(szMacAdress));
+                            szSqlCmd = szQuery;
+                            szSqlCmd = szSqlCmd.Replace("%1%", EscapeSqlValue(szDeviceNo));
+                            szSqlCmd = szSqlCmd.Replace("%2%", EscapeSqlValue(szL_DATE));
+                            szSqlCmd = szSqlCmd.Replace("%3%", EscapeSqlValue(szTARGET_ID));
+                            szSqlCmd = szSqlCmd.Replace("%4%", EscapeSqlValue(szIS_PIC));
+                            szSqlCmd = szSqlCmd.Replace("%5%", EscapeSqlValue(szVENDOR_ID));
+                            szSqlCmd = szSqlCmd.Replace("%6%", EscapeSqlValue(szLATITUDE));
+                            szSqlCmd = szSqlCmd.Replace("%7%", EscapeSqlValue(szLONGT));
+                            szSqlCmd = szSqlCmd.Replace("%8%", EscapeSqlValue(SearchParamObj.VersionID));
+                            szSqlCmd = szSqlCmd.Replace("%9%", EscapeSqlValue(szVENDOR_ID));
+                            szSqlCmd = szSqlCmd.Replace("%B%", EscapeSqlValue(szD_ID));
+                            szSqlCmd = szSqlCmd.Replace("%C%", szNewLocID);
+                            szSqlCmd = szSqlCmd.Replace("%D%", EscapeSqlValue(szIP));
 
-                            szXmlString = szXmlString.Replace("%E%", EscapeSqlValue(szPicDate));
-                            szXmlString = szXmlString.Replace("%R%", EscapeSqlValue(szRemarks));
-                            szXmlString = szXmlString.Replace("%A%", szLocID);
+                            szSqlCmd = szSqlCmd.Replace("%E%", EscapeSqlValue(szPicDate));
+                            szSqlCmd = szSqlCmd.Replace("%R%", EscapeSqlValue(szRemarks));
+                            szSqlCmd = szSqlCmd.Replace("%A%", szLocID);
 
                             
 
-                            objDBAccess.ExecCommand(szXmlString);
+                            objDBAccess.ExecCommand(szSqlCmd);
 
                         }
                        
@@ -245,19 +245,19 @@ namespace midaLor
             int iRowCount = 0;
             string szSavedContent = "";
             string szHContent = "<ServiceResponse>%Results%  %RequestResult%</ServiceResponse>";
-            string SOCIAL_LINKS = "";
+            string szQuery = "";
             int iDBEngine = 0;
             bool IsSuccess = false;
-            double szCacheT = int.Parse(System.Configuration.ConfigurationManager.AppSettings["MORTALITIES_CACHE"]);
+            double dCacheTime = int.Parse(System.Configuration.ConfigurationManager.AppSettings["MORTALITIES_CACHE"]);
             if (evmeNia.Common.ValidateSoapTickleHeader(ref Credentials))
             {
                 string szDate = RetweetObj.Date;
                 szDBConnectionStr = System.Configuration.ConfigurationManager.AppSettings["FTSMConnectionString"];
                 iDBEngine = int.Parse(System.Configuration.ConfigurationManager.AppSettings["FTUsersDBEngine"]);
-                SOCIAL_LINKS = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_RETWEET_LINES");
+                szQuery = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_RETWEET_LINES");
                 HttpContext.Current.Trace.Write("SELECT_RETWEET_LINES SQL");
-                SOCIAL_LINKS = SOCIAL_LINKS.Replace("%1", EscapeSqlValue(RetweetObj.AutoId));
-                SOCIAL_LINKS = SOCIAL_LINKS.Replace("%3", EscapeSqlValue(RetweetObj.Date));
+                szQuery = szQuery.Replace("%1", EscapeSqlValue(RetweetObj.AutoId));
+                szQuery = szQuery.Replace("%3", EscapeSqlValue(RetweetObj.Date));
 
 
 
@@ -271,10 +271,10 @@ namespace midaLor
                     string D_NAME = "";
                     string PIC_LINKS = "";
 
-                    objDBReader = new DBReader(iDBEngine, szDBConnectionStr, false, SOCIAL_LINKS, szCacheT, null);
+                    objDBReader = new DBReader(iDBEngine, szDBConnectionStr, false, szQuery, dCacheTime, null);
                     iRowCount = objDBReader.RecordsCount;
 
-                    HttpContext.Current.Trace.Write("XML=", SOCIAL_LINKS);
+                    HttpContext.Current.Trace.Write("XML=", szQuery);
                     strRes.Append("<RECORDS>");
 
                     while (objDBReader.Read())
