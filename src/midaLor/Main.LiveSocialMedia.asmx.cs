@@ -28,10 +28,10 @@ namespace midaLor
             HttpContext.Current.Trace.Warn("Begin fnGetLiveSocialMedia: ");
             // A fresh SMSocial and Common are created per request, so no fetch state is shared
             // between calls.
-            SMSocial _GetSocial = new SMSocial();
+            SMSocial objSM = new SMSocial();
             evmeNia.Common _evmeNia = new evmeNia.Common();
             HttpContext.Current.Trace.Warn("Start fnGetLiveSocialMedia");
-            string strval = ConfigurationManager.AppSettings["GetSocialMedia"];
+            string szSMFlag = ConfigurationManager.AppSettings["GetSocialMedia"];
             string error = "";
             string logmessage = "";
             string sql = "";
@@ -45,7 +45,7 @@ namespace midaLor
             // The setting must be exactly the string "1". A missing key gives null, and any other
             // value such as "true" or " 1" also fails the test. In that case no network is
             // fetched, but the start and end audit rows are still written.
-            if (strval == "1")
+            if (szSMFlag == "1")
             {
                 HttpContext.Current.Trace.Warn("GetSocialMedia 1");
                 // An unmatched Type, including null, falls through with no default branch. No
@@ -71,7 +71,7 @@ namespace midaLor
                                 // two audit arguments. The start and end rows pass literal text in
                                 // those positions instead.
                                 _evmeNia.SaveAuditInfo(Credentials.Field1, Credentials.Field3, sub_menu_id, auditid, logmessage, "");
-                                _GetSocial.fnGetFB_PST_ID(objparam.AutoId);
+                                objSM.fnGetFB_PST_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -91,7 +91,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetFB_CNT_ID: " );
-                                _GetSocial.fnGetFB_CNT_ID(objparam.AutoId);
+                                objSM.fnGetFB_CNT_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -106,7 +106,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetFB_PH_ID: " );
-                                _GetSocial.fnGetFB_PH_ID(objparam.AutoId);
+                                objSM.fnGetFB_PH_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -121,7 +121,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetFB_DTL_ID: " );
-                                _GetSocial.fnGetFB_DTL_ID(objparam.AutoId);
+                                objSM.fnGetFB_DTL_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -146,7 +146,7 @@ namespace midaLor
                                 sub_menu_id = 901;
                                 auditid = 912;
                                 _evmeNia.SaveAuditInfo(Credentials.Field1, Credentials.Field3, sub_menu_id, auditid, logmessage, "");
-                                _GetSocial.fnGetTW_PST_ID(objparam.AutoId);
+                                objSM.fnGetTW_PST_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -161,7 +161,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetTW_CNT_ID: ");
-                                _GetSocial.fnGetTW_CNT_ID(objparam.AutoId);
+                                objSM.fnGetTW_CNT_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -176,7 +176,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetTW_RTW_ID: ");
-                                _GetSocial.fnGetTW_RTW_ID(objparam.AutoId);
+                                objSM.fnGetTW_RTW_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -194,7 +194,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetINST_CNT_ID: ");
-                                _GetSocial.fnGetINST_User_DTL_ID(objparam.AutoId);
+                                objSM.fnGetINST_User_DTL_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -209,7 +209,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetINST_PH_ID: ");
-                                _GetSocial.fnGetINST_PH_ID(objparam.AutoId);
+                                objSM.fnGetINST_PH_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -226,7 +226,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetYT_PST_ID: ");
-                                _GetSocial.fnGetYT_PST_ID(objparam.AutoId);
+                                objSM.fnGetYT_PST_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -243,7 +243,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetNW_FEEDS_ID: ");
-                                _GetSocial.fnGetNW_FEEDS_ID(objparam.AutoId);
+                                objSM.fnGetNW_FEEDS_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -264,7 +264,7 @@ namespace midaLor
                                 // This trace line is written both before and after the fetch, so
                                 // two identical entries mean the call returned normally.
                                 HttpContext.Current.Trace.Warn("fnGetFB_PST_ID: " );
-                                _GetSocial.fnGetFB_PST_ID(objparam.AutoId);
+                                objSM.fnGetFB_PST_ID(objparam.AutoId);
                                 HttpContext.Current.Trace.Warn("fnGetFB_PST_ID: " );
                           
                                 // In case "0" the audit entry comes after the fetch, inside the
@@ -289,7 +289,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetFB_CNT_ID: " );
-                                _GetSocial.fnGetFB_CNT_ID(objparam.AutoId);
+                                objSM.fnGetFB_CNT_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -304,7 +304,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetFB_PH_ID: " );
-                                _GetSocial.fnGetFB_PH_ID(objparam.AutoId);
+                                objSM.fnGetFB_PH_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -319,7 +319,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetFB_DTL_ID: " );
-                                _GetSocial.fnGetFB_DTL_ID(objparam.AutoId);
+                                objSM.fnGetFB_DTL_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -334,7 +334,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetTW_PST_ID: " );
-                                _GetSocial.fnGetTW_PST_ID(objparam.AutoId);
+                                objSM.fnGetTW_PST_ID(objparam.AutoId);
                                 HttpContext.Current.Trace.Warn("fnGetTW_PST_ID: ");
                         
                                 // Here the entry also follows the fetch, so it is written only
@@ -359,7 +359,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetTW_CNT_ID: ");
-                                _GetSocial.fnGetTW_CNT_ID(objparam.AutoId);
+                                objSM.fnGetTW_CNT_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -374,7 +374,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetTW_RTW_ID: ");
-                                _GetSocial.fnGetTW_RTW_ID(objparam.AutoId);
+                                objSM.fnGetTW_RTW_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -391,7 +391,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetINST_CNT_ID: ");
-                                _GetSocial.fnGetINST_User_DTL_ID(objparam.AutoId);
+                                objSM.fnGetINST_User_DTL_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -406,7 +406,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetINST_PH_ID: ");
-                                _GetSocial.fnGetINST_PH_ID(objparam.AutoId);
+                                objSM.fnGetINST_PH_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -421,7 +421,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetYT_PST_ID: ");
-                                _GetSocial.fnGetYT_PST_ID(objparam.AutoId);
+                                objSM.fnGetYT_PST_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
@@ -436,7 +436,7 @@ namespace midaLor
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetNW_FEEDS_ID: ");
-                                _GetSocial.fnGetNW_FEEDS_ID(objparam.AutoId);
+                                objSM.fnGetNW_FEEDS_ID(objparam.AutoId);
                             }
                             catch (Exception ex)
                             {
