@@ -28,8 +28,7 @@ namespace midaLor
             OA.DB.DBAccess objDBAccess = null;
             int iDBEngine = 0;
             bool bIsSaved = false;
-            string szRecordCountCB = System.Configuration.ConfigurationManager.AppSettings["LISTING_CACHE"];
-            double dCacheTime = int.Parse(szRecordCountCB);
+            double dCacheTime = int.Parse(System.Configuration.ConfigurationManager.AppSettings["LISTING_CACHE"]);
 
             string szXML = SearchParamObj.XML;
             string szMode = SearchParamObj.Mode;

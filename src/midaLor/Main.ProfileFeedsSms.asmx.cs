@@ -333,8 +333,7 @@ namespace midaLor
             {
                 string strErr = "";
                 strErr = ex.Message;
-                string errStr = strErr;
-                auditNote = errStr;
+                auditNote = strErr;
                 nFormID = 901;
                 nActionID = 912;
             }
@@ -492,8 +491,7 @@ namespace midaLor
             {
                 string strErr = "";
                 strErr = ex.Message;
-                string errStr = strErr;
-                auditNote = errStr;
+                auditNote = strErr;
                 nFormID = 901;
                 nActionID = 912;
             }

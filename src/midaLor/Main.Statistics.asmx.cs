@@ -260,7 +260,7 @@ namespace midaLor
                         szActionInfo = szErr;
                         wAppLogId = 901;
                         wActId = 912;
-                        oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, (int)wActId, szActionInfo, "");
+                        oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
                     }
                 }
 
@@ -462,7 +462,7 @@ namespace midaLor
                     szActionInfo = szErr;
                     wAppLogId = 901;
                     wActId = 912;
-                    oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, (int)wActId, szActionInfo, "");
+                    oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
                 }
 
             }
@@ -576,7 +576,7 @@ namespace midaLor
                     szActionInfo = szErr;
                     wAppLogId = 901;
                     wActId = 912;
-                    oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, (int)wActId, szActionInfo, "");
+                    oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
 
                 }
 
@@ -699,7 +699,7 @@ namespace midaLor
                 if (Common.ValidateSoapTickleHeader(ref Credentials))
                 {
 
-                    oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, (int)wActId, szActionInfo, "");
+                    oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
                        if (SearchParamObj.Lang == "0")
                         strLang = "AR";
                     else
@@ -737,7 +737,7 @@ namespace midaLor
 
 
                 // Save Success Message Into Audit Trail
-                oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, (int)wActId, szActionInfo, "");
+                oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
 
 
 
@@ -748,7 +748,7 @@ namespace midaLor
                 szActionInfo = szErr;
                 wAppLogId = 901;
                 wActId = 912;
-                oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, (int)wActId, szActionInfo, "");
+                oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
               
             }
             finally

@@ -52,7 +52,7 @@ namespace midaLor
             {
                 // Connection String for the OA db
                 String strAccountIdGenerated = "";
-                nDBEngine = nDBEngine = int.Parse(System.Configuration.ConfigurationManager.AppSettings["FTUsersDBEngine"]);
+                nDBEngine = int.Parse(System.Configuration.ConfigurationManager.AppSettings["FTUsersDBEngine"]);
                 szConnectionString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
                 szProviderString = System.Configuration.ConfigurationManager.AppSettings["FTUsersConnectionString"];
                 //Create Database access Object
