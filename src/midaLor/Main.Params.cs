@@ -168,8 +168,8 @@ namespace midaLor
             string strPutData = "<ServiceResponse>%Result% %REC% %RequestResult%</ServiceResponse>";
             string strData = "";
             string strLog = "InsertCheckin:Attempting to add feedbacks on profiles Version ID=" + rcp.VersionID + " AppID=" + rcp.AppID + " Device Number = " + rcp.DeviceNo + " -- IPAD WS";
-            int nModuleID = 901;
-            int nActionID = 911;
+            int nModuleID = (int)DocType.evmeNia;
+            int nActionID = (int)AuditTrailLog.select;
             System.Web.HttpContext.Current.Trace.Write("nModuleID=" + nModuleID);
             System.Web.HttpContext.Current.Trace.Write("nActionID=" + nActionID);
             int nDBEngine = 0;
@@ -280,16 +280,16 @@ namespace midaLor
 
                 // The action ID differs between the normal path (913) and the exception path
                 // (912). The module ID stays 901 on both.
-                nModuleID = 901;
-                nActionID = 913;
+                nModuleID = (int)DocType.evmeNia;
+                nActionID = (int)AuditTrailLog.moreinfo;
             }
             catch (Exception exception)
             {
                 strError = exception.Message;
                 strLog = strError;
 
-                nModuleID = 901;
-                nActionID = 912;
+                nModuleID = (int)DocType.evmeNia;
+                nActionID = (int)AuditTrailLog.error;
                 System.Web.HttpContext.Current.Trace.Write("Exception=" + exception.ToString());
                 // records left open by a failure part way are dropped
                 sbRecords.Length = 0;

@@ -201,8 +201,8 @@ namespace midaLor
             String catquery = "";
             String inner1query = "";
             string strResponse = "<DocumentElement>%RequestResult%</DocumentElement>";
-            int nFormID = 901;
-            int nActionID = 911;
+            int nFormID = (int)evmeNia.DocType.evmeNia;
+            int nActionID = (int)evmeNia.AuditTrailLog.select;
             int iProvider = 0;
             double cachetime = int.Parse(ConfigurationManager.AppSettings["LISTING_CACHE"]);
 
@@ -326,16 +326,16 @@ namespace midaLor
                 strResponse = strResponse.Replace("%RequestResult%", strfinalResponse);
 
                 auditNote = "GetFacebookNews:Successfully Fetched Facbook Data Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + "-- IPAD WS";
-                nFormID = 901;
-                nActionID = 913;
+                nFormID = (int)evmeNia.DocType.evmeNia;
+                nActionID = (int)evmeNia.AuditTrailLog.moreinfo;
             }
             catch (Exception ex)
             {
                 string strErr = "";
                 strErr = ex.Message;
                 auditNote = strErr;
-                nFormID = 901;
-                nActionID = 912;
+                nFormID = (int)evmeNia.DocType.evmeNia;
+                nActionID = (int)evmeNia.AuditTrailLog.error;
             }
             finally
             {
@@ -359,8 +359,8 @@ namespace midaLor
             String catquery = "";
             String inner1query = "";
             string strResponse = "<DocumentElement>%RequestResult%</DocumentElement>";
-            int nFormID = 901;
-            int nActionID = 911;
+            int nFormID = (int)evmeNia.DocType.evmeNia;
+            int nActionID = (int)evmeNia.AuditTrailLog.select;
             int iProvider = 0;
             double cachetime = int.Parse(ConfigurationManager.AppSettings["LISTING_CACHE"]);
 
@@ -484,16 +484,16 @@ namespace midaLor
                 strResponse = strResponse.Replace("%RequestResult%", strfinalResponse);
 
                 auditNote = "GetYouTube:Successfully Fetched You Tube Data Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + "-- IPAD WS";
-                nFormID = 901;
-                nActionID = 913;
+                nFormID = (int)evmeNia.DocType.evmeNia;
+                nActionID = (int)evmeNia.AuditTrailLog.moreinfo;
             }
             catch (Exception ex)
             {
                 string strErr = "";
                 strErr = ex.Message;
                 auditNote = strErr;
-                nFormID = 901;
-                nActionID = 912;
+                nFormID = (int)evmeNia.DocType.evmeNia;
+                nActionID = (int)evmeNia.AuditTrailLog.error;
             }
             finally
             {
@@ -516,8 +516,8 @@ namespace midaLor
             evmeNia.Common objCommonAudit = new evmeNia.Common();
             string ErrStr = "";
             string ResponseResult = "";
-            int nFormID = 901;
-            int nActionID = 911;
+            int nFormID = (int)evmeNia.DocType.evmeNia;
+            int nActionID = (int)evmeNia.AuditTrailLog.select;
             bool bSendSms = false;
             string auditNote = "InsertFeedbacks:Attempting to add feedbacks on profiles Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
 
@@ -571,8 +571,8 @@ namespace midaLor
                 {
                     ErrStr = ex.Message;
                     auditNote = ErrStr;
-                    nFormID = 901;
-                    nActionID = 912;
+                    nFormID = (int)evmeNia.DocType.evmeNia;
+                    nActionID = (int)evmeNia.AuditTrailLog.error;
 
                     objCommonAudit.SaveAuditInfo(Credentials.Field1, Credentials.Field3, nFormID, nActionID, auditNote, "");
 
@@ -644,8 +644,8 @@ namespace midaLor
             bool bValidSMS = false;
 
             string auditNote = "";
-            int nFormID = 901;
-            int nActionID = 911;
+            int nFormID = (int)evmeNia.DocType.evmeNia;
+            int nActionID = (int)evmeNia.AuditTrailLog.select;
             int iRecExist = 0;
 
             if (evmeNia.Common.ValidateSoapTickleHeader(ref Credentials))
@@ -700,8 +700,8 @@ namespace midaLor
                         {
                             vDbAccess.RollBackTransaction();
                             auditNote = ErrStr;
-                            nFormID = 901;
-                            nActionID = 912;
+                            nFormID = (int)evmeNia.DocType.evmeNia;
+                            nActionID = (int)evmeNia.AuditTrailLog.error;
 
                             objCommonAudit.SaveAuditInfo(Credentials.Field1, Credentials.Field3, nFormID, nActionID, auditNote, "");
                         }

@@ -27,7 +27,7 @@ namespace midaLor
             int max = int.Parse(ConfigurationManager.AppSettings["PAGE_NO"]);
             int current = max, count = 0;
             string xmlResponse = "<ServiceResponse>  %MAX% %MIN% %Results%  %RequestResult%</ServiceResponse>";
-            int wAppLogId = 901, wActId = 911;
+            int wAppLogId = (int)DocType.evmeNia, wActId = (int)AuditTrailLog.select;
             string szRecords = "", szRequestResult = "";
             int searchcount = 0;
             int dbengine = 0;
@@ -258,8 +258,8 @@ namespace midaLor
                             Context.Trace.Warn("Follower DIF", Exc.ToString());
                         szErr = Exc.ToString();
                         szActionInfo = szErr;
-                        wAppLogId = 901;
-                        wActId = 912;
+                        wAppLogId = (int)DocType.evmeNia;
+                        wActId = (int)AuditTrailLog.error;
                         oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
                     }
                 }
@@ -298,7 +298,7 @@ namespace midaLor
             string szResults = "";
 
             int iCacheTime = 0;
-            int wAppLogId = 901, wActId = 911;
+            int wAppLogId = (int)DocType.evmeNia, wActId = (int)AuditTrailLog.select;
 
 
 
@@ -460,8 +460,8 @@ namespace midaLor
                     Context.Trace.Warn("Sentimental Data", Exc.ToString());
                     szErr = Exc.ToString();
                     szActionInfo = szErr;
-                    wAppLogId = 901;
-                    wActId = 912;
+                    wAppLogId = (int)DocType.evmeNia;
+                    wActId = (int)AuditTrailLog.error;
                     oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
                 }
 
@@ -502,7 +502,7 @@ namespace midaLor
             string szResults = "";
 
             int iCacheTime = 0;
-            int wAppLogId = 901, wActId = 911;
+            int wAppLogId = (int)DocType.evmeNia, wActId = (int)AuditTrailLog.select;
 
 
 
@@ -565,7 +565,7 @@ namespace midaLor
                     oSb.Append("</RECORDS>");
                     szResults = oSb.ToString();
                     szActionInfo = "Get Links:Successfully for ID #" + szID;
-                    wAppLogId = 901;
+                    wAppLogId = (int)DocType.evmeNia;
 
                 }
 
@@ -574,8 +574,8 @@ namespace midaLor
                     Context.Trace.Warn("Links Data", Exc.ToString());
                     szErr = Exc.ToString();
                     szActionInfo = szErr;
-                    wAppLogId = 901;
-                    wActId = 912;
+                    wAppLogId = (int)DocType.evmeNia;
+                    wActId = (int)AuditTrailLog.error;
                     oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
 
                 }
@@ -680,7 +680,7 @@ namespace midaLor
                                     SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID +
                                     " Device Number = " + SearchParamObj.DeviceNo +
                                     " -- IPAD WS";
-            int wAppLogId = 901, wActId = 911, dbEngine = 0;
+            int wAppLogId = (int)DocType.evmeNia, wActId = (int)AuditTrailLog.select, dbEngine = 0;
             bStatus = false;
             double iCacheTime;
             string szRequestResult;
@@ -732,8 +732,8 @@ namespace midaLor
                                SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID +
                                " Device Number = " + SearchParamObj.DeviceNo +
                                "-- IPAD WS";
-                wAppLogId = 901;
-                wActId = 913;
+                wAppLogId = (int)DocType.evmeNia;
+                wActId = (int)AuditTrailLog.moreinfo;
 
 
                 // Save Success Message Into Audit Trail
@@ -746,8 +746,8 @@ namespace midaLor
             {
                 szErr = Exc.Message;
                 szActionInfo = szErr;
-                wAppLogId = 901;
-                wActId = 912;
+                wAppLogId = (int)DocType.evmeNia;
+                wActId = (int)AuditTrailLog.error;
                 oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
               
             }

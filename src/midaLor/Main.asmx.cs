@@ -35,8 +35,8 @@ namespace midaLor
             string strConnString = "";
             string strQueryError = "";
             string strRet = "<ServiceResponse>%MyDocumentCatego% %LogsCatego% %OffDocumentCatego% %RequestResult%</ServiceResponse>";
-            int iFormID = 901;
-            int iMessageCode = 911;
+            int iFormID = (int)evmeNia.DocType.evmeNia;
+            int iMessageCode = (int)evmeNia.AuditTrailLog.select;
             int iEngine = 0;
             bool bSuccess = false;
             double dQueryCacheDuration = System.Int32.Parse(ConfigurationManager.AppSettings["LISTING_CACHE"]);
@@ -171,16 +171,16 @@ namespace midaLor
                     strRet = strRet.Replace("%MyDocumentCatego%", strXML.ToString());
 
                     strAuditMessage = "GetAlbum:Successfully Fetched Categories Data " + strAlbumUserID + " Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + "-- IPAD WS";
-                    iFormID = 901;
-                    iMessageCode = 913;
+                    iFormID = (int)evmeNia.DocType.evmeNia;
+                    iMessageCode = (int)evmeNia.AuditTrailLog.moreinfo;
                     objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 }
                 else
                 {
                     strQueryError = "Profile does not exists";
                     strAuditMessage = "getAlbum:" + strQueryError + " and SQL=" + strSQL + " and Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
-                    iFormID = 901;
-                    iMessageCode = 912;
+                    iFormID = (int)evmeNia.DocType.evmeNia;
+                    iMessageCode = (int)evmeNia.AuditTrailLog.error;
                     objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 }
             }
@@ -188,8 +188,8 @@ namespace midaLor
             {
                 strQueryError = ex.Message;
                 strAuditMessage = strQueryError;
-                iFormID = 901;
-                iMessageCode = 912;
+                iFormID = (int)evmeNia.DocType.evmeNia;
+                iMessageCode = (int)evmeNia.AuditTrailLog.error;
                 objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3,  iFormID, iMessageCode, strAuditMessage, "");
             }
             finally
@@ -224,8 +224,8 @@ namespace midaLor
             string strConnString = "";
             string strQueryError = "";
             string strRet = "<ServiceResponse>%Result% %RequestResult%</ServiceResponse>";
-            int iFormID = 901;
-            int iMessageCode = 911;
+            int iFormID = (int)evmeNia.DocType.evmeNia;
+            int iMessageCode = (int)evmeNia.AuditTrailLog.select;
 
             string strAuditMessage = "GetCategoryList:Attempting to get Categories of Home Page Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
             int iEngine = 0;
@@ -316,16 +316,16 @@ namespace midaLor
                     strRet = strRet.Replace("%Result%", strXML.ToString());
 
                     strAuditMessage = "GetCategoryList:Successfully Fetched Categories Data Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + "-- IPAD WS";
-                    iFormID = 901;
-                    iMessageCode = 913;
+                    iFormID = (int)evmeNia.DocType.evmeNia;
+                    iMessageCode = (int)evmeNia.AuditTrailLog.moreinfo;
                     objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 }
                 else
                 {
                     strQueryError = "Profile does not exists";
                     strAuditMessage = "GetCategoryList:" + strQueryError + " and SQL=" + strSQL + " and Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
-                    iFormID = 901;
-                    iMessageCode = 912;
+                    iFormID = (int)evmeNia.DocType.evmeNia;
+                    iMessageCode = (int)evmeNia.AuditTrailLog.error;
                     objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 }
 
@@ -334,8 +334,8 @@ namespace midaLor
             {
                 strQueryError = ex.Message;
                 strAuditMessage = strQueryError;
-                iFormID = 901;
-                iMessageCode = 912;
+                iFormID = (int)evmeNia.DocType.evmeNia;
+                iMessageCode = (int)evmeNia.AuditTrailLog.error;
                 objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
             }
 
@@ -366,8 +366,8 @@ namespace midaLor
             string strQueryError = "";
             string strResult = "";
             string strRet = "<ServiceResponse>%Result% %RequestResult% %CAT%%QUOTES%</ServiceResponse>";
-            int iFormID = 901;
-            int iMessageCode = 911;
+            int iFormID = (int)evmeNia.DocType.evmeNia;
+            int iMessageCode = (int)evmeNia.AuditTrailLog.select;
             string strAuditMessage = "GetAdsList:Attempting to get Ads of Home Page Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
             int iEngine = 0;
             bool bSuccess = false;
@@ -524,16 +524,16 @@ namespace midaLor
                     strQuoteText = this.objCommon.EncodeFormFieldData(strQuoteText);
 
                     strAuditMessage = "GetAdsList:Successfully Fetched Ads Data Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + "-- IPAD WS";
-                    iFormID = 901;
-                    iMessageCode = 913;
+                    iFormID = (int)evmeNia.DocType.evmeNia;
+                    iMessageCode = (int)evmeNia.AuditTrailLog.moreinfo;
                     objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 }
                 else
                 {
                     strQueryError = "Profile does not exists";
                     strAuditMessage = "GetAdsList:" + strQueryError + " and SQL=" + strSQL + " and Version ID=" + SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID + " Device Number = " + SearchParamObj.DeviceNo + " -- IPAD WS";
-                    iFormID = 901;
-                    iMessageCode = 912;
+                    iFormID = (int)evmeNia.DocType.evmeNia;
+                    iMessageCode = (int)evmeNia.AuditTrailLog.error;
                     objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 }
             }
@@ -541,8 +541,8 @@ namespace midaLor
             {
                 strQueryError = ex.Message;
                 strAuditMessage = strQueryError;
-                iFormID = 901;
-                iMessageCode = 912;
+                iFormID = (int)evmeNia.DocType.evmeNia;
+                iMessageCode = (int)evmeNia.AuditTrailLog.error;
                 objCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, iFormID, iMessageCode, strAuditMessage, "");
                 System.Web.HttpContext.Current.Trace.Write("ads error=", strQueryError);
             }
