@@ -385,9 +385,7 @@ namespace midaLor
                                 _evmeNia.SaveAuditInfo(Credentials.Field1, Credentials.Field3, sub_menu_id, auditid, logmessage, "");
                                 HttpContext.Current.Trace.Warn("fnGetTW_RTW_ID: " + ex.ToString());
                             }
-                            // The Instagram steps follow the Twitter ones directly. Their order
-                            // matters only if the fetches depend on one another's stored results,
-                            // which the shown code does not reveal.
+                            // The Instagram steps follow the Twitter ones directly.
                             try
                             {
                                 HttpContext.Current.Trace.Warn("fnGetINST_CNT_ID: ");
