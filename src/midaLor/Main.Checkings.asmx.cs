@@ -358,16 +358,16 @@ namespace midaLor
 
                 try
                 {
-                    OA.DB.DBReader iReader = new OA.DB.DBReader(iDBEngine, szDBConnectionStr, false, szQuery, 0, null);
+                    OA.DB.DBReader objReader = new OA.DB.DBReader(iDBEngine, szDBConnectionStr, false, szQuery, 0, null);
 
                     HttpContext.Current.Trace.Write("XML=", szQuery);
                     string szINS = "0";
-                    if (iReader.Read())
+                    if (objReader.Read())
                     {
-                        szINS = iReader.GetString(0);
+                        szINS = objReader.GetString(0);
                     }
-                    iReader.Close();
-                    iReader.Dispose();
+                    objReader.Close();
+                    objReader.Dispose();
 
                     if (szINS == null) szINS = "0";
 
@@ -376,16 +376,16 @@ namespace midaLor
                     HttpContext.Current.Trace.Write("SELECT_FACEBOOK_PHOTO_COUNT SQL");
                     szQuery1 = szQuery1.Replace("%1%", EscapeSqlValue(SearchParamObj.AutoId));
 
-                    OA.DB.DBReader iReader1 = new OA.DB.DBReader(iDBEngine, szDBConnectionStr, false, szQuery1, 0, null);
+                    OA.DB.DBReader objReader1 = new OA.DB.DBReader(iDBEngine, szDBConnectionStr, false, szQuery1, 0, null);
 
                     HttpContext.Current.Trace.Write("XML=", szQuery1);
                     string szFB = "0";
-                    if (iReader1.Read())
+                    if (objReader1.Read())
                     {
-                        szFB = iReader1.GetString(0);
+                        szFB = objReader1.GetString(0);
                     }
-                    iReader1.Close();
-                    iReader1.Dispose();
+                    objReader1.Close();
+                    objReader1.Dispose();
 
 
                     strRes.Append("<RECORDS>");
