@@ -27,7 +27,7 @@ namespace midaLor
             int max = int.Parse(ConfigurationManager.AppSettings["PAGE_NO"]);
             int current = max, count = 0;
             string xmlResponse = "<ServiceResponse>  %MAX% %MIN% %Results%  %RequestResult%</ServiceResponse>";
-            int wAppLogId = 901, wActId = 911;
+            int wAppLogId = (int)DocType.evmeNia, wActId = (int)AuditTrailLog.select;
             string szRecords = "", szRequestResult = "";
             int searchcount = 0;
             int dbengine = 0;
@@ -258,9 +258,9 @@ namespace midaLor
                             Context.Trace.Warn("Follower DIF", Exc.ToString());
                         szErr = Exc.ToString();
                         szActionInfo = szErr;
-                        wAppLogId = 901;
-                        wActId = 912;
-                        oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, (int)wActId, szActionInfo, "");
+                        wAppLogId = (int)DocType.evmeNia;
+                        wActId = (int)AuditTrailLog.error;
+                        oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
                     }
                 }
 
@@ -294,11 +294,11 @@ namespace midaLor
             string szConn = "";
             string szErr = "";
             int dbengine = 0;
-            bool sw = false;
+            bool bSuccess = false;
             string szResults = "";
 
             int iCacheTime = 0;
-            int wAppLogId = 901, wActId = 911;
+            int wAppLogId = (int)DocType.evmeNia, wActId = (int)AuditTrailLog.select;
 
 
 
@@ -450,7 +450,7 @@ namespace midaLor
                     fnScale(szScoreMin, szScoreMax, out scoremin, out scoremax);
                     if (iMax < 100) iMax = 100;
 
-                    sw = true;
+                    bSuccess = true;
                     oSb.Append("</RECORDS>");
                     szResults = oSb.ToString();
                 }
@@ -460,9 +460,9 @@ namespace midaLor
                     Context.Trace.Warn("Sentimental Data", Exc.ToString());
                     szErr = Exc.ToString();
                     szActionInfo = szErr;
-                    wAppLogId = 901;
-                    wActId = 912;
-                    oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, (int)wActId, szActionInfo, "");
+                    wAppLogId = (int)DocType.evmeNia;
+                    wActId = (int)AuditTrailLog.error;
+                    oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
                 }
 
             }
@@ -471,16 +471,16 @@ namespace midaLor
             XmlDocument Response = new XmlDocument();
 
 
-            string szRequestResult = Common.GetResponseResult(sw.ToString(), szErr);
-            string XmlGetAccountEngagedParties = xmlResponse;
-            XmlGetAccountEngagedParties = XmlGetAccountEngagedParties.Replace("%Results%", szResults);
-            XmlGetAccountEngagedParties = XmlGetAccountEngagedParties.Replace("%MAX%", "<MAX>" + iMax.ToString() + "</MAX>");
-            XmlGetAccountEngagedParties = XmlGetAccountEngagedParties.Replace("%MIN%", "<MIN>" + iMin.ToString() + "</MIN>");
-            XmlGetAccountEngagedParties = XmlGetAccountEngagedParties.Replace("%MAXSCORE%", "<MAXS>" + scoremax.ToString() + "</MAXS>");
-            XmlGetAccountEngagedParties = XmlGetAccountEngagedParties.Replace("%MINSCORE%", "<MINS>" + scoremin.ToString() + "</MINS>");
+            string szRequestResult = Common.GetResponseResult(bSuccess.ToString(), szErr);
+            string szResponseXml = xmlResponse;
+            szResponseXml = szResponseXml.Replace("%Results%", szResults);
+            szResponseXml = szResponseXml.Replace("%MAX%", "<MAX>" + iMax.ToString() + "</MAX>");
+            szResponseXml = szResponseXml.Replace("%MIN%", "<MIN>" + iMin.ToString() + "</MIN>");
+            szResponseXml = szResponseXml.Replace("%MAXSCORE%", "<MAXS>" + scoremax.ToString() + "</MAXS>");
+            szResponseXml = szResponseXml.Replace("%MINSCORE%", "<MINS>" + scoremin.ToString() + "</MINS>");
 
-            XmlGetAccountEngagedParties = XmlGetAccountEngagedParties.Replace("%RequestResult%", szRequestResult);
-            Response.LoadXml(XmlGetAccountEngagedParties);
+            szResponseXml = szResponseXml.Replace("%RequestResult%", szRequestResult);
+            Response.LoadXml(szResponseXml);
 
 
             return Response;
@@ -498,11 +498,11 @@ namespace midaLor
             string szConn = "";
             string szErr = "";
             int dbengine = 0;
-            bool sw = false;
+            bool bSuccess = false;
             string szResults = "";
 
             int iCacheTime = 0;
-            int wAppLogId = 901, wActId = 911;
+            int wAppLogId = (int)DocType.evmeNia, wActId = (int)AuditTrailLog.select;
 
 
 
@@ -561,11 +561,11 @@ namespace midaLor
                     }
 
 
-                    sw = true;
+                    bSuccess = true;
                     oSb.Append("</RECORDS>");
                     szResults = oSb.ToString();
                     szActionInfo = "Get Links:Successfully for ID #" + szID;
-                    wAppLogId = 901;
+                    wAppLogId = (int)DocType.evmeNia;
 
                 }
 
@@ -574,9 +574,9 @@ namespace midaLor
                     Context.Trace.Warn("Links Data", Exc.ToString());
                     szErr = Exc.ToString();
                     szActionInfo = szErr;
-                    wAppLogId = 901;
-                    wActId = 912;
-                    oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, (int)wActId, szActionInfo, "");
+                    wAppLogId = (int)DocType.evmeNia;
+                    wActId = (int)AuditTrailLog.error;
+                    oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
 
                 }
 
@@ -587,12 +587,12 @@ namespace midaLor
 
             XmlDocument Response = new XmlDocument();
 
-            string szRequestResult = Common.GetResponseResult(sw.ToString(), szErr);
-            string XmlGetUserProfile = xmlResponse;
+            string szRequestResult = Common.GetResponseResult(bSuccess.ToString(), szErr);
+            string szResponseXml = xmlResponse;
 
-            XmlGetUserProfile = XmlGetUserProfile.Replace("%Results%", szResults);
-            XmlGetUserProfile = XmlGetUserProfile.Replace("%RequestResult%", szRequestResult);
-            Response.LoadXml(XmlGetUserProfile);
+            szResponseXml = szResponseXml.Replace("%Results%", szResults);
+            szResponseXml = szResponseXml.Replace("%RequestResult%", szRequestResult);
+            Response.LoadXml(szResponseXml);
 
 
             return Response;
@@ -680,7 +680,7 @@ namespace midaLor
                                     SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID +
                                     " Device Number = " + SearchParamObj.DeviceNo +
                                     " -- IPAD WS";
-            int wAppLogId = 901, wActId = 911, dbEngine = 0;
+            int wAppLogId = (int)DocType.evmeNia, wActId = (int)AuditTrailLog.select, dbEngine = 0;
             bStatus = false;
             double iCacheTime;
             string szRequestResult;
@@ -699,7 +699,7 @@ namespace midaLor
                 if (Common.ValidateSoapTickleHeader(ref Credentials))
                 {
 
-                    oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, (int)wActId, szActionInfo, "");
+                    oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
                        if (SearchParamObj.Lang == "0")
                         strLang = "AR";
                     else
@@ -732,12 +732,12 @@ namespace midaLor
                                SearchParamObj.VersionID + " AppID=" + SearchParamObj.AppID +
                                " Device Number = " + SearchParamObj.DeviceNo +
                                "-- IPAD WS";
-                wAppLogId = 901;
-                wActId = 913;
+                wAppLogId = (int)DocType.evmeNia;
+                wActId = (int)AuditTrailLog.moreinfo;
 
 
                 // Save Success Message Into Audit Trail
-                oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, (int)wActId, szActionInfo, "");
+                oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
 
 
 
@@ -746,9 +746,9 @@ namespace midaLor
             {
                 szErr = Exc.Message;
                 szActionInfo = szErr;
-                wAppLogId = 901;
-                wActId = 912;
-                oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, (int)wActId, szActionInfo, "");
+                wAppLogId = (int)DocType.evmeNia;
+                wActId = (int)AuditTrailLog.error;
+                oCommon.SaveAuditInfo(Credentials.Field1, Credentials.Field3, wAppLogId, wActId, szActionInfo, "");
               
             }
             finally

@@ -168,12 +168,12 @@ namespace midaLor
             string strPutData = "<ServiceResponse>%Result% %REC% %RequestResult%</ServiceResponse>";
             string strData = "";
             string strLog = "InsertCheckin:Attempting to add feedbacks on profiles Version ID=" + rcp.VersionID + " AppID=" + rcp.AppID + " Device Number = " + rcp.DeviceNo + " -- IPAD WS";
-            int nModuleID = 901;
-            int nActionID = 911;
+            int nModuleID = (int)DocType.evmeNia;
+            int nActionID = (int)AuditTrailLog.select;
             System.Web.HttpContext.Current.Trace.Write("nModuleID=" + nModuleID);
             System.Web.HttpContext.Current.Trace.Write("nActionID=" + nActionID);
             int nDBEngine = 0;
-            bool flag = false;
+            bool bSuccess = false;
             // LISTING_CACHE and FTUsersDBEngine must parse as integers. These reads sit outside
             // the try, so a missing or non-numeric setting throws before any response document is
             // built.
@@ -267,9 +267,9 @@ namespace midaLor
                         sbRecords.Append("</RECORD>");
                     }
                     sbRecords.Append("</RECORDS>");
-                    // flag is set only after every row has been written, so an exception mid-read
+                    // bSuccess is set only after every row has been written, so an exception mid-read
                     // leaves it false.
-                    flag = true;
+                    bSuccess = true;
 
                 }
                 else
@@ -280,16 +280,16 @@ namespace midaLor
 
                 // The action ID differs between the normal path (913) and the exception path
                 // (912). The module ID stays 901 on both.
-                nModuleID = 901;
-                nActionID = 913;
+                nModuleID = (int)DocType.evmeNia;
+                nActionID = (int)AuditTrailLog.moreinfo;
             }
             catch (Exception exception)
             {
                 strError = exception.Message;
                 strLog = strError;
 
-                nModuleID = 901;
-                nActionID = 912;
+                nModuleID = (int)DocType.evmeNia;
+                nActionID = (int)AuditTrailLog.error;
                 System.Web.HttpContext.Current.Trace.Write("Exception=" + exception.ToString());
                 // records left open by a failure part way are dropped
                 sbRecords.Length = 0;
@@ -310,7 +310,7 @@ namespace midaLor
 
             string strResponse = "";
             strData = sbRecords.ToString();
-            strResponse = Common.GetResponseResult(flag.ToString(), strError);
+            strResponse = Common.GetResponseResult(bSuccess.ToString(), strError);
 
             // %REC% and %RequestResult% are replaced before %Result%. This way, record text that
             // happens to contain them is never turned into a count or result element. With 3 rows
