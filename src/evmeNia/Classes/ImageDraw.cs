@@ -41,7 +41,7 @@ namespace evmeNia.Classes
             {
                 using (WebClient objClient = new WebClient())
                 {
-                    new DistIP().overcomePorxy(objClient, CONF.APP_PROXY);
+                    new DistIP().overcomeProxy(objClient, CONF.APP_PROXY);
                     objData = objClient.DownloadData(url);
                 }
                 TraceWarn("GetPhoto", url + " " + objData.Length.ToString());
@@ -112,7 +112,7 @@ namespace evmeNia.Classes
                 return null;
             try
             {
-                string szUrl = objDist.BuilUrlIP(ipResp, url);
+                string szUrl = objDist.BuildUrlIP(ipResp, url);
                 return ProxyCls.getProxyResponse(functionId, szUrl);
             }
             catch (Exception ex)
@@ -135,7 +135,7 @@ namespace evmeNia.Classes
                 return null;
             try
             {
-                string szUrl = objDist.BuilUrlIPNew(ipResp, url);
+                string szUrl = objDist.BuildUrlIPNew(ipResp, url);
                 CallResp objResp = ProxyCls.getProxyResponseMeta(functionId, szUrl);
                 if (objResp == null || objResp.response == null || string.IsNullOrEmpty(objResp.response.image))
                 {
@@ -170,7 +170,7 @@ namespace evmeNia.Classes
                 return;
             try
             {
-                string szIpUrl = objDist.BuilUrlIPVideo(ipResp);
+                string szIpUrl = objDist.BuildUrlIPVideo(ipResp);
                 VideoResp objResp = ProxyCls.getProxyResponseVideo(functionId, url, szIpUrl);
                 if (objResp == null || objResp.respone == null)
                 {

@@ -55,10 +55,10 @@ namespace midaLor.Classes.Photos
             var webClient = new WebClient();
             webClient.Headers["Content-type"] = "application/json";
             webClient.Encoding = Encoding.UTF8;
-            overcomePorxy(webClient, proxy);
+            overcomeProxy(webClient, proxy);
             return webClient;
         }
-        public void overcomePorxy(WebClient webClient, string Proxy)
+        public void overcomeProxy(WebClient webClient, string Proxy)
         {
            
             // The comparison is exact and case-sensitive. Any other value, including a missing
@@ -121,7 +121,7 @@ namespace midaLor.Classes.Photos
             return dist;
         }
 
-        public string BuilUrlIP(IPServiceResponse IPSrv, string domain)
+        public string BuildUrlIP(IPServiceResponse IPSrv, string domain)
         {
             
                 HttpContext.Current.Trace.Warn("domain ", domain);
@@ -136,19 +136,19 @@ namespace midaLor.Classes.Photos
             return url;
         }
 
-        public string BuilUrlIPNew(IPServiceResponse IPSrv, string domain)
+        public string BuildUrlIPNew(IPServiceResponse IPSrv, string domain)
         {
 
             HttpContext.Current.Trace.Warn("domain ", domain);
             HttpContext.Current.Trace.Warn("IP ", IPSrv.RECORDS.RECORD.IP);
-            // This is the same as BuilUrlIP, except that it appends the path from the DistIPNew
+            // This is the same as BuildUrlIP, except that it appends the path from the DistIPNew
             // setting.
             string url = "http://" + IPSrv.RECORDS.RECORD.IP + ConfigurationManager.AppSettings["DistIPNew"] + "?link=" + Encryptdata(domain);
             HttpContext.Current.Trace.Warn("Built-URL: ", url);
             return url;
         }
 
-        public string BuilUrlIPVideo(IPServiceResponse IPSrv)
+        public string BuildUrlIPVideo(IPServiceResponse IPSrv)
         {
 
           
