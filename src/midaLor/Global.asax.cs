@@ -28,11 +28,11 @@ namespace midaLor
             
             if (System.Configuration.ConfigurationSettings.AppSettings["COMMIT_SOLR"] == "1")
             {
-                sh.CommitExplict = true;
+                sh.CommitExplicit = true;
             }
             else
             {
-                sh.CommitExplict = false;
+                sh.CommitExplicit = false;
             }
 
             if (lstSolrIndexes != null && lstSolrIndexes.Count > 0)

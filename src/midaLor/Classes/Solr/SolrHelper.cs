@@ -17,7 +17,7 @@ namespace midaLor.Classes.Solr.Model
         static bool bCommit = true;
 
         // true: every add and delete is committed at once (update?commit=true)
-        public bool CommitExplict
+        public bool CommitExplicit
         {
             get { return bCommit; }
             set { bCommit = value; }
