@@ -3,7 +3,7 @@ using Xunit;
 
 namespace midaLor.Tests
 {
-    // The crawler console (WebForm1): one account's job through Medias.ZProcess, answered by the gateway stand-in.
+    // The crawler console (WebForm1): one account's job through Medias.Process, answered by the gateway stand-in.
     public class CrawlerTests
     {
         const string SM = "FT_SM", LIVE = "FT_LIVE_1", STUBS = "STUBS";

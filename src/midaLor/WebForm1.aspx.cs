@@ -46,7 +46,7 @@ namespace midaLor
 
             try
             {
-                proc.ZProcess(md);
+                proc.Process(md);
             }
             catch (Exception ex)
             {

@@ -7,7 +7,7 @@ namespace evmeNia.Classes
 {
     /// <summary>
     /// Runs the crawler work queued for one instance, function and module (and, when given, one
-    /// account). The accounts queued in FT_LIVE_1.SM_DATA_PROCESS go through Medias.ZProcess. For
+    /// account). The accounts queued in FT_LIVE_1.SM_DATA_PROCESS go through Medias.Process. For
     /// the photo function (FUNC_ID.PHOTO_DIST_GENERAL) each FT_LIVE_1.SM_DISTRIBUTION row names a
     /// query that selects the pending photos or videos (TAG_PH_SELECT), the query that updates
     /// their rows (TAG_PH_UPDATE) and the download to use (TYPE_ID); every selected row is fetched
@@ -40,7 +40,7 @@ namespace evmeNia.Classes
             {
                 try
                 {
-                    objMedias.ZProcess(objMedia);
+                    objMedias.Process(objMedia);
                 }
                 catch (Exception ex)
                 {

@@ -11,7 +11,7 @@ namespace evmeNia.Classes
     /// </summary>
     public class Medias
     {
-        public void ZProcess(Media objMedia)
+        public void Process(Media objMedia)
         {
             Utils objUtils = new Utils();
             XMLProcessor objProcessor = new XMLProcessor();
