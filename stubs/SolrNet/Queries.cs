@@ -1,5 +1,5 @@
 // Stand-in for SolrNet (the package is not served here): the query objects the tree builds
-// (src/midaLor/Classes/Solr/Saisam.cs). Each renders itself to Solr's standard query syntax, the
+// (src/midaLor/Classes/Solr/SolrClass.cs). Each renders itself to Solr's standard query syntax, the
 // text sent as q= to <core>/select. Written from the callers.
 using System.Collections.Generic;
 using System.Linq;
