@@ -1,5 +1,5 @@
 // Stand-in for SolrNet (the package is not served here): the small HTTP client the project's own
-// SolrHelper (src/midaLor/Classes/Solr/SolrHelper.cs) uses to reach a Solr-compatible server with
+// SolrHelper (src/midaLor/Classes/Solr/Model/SolrHelper.cs) uses to reach a Solr-compatible server with
 // Solr's JSON API. Documents are Newtonsoft JObjects keyed by index field name.
 //   POST <core>/update[?commit=true]   body: [ {doc}, ... ]
 //   POST <core>/update[?commit=true]   body: {"delete":{"query":"..."}}
