@@ -62,7 +62,7 @@ namespace midaLor
             SMAuthHeader.ipAddress = ipAddress;
             HttpContext.Current.Trace.Write("url", strService);
             svc.AuthHeaderValue = SMAuthHeader;
-            ((IDisposable)ObjSF).Dispose();
+            ObjSF.Dispose();
 
             try
             {
@@ -396,9 +396,9 @@ namespace midaLor
 
             //getting the string for use with the query
             var iServices = ConfigurationManager.AppSettings["SERVICE_SOURCE"].ToString();
-            svc.Url = fnGetDistributedServiceURL(Convert.ToInt32("2"), int.Parse(iServices));
+            svc.Url = fnGetDistributedServiceURL(2, int.Parse(iServices));
 
-            ((IDisposable)ObjSF).Dispose();
+            ObjSF.Dispose();
 
             OA.DB.DBAccess objDB = null;
             try
@@ -632,7 +632,7 @@ namespace midaLor
             HttpContext.Current.Trace.Write("url", strService);
 
             svc.AuthHeaderValue = SMAuthHeader;
-            ((IDisposable)ObjSF).Dispose();
+            ObjSF.Dispose();
 
             OA.DB.DBAccess objDB = null;
             try

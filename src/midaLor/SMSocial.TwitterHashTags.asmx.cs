@@ -734,7 +734,7 @@ namespace midaLor
                                 sSQL += sOriginalTweetID + "','";
                                 sSQL += sLocationU + "','";
                                 sSQL += sTimezone + "','";
-                                sSQL += sTweetType.ToString().Replace("'", "''") + "','";
+                                sSQL += sTweetType.Replace("'", "''") + "','";
                                 sSQL += sOrgTweetSts + "','";
                                 sSQL += sInReplyScreen + "','";
                                 sSQL += sInReplyTwitter + "','";

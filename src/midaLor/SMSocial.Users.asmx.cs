@@ -417,7 +417,7 @@ namespace midaLor
 
             try
             {
-                dbReader = new DBReader(this.nDBEngine, this.gszConnectionString, false, szSQL, (double)0, null);
+                dbReader = new DBReader(this.nDBEngine, this.gszConnectionString, false, szSQL, 0, null);
                 nRowsCount = dbReader.RecordsCount;
 
                 // The five lists are filled in step, one entry per row, so the same index refers
@@ -517,7 +517,7 @@ namespace midaLor
             int nRowsCount = 0;
             try
             {
-                dbReader = new DBReader(this.nDBEngine, this.gszConnectionString, false, szSQL, (double)0, null);
+                dbReader = new DBReader(this.nDBEngine, this.gszConnectionString, false, szSQL, 0, null);
                 nRowsCount = dbReader.RecordsCount;
 
                 while (dbReader.Read())
@@ -946,7 +946,7 @@ namespace midaLor
             int nRowsCount = 0;
             try
             {
-                dbReader = new DBReader(this.nDBEngine, this.gszConnectionString, false, szSQL, (double)0, null);
+                dbReader = new DBReader(this.nDBEngine, this.gszConnectionString, false, szSQL, 0, null);
                 nRowsCount = dbReader.RecordsCount;
 
                 while (dbReader.Read())
