@@ -97,7 +97,7 @@ namespace midaLor
                         try
                         {
                             string strScreen = "";
-                            string strFL = "";
+                            string strTwitterUserID = "";
                             string strName = "";
                             string strDescription = "";
                             string strLocation = "";
@@ -120,9 +120,9 @@ namespace midaLor
                                         strScreen = "";
 
                                     if (xNode.SelectSingleNode("TWITTER_USER_ID") != null)
-                                        strFL = xNode.SelectSingleNode("TWITTER_USER_ID").InnerXml;
+                                        strTwitterUserID = xNode.SelectSingleNode("TWITTER_USER_ID").InnerXml;
                                     else
-                                        strFL = "";
+                                        strTwitterUserID = "";
 
                                     if (xNode.SelectSingleNode("NAME") != null)
                                         strName = xNode.SelectSingleNode("NAME").InnerXml;
@@ -176,7 +176,7 @@ namespace midaLor
                                     strInsert = strInsert.Replace("%1%", EscapeSqlLiteral(strAutoId));
                                     strInsert = strInsert.Replace("%2%", EscapeSqlLiteral(strTweetId));
                                     strInsert = strInsert.Replace("%3%", EscapeSqlLiteral(strScreenName));
-                                    strInsert = strInsert.Replace("%4%", EscapeSqlLiteral(strFL));
+                                    strInsert = strInsert.Replace("%4%", EscapeSqlLiteral(strTwitterUserID));
                                     strInsert = strInsert.Replace("%5%", EscapeSqlLiteral(strScreen));
                                     strInsert = strInsert.Replace("%6%", EscapeSqlLiteral(strName));
                                     strInsert = strInsert.Replace("%7%", EscapeSqlLiteral(strDescription));
@@ -352,12 +352,12 @@ namespace midaLor
             string strGetOBJ = "";
             string strProxy = "";
             string strService = "";
-            string strSrc = "";
+            string strPicUrl = "";
             string strName = "";
-            string strReplyID = "";
+            string strTweetId = "";
             string strScreen = "";
-            string strFLG = "";
-            string strReplyCnt = "";
+            string strDescription = "";
+            string strCreatedAt = "";
             string strTwitterUserID = "";
             string strOrgTweet = "";
             string strCurDate = System.DateTime.Now.ToShortDateString();
@@ -395,8 +395,8 @@ namespace midaLor
             svc.AuthHeaderValue = SMAuthHeader;
 
             //getting the string for use with the query
-            var iServices = ConfigurationManager.AppSettings["SERVICE_SOURCE"].ToString();
-            svc.Url = fnGetDistributedServiceURL(2, int.Parse(iServices));
+            var strServiceSource = ConfigurationManager.AppSettings["SERVICE_SOURCE"].ToString();
+            svc.Url = fnGetDistributedServiceURL(2, int.Parse(strServiceSource));
 
             ObjSF.Dispose();
 
@@ -467,11 +467,11 @@ namespace midaLor
                             {
                                 if (xNode.SelectSingleNode("Tweet_ID") != null)
                                 {
-                                    strReplyID = xNode.SelectSingleNode("Tweet_ID").InnerXml;
-                                    strReplyID = strReplyID.Replace("'", " ");
+                                    strTweetId = xNode.SelectSingleNode("Tweet_ID").InnerXml;
+                                    strTweetId = strTweetId.Replace("'", " ");
                                 }
                                 else
-                                    strReplyID = "";
+                                    strTweetId = "";
 
                                 if (xNode.SelectSingleNode("UserName") != null)
                                 {
@@ -496,18 +496,18 @@ namespace midaLor
                                     strTweet = "";
                                 if (xNode.SelectSingleNode("Picture_URL") != null)
                                 {
-                                    strSrc = xNode.SelectSingleNode("Picture_URL").InnerXml;
-                                    strSrc = strSrc.Replace("'", " ");
+                                    strPicUrl = xNode.SelectSingleNode("Picture_URL").InnerXml;
+                                    strPicUrl = strPicUrl.Replace("'", " ");
                                 }
                                 else
-                                    strSrc = "";
+                                    strPicUrl = "";
                                 if (xNode.SelectSingleNode("Description") != null)
                                 {
-                                    strFLG = xNode.SelectSingleNode("Description").InnerXml;
-                                    strFLG = strFLG.Replace("'", " ");
+                                    strDescription = xNode.SelectSingleNode("Description").InnerXml;
+                                    strDescription = strDescription.Replace("'", " ");
                                 }
                                 else
-                                    strFLG = "";
+                                    strDescription = "";
                                 if (xNode.SelectSingleNode("TWITTER_USER_ID") != null)
                                 {
                                     strTwitterUserID = xNode.SelectSingleNode("TWITTER_USER_ID").InnerXml;
@@ -519,11 +519,11 @@ namespace midaLor
 
                                 if (xNode.SelectSingleNode("CREATED_AT") != null)
                                 {
-                                    strReplyCnt = xNode.SelectSingleNode("CREATED_AT").InnerXml;
-                                    strReplyCnt = strReplyCnt.Replace("'", "");
+                                    strCreatedAt = xNode.SelectSingleNode("CREATED_AT").InnerXml;
+                                    strCreatedAt = strCreatedAt.Replace("'", "");
                                 }
                                 else
-                                    strReplyCnt = "";
+                                    strCreatedAt = "";
 
                                 if (xNode.SelectSingleNode("OriginalTweetBy") != null)
                                 {
@@ -535,8 +535,8 @@ namespace midaLor
 
                                 strTweet = strTweet.Replace("'", "''");
 
-                                strInsert = @" INSERT INTO FT_SM.dbo.SM_TWITTER_ST(TWEET_ID,STATUS_ID,SCREEN_NAME,TWEET, CREATED_AT,TIME_STAMP,USER_NAME,AUTO_ID,Main_Name,DESCRIPTION,USER_SCREEN_NAME,PIC_URL,TWITTER_USER_ID,ORG_TWEET_ID) VALUES(N'" + strReplyID + "','1',N'" + strScreen + "',N'" + strTweet + "',CONVERT(varchar(10),'" + strReplyCnt + "',101),CONVERT(varchar(10),'" + System.DateTime.Now.ToString("MM/dd/yyyy") + "',101),'"
-                                    + EscapeSqlLiteral(strEmail) + "','" + EscapeSqlLiteral(strAutoId) + "',N'" + EscapeSqlLiteral(strScreenName) + "',N'" + strFLG + "',N'" + strName + "',N'" + strSrc + "',N'" + strTwitterUserID + "','" + strOrgTweet + "')";
+                                strInsert = @" INSERT INTO FT_SM.dbo.SM_TWITTER_ST(TWEET_ID,STATUS_ID,SCREEN_NAME,TWEET, CREATED_AT,TIME_STAMP,USER_NAME,AUTO_ID,Main_Name,DESCRIPTION,USER_SCREEN_NAME,PIC_URL,TWITTER_USER_ID,ORG_TWEET_ID) VALUES(N'" + strTweetId + "','1',N'" + strScreen + "',N'" + strTweet + "',CONVERT(varchar(10),'" + strCreatedAt + "',101),CONVERT(varchar(10),'" + System.DateTime.Now.ToString("MM/dd/yyyy") + "',101),'"
+                                    + EscapeSqlLiteral(strEmail) + "','" + EscapeSqlLiteral(strAutoId) + "',N'" + EscapeSqlLiteral(strScreenName) + "',N'" + strDescription + "',N'" + strName + "',N'" + strPicUrl + "',N'" + strTwitterUserID + "','" + strOrgTweet + "')";
 
                                 HttpContext.Current.Trace.Write("in DB 1", strInsert);
                                 objDB.ExecCommand(strInsert);
@@ -593,8 +593,8 @@ namespace midaLor
             string strGetOBJ = "";
             string strProxy = "";
             string strService = "";
-            string strFL = "";
-            string strFLG = "";
+            string strFollowing = "";
+            string strFollowers = "";
             string strTweets = "";
             string strName = "";
             string strCurDate = System.DateTime.Now.ToShortDateString();
@@ -686,18 +686,18 @@ namespace midaLor
                                 {
                                     if (xNode.SelectSingleNode("Followers") != null)
                                     {
-                                        strFLG = xNode.SelectSingleNode("Followers").InnerXml;
-                                        strFLG = strFLG.Replace("'", " ");
+                                        strFollowers = xNode.SelectSingleNode("Followers").InnerXml;
+                                        strFollowers = strFollowers.Replace("'", " ");
                                     }
                                     else
-                                        strFLG = "0";
+                                        strFollowers = "0";
                                     if (xNode.SelectSingleNode("Following") != null)
                                     {
-                                        strFL = xNode.SelectSingleNode("Following").InnerXml;
-                                        strFL = strFL.Replace("'", " ");
+                                        strFollowing = xNode.SelectSingleNode("Following").InnerXml;
+                                        strFollowing = strFollowing.Replace("'", " ");
                                     }
                                     else
-                                        strFL = "";
+                                        strFollowing = "";
                                     if (xNode.SelectSingleNode("Tweets_Count") != null)
                                     {
                                         strTweets = xNode.SelectSingleNode("Tweets_Count").InnerXml;
@@ -709,7 +709,7 @@ namespace midaLor
 
                                 strName = strName.Replace("'", "''");
                                 strInsert = @"IF NOT EXISTS(SELECT AUTO_ID, TRANS_DATE FROM FT_SM.dbo.SM_TW_COUNT WHERE AUTO_ID='" + EscapeSqlLiteral(strAutoId) + "' AND CONVERT(varchar(10),TRANS_DATE,101)=CONVERT(varchar(10),'" + System.DateTime.Now.ToString("MM/dd/yyyy") + "',101)" +
-                                    ") INSERT INTO FT_SM.dbo.SM_TW_COUNT (FL_COUNT,FLG_COUNT,TWITTER_ID,TOT_TW_COUNT,AUTO_ID)VALUES('" + strFLG + "','" + strFL + "','" + EscapeSqlLiteral(strScreenName) + "','" + strTweets + "','" + EscapeSqlLiteral(strAutoId) + "')";
+                                    ") INSERT INTO FT_SM.dbo.SM_TW_COUNT (FL_COUNT,FLG_COUNT,TWITTER_ID,TOT_TW_COUNT,AUTO_ID)VALUES('" + strFollowers + "','" + strFollowing + "','" + EscapeSqlLiteral(strScreenName) + "','" + strTweets + "','" + EscapeSqlLiteral(strAutoId) + "')";
 
                                 HttpContext.Current.Trace.Write("in DB 1", strInsert);
                                 objDB.ExecCommand(strInsert);
