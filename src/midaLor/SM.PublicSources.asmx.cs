@@ -23,26 +23,26 @@ namespace midaLor
         public string fnGetPublicWebsite()
         {
             string SQLSTR = "";
-            string BrLastUpdatedDate = "";
+            string strLastUpdDate = "";
 
              gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
             nDBEngine = Int32.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
-            ArrayList arrFB9 = new ArrayList();
-            ArrayList arrFB8 = new ArrayList();
-            ArrayList arrFB7 = new ArrayList();
-            ArrayList arrFB6 = new ArrayList();
-            ArrayList arrFB5 = new ArrayList();
-            ArrayList arrFB9LDate = new ArrayList();
-            ArrayList arrFB8LDate = new ArrayList();
-            ArrayList arrFB7LDate = new ArrayList();
-            ArrayList arrFB6LDate = new ArrayList();
-            ArrayList arrFB5LDate = new ArrayList();
-            ArrayList arrFB9ID = new ArrayList();
-            ArrayList arrFB8ID = new ArrayList();
-            ArrayList arrFB7ID = new ArrayList();
-            ArrayList arrFB6ID = new ArrayList();
-            ArrayList arrFB5ID = new ArrayList();
-            BrLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
+            ArrayList arrId5 = new ArrayList();
+            ArrayList arrId4 = new ArrayList();
+            ArrayList arrId3 = new ArrayList();
+            ArrayList arrId2 = new ArrayList();
+            ArrayList arrId1 = new ArrayList();
+            ArrayList arrLastUpd5 = new ArrayList();
+            ArrayList arrLastUpd4 = new ArrayList();
+            ArrayList arrLastUpd3 = new ArrayList();
+            ArrayList arrLastUpd2 = new ArrayList();
+            ArrayList arrLastUpd1 = new ArrayList();
+            ArrayList arrAutoId5 = new ArrayList();
+            ArrayList arrAutoId4 = new ArrayList();
+            ArrayList arrAutoId3 = new ArrayList();
+            ArrayList arrAutoId2 = new ArrayList();
+            ArrayList arrAutoId1 = new ArrayList();
+            strLastUpdDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
             DBReader odrReader = null;
             SQLSTR = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_WEBSITE_ID");
             try
@@ -52,63 +52,63 @@ namespace midaLor
                 {
                     if (odrReader[0] != DBNull.Value && odrReader.GetString(0) != "")
                     {
-                        arrFB9.Add(odrReader.GetString(0));
+                        arrId5.Add(odrReader.GetString(0));
                         if (odrReader[1] != DBNull.Value && odrReader.GetString(1) != "")
-                            arrFB9LDate.Add(odrReader.GetString(1));
+                            arrLastUpd5.Add(odrReader.GetString(1));
                         else
-                            arrFB9LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd5.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB9ID.Add(odrReader.GetString(10));
+                            arrAutoId5.Add(odrReader.GetString(10));
                         else
-                            arrFB9ID.Add(String.Empty);
+                            arrAutoId5.Add(String.Empty);
                     }
                     if (odrReader[2] != DBNull.Value && odrReader.GetString(2) != "")
                     {
-                        arrFB8.Add(odrReader.GetString(2));
+                        arrId4.Add(odrReader.GetString(2));
                         if (odrReader[3] != DBNull.Value && odrReader.GetString(3) != "")
-                            arrFB8LDate.Add(odrReader.GetString(3));
+                            arrLastUpd4.Add(odrReader.GetString(3));
                         else
-                            arrFB8LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd4.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB8ID.Add(odrReader.GetString(10));
+                            arrAutoId4.Add(odrReader.GetString(10));
                         else
-                            arrFB8ID.Add(String.Empty);
+                            arrAutoId4.Add(String.Empty);
                     }
                     if (odrReader[4] != DBNull.Value && odrReader.GetString(4) != "")
                     {
-                        arrFB7.Add(odrReader.GetString(4));
+                        arrId3.Add(odrReader.GetString(4));
                         if (odrReader[5] != DBNull.Value && odrReader.GetString(5) != "")
-                            arrFB7LDate.Add(odrReader.GetString(5));
+                            arrLastUpd3.Add(odrReader.GetString(5));
                         else
-                            arrFB7LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd3.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB7ID.Add(odrReader.GetString(10));
+                            arrAutoId3.Add(odrReader.GetString(10));
                         else
-                            arrFB7ID.Add(String.Empty);
+                            arrAutoId3.Add(String.Empty);
                     }
                     if (odrReader[6] != DBNull.Value && odrReader.GetString(6) != "")
                     {
-                        arrFB6.Add(odrReader.GetString(6));
+                        arrId2.Add(odrReader.GetString(6));
                         if (odrReader[7] != DBNull.Value && odrReader.GetString(7) != "")
-                            arrFB6LDate.Add(odrReader.GetString(7));
+                            arrLastUpd2.Add(odrReader.GetString(7));
                         else
-                            arrFB6LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd2.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB6ID.Add(odrReader.GetString(10));
+                            arrAutoId2.Add(odrReader.GetString(10));
                         else
-                            arrFB6ID.Add(String.Empty);
+                            arrAutoId2.Add(String.Empty);
                     }
                     if (odrReader[8] != DBNull.Value && odrReader.GetString(8) != "")
                     {
-                        arrFB5.Add(odrReader.GetString(8));
+                        arrId1.Add(odrReader.GetString(8));
                         if (odrReader[9] != DBNull.Value && odrReader.GetString(9) != "")
-                            arrFB5LDate.Add(odrReader.GetString(9));
+                            arrLastUpd1.Add(odrReader.GetString(9));
                         else
-                            arrFB5LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd1.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB5ID.Add(odrReader.GetString(10));
+                            arrAutoId1.Add(odrReader.GetString(10));
                         else
-                            arrFB5ID.Add(String.Empty);
+                            arrAutoId1.Add(String.Empty);
                     }
                 }
 
@@ -125,33 +125,33 @@ namespace midaLor
             }
 
 
-            for (int i = 0; i < arrFB5.Count; i++)
+            for (int i = 0; i < arrId1.Count; i++)
             {
-                HttpContext.Current.Trace.Write("Website=", arrFB5[i].ToString());
-                fnGetWebsite(arrFB5[i].ToString(), arrFB5LDate[i].ToString(), arrFB5ID[i].ToString(), "1");
+                HttpContext.Current.Trace.Write("Website=", arrId1[i].ToString());
+                fnGetWebsite(arrId1[i].ToString(), arrLastUpd1[i].ToString(), arrAutoId1[i].ToString(), "1");
             }
 
-            for (int i = 0; i < arrFB6.Count; i++)
+            for (int i = 0; i < arrId2.Count; i++)
             {
-                HttpContext.Current.Trace.Write("Website=", arrFB6[i].ToString());
-                fnGetWebsite(arrFB6[i].ToString(), arrFB6LDate[i].ToString(), arrFB6ID[i].ToString(), "2");
+                HttpContext.Current.Trace.Write("Website=", arrId2[i].ToString());
+                fnGetWebsite(arrId2[i].ToString(), arrLastUpd2[i].ToString(), arrAutoId2[i].ToString(), "2");
             }
 
-            for (int i = 0; i < arrFB7.Count; i++)
+            for (int i = 0; i < arrId3.Count; i++)
             {
-                HttpContext.Current.Trace.Write("Website=", arrFB7[i].ToString());
-                fnGetWebsite(arrFB7[i].ToString(), arrFB7LDate[i].ToString(), arrFB7ID[i].ToString(), "3");
+                HttpContext.Current.Trace.Write("Website=", arrId3[i].ToString());
+                fnGetWebsite(arrId3[i].ToString(), arrLastUpd3[i].ToString(), arrAutoId3[i].ToString(), "3");
             }
 
-            for (int i = 0; i < arrFB8.Count; i++)
+            for (int i = 0; i < arrId4.Count; i++)
             {
-                HttpContext.Current.Trace.Write("Website=", arrFB8[i].ToString());
-                fnGetWebsite(arrFB8[i].ToString(), arrFB8LDate[i].ToString(), arrFB8ID[i].ToString(), "4");
+                HttpContext.Current.Trace.Write("Website=", arrId4[i].ToString());
+                fnGetWebsite(arrId4[i].ToString(), arrLastUpd4[i].ToString(), arrAutoId4[i].ToString(), "4");
             }
-            for (int i = 0; i < arrFB9.Count; i++)
+            for (int i = 0; i < arrId5.Count; i++)
             {
-                HttpContext.Current.Trace.Write("Website=", arrFB9[i].ToString());
-                fnGetWebsite(arrFB9[i].ToString(), arrFB9LDate[i].ToString(), arrFB9ID[i].ToString(), "5");
+                HttpContext.Current.Trace.Write("Website=", arrId5[i].ToString());
+                fnGetWebsite(arrId5[i].ToString(), arrLastUpd5[i].ToString(), arrAutoId5[i].ToString(), "5");
             }
             return "1";
         }
@@ -160,17 +160,17 @@ namespace midaLor
         public string fnGetPublicWikipedia()
         {
             string SQLSTR = "";
-            string BrLastUpdatedDate = "";
+            string strLastUpdDate = "";
 
              gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
             nDBEngine = Int32.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
-            ArrayList arrFBL = new ArrayList();
-            ArrayList arrFBD = new ArrayList();
-            ArrayList arrFBB = new ArrayList();
-            ArrayList arrFBBID = new ArrayList();
-            ArrayList arrFBRID = new ArrayList();
+            ArrayList arrNames = new ArrayList();
+            ArrayList arrLastUpd = new ArrayList();
+            ArrayList arrEmail = new ArrayList();
+            ArrayList arrAutoId = new ArrayList();
+            ArrayList arrMID = new ArrayList();
 
-            BrLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
+            strLastUpdDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
             DBReader odrReader = null;
             SQLSTR = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_WIKIPEDIA_ID");
             try
@@ -180,20 +180,20 @@ namespace midaLor
                 {
                     if (odrReader[0] != DBNull.Value && odrReader.GetString(0) != "")
                     {
-                        arrFBL.Add(odrReader.GetString(0));
+                        arrNames.Add(odrReader.GetString(0));
                         if (odrReader[1] != DBNull.Value && odrReader.GetString(1) != "")
-                            arrFBD.Add(odrReader.GetString(1));
+                            arrLastUpd.Add(odrReader.GetString(1));
                         else
-                            arrFBD.Add(BrLastUpdatedDate);
+                            arrLastUpd.Add(strLastUpdDate);
                         if (odrReader[2] != DBNull.Value && odrReader.GetString(2) != "")
-                            arrFBBID.Add(odrReader.GetString(2));
+                            arrAutoId.Add(odrReader.GetString(2));
                         else
-                            arrFBBID.Add(String.Empty);
+                            arrAutoId.Add(String.Empty);
                         if (odrReader[3] != DBNull.Value && odrReader.GetString(3) != "")
-                            arrFBB.Add(odrReader.GetString(3));
+                            arrEmail.Add(odrReader.GetString(3));
                         else
-                            arrFBB.Add(String.Empty);
-                        arrFBRID.Add(odrReader.GetString(4));
+                            arrEmail.Add(String.Empty);
+                        arrMID.Add(odrReader.GetString(4));
                     }
                 }
 
@@ -208,10 +208,10 @@ namespace midaLor
                 if (odrReader != null)
                     odrReader.Close();
             }
-            for (int i = 0; i < arrFBL.Count; i++)
+            for (int i = 0; i < arrNames.Count; i++)
             {
-                HttpContext.Current.Trace.Write("LinkedIn=", arrFBL[i].ToString());
-                fnGetWikipedia(arrFBL[i].ToString(), arrFBD[i].ToString(), arrFBBID[i].ToString(), arrFBB[i].ToString(), arrFBRID[i].ToString(), "");
+                HttpContext.Current.Trace.Write("LinkedIn=", arrNames[i].ToString());
+                fnGetWikipedia(arrNames[i].ToString(), arrLastUpd[i].ToString(), arrAutoId[i].ToString(), arrEmail[i].ToString(), arrMID[i].ToString(), "");
             }
             return "1";
         }
@@ -220,26 +220,26 @@ namespace midaLor
         public string fnGetPublicDeepWeb()
         {
             string SQLSTR = "";
-            string BrLastUpdatedDate = "";
+            string strLastUpdDate = "";
 
              gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
             nDBEngine = Int32.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
-            ArrayList arrFB9 = new ArrayList();
-            ArrayList arrFB8 = new ArrayList();
-            ArrayList arrFB7 = new ArrayList();
-            ArrayList arrFB6 = new ArrayList();
-            ArrayList arrFB5 = new ArrayList();
-            ArrayList arrFB9LDate = new ArrayList();
-            ArrayList arrFB8LDate = new ArrayList();
-            ArrayList arrFB7LDate = new ArrayList();
-            ArrayList arrFB6LDate = new ArrayList();
-            ArrayList arrFB5LDate = new ArrayList();
-            ArrayList arrFB9ID = new ArrayList();
-            ArrayList arrFB8ID = new ArrayList();
-            ArrayList arrFB7ID = new ArrayList();
-            ArrayList arrFB6ID = new ArrayList();
-            ArrayList arrFB5ID = new ArrayList();
-            BrLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
+            ArrayList arrId5 = new ArrayList();
+            ArrayList arrId4 = new ArrayList();
+            ArrayList arrId3 = new ArrayList();
+            ArrayList arrId2 = new ArrayList();
+            ArrayList arrId1 = new ArrayList();
+            ArrayList arrLastUpd5 = new ArrayList();
+            ArrayList arrLastUpd4 = new ArrayList();
+            ArrayList arrLastUpd3 = new ArrayList();
+            ArrayList arrLastUpd2 = new ArrayList();
+            ArrayList arrLastUpd1 = new ArrayList();
+            ArrayList arrAutoId5 = new ArrayList();
+            ArrayList arrAutoId4 = new ArrayList();
+            ArrayList arrAutoId3 = new ArrayList();
+            ArrayList arrAutoId2 = new ArrayList();
+            ArrayList arrAutoId1 = new ArrayList();
+            strLastUpdDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
             DBReader odrReader = null;
             SQLSTR = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_DEEPWEB_ID");
             try
@@ -249,63 +249,63 @@ namespace midaLor
                 {
                     if (odrReader[0] != DBNull.Value && odrReader.GetString(0) != "")
                     {
-                        arrFB9.Add(odrReader.GetString(0));
+                        arrId5.Add(odrReader.GetString(0));
                         if (odrReader[1] != DBNull.Value && odrReader.GetString(1) != "")
-                            arrFB9LDate.Add(odrReader.GetString(1));
+                            arrLastUpd5.Add(odrReader.GetString(1));
                         else
-                            arrFB9LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd5.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB9ID.Add(odrReader.GetString(10));
+                            arrAutoId5.Add(odrReader.GetString(10));
                         else
-                            arrFB9ID.Add(String.Empty);
+                            arrAutoId5.Add(String.Empty);
                     }
                     if (odrReader[2] != DBNull.Value && odrReader.GetString(2) != "")
                     {
-                        arrFB8.Add(odrReader.GetString(2));
+                        arrId4.Add(odrReader.GetString(2));
                         if (odrReader[3] != DBNull.Value && odrReader.GetString(3) != "")
-                            arrFB8LDate.Add(odrReader.GetString(3));
+                            arrLastUpd4.Add(odrReader.GetString(3));
                         else
-                            arrFB8LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd4.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB8ID.Add(odrReader.GetString(10));
+                            arrAutoId4.Add(odrReader.GetString(10));
                         else
-                            arrFB8ID.Add(String.Empty);
+                            arrAutoId4.Add(String.Empty);
                     }
                     if (odrReader[4] != DBNull.Value && odrReader.GetString(4) != "")
                     {
-                        arrFB7.Add(odrReader.GetString(4));
+                        arrId3.Add(odrReader.GetString(4));
                         if (odrReader[5] != DBNull.Value && odrReader.GetString(5) != "")
-                            arrFB7LDate.Add(odrReader.GetString(5));
+                            arrLastUpd3.Add(odrReader.GetString(5));
                         else
-                            arrFB7LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd3.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB7ID.Add(odrReader.GetString(10));
+                            arrAutoId3.Add(odrReader.GetString(10));
                         else
-                            arrFB7ID.Add(String.Empty);
+                            arrAutoId3.Add(String.Empty);
                     }
                     if (odrReader[6] != DBNull.Value && odrReader.GetString(6) != "")
                     {
-                        arrFB6.Add(odrReader.GetString(6));
+                        arrId2.Add(odrReader.GetString(6));
                         if (odrReader[7] != DBNull.Value && odrReader.GetString(7) != "")
-                            arrFB6LDate.Add(odrReader.GetString(7));
+                            arrLastUpd2.Add(odrReader.GetString(7));
                         else
-                            arrFB6LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd2.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB6ID.Add(odrReader.GetString(10));
+                            arrAutoId2.Add(odrReader.GetString(10));
                         else
-                            arrFB6ID.Add(String.Empty);
+                            arrAutoId2.Add(String.Empty);
                     }
                     if (odrReader[8] != DBNull.Value && odrReader.GetString(8) != "")
                     {
-                        arrFB5.Add(odrReader.GetString(8));
+                        arrId1.Add(odrReader.GetString(8));
                         if (odrReader[9] != DBNull.Value && odrReader.GetString(9) != "")
-                            arrFB5LDate.Add(odrReader.GetString(9));
+                            arrLastUpd1.Add(odrReader.GetString(9));
                         else
-                            arrFB5LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd1.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB5ID.Add(odrReader.GetString(10));
+                            arrAutoId1.Add(odrReader.GetString(10));
                         else
-                            arrFB5ID.Add(String.Empty);
+                            arrAutoId1.Add(String.Empty);
                     }
                 }
 
@@ -322,33 +322,33 @@ namespace midaLor
             }
 
 
-            for (int i = 0; i < arrFB5.Count; i++)
+            for (int i = 0; i < arrId1.Count; i++)
             {
-                HttpContext.Current.Trace.Write("DeepWeb=", arrFB5[i].ToString());
-                fnGetDeepWebDetails(arrFB5[i].ToString(), arrFB5LDate[i].ToString(), arrFB5ID[i].ToString(), "1");
+                HttpContext.Current.Trace.Write("DeepWeb=", arrId1[i].ToString());
+                fnGetDeepWebDetails(arrId1[i].ToString(), arrLastUpd1[i].ToString(), arrAutoId1[i].ToString(), "1");
             }
 
-            for (int i = 0; i < arrFB6.Count; i++)
+            for (int i = 0; i < arrId2.Count; i++)
             {
-                HttpContext.Current.Trace.Write("DeepWeb=", arrFB6[i].ToString());
-                fnGetDeepWebDetails(arrFB6[i].ToString(), arrFB6LDate[i].ToString(), arrFB6ID[i].ToString(), "2");
+                HttpContext.Current.Trace.Write("DeepWeb=", arrId2[i].ToString());
+                fnGetDeepWebDetails(arrId2[i].ToString(), arrLastUpd2[i].ToString(), arrAutoId2[i].ToString(), "2");
             }
 
-            for (int i = 0; i < arrFB7.Count; i++)
+            for (int i = 0; i < arrId3.Count; i++)
             {
-                HttpContext.Current.Trace.Write("DeepWeb=", arrFB7[i].ToString());
-                fnGetDeepWebDetails(arrFB7[i].ToString(), arrFB7LDate[i].ToString(), arrFB7ID[i].ToString(), "3");
+                HttpContext.Current.Trace.Write("DeepWeb=", arrId3[i].ToString());
+                fnGetDeepWebDetails(arrId3[i].ToString(), arrLastUpd3[i].ToString(), arrAutoId3[i].ToString(), "3");
             }
 
-            for (int i = 0; i < arrFB8.Count; i++)
+            for (int i = 0; i < arrId4.Count; i++)
             {
-                HttpContext.Current.Trace.Write("DeepWeb=", arrFB8[i].ToString());
-                fnGetDeepWebDetails(arrFB8[i].ToString(), arrFB8LDate[i].ToString(), arrFB8ID[i].ToString(), "4");
+                HttpContext.Current.Trace.Write("DeepWeb=", arrId4[i].ToString());
+                fnGetDeepWebDetails(arrId4[i].ToString(), arrLastUpd4[i].ToString(), arrAutoId4[i].ToString(), "4");
             }
-            for (int i = 0; i < arrFB9.Count; i++)
+            for (int i = 0; i < arrId5.Count; i++)
             {
-                HttpContext.Current.Trace.Write("DeepWeb=", arrFB9[i].ToString());
-                fnGetDeepWebDetails(arrFB9[i].ToString(), arrFB9LDate[i].ToString(), arrFB9ID[i].ToString(), "5");
+                HttpContext.Current.Trace.Write("DeepWeb=", arrId5[i].ToString());
+                fnGetDeepWebDetails(arrId5[i].ToString(), arrLastUpd5[i].ToString(), arrAutoId5[i].ToString(), "5");
             }
             return "1";
         }
@@ -358,36 +358,36 @@ namespace midaLor
         public string fnGetPublicLinkedIn()
         {
             string SQLSTR = "";
-            string BrLastUpdatedDate = "";
+            string strLastUpdDate = "";
 
              gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
             nDBEngine = Int32.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
-            ArrayList arrFB9 = new ArrayList();
-            ArrayList arrFB8 = new ArrayList();
-            ArrayList arrFB7 = new ArrayList();
-            ArrayList arrFB6 = new ArrayList();
-            ArrayList arrFB5 = new ArrayList();
-            ArrayList arrFB9LDate = new ArrayList();
-            ArrayList arrFB8LDate = new ArrayList();
-            ArrayList arrFB7LDate = new ArrayList();
-            ArrayList arrFB6LDate = new ArrayList();
-            ArrayList arrFB5LDate = new ArrayList();
-            ArrayList arrFB9ID = new ArrayList();
-            ArrayList arrFB8ID = new ArrayList();
-            ArrayList arrFB7ID = new ArrayList();
-            ArrayList arrFB6ID = new ArrayList();
-            ArrayList arrFB5ID = new ArrayList();
-            ArrayList arrFB9I = new ArrayList();
-            ArrayList arrFB8I = new ArrayList();
-            ArrayList arrFB7I = new ArrayList();
-            ArrayList arrFB6I = new ArrayList();
-            ArrayList arrFB5I = new ArrayList();
-            ArrayList arrFB9RID = new ArrayList();
-            ArrayList arrFB8RID = new ArrayList();
-            ArrayList arrFB7RID = new ArrayList();
-            ArrayList arrFB6RID = new ArrayList();
-            ArrayList arrFB5RID = new ArrayList();
-            BrLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
+            ArrayList arrId5 = new ArrayList();
+            ArrayList arrId4 = new ArrayList();
+            ArrayList arrId3 = new ArrayList();
+            ArrayList arrId2 = new ArrayList();
+            ArrayList arrId1 = new ArrayList();
+            ArrayList arrLastUpd5 = new ArrayList();
+            ArrayList arrLastUpd4 = new ArrayList();
+            ArrayList arrLastUpd3 = new ArrayList();
+            ArrayList arrLastUpd2 = new ArrayList();
+            ArrayList arrLastUpd1 = new ArrayList();
+            ArrayList arrAutoId5 = new ArrayList();
+            ArrayList arrAutoId4 = new ArrayList();
+            ArrayList arrAutoId3 = new ArrayList();
+            ArrayList arrAutoId2 = new ArrayList();
+            ArrayList arrAutoId1 = new ArrayList();
+            ArrayList arrEmail5 = new ArrayList();
+            ArrayList arrEmail4 = new ArrayList();
+            ArrayList arrEmail3 = new ArrayList();
+            ArrayList arrEmail2 = new ArrayList();
+            ArrayList arrEmail1 = new ArrayList();
+            ArrayList arrMID5 = new ArrayList();
+            ArrayList arrMID4 = new ArrayList();
+            ArrayList arrMID3 = new ArrayList();
+            ArrayList arrMID2 = new ArrayList();
+            ArrayList arrMID1 = new ArrayList();
+            strLastUpdDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
             DBReader odrReader = null;
             SQLSTR = evmeNia.Common.GetQueryFromXML(strQueriesFilePath, "SELECT_LinkedIn_ID");
             try
@@ -397,89 +397,89 @@ namespace midaLor
                 {
                     if (odrReader[0] != DBNull.Value && odrReader.GetString(0) != "")
                     {
-                        arrFB9.Add(odrReader.GetString(0));
+                        arrId5.Add(odrReader.GetString(0));
                         if (odrReader[1] != DBNull.Value && odrReader.GetString(1) != "")
-                            arrFB9LDate.Add(odrReader.GetString(1));
+                            arrLastUpd5.Add(odrReader.GetString(1));
                         else
-                            arrFB9LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd5.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB9ID.Add(odrReader.GetString(10));
+                            arrAutoId5.Add(odrReader.GetString(10));
                         else
-                            arrFB9ID.Add(String.Empty);
+                            arrAutoId5.Add(String.Empty);
                         if (odrReader[11] != DBNull.Value && odrReader.GetString(11) != "")
-                            arrFB9I.Add(odrReader.GetString(11));
+                            arrEmail5.Add(odrReader.GetString(11));
                         else
-                            arrFB9I.Add(String.Empty);
-                        arrFB9RID.Add(odrReader.GetString(12));
+                            arrEmail5.Add(String.Empty);
+                        arrMID5.Add(odrReader.GetString(12));
 
                     }
                     if (odrReader[2] != DBNull.Value && odrReader.GetString(2) != "")
                     {
-                        arrFB8.Add(odrReader.GetString(2));
+                        arrId4.Add(odrReader.GetString(2));
                         if (odrReader[3] != DBNull.Value && odrReader.GetString(3) != "")
-                            arrFB8LDate.Add(odrReader.GetString(3));
+                            arrLastUpd4.Add(odrReader.GetString(3));
                         else
-                            arrFB8LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd4.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB8ID.Add(odrReader.GetString(10));
+                            arrAutoId4.Add(odrReader.GetString(10));
                         else
-                            arrFB8ID.Add(String.Empty);
+                            arrAutoId4.Add(String.Empty);
                         if (odrReader[11] != DBNull.Value && odrReader.GetString(11) != "")
-                            arrFB8I.Add(odrReader.GetString(11));
+                            arrEmail4.Add(odrReader.GetString(11));
                         else
-                            arrFB8I.Add(String.Empty);
-                        arrFB8RID.Add(odrReader.GetString(12));
+                            arrEmail4.Add(String.Empty);
+                        arrMID4.Add(odrReader.GetString(12));
                     }
                     if (odrReader[4] != DBNull.Value && odrReader.GetString(4) != "")
                     {
-                        arrFB7.Add(odrReader.GetString(4));
+                        arrId3.Add(odrReader.GetString(4));
                         if (odrReader[5] != DBNull.Value && odrReader.GetString(5) != "")
-                            arrFB7LDate.Add(odrReader.GetString(5));
+                            arrLastUpd3.Add(odrReader.GetString(5));
                         else
-                            arrFB7LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd3.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB7ID.Add(odrReader.GetString(10));
+                            arrAutoId3.Add(odrReader.GetString(10));
                         else
-                            arrFB7ID.Add(String.Empty);
+                            arrAutoId3.Add(String.Empty);
                         if (odrReader[11] != DBNull.Value && odrReader.GetString(11) != "")
-                            arrFB7I.Add(odrReader.GetString(11));
+                            arrEmail3.Add(odrReader.GetString(11));
                         else
-                            arrFB7I.Add(String.Empty);
-                        arrFB7RID.Add(odrReader.GetString(12));
+                            arrEmail3.Add(String.Empty);
+                        arrMID3.Add(odrReader.GetString(12));
                     }
                     if (odrReader[6] != DBNull.Value && odrReader.GetString(6) != "")
                     {
-                        arrFB6.Add(odrReader.GetString(6));
+                        arrId2.Add(odrReader.GetString(6));
                         if (odrReader[7] != DBNull.Value && odrReader.GetString(7) != "")
-                            arrFB6LDate.Add(odrReader.GetString(7));
+                            arrLastUpd2.Add(odrReader.GetString(7));
                         else
-                            arrFB6LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd2.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB6ID.Add(odrReader.GetString(10));
+                            arrAutoId2.Add(odrReader.GetString(10));
                         else
-                            arrFB6ID.Add(String.Empty);
+                            arrAutoId2.Add(String.Empty);
                         if (odrReader[11] != DBNull.Value && odrReader.GetString(11) != "")
-                            arrFB6I.Add(odrReader.GetString(11));
+                            arrEmail2.Add(odrReader.GetString(11));
                         else
-                            arrFB6I.Add(String.Empty);
-                        arrFB6RID.Add(odrReader.GetString(12));
+                            arrEmail2.Add(String.Empty);
+                        arrMID2.Add(odrReader.GetString(12));
                     }
                     if (odrReader[8] != DBNull.Value && odrReader.GetString(8) != "")
                     {
-                        arrFB5.Add(odrReader.GetString(8));
+                        arrId1.Add(odrReader.GetString(8));
                         if (odrReader[9] != DBNull.Value && odrReader.GetString(9) != "")
-                            arrFB5LDate.Add(odrReader.GetString(9));
+                            arrLastUpd1.Add(odrReader.GetString(9));
                         else
-                            arrFB5LDate.Add(BrLastUpdatedDate);
+                            arrLastUpd1.Add(strLastUpdDate);
                         if (odrReader[10] != DBNull.Value && odrReader.GetString(10) != "")
-                            arrFB5ID.Add(odrReader.GetString(10));
+                            arrAutoId1.Add(odrReader.GetString(10));
                         else
-                            arrFB5ID.Add(String.Empty);
+                            arrAutoId1.Add(String.Empty);
                         if (odrReader[11] != DBNull.Value && odrReader.GetString(11) != "")
-                            arrFB5I.Add(odrReader.GetString(11));
+                            arrEmail1.Add(odrReader.GetString(11));
                         else
-                            arrFB5I.Add(String.Empty);
-                        arrFB5RID.Add(odrReader.GetString(12));
+                            arrEmail1.Add(String.Empty);
+                        arrMID1.Add(odrReader.GetString(12));
                     }
                 }
             }
@@ -495,33 +495,33 @@ namespace midaLor
             }
 
 
-            for (int i = 0; i < arrFB5.Count; i++)
+            for (int i = 0; i < arrId1.Count; i++)
             {
-                HttpContext.Current.Trace.Write("LinkedIn=", arrFB5[i].ToString());
-                fnGetLI(arrFB5[i].ToString(), arrFB5LDate[i].ToString(), arrFB5ID[i].ToString(), arrFB5I[i].ToString(), arrFB5RID[i].ToString(),"");
+                HttpContext.Current.Trace.Write("LinkedIn=", arrId1[i].ToString());
+                fnGetLI(arrId1[i].ToString(), arrLastUpd1[i].ToString(), arrAutoId1[i].ToString(), arrEmail1[i].ToString(), arrMID1[i].ToString(),"");
             }
 
-            for (int i = 0; i < arrFB6.Count; i++)
+            for (int i = 0; i < arrId2.Count; i++)
             {
-                HttpContext.Current.Trace.Write("LinkedIn=", arrFB6[i].ToString());
-                fnGetLI(arrFB6[i].ToString(), arrFB6LDate[i].ToString(), arrFB6ID[i].ToString(), arrFB6I[i].ToString(), arrFB6RID[i].ToString(), "2");
+                HttpContext.Current.Trace.Write("LinkedIn=", arrId2[i].ToString());
+                fnGetLI(arrId2[i].ToString(), arrLastUpd2[i].ToString(), arrAutoId2[i].ToString(), arrEmail2[i].ToString(), arrMID2[i].ToString(), "2");
             }
 
-            for (int i = 0; i < arrFB7.Count; i++)
+            for (int i = 0; i < arrId3.Count; i++)
             {
-                HttpContext.Current.Trace.Write("LinkedIn=", arrFB7[i].ToString());
-                fnGetLI(arrFB7[i].ToString(), arrFB7LDate[i].ToString(), arrFB7ID[i].ToString(), arrFB7I[i].ToString(), arrFB7RID[i].ToString(), "3");
+                HttpContext.Current.Trace.Write("LinkedIn=", arrId3[i].ToString());
+                fnGetLI(arrId3[i].ToString(), arrLastUpd3[i].ToString(), arrAutoId3[i].ToString(), arrEmail3[i].ToString(), arrMID3[i].ToString(), "3");
             }
 
-            for (int i = 0; i < arrFB8.Count; i++)
+            for (int i = 0; i < arrId4.Count; i++)
             {
-                HttpContext.Current.Trace.Write("LinkedIn=", arrFB8[i].ToString());
-                fnGetLI(arrFB8[i].ToString(), arrFB8LDate[i].ToString(), arrFB8ID[i].ToString(), arrFB8I[i].ToString(), arrFB8RID[i].ToString(), "4");
+                HttpContext.Current.Trace.Write("LinkedIn=", arrId4[i].ToString());
+                fnGetLI(arrId4[i].ToString(), arrLastUpd4[i].ToString(), arrAutoId4[i].ToString(), arrEmail4[i].ToString(), arrMID4[i].ToString(), "4");
             }
-            for (int i = 0; i < arrFB9.Count; i++)
+            for (int i = 0; i < arrId5.Count; i++)
             {
-                HttpContext.Current.Trace.Write("LinkedIn=", arrFB9[i].ToString());
-                fnGetLI(arrFB9[i].ToString(), arrFB9LDate[i].ToString(), arrFB9ID[i].ToString(), arrFB9I[i].ToString(), arrFB9RID[i].ToString(), "5");
+                HttpContext.Current.Trace.Write("LinkedIn=", arrId5[i].ToString());
+                fnGetLI(arrId5[i].ToString(), arrLastUpd5[i].ToString(), arrAutoId5[i].ToString(), arrEmail5[i].ToString(), arrMID5[i].ToString(), "5");
             }
             return "1";
         }
