@@ -55,7 +55,7 @@ namespace midaLor
             XmlNodeList xnl;
             int nPageNo = 1;
             long nRecordCount = 0;
-            long nMaxRecoreCount = 0;
+            long nMaxRecordCount = 0;
             string errorMsg = "";
             int nActionType = 0;
             int nErrCode = 0;
@@ -110,7 +110,7 @@ namespace midaLor
                     Context.Trace.Write("dtFromDate", dtFromDate.ToString());
                     Context.Trace.Write("nPageNo", nPageNo.ToString());
                                  sql = "";                    
-                    szResult = objSM.GetGroupNewsFeed(szGroupName, arrKeywords, nPageNo, dtFromDate, dtToDate, out nRecordCount, out nMaxRecoreCount);
+                    szResult = objSM.GetGroupNewsFeed(szGroupName, arrKeywords, nPageNo, dtFromDate, dtToDate, out nRecordCount, out nMaxRecordCount);
                     // These checks only look for the two text markers. Any other error text is
                     // passed on to the XML parser, and the outer catch handles the parse failure.
                     if (!szResult.Contains("Not Found") && !szResult.Contains("Bad Request"))
@@ -315,7 +315,7 @@ namespace midaLor
                             if (stop == false)
                             {
                                 Context.Trace.Warn("strXML: " + szResult);
-                                szResult = objSM.GetGroupNewsFeed(szGroupName, arrKeywords, nPageNo, dtFromDate, dtToDate, out nRecordCount, out nMaxRecoreCount);
+                                szResult = objSM.GetGroupNewsFeed(szGroupName, arrKeywords, nPageNo, dtFromDate, dtToDate, out nRecordCount, out nMaxRecordCount);
                             }
 
                         }
@@ -466,7 +466,7 @@ namespace midaLor
             string szErrorMessage = "";
             string szURLOut = "";
             bool stop = false;
-            string str = "";
+            string szURL = "";
             int nActionType = 0;
             int nErrCode = 0;
             string szResult = "";
@@ -475,7 +475,7 @@ namespace midaLor
             SocialMedia.Service objSM = new SocialMedia.Service();
             SocialMedia.AuthHeader objAuthHeader = new SocialMedia.AuthHeader();
             OA.Security.ACLMain objACL = new OA.Security.ACLMain();
-            str = CommonObj.GetWebConfigValue("SM_SERVICE", "0");
+            szURL = CommonObj.GetWebConfigValue("SM_SERVICE", "0");
             nActionType = 10;
             nErrCode = 0;
             if (szProxy == "ON")
@@ -485,7 +485,7 @@ namespace midaLor
                 objSM.Proxy.Credentials = CredentialCache.DefaultCredentials;
             }
 
-            objSM.Url = str;
+            objSM.Url = szURL;
             objSM.Timeout = iTimeout;
             objAuthHeader.userName = objACL.ACL_EncryptData(ConfigurationManager.AppSettings["SoapHeaderUserName"].ToString());
             objAuthHeader.passWord = objACL.ACL_EncryptData(ConfigurationManager.AppSettings["SoapHeaderPassword"].ToString());
