@@ -27,37 +27,37 @@ namespace midaLor
             nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
 
             ArrayList arFacebookIDs = new ArrayList();
-            ArrayList arFacebookDepIDs = new ArrayList();
+            ArrayList arFacebookLastUpdDates = new ArrayList();
             ArrayList arFacebookWallIDs = new ArrayList();
-            ArrayList arFacebookWallDepIDs = new ArrayList();
+            ArrayList arFacebookWallLastUpdDates = new ArrayList();
             ArrayList arFacebookEventIDs = new ArrayList();
-            ArrayList arFacebookEventDepIDs = new ArrayList();
+            ArrayList arFacebookEventLastUpdDates = new ArrayList();
 
-            ArrayList arFacebookGroupIDs = new ArrayList();
-            ArrayList arFacebookGroupDepIDs = new ArrayList();
-            ArrayList arFacebookLPageIDs = new ArrayList();
-            ArrayList arFacebookLPageDepIDs = new ArrayList();
+            ArrayList arFacebookEventAutoIDs = new ArrayList();
+            ArrayList arFacebookEventEmails = new ArrayList();
+            ArrayList arFacebookWallAutoIDs = new ArrayList();
+            ArrayList arFacebookWallEmails = new ArrayList();
 
-            ArrayList arFacebookFanIDs = new ArrayList();
-            ArrayList arFacebookFanDepIDs = new ArrayList();
-            ArrayList arFacebookFanPageColIDs = new ArrayList();
+            ArrayList arFacebookAutoIDs = new ArrayList();
+            ArrayList arFacebookEmails = new ArrayList();
+            ArrayList arFacebookMIDs = new ArrayList();
 
 
             ArrayList arFacebookNotePageIDs = new ArrayList();
-            ArrayList arFacebookNotePageDepIDs = new ArrayList();
-            ArrayList arFacebookNotePageColIDs = new ArrayList();
-            ArrayList arFacebookNotePageFollowLinkIDs = new ArrayList();
-            ArrayList arFacebookNotePageCreatedTimeIDs = new ArrayList();
-            ArrayList arFacebookNotePageDOITIDs = new ArrayList();
+            ArrayList arFacebookNotePageLastUpdDates = new ArrayList();
+            ArrayList arFacebookWallMIDs = new ArrayList();
+            ArrayList arFacebookNotePageMIDs = new ArrayList();
+            ArrayList arFacebookNotePageAutoIDs = new ArrayList();
+            ArrayList arFacebookNotePageEmails = new ArrayList();
 
             ArrayList arFacebookTrackPageIDs = new ArrayList();
-            ArrayList arFacebookTrackPageDepIDs = new ArrayList();
-            ArrayList arFacebookTrackPageColIDs = new ArrayList();
-            ArrayList arFacebookTrackPageFollowLinkIDs = new ArrayList();
-            ArrayList arFacebookTrackPageCreatedTimeIDs = new ArrayList();
-            ArrayList arFacebookTrackPageDOITIDs = new ArrayList();
+            ArrayList arFacebookTrackPageLastUpdDates = new ArrayList();
+            ArrayList arFacebookEventMIDs = new ArrayList();
+            ArrayList arFacebookTrackPageMIDs = new ArrayList();
+            ArrayList arFacebookTrackPageAutoIDs = new ArrayList();
+            ArrayList arFacebookTrackPageEmails = new ArrayList();
 
-            ArrayList arFacebookFanCommIDs = new ArrayList();
+            ArrayList arFacebookCommIDs = new ArrayList();
             ArrayList arFacebookWallCommIDs = new ArrayList();
             ArrayList arFacebookEventCommIDs = new ArrayList();
             ArrayList arFacebookNotePageCommIDs = new ArrayList();
@@ -106,24 +106,24 @@ namespace midaLor
                             // which is itself "0" when that setting is absent. Every id therefore
                             // gets a date, and the id list and date list stay the same length.
                             if (!dbReader.IsDBNull(1) && dbReader.GetString(1) != "")
-                                arFacebookDepIDs.Add(dbReader.GetString(1));
+                                arFacebookLastUpdDates.Add(dbReader.GetString(1));
                             else
-                                arFacebookDepIDs.Add(strLastUpdatedDate);
+                                arFacebookLastUpdDates.Add(strLastUpdatedDate);
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
-                                arFacebookFanIDs.Add(dbReader.GetString(10));
+                                arFacebookAutoIDs.Add(dbReader.GetString(10));
                             else
-                                arFacebookFanIDs.Add("");
+                                arFacebookAutoIDs.Add("");
                             // Columns 10 and 11 fall back to "" rather than the configured date, so
                             // they stay in step with the ids. They are stored only when the id in
                             // the same row is present.
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
-                                arFacebookFanDepIDs.Add(dbReader.GetString(11));
+                                arFacebookEmails.Add(dbReader.GetString(11));
                             else
-                                arFacebookFanDepIDs.Add("");
+                                arFacebookEmails.Add("");
 
-                            arFacebookFanPageColIDs.Add(dbReader.GetString(12));
-                            arFacebookFanCommIDs.Add(strCommID);
+                            arFacebookMIDs.Add(dbReader.GetString(12));
+                            arFacebookCommIDs.Add(strCommID);
                         }
 
                         if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
@@ -131,20 +131,20 @@ namespace midaLor
                             System.Web.HttpContext.Current.Trace.Warn(dbReader.GetString(2));
                             arFacebookWallIDs.Add(dbReader.GetString(2));
                             if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
-                                arFacebookWallDepIDs.Add(dbReader.GetString(3));
+                                arFacebookWallLastUpdDates.Add(dbReader.GetString(3));
                             else
-                                arFacebookWallDepIDs.Add(strLastUpdatedDate);
+                                arFacebookWallLastUpdDates.Add(strLastUpdatedDate);
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
-                                arFacebookLPageIDs.Add(dbReader.GetString(10));
+                                arFacebookWallAutoIDs.Add(dbReader.GetString(10));
                             else
-                                arFacebookLPageIDs.Add("");
+                                arFacebookWallAutoIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
-                                arFacebookLPageDepIDs.Add(dbReader.GetString(11));
+                                arFacebookWallEmails.Add(dbReader.GetString(11));
                             else
-                                arFacebookLPageDepIDs.Add("");
+                                arFacebookWallEmails.Add("");
 
-                            arFacebookNotePageColIDs.Add(dbReader.GetString(12));
+                            arFacebookWallMIDs.Add(dbReader.GetString(12));
                             arFacebookWallCommIDs.Add(strCommID);
 
                         }
@@ -154,20 +154,20 @@ namespace midaLor
                             System.Web.HttpContext.Current.Trace.Warn(dbReader.GetString(4));
                             arFacebookEventIDs.Add(dbReader.GetString(4));
                             if (!dbReader.IsDBNull(5) && dbReader.GetString(5) != "")
-                                arFacebookEventDepIDs.Add(dbReader.GetString(5));
+                                arFacebookEventLastUpdDates.Add(dbReader.GetString(5));
                             else
-                                arFacebookEventDepIDs.Add(strLastUpdatedDate);
+                                arFacebookEventLastUpdDates.Add(strLastUpdatedDate);
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
-                                arFacebookGroupIDs.Add(dbReader.GetString(10));
+                                arFacebookEventAutoIDs.Add(dbReader.GetString(10));
                             else
-                                arFacebookGroupIDs.Add("");
+                                arFacebookEventAutoIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
-                                arFacebookGroupDepIDs.Add(dbReader.GetString(11));
+                                arFacebookEventEmails.Add(dbReader.GetString(11));
                             else
-                                arFacebookGroupDepIDs.Add("");
+                                arFacebookEventEmails.Add("");
 
-                            arFacebookTrackPageColIDs.Add(dbReader.GetString(12));
+                            arFacebookEventMIDs.Add(dbReader.GetString(12));
                             arFacebookEventCommIDs.Add(strCommID);
 
                         }
@@ -177,20 +177,20 @@ namespace midaLor
                             System.Web.HttpContext.Current.Trace.Warn(dbReader.GetString(6));
                             arFacebookNotePageIDs.Add(dbReader.GetString(6));
                             if (!dbReader.IsDBNull(7) && dbReader.GetString(7) != "")
-                                arFacebookNotePageDepIDs.Add(dbReader.GetString(7));
+                                arFacebookNotePageLastUpdDates.Add(dbReader.GetString(7));
                             else
-                                arFacebookNotePageDepIDs.Add(strLastUpdatedDate);
+                                arFacebookNotePageLastUpdDates.Add(strLastUpdatedDate);
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
-                                arFacebookNotePageCreatedTimeIDs.Add(dbReader.GetString(10));
+                                arFacebookNotePageAutoIDs.Add(dbReader.GetString(10));
                             else
-                                arFacebookNotePageCreatedTimeIDs.Add("");
+                                arFacebookNotePageAutoIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
-                                arFacebookNotePageDOITIDs.Add(dbReader.GetString(11));
+                                arFacebookNotePageEmails.Add(dbReader.GetString(11));
                             else
-                                arFacebookNotePageDOITIDs.Add("");
+                                arFacebookNotePageEmails.Add("");
 
-                            arFacebookNotePageFollowLinkIDs.Add(dbReader.GetString(12));
+                            arFacebookNotePageMIDs.Add(dbReader.GetString(12));
                             arFacebookNotePageCommIDs.Add(strCommID);
 
                         }
@@ -200,20 +200,20 @@ namespace midaLor
                             System.Web.HttpContext.Current.Trace.Warn(dbReader.GetString(8));
                             arFacebookTrackPageIDs.Add(dbReader.GetString(8));
                             if (!dbReader.IsDBNull(9) && dbReader.GetString(9) != "")
-                                arFacebookTrackPageDepIDs.Add(dbReader.GetString(9));
+                                arFacebookTrackPageLastUpdDates.Add(dbReader.GetString(9));
                             else
-                                arFacebookTrackPageDepIDs.Add(strLastUpdatedDate);
+                                arFacebookTrackPageLastUpdDates.Add(strLastUpdatedDate);
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
-                                arFacebookTrackPageCreatedTimeIDs.Add(dbReader.GetString(10));
+                                arFacebookTrackPageAutoIDs.Add(dbReader.GetString(10));
                             else
-                                arFacebookTrackPageCreatedTimeIDs.Add("");
+                                arFacebookTrackPageAutoIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
-                                arFacebookTrackPageDOITIDs.Add(dbReader.GetString(11));
+                                arFacebookTrackPageEmails.Add(dbReader.GetString(11));
                             else
-                                arFacebookTrackPageDOITIDs.Add("");
+                                arFacebookTrackPageEmails.Add("");
 
-                            arFacebookTrackPageFollowLinkIDs.Add(dbReader.GetString(12));
+                            arFacebookTrackPageMIDs.Add(dbReader.GetString(12));
                             arFacebookTrackPageCommIDs.Add(strCommID);
 
                         }
@@ -252,35 +252,31 @@ namespace midaLor
                 for (x = 0; x < arFacebookTrackPageIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookTrackPageIDs[x].ToString());
-                    fnGetFacebookPosts(arFacebookTrackPageIDs[x].ToString(), arFacebookTrackPageDepIDs[x].ToString(), arFacebookTrackPageCreatedTimeIDs[x].ToString(), arFacebookTrackPageDOITIDs[x].ToString(), arFacebookTrackPageFollowLinkIDs[x].ToString(), "", arFacebookTrackPageCommIDs[x].ToString());
+                    fnGetFacebookPosts(arFacebookTrackPageIDs[x].ToString(), arFacebookTrackPageLastUpdDates[x].ToString(), arFacebookTrackPageAutoIDs[x].ToString(), arFacebookTrackPageEmails[x].ToString(), arFacebookTrackPageMIDs[x].ToString(), "", arFacebookTrackPageCommIDs[x].ToString());
                 }
                 x = 0;
                 for (x = 0; x < arFacebookNotePageIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookNotePageIDs[x].ToString());
-                    fnGetFacebookPosts(arFacebookNotePageIDs[x].ToString(), arFacebookNotePageDepIDs[x].ToString(), arFacebookNotePageCreatedTimeIDs[x].ToString(), arFacebookNotePageDOITIDs[x].ToString(), arFacebookNotePageFollowLinkIDs[x].ToString(), "2", arFacebookNotePageCommIDs[x].ToString());
+                    fnGetFacebookPosts(arFacebookNotePageIDs[x].ToString(), arFacebookNotePageLastUpdDates[x].ToString(), arFacebookNotePageAutoIDs[x].ToString(), arFacebookNotePageEmails[x].ToString(), arFacebookNotePageMIDs[x].ToString(), "2", arFacebookNotePageCommIDs[x].ToString());
                 }
                 x = 0;
                 for (x = 0; x < arFacebookEventIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookEventIDs[x].ToString());
-                    // Events pass the group lists and the tracked-page column list. Those lists
-                    // were filled in the same block as the event ids, so they line up with them.
-                    fnGetFacebookPosts(arFacebookEventIDs[x].ToString(), arFacebookEventDepIDs[x].ToString(), arFacebookGroupIDs[x].ToString(), arFacebookGroupDepIDs[x].ToString(), arFacebookTrackPageColIDs[x].ToString(), "3", arFacebookEventCommIDs[x].ToString());
+                    fnGetFacebookPosts(arFacebookEventIDs[x].ToString(), arFacebookEventLastUpdDates[x].ToString(), arFacebookEventAutoIDs[x].ToString(), arFacebookEventEmails[x].ToString(), arFacebookEventMIDs[x].ToString(), "3", arFacebookEventCommIDs[x].ToString());
                 }
                 x = 0;
                 for (x = 0; x < arFacebookWallIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookWallIDs[x].ToString());
-                    // Walls pass the lists filled alongside the wall ids. Despite its name,
-                    // arFacebookNotePageColIDs holds column 12 for walls.
-                    fnGetFacebookPosts(arFacebookWallIDs[x].ToString(), arFacebookWallDepIDs[x].ToString(), arFacebookLPageIDs[x].ToString(), arFacebookLPageDepIDs[x].ToString(), arFacebookNotePageColIDs[x].ToString(), "4", arFacebookWallCommIDs[x].ToString());
+                    fnGetFacebookPosts(arFacebookWallIDs[x].ToString(), arFacebookWallLastUpdDates[x].ToString(), arFacebookWallAutoIDs[x].ToString(), arFacebookWallEmails[x].ToString(), arFacebookWallMIDs[x].ToString(), "4", arFacebookWallCommIDs[x].ToString());
                 }
                 x = 0;
                 for (x = 0; x < arFacebookIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookIDs[x].ToString());
-                    fnGetFacebookPosts(arFacebookIDs[x].ToString(), arFacebookDepIDs[x].ToString(), arFacebookFanIDs[x].ToString(), arFacebookFanDepIDs[x].ToString(), arFacebookFanPageColIDs[x].ToString(), "5", arFacebookFanCommIDs[x].ToString());
+                    fnGetFacebookPosts(arFacebookIDs[x].ToString(), arFacebookLastUpdDates[x].ToString(), arFacebookAutoIDs[x].ToString(), arFacebookEmails[x].ToString(), arFacebookMIDs[x].ToString(), "5", arFacebookCommIDs[x].ToString());
                 }
 
             }
@@ -298,35 +294,35 @@ namespace midaLor
 
             System.Web.HttpContext.Current.Trace.Warn("Start fnGetFB_PH_ID");
             ArrayList arFacebookIDs = new ArrayList();
-            ArrayList arFacebookDepIDs = new ArrayList();
+            ArrayList arFacebookLastUpdDates = new ArrayList();
             ArrayList arFacebookWallIDs = new ArrayList();
-            ArrayList arFacebookWallDepIDs = new ArrayList();
+            ArrayList arFacebookWallLastUpdDates = new ArrayList();
             ArrayList arFacebookEventIDs = new ArrayList();
-            ArrayList arFacebookEventDepIDs = new ArrayList();
+            ArrayList arFacebookEventLastUpdDates = new ArrayList();
 
-            ArrayList arFacebookGroupIDs = new ArrayList();
-            ArrayList arFacebookGroupDepIDs = new ArrayList();
-            ArrayList arFacebookLPageIDs = new ArrayList();
-            ArrayList arFacebookLPageDepIDs = new ArrayList();
+            ArrayList arFacebookEventAutoIDs = new ArrayList();
+            ArrayList arFacebookEventEmails = new ArrayList();
+            ArrayList arFacebookWallAutoIDs = new ArrayList();
+            ArrayList arFacebookWallEmails = new ArrayList();
 
-            ArrayList arFacebookFanIDs = new ArrayList();
-            ArrayList arFacebookFanDepIDs = new ArrayList();
-            ArrayList arFacebookFanPageColIDs = new ArrayList();
+            ArrayList arFacebookAutoIDs = new ArrayList();
+            ArrayList arFacebookEmails = new ArrayList();
+            ArrayList arFacebookMIDs = new ArrayList();
 
 
             ArrayList arFacebookNotePageIDs = new ArrayList();
-            ArrayList arFacebookNotePageDepIDs = new ArrayList();
-            ArrayList arFacebookNotePageColIDs = new ArrayList();
-            ArrayList arFacebookNotePageFollowLinkIDs = new ArrayList();
-            ArrayList arFacebookNotePageCreatedTimeIDs = new ArrayList();
-            ArrayList arFacebookNotePageDOITIDs = new ArrayList();
+            ArrayList arFacebookNotePageLastUpdDates = new ArrayList();
+            ArrayList arFacebookWallMIDs = new ArrayList();
+            ArrayList arFacebookNotePageMIDs = new ArrayList();
+            ArrayList arFacebookNotePageAutoIDs = new ArrayList();
+            ArrayList arFacebookNotePageEmails = new ArrayList();
 
             ArrayList arFacebookTrackPageIDs = new ArrayList();
-            ArrayList arFacebookTrackPageDepIDs = new ArrayList();
-            ArrayList arFacebookTrackPageColIDs = new ArrayList();
-            ArrayList arFacebookTrackPageFollowLinkIDs = new ArrayList();
-            ArrayList arFacebookTrackPageCreatedTimeIDs = new ArrayList();
-            ArrayList arFacebookTrackPageDOITIDs = new ArrayList();
+            ArrayList arFacebookTrackPageLastUpdDates = new ArrayList();
+            ArrayList arFacebookEventMIDs = new ArrayList();
+            ArrayList arFacebookTrackPageMIDs = new ArrayList();
+            ArrayList arFacebookTrackPageAutoIDs = new ArrayList();
+            ArrayList arFacebookTrackPageEmails = new ArrayList();
 
             strLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
             strFBQuery = evmeNia.Common.GetQueryFromXML(strSMQueriesFilePath, "SELECT_SM_FB_ID_PH");
@@ -354,39 +350,39 @@ namespace midaLor
                         {
                             arFacebookIDs.Add(dbReader.GetString(0));
                             if (!dbReader.IsDBNull(1) && dbReader.GetString(1) != "")
-                                arFacebookDepIDs.Add(dbReader.GetString(1));
+                                arFacebookLastUpdDates.Add(dbReader.GetString(1));
                             else
-                                arFacebookDepIDs.Add(strLastUpdatedDate);
+                                arFacebookLastUpdDates.Add(strLastUpdatedDate);
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
-                                arFacebookFanIDs.Add(dbReader.GetString(10));
+                                arFacebookAutoIDs.Add(dbReader.GetString(10));
                             else
-                                arFacebookFanIDs.Add("");
+                                arFacebookAutoIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
-                                arFacebookFanDepIDs.Add(dbReader.GetString(11));
+                                arFacebookEmails.Add(dbReader.GetString(11));
                             else
-                                arFacebookFanDepIDs.Add("");
+                                arFacebookEmails.Add("");
 
-                            arFacebookFanPageColIDs.Add(dbReader.GetString(12));
+                            arFacebookMIDs.Add(dbReader.GetString(12));
                         }
                         if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
                         {
                             arFacebookWallIDs.Add(dbReader.GetString(2));
                             if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
-                                arFacebookWallDepIDs.Add(dbReader.GetString(3));
+                                arFacebookWallLastUpdDates.Add(dbReader.GetString(3));
                             else
-                                arFacebookWallDepIDs.Add(strLastUpdatedDate);
+                                arFacebookWallLastUpdDates.Add(strLastUpdatedDate);
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
-                                arFacebookLPageIDs.Add(dbReader.GetString(10));
+                                arFacebookWallAutoIDs.Add(dbReader.GetString(10));
                             else
-                                arFacebookLPageIDs.Add("");
+                                arFacebookWallAutoIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
-                                arFacebookLPageDepIDs.Add(dbReader.GetString(11));
+                                arFacebookWallEmails.Add(dbReader.GetString(11));
                             else
-                                arFacebookLPageDepIDs.Add("");
+                                arFacebookWallEmails.Add("");
 
-                            arFacebookNotePageColIDs.Add(dbReader.GetString(12));
+                            arFacebookWallMIDs.Add(dbReader.GetString(12));
 
                         }
 
@@ -394,20 +390,20 @@ namespace midaLor
                         {
                             arFacebookEventIDs.Add(dbReader.GetString(4));
                             if (!dbReader.IsDBNull(5) && dbReader.GetString(5) != "")
-                                arFacebookEventDepIDs.Add(dbReader.GetString(5));
+                                arFacebookEventLastUpdDates.Add(dbReader.GetString(5));
                             else
-                                arFacebookEventDepIDs.Add(strLastUpdatedDate);
+                                arFacebookEventLastUpdDates.Add(strLastUpdatedDate);
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
-                                arFacebookGroupIDs.Add(dbReader.GetString(10));
+                                arFacebookEventAutoIDs.Add(dbReader.GetString(10));
                             else
-                                arFacebookGroupIDs.Add("");
+                                arFacebookEventAutoIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
-                                arFacebookGroupDepIDs.Add(dbReader.GetString(11));
+                                arFacebookEventEmails.Add(dbReader.GetString(11));
                             else
-                                arFacebookGroupDepIDs.Add("");
+                                arFacebookEventEmails.Add("");
 
-                            arFacebookTrackPageColIDs.Add(dbReader.GetString(12));
+                            arFacebookEventMIDs.Add(dbReader.GetString(12));
 
                         }
 
@@ -415,20 +411,20 @@ namespace midaLor
                         {
                             arFacebookNotePageIDs.Add(dbReader.GetString(6));
                             if (!dbReader.IsDBNull(7) && dbReader.GetString(7) != "")
-                                arFacebookNotePageDepIDs.Add(dbReader.GetString(7));
+                                arFacebookNotePageLastUpdDates.Add(dbReader.GetString(7));
                             else
-                                arFacebookNotePageDepIDs.Add(strLastUpdatedDate);
+                                arFacebookNotePageLastUpdDates.Add(strLastUpdatedDate);
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
-                                arFacebookNotePageCreatedTimeIDs.Add(dbReader.GetString(10));
+                                arFacebookNotePageAutoIDs.Add(dbReader.GetString(10));
                             else
-                                arFacebookNotePageCreatedTimeIDs.Add("");
+                                arFacebookNotePageAutoIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
-                                arFacebookNotePageDOITIDs.Add(dbReader.GetString(11));
+                                arFacebookNotePageEmails.Add(dbReader.GetString(11));
                             else
-                                arFacebookNotePageDOITIDs.Add("");
+                                arFacebookNotePageEmails.Add("");
 
-                            arFacebookNotePageFollowLinkIDs.Add(dbReader.GetString(12));
+                            arFacebookNotePageMIDs.Add(dbReader.GetString(12));
 
                         }
 
@@ -436,20 +432,20 @@ namespace midaLor
                         {
                             arFacebookTrackPageIDs.Add(dbReader.GetString(8));
                             if (!dbReader.IsDBNull(9) && dbReader.GetString(9) != "")
-                                arFacebookTrackPageDepIDs.Add(dbReader.GetString(9));
+                                arFacebookTrackPageLastUpdDates.Add(dbReader.GetString(9));
                             else
-                                arFacebookTrackPageDepIDs.Add(strLastUpdatedDate);
+                                arFacebookTrackPageLastUpdDates.Add(strLastUpdatedDate);
 
                             if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
-                                arFacebookTrackPageCreatedTimeIDs.Add(dbReader.GetString(10));
+                                arFacebookTrackPageAutoIDs.Add(dbReader.GetString(10));
                             else
-                                arFacebookTrackPageCreatedTimeIDs.Add("");
+                                arFacebookTrackPageAutoIDs.Add("");
                             if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
-                                arFacebookTrackPageDOITIDs.Add(dbReader.GetString(11));
+                                arFacebookTrackPageEmails.Add(dbReader.GetString(11));
                             else
-                                arFacebookTrackPageDOITIDs.Add("");
+                                arFacebookTrackPageEmails.Add("");
 
-                            arFacebookTrackPageFollowLinkIDs.Add(dbReader.GetString(12));
+                            arFacebookTrackPageMIDs.Add(dbReader.GetString(12));
 
                         }
 
@@ -484,31 +480,31 @@ namespace midaLor
                 for (x = 0; x < arFacebookTrackPageIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookTrackPageIDs[x].ToString());
-                    fnGetFacebookPhotos(arFacebookTrackPageIDs[x].ToString(), arFacebookTrackPageDepIDs[x].ToString(), arFacebookTrackPageCreatedTimeIDs[x].ToString(), arFacebookTrackPageDOITIDs[x].ToString(), arFacebookTrackPageFollowLinkIDs[x].ToString(), "");
+                    fnGetFacebookPhotos(arFacebookTrackPageIDs[x].ToString(), arFacebookTrackPageLastUpdDates[x].ToString(), arFacebookTrackPageAutoIDs[x].ToString(), arFacebookTrackPageEmails[x].ToString(), arFacebookTrackPageMIDs[x].ToString(), "");
                 }
                 x = 0;
                 for (x = 0; x < arFacebookNotePageIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookNotePageIDs[x].ToString());
-                    fnGetFacebookPhotos(arFacebookNotePageIDs[x].ToString(), arFacebookNotePageDepIDs[x].ToString(), arFacebookNotePageCreatedTimeIDs[x].ToString(), arFacebookNotePageDOITIDs[x].ToString(), arFacebookNotePageFollowLinkIDs[x].ToString(), "2");
+                    fnGetFacebookPhotos(arFacebookNotePageIDs[x].ToString(), arFacebookNotePageLastUpdDates[x].ToString(), arFacebookNotePageAutoIDs[x].ToString(), arFacebookNotePageEmails[x].ToString(), arFacebookNotePageMIDs[x].ToString(), "2");
                 }
                 x = 0;
                 for (x = 0; x < arFacebookEventIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookEventIDs[x].ToString());
-                    fnGetFacebookPhotos(arFacebookEventIDs[x].ToString(), arFacebookEventDepIDs[x].ToString(), arFacebookGroupIDs[x].ToString(), arFacebookGroupDepIDs[x].ToString(), arFacebookTrackPageColIDs[x].ToString(), "3");
+                    fnGetFacebookPhotos(arFacebookEventIDs[x].ToString(), arFacebookEventLastUpdDates[x].ToString(), arFacebookEventAutoIDs[x].ToString(), arFacebookEventEmails[x].ToString(), arFacebookEventMIDs[x].ToString(), "3");
                 }
                 x = 0;
                 for (x = 0; x < arFacebookWallIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookWallIDs[x].ToString());
-                    fnGetFacebookPhotos(arFacebookWallIDs[x].ToString(), arFacebookWallDepIDs[x].ToString(), arFacebookLPageIDs[x].ToString(), arFacebookLPageDepIDs[x].ToString(), arFacebookNotePageColIDs[x].ToString(), "4");
+                    fnGetFacebookPhotos(arFacebookWallIDs[x].ToString(), arFacebookWallLastUpdDates[x].ToString(), arFacebookWallAutoIDs[x].ToString(), arFacebookWallEmails[x].ToString(), arFacebookWallMIDs[x].ToString(), "4");
                 }
                 x = 0;
                 for (x = 0; x < arFacebookIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook=", arFacebookIDs[x].ToString());
-                    fnGetFacebookPhotos(arFacebookIDs[x].ToString(), arFacebookDepIDs[x].ToString(), arFacebookFanIDs[x].ToString(), arFacebookFanDepIDs[x].ToString(), arFacebookFanPageColIDs[x].ToString(), "5");
+                    fnGetFacebookPhotos(arFacebookIDs[x].ToString(), arFacebookLastUpdDates[x].ToString(), arFacebookAutoIDs[x].ToString(), arFacebookEmails[x].ToString(), arFacebookMIDs[x].ToString(), "5");
                 }
             }
             System.Web.HttpContext.Current.Trace.Warn("End fnGetFB_PH_ID");
@@ -525,10 +521,10 @@ namespace midaLor
 
             System.Web.HttpContext.Current.Trace.Warn("Start fnGetFB_DTL_ID");
             ArrayList arFacebookIDs = new ArrayList();
-            ArrayList arFacebookDepIDs = new ArrayList();
-            ArrayList arFacebookFanIDs = new ArrayList();
-            ArrayList arFacebookFanDepIDs = new ArrayList();
-            ArrayList arFacebookFanPageColIDs = new ArrayList();
+            ArrayList arFacebookLastUpdDates = new ArrayList();
+            ArrayList arFacebookAutoIDs = new ArrayList();
+            ArrayList arFacebookEmails = new ArrayList();
+            ArrayList arFacebookMIDs = new ArrayList();
 
 
             strLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
@@ -556,22 +552,22 @@ namespace midaLor
                             arFacebookIDs.Add(dbReader.GetString(0));
 
                             // A missing date again falls back to LASTUPDATEDDATE, which keeps
-                            // arFacebookDepIDs the same length as arFacebookIDs.
+                            // arFacebookLastUpdDates the same length as arFacebookIDs.
                             if (!dbReader.IsDBNull(1) && dbReader.GetString(1) != "")
-                                arFacebookDepIDs.Add(dbReader.GetString(1));
+                                arFacebookLastUpdDates.Add(dbReader.GetString(1));
                             else
-                                arFacebookDepIDs.Add(strLastUpdatedDate);
+                                arFacebookLastUpdDates.Add(strLastUpdatedDate);
 
                             if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
-                                arFacebookFanIDs.Add(dbReader.GetString(2));
+                                arFacebookAutoIDs.Add(dbReader.GetString(2));
                             else
-                                arFacebookFanIDs.Add("");
+                                arFacebookAutoIDs.Add("");
                             if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
-                                arFacebookFanDepIDs.Add(dbReader.GetString(3));
+                                arFacebookEmails.Add(dbReader.GetString(3));
                             else
-                                arFacebookFanDepIDs.Add("");
+                                arFacebookEmails.Add("");
 
-                            arFacebookFanPageColIDs.Add(dbReader.GetString(4));
+                            arFacebookMIDs.Add(dbReader.GetString(4));
 
                         }
 
@@ -605,7 +601,7 @@ namespace midaLor
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook DETAILS =", arFacebookIDs[x].ToString());
                     // The trailing "" is the type code. Only fan-page ids come from this query.
-                    fnGetFacebookDetails(arFacebookIDs[x].ToString(), arFacebookDepIDs[x].ToString(), arFacebookFanIDs[x].ToString(), arFacebookFanDepIDs[x].ToString(), arFacebookFanPageColIDs[x].ToString(),"");
+                    fnGetFacebookDetails(arFacebookIDs[x].ToString(), arFacebookLastUpdDates[x].ToString(), arFacebookAutoIDs[x].ToString(), arFacebookEmails[x].ToString(), arFacebookMIDs[x].ToString(),"");
                 }
             }
             System.Web.HttpContext.Current.Trace.Warn("End fnGetFB_DTL_ID");
@@ -621,10 +617,10 @@ namespace midaLor
             nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
 
             ArrayList arFacebookIDs = new ArrayList();
-            ArrayList arFacebookDepIDs = new ArrayList();
-            ArrayList arFacebookFanIDs = new ArrayList();
-            ArrayList arFacebookFanDepIDs = new ArrayList();
-            ArrayList arFacebookFanPageColIDs = new ArrayList();
+            ArrayList arFacebookLastUpdDates = new ArrayList();
+            ArrayList arFacebookAutoIDs = new ArrayList();
+            ArrayList arFacebookEmails = new ArrayList();
+            ArrayList arFacebookMIDs = new ArrayList();
 
 
             strLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
@@ -652,20 +648,20 @@ namespace midaLor
                             arFacebookIDs.Add(dbReader.GetString(0));
 
                             if (!dbReader.IsDBNull(1) && dbReader.GetString(1) != "")
-                                arFacebookDepIDs.Add(dbReader.GetString(1));
+                                arFacebookLastUpdDates.Add(dbReader.GetString(1));
                             else
-                                arFacebookDepIDs.Add(strLastUpdatedDate);
+                                arFacebookLastUpdDates.Add(strLastUpdatedDate);
 
                             if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
-                                arFacebookFanIDs.Add(dbReader.GetString(2));
+                                arFacebookAutoIDs.Add(dbReader.GetString(2));
                             else
-                                arFacebookFanIDs.Add("");
+                                arFacebookAutoIDs.Add("");
                             if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
-                                arFacebookFanDepIDs.Add(dbReader.GetString(3));
+                                arFacebookEmails.Add(dbReader.GetString(3));
                             else
-                                arFacebookFanDepIDs.Add("");
+                                arFacebookEmails.Add("");
 
-                            arFacebookFanPageColIDs.Add(dbReader.GetString(4));
+                            arFacebookMIDs.Add(dbReader.GetString(4));
 
                         }
                     }
@@ -694,7 +690,7 @@ namespace midaLor
                 for (x = 0; x < arFacebookIDs.Count; x++)
                 {
                     System.Web.HttpContext.Current.Trace.Write("faceboook COUNT =", arFacebookIDs[x].ToString());
-                    fnGetFacebookCount(arFacebookIDs[x].ToString(), arFacebookDepIDs[x].ToString(), arFacebookFanIDs[x].ToString(), arFacebookFanDepIDs[x].ToString(), arFacebookFanPageColIDs[x].ToString(),"");
+                    fnGetFacebookCount(arFacebookIDs[x].ToString(), arFacebookLastUpdDates[x].ToString(), arFacebookAutoIDs[x].ToString(), arFacebookEmails[x].ToString(), arFacebookMIDs[x].ToString(),"");
                 }
             }
             return "1";
@@ -709,10 +705,10 @@ namespace midaLor
             nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
 
             ArrayList arFacebookIDs = new ArrayList();
-            ArrayList arFacebookDepIDs = new ArrayList();
-            ArrayList arFacebookFanIDs = new ArrayList();
-            ArrayList arFacebookFanDepIDs = new ArrayList();
-            ArrayList arFacebookFanPageColIDs = new ArrayList();
+            ArrayList arFacebookLastUpdDates = new ArrayList();
+            ArrayList arFacebookAutoIDs = new ArrayList();
+            ArrayList arFacebookEmails = new ArrayList();
+            ArrayList arFacebookMIDs = new ArrayList();
 
 
             strLastUpdatedDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
@@ -742,24 +738,24 @@ namespace midaLor
                         // Unlike the other queries, a missing date becomes "" rather than the
                         // configured LASTUPDATEDDATE.
                         if (!dbReader.IsDBNull(1) && dbReader.GetString(1) != "")
-                            arFacebookDepIDs.Add(dbReader.GetString(1));
+                            arFacebookLastUpdDates.Add(dbReader.GetString(1));
                         else
-                            arFacebookDepIDs.Add("");
+                            arFacebookLastUpdDates.Add("");
 
                         if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
-                            arFacebookFanIDs.Add(dbReader.GetString(2));
+                            arFacebookAutoIDs.Add(dbReader.GetString(2));
                         else
-                            arFacebookFanIDs.Add("");
+                            arFacebookAutoIDs.Add("");
 
                         if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
-                            arFacebookFanDepIDs.Add(dbReader.GetString(3));
+                            arFacebookEmails.Add(dbReader.GetString(3));
                         else
-                            arFacebookFanDepIDs.Add("");
+                            arFacebookEmails.Add("");
 
                         if (!dbReader.IsDBNull(4) && dbReader.GetString(4) != "")
-                            arFacebookFanPageColIDs.Add(dbReader.GetString(4));
+                            arFacebookMIDs.Add(dbReader.GetString(4));
                         else
-                            arFacebookFanPageColIDs.Add("");
+                            arFacebookMIDs.Add("");
 
                     }
                 }
@@ -792,7 +788,7 @@ namespace midaLor
                 {
                     // No type code is passed here. Comment fetching takes only the five row
                     // values.
-                    fnGetFacebookComments(arFacebookIDs[x].ToString(), arFacebookDepIDs[x].ToString(), arFacebookFanIDs[x].ToString(), arFacebookFanDepIDs[x].ToString(), arFacebookFanPageColIDs[x].ToString());
+                    fnGetFacebookComments(arFacebookIDs[x].ToString(), arFacebookLastUpdDates[x].ToString(), arFacebookAutoIDs[x].ToString(), arFacebookEmails[x].ToString(), arFacebookMIDs[x].ToString());
                 }
             }
             return "1";
