@@ -28,10 +28,10 @@ namespace midaLor
             string sSQL = "", sResult = "";
             string scrName = "";
             string upddate = System.DateTime.Now.ToShortDateString();
-            string strMainName = "", sLocation = "", sDescription = "", sFollower = "", sFollowing = "", sLon = "", sLat = "", str_ImageURL = "";
-            string sTwitId = "", sUserId = "", sCreatedat = "", sRetCount = "", sFavCount = "";
+            string sTwitterUserId = "", sLocation = "", sDescription = "", sFollower = "", sFollowing = "", sLon = "", sLat = "", str_ImageURL = "";
+            string sTwitId = "", sUserScreenName = "", sCreatedat = "", sRetCount = "", sFavCount = "";
             string sOriginalTweetID = "";
-            string sTwitterHashTags = "", sTweetSource = "", sTweetType = "", sOrgTweetSts = "";
+            string sTweetText = "", sTweetSource = "", sTweetType = "", sOrgTweetSts = "";
             string sInReplyTwitter = "", sInReplyScreen = "", sInReplyStatus = "", sADJSVCTWTP = CommonObj.GetWebConfigValue("ADJUST_TW_TYPE", "0");
             string sTweetCount = "", sListedCount = "", sURL = "";
             string sTimezone = "", sLocationU = "";
@@ -44,7 +44,7 @@ namespace midaLor
             bool bResult = false;
             System.Web.HttpContext.Current.Trace.Write("Insidegettweet", strScreenName);
             string strProxyON = System.Configuration.ConfigurationManager.AppSettings["PROXYSWITCH"].ToString();
-            SocialMedia.Service StService1 = new SocialMedia.Service();
+            SocialMedia.Service StService = new SocialMedia.Service();
             SocialMedia.AuthHeader StAuth = new SocialMedia.AuthHeader();
             ACLMain objACL = new ACLMain();
             string str_URLtwitter = CommonObj.GetWebConfigValue("SM_SERVICE", "0");
@@ -56,20 +56,20 @@ namespace midaLor
             if (strProxyON == "ON")
             {
                 WebProxy myProxy = new WebProxy("http://10.64.60.42:8080", true);
-                StService1.Proxy = myProxy;
-                StService1.Proxy.Credentials = System.Net.CredentialCache.DefaultCredentials;
+                StService.Proxy = myProxy;
+                StService.Proxy.Credentials = System.Net.CredentialCache.DefaultCredentials;
             }
             System.Web.HttpContext.Current.Trace.Write("afterproxy", strScreenName);
-            StService1.Timeout = iTimeout;
+            StService.Timeout = iTimeout;
             StAuth.userName = objACL.ACL_EncryptData(System.Configuration.ConfigurationManager.AppSettings["SoapHeaderUserName"].ToString());
             StAuth.passWord = objACL.ACL_EncryptData(System.Configuration.ConfigurationManager.AppSettings["SoapHeaderPassword"].ToString());
-            String UPHIP = System.Web.HttpContext.Current.Request.UserHostAddress;
-            StAuth.ipAddress = UPHIP;
+            String sIPAddress = System.Web.HttpContext.Current.Request.UserHostAddress;
+            StAuth.ipAddress = sIPAddress;
             System.Web.HttpContext.Current.Trace.Write("url", str_URLtwitter);
             string str_serviceSource = System.Configuration.ConfigurationManager.AppSettings["SERVICE_SOURCE"].ToString();
-            string iSRVC_TWEET = System.Configuration.ConfigurationManager.AppSettings["SRVC_TWEET"].ToString();
-            StService1.AuthHeaderValue = StAuth;
-            StService1.Url = fnGetDistributedServiceURL(Convert.ToInt32(iSRVC_TWEET), Int32.Parse(str_serviceSource));
+            string str_serviceTweet = System.Configuration.ConfigurationManager.AppSettings["SRVC_TWEET"].ToString();
+            StService.AuthHeaderValue = StAuth;
+            StService.Url = fnGetDistributedServiceURL(Convert.ToInt32(str_serviceTweet), Int32.Parse(str_serviceSource));
             objACL.Dispose();
 
             DBAccess objDBAccess = null;
@@ -82,7 +82,7 @@ namespace midaLor
             try
             {
                 string st = DateTime.Now.ToString();
-                string sTweet = StService1.GetOnlineTweetsEx(DateTime.Parse(strLastUpdDate), DateTime.Now, ref strDate, "", strScreenName);
+                string sTweet = StService.GetOnlineTweetsEx(DateTime.Parse(strLastUpdDate), DateTime.Now, ref strDate, "", strScreenName);
                 objDBAccess = new DBAccess(nDBEngine, gszConnectionString);
                 objDBAccess.BeignTransaction();
                 sTweet = CommonObj.SpecialEncodeFormFieldData(sTweet);
@@ -165,11 +165,11 @@ namespace midaLor
                                     scrName = "";
                                 if (n.SelectSingleNode("TWEET_TEXT") != null)
                                 {
-                                    sTwitterHashTags = n.SelectSingleNode("TWEET_TEXT").InnerXml;
-                                    sTwitterHashTags = sTwitterHashTags.Replace("'", " ");
+                                    sTweetText = n.SelectSingleNode("TWEET_TEXT").InnerXml;
+                                    sTweetText = sTweetText.Replace("'", " ");
                                 }
                                 else
-                                    sTwitterHashTags = "";
+                                    sTweetText = "";
                                 if (n.SelectSingleNode("ORIGINAL_TWEET_BY") != null)
                                 {
                                     sOriginalTweetID = n.SelectSingleNode("ORIGINAL_TWEET_BY").InnerXml;
@@ -193,18 +193,18 @@ namespace midaLor
                                     sFavCount = "";
                                 if (n.SelectSingleNode("Screen_Name") != null)
                                 {
-                                    sUserId = n.SelectSingleNode("Screen_Name").InnerXml;
-                                    sUserId = sUserId.Replace("'", " ");
+                                    sUserScreenName = n.SelectSingleNode("Screen_Name").InnerXml;
+                                    sUserScreenName = sUserScreenName.Replace("'", " ");
                                 }
                                 else
-                                    sUserId = "";
+                                    sUserScreenName = "";
                                 if (n.SelectSingleNode("TWITTER_USER_ID") != null)
                                 {
-                                    strMainName = n.SelectSingleNode("TWITTER_USER_ID").InnerXml;
-                                    strMainName = strMainName.Replace("'", " ");
+                                    sTwitterUserId = n.SelectSingleNode("TWITTER_USER_ID").InnerXml;
+                                    sTwitterUserId = sTwitterUserId.Replace("'", " ");
                                 }
                                 else
-                                    strMainName = "";
+                                    sTwitterUserId = "";
                                 if (n.SelectSingleNode("Location") != null)
                                 {
                                     sLocation = n.SelectSingleNode("Location").InnerXml;
@@ -681,7 +681,7 @@ namespace midaLor
 
                                 string[] st_createdate = sCreatedat.Split('T');
                                 string[] strDate1 = sCreatedat.Split('+');
-                                sTwitterHashTags = sTwitterHashTags.Replace("'", "''");
+                                sTweetText = sTweetText.Replace("'", "''");
 
                                 if (System.Configuration.ConfigurationManager.AppSettings["PhysicalSave"] == "1")
                                 {
@@ -711,7 +711,7 @@ namespace midaLor
                                 sSQL = " INSERT INTO " + FTSM_SCHEMA + "SM_TWITTER_ST(TWEET_ID,STATUS_ID,SCREEN_NAME,TWEET, CREATED_AT,TIME_STAMP,USER_NAME,AUTO_ID,MAIN_NAME,INT_URL,LON,LAT,LOCATION,FOLLOWER,FOLLOWING,TWITTER_USER_ID,USER_SCREEN_NAME,DESCRIPTION,FAV_COUNT,RET_COUNT,SOURCE,TIME_TW, FULL_DATE,ORG_TWEET_ID, USR_LOC, USR_TIMEZONE, TWEET_TYPE, ORG_TWEET_STS, IN_REP_SCR, IN_REP_USRID,IN_REP_STS,IS_PROC,PIC_URL) VALUES('";
                                 sSQL += sTwitId + "','0',N'";
                                 sSQL += scrName + "',N'";
-                                sSQL += sTwitterHashTags + "',CONVERT(varchar(10),'";
+                                sSQL += sTweetText + "',CONVERT(varchar(10),'";
                                 sSQL += sCreatedat + "',101),'";
                                 sSQL += System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "','";
                                 sSQL += sEmailSql + "','";
@@ -723,8 +723,8 @@ namespace midaLor
                                 sSQL += sLocation + "','";
                                 sSQL += sFollower + "','";
                                 sSQL += sFollowing + "','";
-                                sSQL += strMainName + "',N'";
-                                sSQL += sUserId + "',N'";
+                                sSQL += sTwitterUserId + "',N'";
+                                sSQL += sUserScreenName + "',N'";
                                 sSQL += sDescription + "','";
                                 sSQL += sFavCount + "','";
                                 sSQL += sRetCount + "',N'";
@@ -802,7 +802,7 @@ namespace midaLor
                     }
                 }
                 string et = DateTime.Now.ToString();
-                writeToFile(strScreenName + "_" + strAutoId, "TWHT", sTweet, "---", "---", StService1.Url, st, et);
+                writeToFile(strScreenName + "_" + strAutoId, "TWHT", sTweet, "---", "---", StService.Url, st, et);
             }
             catch (Exception ex)
             {
