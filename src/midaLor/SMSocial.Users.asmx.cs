@@ -20,11 +20,11 @@ namespace midaLor
         #region INSTAGRAM USERSRCH RETRIEVE
         public void fnGetInstagramUserSRCH(string strScreenName, string strAutoId, string strEmail, string strMID, string accountNbr, string strSearchCriteria)
         {
-            string st = "";
+            string szResponse = "";
             string szUpdateSql = "";
             string szXmlData = "";
             string szLogInfo = "";
-            string selectFS = "";
+            string szInsertSql = "";
             string szRetMsg = DateTime.Now.ToShortDateString();
             int I = 0;
 
@@ -34,7 +34,7 @@ namespace midaLor
             XmlNodeList searchesnodeList;
 
 
-            string szstrXMLError = "";
+            string szXMLError = "";
             int nPageCount = 0;
 
             int nRecordCount = 0;
@@ -45,7 +45,7 @@ namespace midaLor
             proxyValue = System.Configuration.ConfigurationManager.AppSettings["PROXYSWITCH"].ToString();
 
 
-            OA.DB.DBAccess sz = null;
+            OA.DB.DBAccess objDB = null;
             Service ssrv = new Service();
             AuthHeader auth = new AuthHeader();
             ACLMain objAcl = new ACLMain();
@@ -60,12 +60,12 @@ namespace midaLor
 
             this.nDBEngine = int.Parse(this.CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
 
-            string stSMtURL = "";
+            string szURL = "";
             string szConnection = "";
 
-            stSMtURL = this.CommonObj.GetWebConfigValue("SM_SERVICE", "0");
+            szURL = this.CommonObj.GetWebConfigValue("SM_SERVICE", "0");
             szConnection = this.CommonObj.GetWebConfigValue("SM_CONNECTIONSTRING", "0");
-            szstrXMLError = "Enter SM INSN";
+            szXMLError = "Enter SM INSN";
             nPageCount = 10;
             nRecordCount = 0;
 
@@ -80,7 +80,7 @@ namespace midaLor
             }
             HttpContext.Current.Trace.Write("afterproxy", strScreenName);
 
-            ssrv.Url = stSMtURL;
+            ssrv.Url = szURL;
 
             auth.userName = objAcl.ACL_EncryptData(ConfigurationManager.AppSettings["SoapHeaderUserName"].ToString());
             auth.passWord = objAcl.ACL_EncryptData(ConfigurationManager.AppSettings["SoapHeaderPassword"].ToString());
@@ -88,7 +88,7 @@ namespace midaLor
             string strIPAddress = HttpContext.Current.Request.UserHostAddress;
             auth.ipAddress = strIPAddress;
 
-            HttpContext.Current.Trace.Write("url", stSMtURL);
+            HttpContext.Current.Trace.Write("url", szURL);
             ssrv.AuthHeaderValue = auth;
             objAcl.Dispose();
             try
@@ -104,43 +104,42 @@ namespace midaLor
                 var tWSCall = DateTime.Now.ToString();
                 // The first page request always goes out with MAX_ID 1; each page that returns
                 // matches bumps MAX_ID so the next request asks for the following page.
-                st = ssrv.ObtainInstagramUserSearch(strScreenName, MAX_ID, strSearchCriteria, out APICallsUsed, out OCOLIMIT);
+                szResponse = ssrv.ObtainInstagramUserSearch(strScreenName, MAX_ID, strSearchCriteria, out APICallsUsed, out OCOLIMIT);
                 var tWSReturn = DateTime.Now.ToString();
-                writeToFile(strScreenName + "_" + strAutoId, "INST_USER_SRCH", st, "---", "---", ssrv.Url, tWSCall, tWSReturn);
+                writeToFile(strScreenName + "_" + strAutoId, "INST_USER_SRCH", szResponse, "---", "---", ssrv.Url, tWSCall, tWSReturn);
 
-                sz = new OA.DB.DBAccess(this.nDBEngine, this.gszConnectionString);
-                sz.BeignTransaction();
+                objDB = new OA.DB.DBAccess(this.nDBEngine, this.gszConnectionString);
+                objDB.BeignTransaction();
 
                 // These substring checks are how the gateway signals failure, since it returns
-                // error text in place of XML. st.Contains runs before the null test, so a null
+                // error text in place of XML. szResponse.Contains runs before the null test, so a null
                 // reply throws here and is caught by the outer handler rather than reaching
                 // fnErrorStatus.
-                if (st.Contains("No response from instagram") || st.Contains("Logged errorId =") || 
-                    st.Contains("Bad Request") || st.Contains("Not Found") || st == "" ||
-                    st == null)
+                if (szResponse.Contains("No response from instagram") || szResponse.Contains("Logged errorId =") || 
+                    szResponse.Contains("Bad Request") || szResponse.Contains("Not Found") || szResponse == "" ||
+                    szResponse == null)
                 {
                     
                     // The failure status is written and committed inside the same transaction
                     // opened just above, so it is recorded even though nothing else is stored.
-                    fnErrorStatus(sz, "INST_SRCH_ST_ID", strMID, szSource);
-                    sz.CommitTranaction();
+                    fnErrorStatus(objDB, "INST_SRCH_ST_ID", strMID, szSource);
+                    objDB.CommitTranaction();
                 }
                 else
                 {
-                   if (st != "" && st != null)
+                   if (szResponse != "" && szResponse != null)
                    {
                        // The loop ends only when a page comes back with no InstagramUsersMatch
                        // nodes or when any step throws; every page with matches triggers another
                        // gateway call at the bottom of the loop.
                        while (!blprocess)
                        {
-                           // Each pass re-encodes and re-parses st, so the reply fetched at the
+                           // Each pass re-encodes and re-parses szResponse, so the reply fetched at the
                            // end of the previous pass is what this pass reads.
-                           st = CommonObj.SpecialEncodeFormFieldData(st);
-                           doc = LoadXmlDoc(st);
-                           XmlNode MatchedUsers = doc.DocumentElement;
+                           szResponse = CommonObj.SpecialEncodeFormFieldData(szResponse);
+                           doc = LoadXmlDoc(szResponse);
                            XmlNode root = doc.DocumentElement;
-                           HttpContext.Current.Trace.Write("xml", st);
+                           HttpContext.Current.Trace.Write("xml", szResponse);
 
                            try
                            {
@@ -155,7 +154,7 @@ namespace midaLor
                                string USER_FLWR_CNT = "";
                                string USER_FLWING_CNT = "";
                                string USERS_REC_ID = "";
-                               searchesnodeList = MatchedUsers.SelectNodes("InstagramUsersMatch");
+                               searchesnodeList = root.SelectNodes("InstagramUsersMatch");
                                HttpContext.Current.Trace.Write("nodeList.Count= ", searchesnodeList.Count.ToString());
 
                                // A non-empty page keeps blprocess false so the loop fetches the
@@ -281,9 +280,9 @@ namespace midaLor
                                        insertData[32] = "',101),'";
                                        insertData[33] = EscapeSqlLiteral(strAutoId);
                                        insertData[34] = "')";
-                                       selectFS = string.Concat(insertData);
-                                       HttpContext.Current.Trace.Write("in DB 1", selectFS);
-                                       sz.ExecCommand(selectFS);
+                                       szInsertSql = string.Concat(insertData);
+                                       HttpContext.Current.Trace.Write("in DB 1", szInsertSql);
+                                       objDB.ExecCommand(szInsertSql);
                                    }
                                }
                                else
@@ -292,7 +291,7 @@ namespace midaLor
                                    // a search with no matches at all is marked as an error, while
                                    // running out of pages later is a normal finish.
                                    if (MAX_ID <= 1)
-                                       fnErrorStatus(sz, "INST_SRCH_ST_ID", strMID, szSource);
+                                       fnErrorStatus(objDB, "INST_SRCH_ST_ID", strMID, szSource);
 
                                    blprocess = true;
                                }
@@ -306,19 +305,19 @@ namespace midaLor
                                        HttpContext.Current.Trace.Warn("UPDATE: " + szUpdateSql);
                                        szUpdateSql = "UPDATE FM_lK SET INST_SRCH_LAST_UP = CONVERT(varchar(10),'" + System.DateTime.Now.ToString("MM/dd/yyyy") + "',101) WHERE M_ID = '" + EscapeSqlLiteral(strMID) + "'";
                                        HttpContext.Current.Trace.Write("in DB 2", szUpdateSql);
-                                       sz.ExecCommand(szUpdateSql);
-                                       sz.CommitTranaction();
+                                       objDB.ExecCommand(szUpdateSql);
+                                       objDB.CommitTranaction();
 
                                }
 
 
                                if (!blprocess)
                                {
-                                   HttpContext.Current.Trace.Warn("strXML: " + st);
+                                   HttpContext.Current.Trace.Warn("strXML: " + szResponse);
                                    // The next page is requested only after this page's rows were
                                    // executed; if this call throws, the catch below rolls back
                                    // every page stored so far.
-                                   st = ssrv.ObtainInstagramUserSearch(strScreenName, MAX_ID, strSearchCriteria, out APICallsUsed, out OCOLIMIT);
+                                   szResponse = ssrv.ObtainInstagramUserSearch(strScreenName, MAX_ID, strSearchCriteria, out APICallsUsed, out OCOLIMIT);
                                }
                            }
                            catch (Exception ex)
@@ -340,13 +339,13 @@ namespace midaLor
                                // escape the handler.
                                try
                                {
-                                   sz.RollBackTransaction();
+                                   objDB.RollBackTransaction();
                                }
                                catch (Exception ex2)
                                {
                                    HttpContext.Current.Trace.Warn(ex2.ToString());
                                    // Handle the exception that the transaction failed to roll back.
-                                   if (sz.ConnectionString != null)
+                                   if (objDB.ConnectionString != null)
                                    {
                                        Console.WriteLine("An exception of type " + ex2.GetType() +
                                            " was encountered while attempting to roll back the transaction.");
@@ -363,7 +362,7 @@ namespace midaLor
                 // This outer handler catches failures outside the paging loop, such as the first
                 // gateway call, opening the connection, or a null reply; no status row is written
                 // for them.
-                szstrXMLError = ex.Message;
+                szXMLError = ex.Message;
                 szLogInfo = "GETINS ERROR for INSTb New 2  " + strScreenName + ex.Message;
                 nPageCount = 901;
                 nRecordCount = 913;
@@ -372,12 +371,12 @@ namespace midaLor
             #endregion
             finally
             {
-                // sz stays null when the failure happens before the connection is created, so
+                // objDB stays null when the failure happens before the connection is created, so
                 // cleanup is skipped in that case.
-                if (sz != null)
+                if (objDB != null)
                 {
-                    sz.CleanUp();
-                    sz.Dispose();
+                    objDB.CleanUp();
+                    objDB.Dispose();
                 }
             }
         }
@@ -580,11 +579,11 @@ namespace midaLor
         /// </summary>
         public void fnGetInstagramUserDTL(string strScreenName, string strAutoId, string strEmail, string strMID, string accountNbr, string strSearchCriteria)
         {
-            string st = "";
+            string szResponse = "";
             string szUpdateSql = "";
             string szXmlData = "";
             string szLogInfo = "";
-            string selectFS = "";
+            string szInsertSql = "";
             string szRetMsg = DateTime.Now.ToShortDateString();
             int I = 0;
 
@@ -594,7 +593,7 @@ namespace midaLor
             XmlNodeList searchesnodeList;
 
 
-            string szstrXMLError = "";
+            string szXMLError = "";
             int nPageCount = 0;
 
             int nRecordCount = 0;
@@ -605,7 +604,7 @@ namespace midaLor
             proxyValue = System.Configuration.ConfigurationManager.AppSettings["PROXYSWITCH"].ToString();
 
 
-            OA.DB.DBAccess sz = null;
+            OA.DB.DBAccess objDB = null;
             Service ssrv = new Service();
             AuthHeader auth = new AuthHeader();
             ACLMain objAcl = new ACLMain();
@@ -620,12 +619,12 @@ namespace midaLor
 
             this.nDBEngine = int.Parse(this.CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
 
-            string stSMtURL = "";
+            string szURL = "";
             string szConnection = "";
 
-            stSMtURL = this.CommonObj.GetWebConfigValue("SM_SERVICE", "0");
+            szURL = this.CommonObj.GetWebConfigValue("SM_SERVICE", "0");
             szConnection = this.CommonObj.GetWebConfigValue("SM_CONNECTIONSTRING", "0");
-            szstrXMLError = "Enter SM INSN";
+            szXMLError = "Enter SM INSN";
             nPageCount = 10;
             nRecordCount = 0;
 
@@ -640,7 +639,7 @@ namespace midaLor
             }
             HttpContext.Current.Trace.Write("afterproxy", strScreenName);
 
-            ssrv.Url = stSMtURL;
+            ssrv.Url = szURL;
 
             auth.userName = objAcl.ACL_EncryptData(ConfigurationManager.AppSettings["SoapHeaderUserName"].ToString());
             auth.passWord = objAcl.ACL_EncryptData(ConfigurationManager.AppSettings["SoapHeaderPassword"].ToString());
@@ -648,7 +647,7 @@ namespace midaLor
             string strIPAddress = HttpContext.Current.Request.UserHostAddress;
             auth.ipAddress = strIPAddress;
 
-            HttpContext.Current.Trace.Write("url", stSMtURL);
+            HttpContext.Current.Trace.Write("url", szURL);
             ssrv.AuthHeaderValue = auth;
             objAcl.Dispose();
             try
@@ -662,37 +661,36 @@ namespace midaLor
 
                 var tWSCall = DateTime.Now.ToString();
                 // The detail call takes only the screen name, with no page argument.
-                st = ssrv.ObtainInstagramUserDetails(strScreenName);
+                szResponse = ssrv.ObtainInstagramUserDetails(strScreenName);
                 var tWSReturn = DateTime.Now.ToString();
 
-                writeToFile(strScreenName + "_" + strAutoId, "INST_USER_DTL", st, "---", "---", ssrv.Url, tWSCall, tWSReturn);
+                writeToFile(strScreenName + "_" + strAutoId, "INST_USER_DTL", szResponse, "---", "---", ssrv.Url, tWSCall, tWSReturn);
 
-                sz = new OA.DB.DBAccess(this.nDBEngine, this.gszConnectionString);
-                sz.BeignTransaction();
+                objDB = new OA.DB.DBAccess(this.nDBEngine, this.gszConnectionString);
+                objDB.BeignTransaction();
 
-                if (st.Contains("No response from instagram") || st.Contains("Logged errorId =") ||
-                    st.Contains("Bad Request") || st.Contains("Not Found") || st == "" ||
-                    st == null)
+                if (szResponse.Contains("No response from instagram") || szResponse.Contains("Logged errorId =") ||
+                    szResponse.Contains("Bad Request") || szResponse.Contains("Not Found") || szResponse == "" ||
+                    szResponse == null)
                 {
                     
                     // Same failure path as the search: the error status is committed on its own
                     // and nothing else is stored.
-                    fnErrorStatus(sz, "INST_DTL_ST_ID", strMID, szSource);
-                    sz.CommitTranaction();
+                    fnErrorStatus(objDB, "INST_DTL_ST_ID", strMID, szSource);
+                    objDB.CommitTranaction();
                 }
                 else
                 {
-                    if (st != "" && st != null)
+                    if (szResponse != "" && szResponse != null)
                     {
                         // The detail request has no page argument, so the loop ends after the first
                         // reply: its details are stored and the refresh date is committed.
                         while (!blprocess)
                         {
-                            st = CommonObj.SpecialEncodeFormFieldData(st);
-                            doc = LoadXmlDoc(st);
-                            XmlNode UserDetails = doc.DocumentElement;
+                            szResponse = CommonObj.SpecialEncodeFormFieldData(szResponse);
+                            doc = LoadXmlDoc(szResponse);
                             XmlNode root = doc.DocumentElement;
-                            HttpContext.Current.Trace.Write("xml", st);
+                            HttpContext.Current.Trace.Write("xml", szResponse);
                             try
                             {
                                 string INSTAGRAM_ID = "";
@@ -709,7 +707,7 @@ namespace midaLor
 
                                 //MATCH SEARCH
 
-                                searchesnodeList = UserDetails.SelectNodes("InstagramUserDetails");
+                                searchesnodeList = root.SelectNodes("InstagramUserDetails");
                                 HttpContext.Current.Trace.Write("nodeList.Count= ", searchesnodeList.Count.ToString());
 
                                 if (searchesnodeList.Count > 0)
@@ -814,16 +812,16 @@ namespace midaLor
                                         insertData[30] = "',101),'";
                                         insertData[31] = EscapeSqlLiteral(strAutoId);
                                         insertData[32] = "')";
-                                        selectFS = string.Concat(insertData);
-                                        HttpContext.Current.Trace.Write("in DB 1", selectFS);
-                                        sz.ExecCommand(selectFS);
+                                        szInsertSql = string.Concat(insertData);
+                                        HttpContext.Current.Trace.Write("in DB 1", szInsertSql);
+                                        objDB.ExecCommand(szInsertSql);
                                     }
                                 }
                                 else
                                 {
                                     // An empty reply counts as a failure.
                                     if (MAX_ID <= 1)
-                                        fnErrorStatus(sz, "INST_DTL_ST_ID", strMID, szSource);
+                                        fnErrorStatus(objDB, "INST_DTL_ST_ID", strMID, szSource);
 
                                     blprocess = true;
                                 }
@@ -833,28 +831,28 @@ namespace midaLor
                                      //STATUS UPDATE
                                      HttpContext.Current.Trace.Warn("UPDATE: " + szUpdateSql);
 
-                                     string[] updateFS = new string[5];
-                                     updateFS[0] = "UPDATE FM_lK SET INST_DETAIL_LAST_UP = CONVERT(varchar(10),'";
-                                     updateFS[1] = System.DateTime.Now.ToString("MM/dd/yyyy");
-                                     updateFS[2] = "',101) WHERE M_ID = '";
-                                     updateFS[3] = EscapeSqlLiteral(strMID);
-                                     updateFS[4] = "'";
-                                     szUpdateSql = string.Concat(updateFS);
+                                     string[] updateData = new string[5];
+                                     updateData[0] = "UPDATE FM_lK SET INST_DETAIL_LAST_UP = CONVERT(varchar(10),'";
+                                     updateData[1] = System.DateTime.Now.ToString("MM/dd/yyyy");
+                                     updateData[2] = "',101) WHERE M_ID = '";
+                                     updateData[3] = EscapeSqlLiteral(strMID);
+                                     updateData[4] = "'";
+                                     szUpdateSql = string.Concat(updateData);
                                      // The built statement holds no %NBR% token, so this
                                      // replacement leaves it unchanged.
                                      szUpdateSql = szUpdateSql.Replace("%NBR%", accountNbr);
                                      HttpContext.Current.Trace.Write("in DB 2", szUpdateSql);
-                                     sz.ExecCommand(szUpdateSql);
+                                     objDB.ExecCommand(szUpdateSql);
                                      // The commit covers the detail rows inserted above
                                      // together with the refresh date, so they succeed or
                                      // roll back as one.
-                                     sz.CommitTranaction();
+                                     objDB.CommitTranaction();
                                  }
 
                                 if (!blprocess)
                                 {
-                                    HttpContext.Current.Trace.Warn("strXML: " + st);
-                                    st = ssrv.ObtainInstagramUserDetails(strScreenName);
+                                    HttpContext.Current.Trace.Warn("strXML: " + szResponse);
+                                    szResponse = ssrv.ObtainInstagramUserDetails(strScreenName);
                                 }
                             }
                             catch (Exception ex) 
@@ -869,13 +867,13 @@ namespace midaLor
 
                                 try
                                 {
-                                    sz.RollBackTransaction();
+                                    objDB.RollBackTransaction();
                                 }
                                 catch (Exception ex2)
                                 {
                                     HttpContext.Current.Trace.Warn(ex2.ToString());
                                     // Handle the exception that the transaction failed to roll back.
-                                    if (sz.ConnectionString != null)
+                                    if (objDB.ConnectionString != null)
                                     {
                                         Console.WriteLine("An exception of type " + ex2.GetType() +
                                             " was encountered while attempting to roll back the transaction.");
@@ -889,7 +887,7 @@ namespace midaLor
             #region EXCEPTION
             catch (Exception ex)
             {
-                szstrXMLError = ex.Message;
+                szXMLError = ex.Message;
                 szLogInfo = "GETINS ERROR for INSTb New 2  " + strScreenName + ex.Message;
                 nPageCount = 901;
                 nRecordCount = 913;
@@ -898,10 +896,10 @@ namespace midaLor
             #endregion
             finally
             {
-                if (sz != null)
+                if (objDB != null)
                 {
-                    sz.CleanUp();
-                    sz.Dispose();
+                    objDB.CleanUp();
+                    objDB.Dispose();
                 }
             }
         }
@@ -926,7 +924,7 @@ namespace midaLor
             ArrayList lastUpd = new ArrayList();
             ArrayList MID = new ArrayList();
             ArrayList accnt = new ArrayList();
-            ArrayList arrsrchCrit = new ArrayList();
+            ArrayList arrEmail = new ArrayList();
 
             szLastUpDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
 
@@ -964,7 +962,7 @@ namespace midaLor
                         accnt.Add(dbReader.GetString(3));
                     else
                         accnt.Add(string.Empty);
-                    arrsrchCrit.Add(dbReader.GetString(4));
+                    arrEmail.Add(dbReader.GetString(4));
                 }
             }
             catch (Exception ex)
@@ -995,7 +993,7 @@ namespace midaLor
                     // Each account is processed in turn within this request, so the total run time
                     // grows with the number of rows returned.
                     fnGetTweetsFollowers(scrnName[x].ToString(), lastUpd[x].ToString(),
-                         accnt[x].ToString(), arrsrchCrit[x].ToString(), MID[x].ToString());
+                         accnt[x].ToString(), arrEmail[x].ToString(), MID[x].ToString());
                 }
             }
             return "1";
