@@ -32,7 +32,7 @@ namespace midaLor
 
             gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
             nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
-            ArrayList arrList = new ArrayList();
+            ArrayList arrListCFBM = new ArrayList();
 
             ArrayList arrListFFBM = new ArrayList();
             ArrayList arrListLastUpdDateFFBM = new ArrayList();
@@ -64,107 +64,107 @@ namespace midaLor
             ArrayList arrListMIDD = new ArrayList();
             strDate = CommonObj.GetWebConfigValue("LASTUPDATEDDATE", "0");
 
-            DBReader dbAccess = null;
+            DBReader dbReader = null;
             DBAccess dbaccess = null;
             strSQL = Common.GetQueryFromXML(strQueriesFilePath, "SELECT_TWITTER_ID_GRP");
             strSQL = strSQL.Replace("%FTDB%", gszFTConnectionString);            
             try
             {
-                dbAccess = new DBReader(nDBEngine, gszConnectionString, false, strSQL);
-                if (dbAccess.RecordsCount > 0)
+                dbReader = new DBReader(nDBEngine, gszConnectionString, false, strSQL);
+                if (dbReader.RecordsCount > 0)
                 {
-                    while (dbAccess.Read())
+                    while (dbReader.Read())
                     {
-                        if (!dbAccess.IsDBNull(0) && dbAccess.GetString(0) != "")
+                        if (!dbReader.IsDBNull(0) && dbReader.GetString(0) != "")
                         {
-                            arrList.Add(dbAccess.GetString(0));
-                            if (!dbAccess.IsDBNull(1) && dbAccess.GetString(1) != "")
-                                arrListLastUpdDateFFBM.Add(dbAccess.GetString(1));
+                            arrListFFBM.Add(dbReader.GetString(0));
+                            if (!dbReader.IsDBNull(1) && dbReader.GetString(1) != "")
+                                arrListLastUpdDateFFBM.Add(dbReader.GetString(1));
                             else
                                 arrListLastUpdDateFFBM.Add(strDate);
-                            if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
-                                arrListAIdFFBM.Add(dbAccess.GetString(10));
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arrListAIdFFBM.Add(dbReader.GetString(10));
                             else
                                 arrListAIdFFBM.Add(string.Empty);
-                            if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
-                                arrListEmailFFBM.Add(dbAccess.GetString(11));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arrListEmailFFBM.Add(dbReader.GetString(11));
                             else
                                 arrListEmailFFBM.Add(string.Empty);
 
-                            arrListMIDFFBM.Add(dbAccess.GetString(12));
+                            arrListMIDFFBM.Add(dbReader.GetString(12));
                         }
-                        if (!dbAccess.IsDBNull(2) && dbAccess.GetString(2) != "")
+                        if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
                         {
-                            arrListFFBM.Add(dbAccess.GetString(2));
-                            if (!dbAccess.IsDBNull(3) && dbAccess.GetString(3) != "")
-                                arrListLastUpdDateCFBM.Add(dbAccess.GetString(3));
+                            arrListCFBM.Add(dbReader.GetString(2));
+                            if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
+                                arrListLastUpdDateCFBM.Add(dbReader.GetString(3));
                             else
                                 arrListLastUpdDateCFBM.Add(strDate);
-                            if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
-                                arrListAIdCFBM.Add(dbAccess.GetString(10));
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arrListAIdCFBM.Add(dbReader.GetString(10));
                             else
                                 arrListAIdCFBM.Add(string.Empty);
-                            if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
-                                arrListEmailCFBM.Add(dbAccess.GetString(11));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arrListEmailCFBM.Add(dbReader.GetString(11));
                             else
                                 arrListEmailCFBM.Add(string.Empty);
 
-                            arrListMIDCFBM.Add(dbAccess.GetString(12));
+                            arrListMIDCFBM.Add(dbReader.GetString(12));
                         }
-                        if (!dbAccess.IsDBNull(4) && dbAccess.GetString(4) != "")
+                        if (!dbReader.IsDBNull(4) && dbReader.GetString(4) != "")
                         {
-                            arrListD.Add(dbAccess.GetString(4));
-                            if (!dbAccess.IsDBNull(5) && dbAccess.GetString(5) != "")
-                                arrListLastUpdDateD.Add(dbAccess.GetString(5));
+                            arrListD.Add(dbReader.GetString(4));
+                            if (!dbReader.IsDBNull(5) && dbReader.GetString(5) != "")
+                                arrListLastUpdDateD.Add(dbReader.GetString(5));
                             else
                                 arrListLastUpdDateD.Add(strDate);
-                            if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
-                                arrListAIdD.Add(dbAccess.GetString(10));
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arrListAIdD.Add(dbReader.GetString(10));
                             else
                                 arrListAIdD.Add(string.Empty);
-                            if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
-                                arrListEmailD.Add(dbAccess.GetString(11));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arrListEmailD.Add(dbReader.GetString(11));
                             else
                                 arrListEmailD.Add(string.Empty);
 
-                            arrListMIDD.Add(dbAccess.GetString(12));
+                            arrListMIDD.Add(dbReader.GetString(12));
                         }
-                        if (!dbAccess.IsDBNull(6) && dbAccess.GetString(6) != "")
+                        if (!dbReader.IsDBNull(6) && dbReader.GetString(6) != "")
                         {
-                            arrListLkFBM.Add(dbAccess.GetString(6));
-                            if (!dbAccess.IsDBNull(7) && dbAccess.GetString(7) != "")
-                                arrListLastUpdDateLkFBM.Add(dbAccess.GetString(7));
+                            arrListLkFBM.Add(dbReader.GetString(6));
+                            if (!dbReader.IsDBNull(7) && dbReader.GetString(7) != "")
+                                arrListLastUpdDateLkFBM.Add(dbReader.GetString(7));
                             else
                                 arrListLastUpdDateLkFBM.Add(strDate);
-                            if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
-                                arrListAIdLkFBM.Add(dbAccess.GetString(10));
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arrListAIdLkFBM.Add(dbReader.GetString(10));
                             else
                                 arrListAIdLkFBM.Add(string.Empty);
-                            if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
-                                arrListEmailLkFBM.Add(dbAccess.GetString(11));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arrListEmailLkFBM.Add(dbReader.GetString(11));
                             else
                                 arrListEmailLkFBM.Add(string.Empty);
 
-                            arrListMIDLkFBM.Add(dbAccess.GetString(12));
+                            arrListMIDLkFBM.Add(dbReader.GetString(12));
                         }
 
-                        if (!dbAccess.IsDBNull(8) && dbAccess.GetString(8) != "")
+                        if (!dbReader.IsDBNull(8) && dbReader.GetString(8) != "")
                         {
-                            arrListNSFBM.Add(dbAccess.GetString(8));
-                            if (!dbAccess.IsDBNull(9) && dbAccess.GetString(9) != "")
-                                arrListLastUpdDateNSFBM.Add(dbAccess.GetString(9));
+                            arrListNSFBM.Add(dbReader.GetString(8));
+                            if (!dbReader.IsDBNull(9) && dbReader.GetString(9) != "")
+                                arrListLastUpdDateNSFBM.Add(dbReader.GetString(9));
                             else
                                 arrListLastUpdDateNSFBM.Add(strDate);
-                            if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
-                                arrListAIdNSFBM.Add(dbAccess.GetString(10));
+                            if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                arrListAIdNSFBM.Add(dbReader.GetString(10));
                             else
                                 arrListAIdNSFBM.Add(string.Empty);
-                            if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
-                                arrListEmailNSFBM.Add(dbAccess.GetString(11));
+                            if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                arrListEmailNSFBM.Add(dbReader.GetString(11));
                             else
                                 arrListEmailNSFBM.Add(string.Empty);
 
-                            arrListMIDNSFBM.Add(dbAccess.GetString(12));
+                            arrListMIDNSFBM.Add(dbReader.GetString(12));
                         }
                     }
                 }
@@ -172,101 +172,101 @@ namespace midaLor
                 {
                     strSQL = Common.GetQueryFromXML(strQueriesFilePath, "SELECT_TWITTER_ID2_GRP");
                     strSQL = strSQL.Replace("%FTDB%", gszFTConnectionString);
-                    dbAccess = new DBReader(nDBEngine, gszConnectionString, false, strSQL);
-                    if (dbAccess.RecordsCount > 0)
+                    dbReader = new DBReader(nDBEngine, gszConnectionString, false, strSQL);
+                    if (dbReader.RecordsCount > 0)
                     {
-                        while (dbAccess.Read())
+                        while (dbReader.Read())
                         {
-                            if (!dbAccess.IsDBNull(0) && dbAccess.GetString(0) != "")
+                            if (!dbReader.IsDBNull(0) && dbReader.GetString(0) != "")
                             {
-                                arrList.Add(dbAccess.GetString(0));
-                                if (!dbAccess.IsDBNull(1) && dbAccess.GetString(1) != "")
-                                    arrListLastUpdDateFFBM.Add(dbAccess.GetString(1));
+                                arrListFFBM.Add(dbReader.GetString(0));
+                                if (!dbReader.IsDBNull(1) && dbReader.GetString(1) != "")
+                                    arrListLastUpdDateFFBM.Add(dbReader.GetString(1));
                                 else
                                     arrListLastUpdDateFFBM.Add(strDate);
-                                if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
-                                    arrListAIdFFBM.Add(dbAccess.GetString(10));
+                                if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                    arrListAIdFFBM.Add(dbReader.GetString(10));
                                 else
                                     arrListAIdFFBM.Add(string.Empty);
-                                if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
-                                    arrListEmailFFBM.Add(dbAccess.GetString(11));
+                                if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                    arrListEmailFFBM.Add(dbReader.GetString(11));
                                 else
                                     arrListEmailFFBM.Add(string.Empty);
 
-                                arrListMIDFFBM.Add(dbAccess.GetString(12));
+                                arrListMIDFFBM.Add(dbReader.GetString(12));
                             }
-                            if (!dbAccess.IsDBNull(2) && dbAccess.GetString(2) != "")
+                            if (!dbReader.IsDBNull(2) && dbReader.GetString(2) != "")
                             {
-                                arrListFFBM.Add(dbAccess.GetString(2));
-                                if (!dbAccess.IsDBNull(3) && dbAccess.GetString(3) != "")
-                                    arrListLastUpdDateCFBM.Add(dbAccess.GetString(3));
+                                arrListCFBM.Add(dbReader.GetString(2));
+                                if (!dbReader.IsDBNull(3) && dbReader.GetString(3) != "")
+                                    arrListLastUpdDateCFBM.Add(dbReader.GetString(3));
                                 else
                                     arrListLastUpdDateCFBM.Add(strDate);
-                                if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
-                                    arrListAIdCFBM.Add(dbAccess.GetString(10));
+                                if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                    arrListAIdCFBM.Add(dbReader.GetString(10));
                                 else
                                     arrListAIdCFBM.Add(string.Empty);
-                                if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
-                                    arrListEmailCFBM.Add(dbAccess.GetString(11));
+                                if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                    arrListEmailCFBM.Add(dbReader.GetString(11));
                                 else
                                     arrListEmailCFBM.Add(string.Empty);
 
-                                arrListMIDCFBM.Add(dbAccess.GetString(12));
+                                arrListMIDCFBM.Add(dbReader.GetString(12));
                             }
-                            if (!dbAccess.IsDBNull(4) && dbAccess.GetString(4) != "")
+                            if (!dbReader.IsDBNull(4) && dbReader.GetString(4) != "")
                             {
-                                arrListD.Add(dbAccess.GetString(4));
-                                if (!dbAccess.IsDBNull(5) && dbAccess.GetString(5) != "")
-                                    arrListLastUpdDateD.Add(dbAccess.GetString(5));
+                                arrListD.Add(dbReader.GetString(4));
+                                if (!dbReader.IsDBNull(5) && dbReader.GetString(5) != "")
+                                    arrListLastUpdDateD.Add(dbReader.GetString(5));
                                 else
                                     arrListLastUpdDateD.Add(strDate);
-                                if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
-                                    arrListAIdD.Add(dbAccess.GetString(10));
+                                if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                    arrListAIdD.Add(dbReader.GetString(10));
                                 else
                                     arrListAIdD.Add(string.Empty);
-                                if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
-                                    arrListEmailD.Add(dbAccess.GetString(11));
+                                if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                    arrListEmailD.Add(dbReader.GetString(11));
                                 else
                                     arrListEmailD.Add(string.Empty);
 
-                                arrListMIDD.Add(dbAccess.GetString(12));
+                                arrListMIDD.Add(dbReader.GetString(12));
                             }
-                            if (!dbAccess.IsDBNull(6) && dbAccess.GetString(6) != "")
+                            if (!dbReader.IsDBNull(6) && dbReader.GetString(6) != "")
                             {
-                                arrListLkFBM.Add(dbAccess.GetString(6));
-                                if (!dbAccess.IsDBNull(7) && dbAccess.GetString(7) != "")
-                                    arrListLastUpdDateLkFBM.Add(dbAccess.GetString(7));
+                                arrListLkFBM.Add(dbReader.GetString(6));
+                                if (!dbReader.IsDBNull(7) && dbReader.GetString(7) != "")
+                                    arrListLastUpdDateLkFBM.Add(dbReader.GetString(7));
                                 else
                                     arrListLastUpdDateLkFBM.Add(strDate);
-                                if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
-                                    arrListAIdLkFBM.Add(dbAccess.GetString(10));
+                                if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                    arrListAIdLkFBM.Add(dbReader.GetString(10));
                                 else
                                     arrListAIdLkFBM.Add(string.Empty);
-                                if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
-                                    arrListEmailLkFBM.Add(dbAccess.GetString(11));
+                                if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                    arrListEmailLkFBM.Add(dbReader.GetString(11));
                                 else
                                     arrListEmailLkFBM.Add(string.Empty);
 
-                                arrListMIDLkFBM.Add(dbAccess.GetString(12));
+                                arrListMIDLkFBM.Add(dbReader.GetString(12));
                             }
 
-                            if (!dbAccess.IsDBNull(8) && dbAccess.GetString(8) != "")
+                            if (!dbReader.IsDBNull(8) && dbReader.GetString(8) != "")
                             {
-                                arrListNSFBM.Add(dbAccess.GetString(8));
-                                if (!dbAccess.IsDBNull(9) && dbAccess.GetString(9) != "")
-                                    arrListLastUpdDateNSFBM.Add(dbAccess.GetString(9));
+                                arrListNSFBM.Add(dbReader.GetString(8));
+                                if (!dbReader.IsDBNull(9) && dbReader.GetString(9) != "")
+                                    arrListLastUpdDateNSFBM.Add(dbReader.GetString(9));
                                 else
                                     arrListLastUpdDateNSFBM.Add(strDate);
-                                if (!dbAccess.IsDBNull(10) && dbAccess.GetString(10) != "")
-                                    arrListAIdNSFBM.Add(dbAccess.GetString(10));
+                                if (!dbReader.IsDBNull(10) && dbReader.GetString(10) != "")
+                                    arrListAIdNSFBM.Add(dbReader.GetString(10));
                                 else
                                     arrListAIdNSFBM.Add(string.Empty);
-                                if (!dbAccess.IsDBNull(11) && dbAccess.GetString(11) != "")
-                                    arrListEmailNSFBM.Add(dbAccess.GetString(11));
+                                if (!dbReader.IsDBNull(11) && dbReader.GetString(11) != "")
+                                    arrListEmailNSFBM.Add(dbReader.GetString(11));
                                 else
                                     arrListEmailNSFBM.Add(string.Empty);
 
-                                arrListMIDNSFBM.Add(dbAccess.GetString(12));
+                                arrListMIDNSFBM.Add(dbReader.GetString(12));
                             }
                         }
                     }
@@ -316,8 +316,8 @@ namespace midaLor
             }
             finally
             {
-                if (dbAccess != null)
-                    dbAccess.Close();
+                if (dbReader != null)
+                    dbReader.Close();
             }
 
             for (int i = 0; i < arrListNSFBM.Count; i++)
@@ -338,16 +338,16 @@ namespace midaLor
                 new SMSocial().fnGetTwitterHashTags(arrListD[i].ToString(), arrListLastUpdDateD[i].ToString(), arrListAIdD[i].ToString(), arrListEmailD[i].ToString(), arrListMIDD[i].ToString(), "3", "");
             }
 
+            for (int i = 0; i < arrListCFBM.Count; i++)
+            {
+                HttpContext.Current.Trace.Write("twitter=", arrListCFBM[i].ToString());
+                new SMSocial().fnGetTwitterHashTags(arrListCFBM[i].ToString(), arrListLastUpdDateCFBM[i].ToString(), arrListAIdCFBM[i].ToString(), arrListEmailCFBM[i].ToString(), arrListMIDCFBM[i].ToString(), "4", "");
+            }
+
             for (int i = 0; i < arrListFFBM.Count; i++)
             {
                 HttpContext.Current.Trace.Write("twitter=", arrListFFBM[i].ToString());
-                new SMSocial().fnGetTwitterHashTags(arrListFFBM[i].ToString(), arrListLastUpdDateCFBM[i].ToString(), arrListAIdCFBM[i].ToString(), arrListEmailCFBM[i].ToString(), arrListMIDCFBM[i].ToString(), "4", "");
-            }
-
-            for (int i = 0; i < arrList.Count; i++)
-            {
-                HttpContext.Current.Trace.Write("twitter=", arrList[i].ToString());
-                new SMSocial().fnGetTwitterHashTags(arrList[i].ToString(), arrListLastUpdDateFFBM[i].ToString(), arrListAIdFFBM[i].ToString(), arrListEmailFFBM[i].ToString(), arrListMIDFFBM[i].ToString(), "5", "");
+                new SMSocial().fnGetTwitterHashTags(arrListFFBM[i].ToString(), arrListLastUpdDateFFBM[i].ToString(), arrListAIdFFBM[i].ToString(), arrListEmailFFBM[i].ToString(), arrListMIDFFBM[i].ToString(), "5", "");
 
             }
            
@@ -358,7 +358,7 @@ namespace midaLor
 
         public void fnInsertToTweets(string autoId)
         {
-            DBReader dbAccess = null;
+            DBReader dbReader = null;
             double nCacheTTL = Int32.Parse(ConfigurationManager.AppSettings["LISTING_CACHE"]);
             string gszFTSMConnectionString = ConfigurationManager.AppSettings["FTSMConnectionString"];
             string strSQL = "";
@@ -368,7 +368,7 @@ namespace midaLor
                 strSQL = "exec PR_INSERT_TWEETS '%%ID%%'";
                 strSQL = strSQL.Replace("%%ID%%", EscapeSqlLiteral(autoId));
                 HttpContext.Current.Trace.Write("strSQL ", strSQL);
-                dbAccess = new DBReader(nDBEngine, gszFTSMConnectionString, false, strSQL, nCacheTTL);
+                dbReader = new DBReader(nDBEngine, gszFTSMConnectionString, false, strSQL, nCacheTTL);
             }
             catch (Exception ex)
             {
@@ -376,10 +376,10 @@ namespace midaLor
             }
             finally
             {
-                if (dbAccess != null)
+                if (dbReader != null)
                 {
-                    dbAccess.Close();
-                    dbAccess.Dispose();
+                    dbReader.Close();
+                    dbReader.Dispose();
                 }
             }
         }
