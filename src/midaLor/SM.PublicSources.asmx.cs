@@ -550,7 +550,7 @@ namespace midaLor
             string LAST_UPDATED_DATE = "";
             string strGroupNames = "";
             string strPrevID = "";
-            string strNamestr = "";
+            string strArticleNames = "";
             int nPos = 0;
             
             gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
@@ -573,8 +573,8 @@ namespace midaLor
                         nPos = nPos + 1;
                         if (strPrevID != "" && strPrevID != null && strPrevID!=odrReader.GetString(0))
                         {
-                            arrArticleName.Add(strNamestr);
-                            strNamestr = "";
+                            arrArticleName.Add(strArticleNames);
+                            strArticleNames = "";
                         }
 
                         if (odrReader[0] != DBNull.Value && odrReader.GetString(0) != "")
@@ -590,12 +590,12 @@ namespace midaLor
                         }
                         if (odrReader[1] != DBNull.Value && odrReader.GetString(1) != "")
                         {
-                            if (strNamestr == "" || strNamestr == null)
+                            if (strArticleNames == "" || strArticleNames == null)
                             {
-                                strNamestr = odrReader.GetString(1);
+                                strArticleNames = odrReader.GetString(1);
                             }
                             else
-                                strNamestr = strNamestr+"#"+ odrReader.GetString(1);
+                                strArticleNames = strArticleNames+"#"+ odrReader.GetString(1);
                         }
 
                         if (strPrevID != odrReader.GetString(0))
@@ -609,7 +609,7 @@ namespace midaLor
                     }
                     if (nPos == odrReader.RecordsCount)
                     {
-                        arrArticleName.Add(strNamestr);
+                        arrArticleName.Add(strArticleNames);
                     }
                 }
                 else // if no feed entries found
