@@ -348,8 +348,8 @@ namespace midaLor
                                         {
                                             UserMentions objum = new UserMentions();
                                             arr_Users[iUser] = objum;
-                                            XmlNodeList usernodes = Usernodes.SelectNodes("User_" + iUser);
-                                            foreach (XmlNode ulocalnode in usernodes)
+                                            XmlNodeList userNodeList = Usernodes.SelectNodes("User_" + iUser);
+                                            foreach (XmlNode ulocalnode in userNodeList)
                                             {
                                                 if (ulocalnode.SelectSingleNode("Screen_Name") != null)
                                                 {
@@ -422,8 +422,8 @@ namespace midaLor
                                         {
                                             HTMentions objht = new HTMentions();
                                             arr_Hts[iHash] = objht;
-                                            XmlNodeList HashTagnodess = HashTagnodes.SelectNodes("Hash_" + iHash);
-                                            foreach (XmlNode hlocalnode in HashTagnodess)
+                                            XmlNodeList hashTagNodeList = HashTagnodes.SelectNodes("Hash_" + iHash);
+                                            foreach (XmlNode hlocalnode in hashTagNodeList)
                                             {
                                                 if (hlocalnode.SelectSingleNode("HashTag") != null)
                                                 {
@@ -480,8 +480,8 @@ namespace midaLor
                                         {
                                             MedMentions objmed = new MedMentions();
                                             arr_Med[iMed] = objmed;
-                                            XmlNodeList medianodess = Medianodes.SelectNodes("Media_" + iMed);
-                                            foreach (XmlNode mlocalnode in medianodess)
+                                            XmlNodeList mediaNodeList = Medianodes.SelectNodes("Media_" + iMed);
+                                            foreach (XmlNode mlocalnode in mediaNodeList)
                                             {
                                                 if (mlocalnode.SelectSingleNode("Type") != null)
                                                 {
@@ -604,7 +604,7 @@ namespace midaLor
                                         System.Web.HttpContext.Current.Trace.Write("in DB MediaMentions exception", exi.ToString());
                                     }
 
-                                    string URlNames = "";
+                                    string URLNames = "";
                                     _nodeURLs = Entitiesnode.SelectNodes("UrlMentions");
                                     foreach (XmlNode URLNodes in _nodeURLs)
                                     {
@@ -614,49 +614,49 @@ namespace midaLor
                                         {
                                             UrlMentions objur = new UrlMentions();
                                             arr_Urls[iUrl] = objur;
-                                            XmlNodeList urlnodes = URLNodes.SelectNodes("URL_" + iUrl);
-                                            foreach (XmlNode ulocalnode in urlnodes)
+                                            XmlNodeList urlNodeList = URLNodes.SelectNodes("URL_" + iUrl);
+                                            foreach (XmlNode ulocalnode in urlNodeList)
                                             {
                                                 if (ulocalnode.SelectSingleNode("url") != null)
                                                 {
-                                                    URlNames = ulocalnode.SelectSingleNode("url").InnerXml;
-                                                    URlNames = URlNames.Replace("'", " ");
+                                                    URLNames = ulocalnode.SelectSingleNode("url").InnerXml;
+                                                    URLNames = URLNames.Replace("'", " ");
                                                 }
                                                 else
-                                                    URlNames = "";
-                                                objur.URLMURL = URlNames;
+                                                    URLNames = "";
+                                                objur.URLMURL = URLNames;
                                                 if (ulocalnode.SelectSingleNode("Display_URL") != null)
                                                 {
-                                                    URlNames = ulocalnode.SelectSingleNode("Display_URL").InnerXml;
-                                                    URlNames = URlNames.Replace("'", " ");
+                                                    URLNames = ulocalnode.SelectSingleNode("Display_URL").InnerXml;
+                                                    URLNames = URLNames.Replace("'", " ");
                                                 }
                                                 else
-                                                    URlNames = "";
-                                                objur.URLMDisplay = URlNames;
+                                                    URLNames = "";
+                                                objur.URLMDisplay = URLNames;
                                                 if (ulocalnode.SelectSingleNode("Expanded_URL") != null)
                                                 {
-                                                    URlNames = ulocalnode.SelectSingleNode("Expanded_URL").InnerXml;
-                                                    URlNames = URlNames.Replace("'", " ");
+                                                    URLNames = ulocalnode.SelectSingleNode("Expanded_URL").InnerXml;
+                                                    URLNames = URLNames.Replace("'", " ");
                                                 }
                                                 else
-                                                    URlNames = "";
-                                                objur.URLMExpanded = URlNames;
+                                                    URLNames = "";
+                                                objur.URLMExpanded = URLNames;
                                                 if (ulocalnode.SelectSingleNode("Start") != null)
                                                 {
-                                                    URlNames = ulocalnode.SelectSingleNode("Start").InnerXml;
-                                                    URlNames = URlNames.Replace("'", " ");
+                                                    URLNames = ulocalnode.SelectSingleNode("Start").InnerXml;
+                                                    URLNames = URLNames.Replace("'", " ");
                                                 }
                                                 else
-                                                    URlNames = "";
-                                                objur.URLMStart = URlNames;
+                                                    URLNames = "";
+                                                objur.URLMStart = URLNames;
                                                 if (ulocalnode.SelectSingleNode("End") != null)
                                                 {
-                                                    URlNames = ulocalnode.SelectSingleNode("End").InnerXml;
-                                                    URlNames = URlNames.Replace("'", " ");
+                                                    URLNames = ulocalnode.SelectSingleNode("End").InnerXml;
+                                                    URLNames = URLNames.Replace("'", " ");
                                                 }
                                                 else
-                                                    URlNames = "";
-                                                objur.URLMEnd = URlNames;
+                                                    URLNames = "";
+                                                objur.URLMEnd = URLNames;
                                             }
                                         }
                                     }
