@@ -93,7 +93,7 @@ namespace evmeNia.Classes
                     HttpContext.Current.Trace.Warn("iCurrentPage=" + currentPage);
                     obj.SrvStartDate = DateTime.Now.ToString();
                     //! 2 - call service with page number
-                    strResponse = objService.GetGroupNewsFeed(strGroup, objKeywords, Convert.ToInt32(currentPage), DateTime.Parse(obj.Last_Update), DateTime.Parse(obj.DateTo), out totalResults, out itemsPerPage);
+                    strResponse = objService.GetGroupNewsFeed(strGroup, objKeywords, currentPage, DateTime.Parse(obj.Last_Update), DateTime.Parse(obj.DateTo), out totalResults, out itemsPerPage);
                     obj.SrvEndDate = DateTime.Now.ToString();
                     //! Save the response into a class
                     midaLor.SocialMedia.ResponseResult objRes = new midaLor.SocialMedia.ResponseResult();
@@ -542,7 +542,7 @@ namespace evmeNia.Classes
                     }
                     finally
                     {
-                        if (rdr != null) ((IDisposable)rdr).Dispose();
+                        if (rdr != null) rdr.Dispose();
                     }
                 }
                 else
@@ -784,7 +784,7 @@ namespace evmeNia.Classes
                     }
                     finally
                     {
-                        if (rdr != null) ((IDisposable)rdr).Dispose();
+                        if (rdr != null) rdr.Dispose();
                     }
                 }
                 else

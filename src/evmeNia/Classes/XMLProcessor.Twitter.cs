@@ -101,7 +101,7 @@ namespace evmeNia.Classes
                     }
                     finally
                     {
-                        if (string_reader != null) ((IDisposable)string_reader).Dispose();
+                        if (string_reader != null) string_reader.Dispose();
                     }
 
                     
@@ -232,7 +232,7 @@ namespace evmeNia.Classes
                     }
                     finally
                     {
-                        if (string_reader != null) ((IDisposable)string_reader).Dispose();
+                        if (string_reader != null) string_reader.Dispose();
                     }
 
                   
@@ -392,7 +392,7 @@ namespace evmeNia.Classes
                     }
                     finally
                     {
-                        if (string_reader != null) ((IDisposable)string_reader).Dispose();
+                        if (string_reader != null) string_reader.Dispose();
                     }
 
                   
