@@ -100,7 +100,7 @@ namespace evmeNia.Classes
             sqlStrX = sqlStrX.Replace("%IS_INT%", EscapeSqlValue(obj.Audit.ErrorType.ToString()));
 
             // For function IDs 40, 45 and 902, SM_D_ID is filled with Auto_ID instead of Sm_d_ID.
-            if (obj.Function_ID != "40" && obj.Function_ID != "45" && obj.Function_ID != "902")
+            if (obj.Function_ID != FUNC_ID.NW_FEEDS && obj.Function_ID != FUNC_ID.TW_TWEETS_SH && obj.Function_ID != FUNC_ID.YT_FEEDS)
                 sqlStrX = sqlStrX.Replace("%SM_D_ID%", EscapeSqlValue(obj.Sm_d_ID));
             else
             {
@@ -127,9 +127,9 @@ namespace evmeNia.Classes
 
             // DATA_ID is Data_ID for functions 29 and 558, "+" plus Email plus Screen_Name for 79,
             // and -1 for everything else.
-            if (obj.Function_ID == "29" || obj.Function_ID == "558")
+            if (obj.Function_ID == FUNC_ID.TW_RETWEETS || obj.Function_ID == FUNC_ID.VK_ALBUM_PHOTOS)
                 sqlStrX = sqlStrX.Replace("%DATA_ID%", EscapeSqlValue(obj.Data_ID));
-            else if (obj.Function_ID == "79")
+            else if (obj.Function_ID == FUNC_ID.WHTS_DTL)
                 sqlStrX = sqlStrX.Replace("%DATA_ID%", EscapeSqlValue("+"+obj.Email + obj.Screen_Name));
             else
                 sqlStrX = sqlStrX.Replace("%DATA_ID%", "-1");
@@ -287,9 +287,9 @@ namespace evmeNia.Classes
             string link = "";
 
             // Only functions 17 and 25 get an extra red tag after their ID.
-            if (obj.Function_ID == "17")
+            if (obj.Function_ID == FUNC_ID.FB_COUNT)
                 link = "<span style='color:red; font-weight:bold'>(20)</span>";
-            else if (obj.Function_ID == "25")
+            else if (obj.Function_ID == FUNC_ID.INST_PROFILEINFO)
                 link = "<span style='color:red; font-weight:bold'>(66)</span>";
 
             HttpContext.Current.Trace.Warn("ERROR CODE " + obj.Audit.ErrorCode );

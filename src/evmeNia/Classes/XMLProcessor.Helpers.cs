@@ -105,7 +105,7 @@ namespace evmeNia.Classes
 
                         }
 
-                        else if (obj.Function_ID != "40" && (strResponse.Contains("No Reecord Found") || strResponse.Contains("No Record Found") || strResponse.Contains("No Records to display") || strResponse == "<FACEBOOK_PHOTOS_DATA />" || strResponse == "<DocumentElement />" || strResponse == "<DocumentElement />" || strResponse == "<WikiHackTeamEmails />" || strResponse.Contains("Not Found") || strResponse == "<ReTweets />"))
+                        else if (obj.Function_ID != FUNC_ID.NW_FEEDS && (strResponse.Contains("No Reecord Found") || strResponse.Contains("No Record Found") || strResponse.Contains("No Records to display") || strResponse == "<FACEBOOK_PHOTOS_DATA />" || strResponse == "<DocumentElement />" || strResponse == "<DocumentElement />" || strResponse == "<WikiHackTeamEmails />" || strResponse.Contains("Not Found") || strResponse == "<ReTweets />"))
                         {
 
                             SetAuditInfo(obj, "20002", "No Record Found", "0", "0");
@@ -138,7 +138,7 @@ namespace evmeNia.Classes
                         {
                             SetAuditInfo(obj, "40003", "System.Data.SqlClient.SqlException", "0", "0");
                         }
-                        else if (obj.Function_ID != "40" && (strResponse.Contains("Not Found") || strResponse == "<ReTweets />"))
+                        else if (obj.Function_ID != FUNC_ID.NW_FEEDS && (strResponse.Contains("Not Found") || strResponse == "<ReTweets />"))
                         {
                             SetAuditInfo(obj, "20002", "Not Found", "0", "0");
                         }
@@ -192,7 +192,7 @@ namespace evmeNia.Classes
         {
             string strSQL = "";
 
-            if (Function_ID != "902" && Function_ID != "29" && Function_ID != "83" && Function_ID != "79" && Function_ID != "40" && Function_ID != "45" && Function_ID != "91" && Function_ID != "911" && Function_ID != "912")
+            if (Function_ID != FUNC_ID.YT_FEEDS && Function_ID != FUNC_ID.TW_RETWEETS && Function_ID != FUNC_ID.INST_USR_COMMENTS && Function_ID != FUNC_ID.WHTS_DTL && Function_ID != FUNC_ID.NW_FEEDS && Function_ID != FUNC_ID.TW_TWEETS_SH && Function_ID != FUNC_ID.TW_DTL_EX && Function_ID != FUNC_ID.TW_DTL_EX1 && Function_ID != FUNC_ID.TW_DTL_EX2)
             {
                 string szFunctionIds = "";
                 string[] Function_IDs = null;
@@ -218,17 +218,17 @@ namespace evmeNia.Classes
                 }
             }
 
-            else if (Function_ID == "40")
+            else if (Function_ID == FUNC_ID.NW_FEEDS)
             {
                 strSQL = CONF.GetQueryFromXML("NEWS_UPDATE_LAST_RUN_PRIORITY");
                 strSQL = strSQL.Replace("%QUEUE_ID%", instance);
             }
-            else if (Function_ID == "45")
+            else if (Function_ID == FUNC_ID.TW_TWEETS_SH)
             {
                 strSQL = CONF.GetQueryFromXML("TWEETS_UPDATE_LAST_RUN_PRIORITY");
                 strSQL = strSQL.Replace("%QUEUE_ID%", instance);
             }
-            else if (Function_ID == "902")
+            else if (Function_ID == FUNC_ID.YT_FEEDS)
             {
                 strSQL = CONF.GetQueryFromXML("YOUTUBE_UPDATE_LAST_RUN_PRIORITY");
                 strSQL = strSQL.Replace("%QUEUE_ID%", instance);
@@ -271,9 +271,9 @@ namespace evmeNia.Classes
         {
             string strSQL = "";
 
-            if (obj.Function_ID != "40" && obj.Function_ID != "45" && obj.Function_ID != "902")
+            if (obj.Function_ID != FUNC_ID.NW_FEEDS && obj.Function_ID != FUNC_ID.TW_TWEETS_SH && obj.Function_ID != FUNC_ID.YT_FEEDS)
             {
-                if (obj.Function_ID == "29")
+                if (obj.Function_ID == FUNC_ID.TW_RETWEETS)
                 {
                     strSQL = CONF.GetQueryFromXML("UPDATE_TWITTER_RETWEETS");
                     strSQL = strSQL.Replace("%TWEET_ID%", EscapeSqlLiteral(obj.Data_ID));
@@ -284,12 +284,12 @@ namespace evmeNia.Classes
             else
             {
 
-                if (obj.Function_ID == "40")
+                if (obj.Function_ID == FUNC_ID.NW_FEEDS)
                 {
                     strSQL = CONF.GetQueryFromXML("UPDATE_FT_NEWS_LK");
                     strSQL = strSQL.Replace("%KEYWORDS%", EscapeSqlLiteral(obj.Screen_Name));
                 }
-                else if (obj.Function_ID == "45")
+                else if (obj.Function_ID == FUNC_ID.TW_TWEETS_SH)
                 {
                     strSQL = CONF.GetQueryFromXML("UPDATE_FT_TWEETS_LK");
                     strSQL = strSQL.Replace("%KEYWORDS%", EscapeSqlLiteral(obj.PostType));
@@ -314,7 +314,7 @@ namespace evmeNia.Classes
                 strSQL = strSQL.Replace(",LAST_UP", "");
                 strSQL = strSQL.Replace(",%LAST_UPDATE%", "");
 
-                if (obj.Function_ID == "40" || obj.Function_ID == "45" || obj.Function_ID == "902")
+                if (obj.Function_ID == FUNC_ID.NW_FEEDS || obj.Function_ID == FUNC_ID.TW_TWEETS_SH || obj.Function_ID == FUNC_ID.YT_FEEDS)
                 {
                     strSQL = strSQL.Replace("LAST_UP=%LAST_UP%,", "");
                     strSQL = strSQL.Replace(",LAST_UP", "");
@@ -327,7 +327,7 @@ namespace evmeNia.Classes
                 strSQL = strSQL.Replace("%STATUS_ID%", "0");
                 strSQL = strSQL.Replace("%LAST_UPDATE%", "GETDATE()");
 
-                if (obj.Function_ID == "40" || obj.Function_ID == "45" || obj.Function_ID == "902")
+                if (obj.Function_ID == FUNC_ID.NW_FEEDS || obj.Function_ID == FUNC_ID.TW_TWEETS_SH || obj.Function_ID == FUNC_ID.YT_FEEDS)
                 {
                     strSQL = strSQL.Replace("%LAST_UP%", "GETDATE()");
                 }
@@ -352,7 +352,7 @@ namespace evmeNia.Classes
 
 
 
-            if (obj.Function_ID != "29" && obj.Function_ID != "558")
+            if (obj.Function_ID != FUNC_ID.TW_RETWEETS && obj.Function_ID != FUNC_ID.VK_ALBUM_PHOTOS)
             {
                 if (obj.Audit.ErrorCode == "-9999")
                     objDataAccess.ExecCommand(strSQLSMs);
@@ -366,7 +366,7 @@ namespace evmeNia.Classes
         {
             string strSQL = "";
 
-            if (obj.Function_ID == "40")
+            if (obj.Function_ID == FUNC_ID.NW_FEEDS)
             {
                 int kcount = 0;
                 foreach (Keyword objKeyword in obj.objKeywords)
@@ -380,7 +380,7 @@ namespace evmeNia.Classes
                 strSQL = CONF.GetQueryFromXML("UPDATE_FT_NEWS_LK");
                 strSQL = strSQL.Replace("%KEYWORDS%", keys);
             }
-            else if (obj.Function_ID == "45")
+            else if (obj.Function_ID == FUNC_ID.TW_TWEETS_SH)
             {
                 strSQL = CONF.GetQueryFromXML("UPDATE_FT_TWEETS_LK");
                 strSQL = strSQL.Replace("%KEYWORDS%", keys);
@@ -402,7 +402,7 @@ namespace evmeNia.Classes
                 strSQL = strSQL.Replace(",LAST_UP", "");
                 strSQL = strSQL.Replace(",%LAST_UPDATE%", "");
 
-                if (obj.Function_ID == "40" || obj.Function_ID == "45" || obj.Function_ID == "902")
+                if (obj.Function_ID == FUNC_ID.NW_FEEDS || obj.Function_ID == FUNC_ID.TW_TWEETS_SH || obj.Function_ID == FUNC_ID.YT_FEEDS)
                 {
                     strSQL = strSQL.Replace("LAST_UP=%LAST_UP%,", "");
                     strSQL = strSQL.Replace(",LAST_UP", "");
@@ -413,7 +413,7 @@ namespace evmeNia.Classes
             {
                 strSQL = strSQL.Replace("%STATUS_ID%", "0");
                 strSQL = strSQL.Replace("%LAST_UPDATE%", "GETDATE()");
-                if (obj.Function_ID == "40" || obj.Function_ID == "45" || obj.Function_ID == "902")
+                if (obj.Function_ID == FUNC_ID.NW_FEEDS || obj.Function_ID == FUNC_ID.TW_TWEETS_SH || obj.Function_ID == FUNC_ID.YT_FEEDS)
                 {
                     strSQL = strSQL.Replace("%LAST_UP%", "GETDATE()");
                 }
@@ -434,7 +434,7 @@ namespace evmeNia.Classes
                 string strSQLSMs = CONF.GetQueryFromXML("INVALID_ACCOUNT");
                 strSQLSMs = strSQLSMs.Replace("%SM_D_ID%", obj.Sm_d_ID);
                 System.Web.HttpContext.Current.Trace.Warn("INVALID_ACCOUNT ", strSQLSMs);
-                if (obj.Function_ID != "29" && obj.Function_ID != "558")
+                if (obj.Function_ID != FUNC_ID.TW_RETWEETS && obj.Function_ID != FUNC_ID.VK_ALBUM_PHOTOS)
                 {
                     if (obj.Audit.ErrorCode == "-9999")
                         objDataAccess.ExecCommand(strSQLSMs);

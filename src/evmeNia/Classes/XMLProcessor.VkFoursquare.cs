@@ -241,7 +241,7 @@ namespace evmeNia.Classes
                     // Case 8 records its own audit with the record count. Unless Function_ID is
                     // "558", this line then sets a success audit with a count of "1" for every
                     // post type, including 8.
-                    if (objMedia.Function_ID != "558")
+                    if (objMedia.Function_ID != FUNC_ID.VK_ALBUM_PHOTOS)
                         SetAuditInfo(objMedia, "0", "", "NULL", "1");
 
 

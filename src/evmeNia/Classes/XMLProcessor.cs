@@ -74,13 +74,13 @@ namespace evmeNia.Classes
         {
             switch (objMedia.Function_ID)
             {
-                case "28":
+                case FUNC_ID.FB_POSTS:
                     this.GetFacebookPosts(objService, objMedia);
                     break;
-                case "20":
+                case FUNC_ID.FB_PROFILEINFO:
                     this.GetFacebookDetails(objService, objMedia);
                     break;
-                case "43":
+                case FUNC_ID.TW_TWEETS:
                     this.GetTweets(objService, objMedia);
                     break;
             }
@@ -646,7 +646,7 @@ namespace evmeNia.Classes
                         HttpContext.Current.Trace.Warn("imageByte ", imageByte.Length.ToString());
                         if (imageByte != null && imageByte.Length > 2)
                         {
-                            if (obj.Function_ID != "45" && obj.Function_ID != "902")
+                            if (obj.Function_ID != FUNC_ID.TW_TWEETS_SH && obj.Function_ID != FUNC_ID.YT_FEEDS)
                                 physicalImg = im.SavePhotoByte(moduleID, imageByte, obj.Data_ID, obj.Screen_Name);
                             else
                             {
@@ -773,7 +773,7 @@ namespace evmeNia.Classes
                     HttpContext.Current.Trace.Warn("imageByte ", imageByte.Length.ToString());
                     if (imageByte != null && imageByte.Length > 2)
                     {
-                        if (obj.Function_ID != "45" && obj.Function_ID != "902")
+                        if (obj.Function_ID != FUNC_ID.TW_TWEETS_SH && obj.Function_ID != FUNC_ID.YT_FEEDS)
                             physicalImg = im.SavePhotoByte(moduleID, imageByte, obj.Data_ID, obj.Screen_Name);
                         else
                         {
