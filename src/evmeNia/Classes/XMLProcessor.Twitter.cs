@@ -31,7 +31,7 @@ namespace evmeNia.Classes
             gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
             nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
             String URL = "";
-            Boolean isError = false;
+            Boolean isSuccess = false;
             
             URL = CommonObj.GetWebConfigValue("SM_CONNECTIONSTRING", "0");
             DBAccess db = null;
@@ -63,11 +63,11 @@ namespace evmeNia.Classes
                 if (obj.Audit != null)
                 {
                     if (obj.Audit.ErrorCode == "0" || obj.Audit.ErrorCode == null || obj.Audit.ErrorCode == "")
-                        isError = true;
+                        isSuccess = true;
                 }
                 else
-                    isError = true;
-                if (xmlDocObject != null && isError)
+                    isSuccess = true;
+                if (xmlDocObject != null && isSuccess)
                 {
                     XmlSerializer mySerializer = new XmlSerializer(typeof(TwitterUserDetails));
                     StringReader string_reader = new StringReader(xmlResponse);
@@ -155,7 +155,7 @@ namespace evmeNia.Classes
             gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
             nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
             String URL = "";
-            Boolean isError = false;
+            Boolean isSuccess = false;
 
             URL = CommonObj.GetWebConfigValue("SM_CONNECTIONSTRING", "0");
             DBAccess db = null;
@@ -194,11 +194,11 @@ namespace evmeNia.Classes
                 {
  
                     if (obj.Audit.ErrorCode == "0" || obj.Audit.ErrorCode == null || obj.Audit.ErrorCode == "")
-                        isError = true;
+                        isSuccess = true;
                 }
                 else
-                    isError = true;
-                if (xmlDocObject != null && isError)
+                    isSuccess = true;
+                if (xmlDocObject != null && isSuccess)
                 {
                     
                     XmlSerializer mySerializer = new XmlSerializer(typeof(RECORDS));
@@ -289,7 +289,7 @@ namespace evmeNia.Classes
             gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
             nDBEngine = int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
             String URL = "";
-            Boolean isError = false;
+            Boolean isSuccess = false;
 
             URL = CommonObj.GetWebConfigValue("SM_CONNECTIONSTRING", "0");
             DBAccess db = null;
@@ -353,11 +353,11 @@ namespace evmeNia.Classes
                 {
                     
                     if (obj.Audit.ErrorCode == "0" || obj.Audit.ErrorCode == null || obj.Audit.ErrorCode == "")
-                        isError = true;
+                        isSuccess = true;
                 }
                 else
-                    isError = true;
-                if (xmlDocObject != null && isError)
+                    isSuccess = true;
+                if (xmlDocObject != null && isSuccess)
                 {
                     
                     XmlSerializer mySerializer = new XmlSerializer(typeof(RECORDS));
@@ -504,12 +504,12 @@ System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
 
                 TraceObject(obj);
                 int totalCount = 0;
-                bool isBreak = false;
+                bool isSuccess = false;
                 XmlDocument xmlDocObject = null;
                 XmlNode node = null;
                 do
                 {
-                    isBreak = false;
+                    isSuccess = false;
                     xmlResponse = objService.GetTwitterFollowers( obj.Screen_Name, nCursor, out lNext, out lPrevious);
                     objResponseResult = new ResponseResult();
                     objResponseResult.ResponseXML = xmlResponse;
@@ -520,12 +520,12 @@ System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
                     {
 
                         if (obj.Audit.ErrorCode == "0" || obj.Audit.ErrorCode == null || obj.Audit.ErrorCode == "")
-                            isBreak = true;
+                            isSuccess = true;
                     }
                     else
-                        isBreak = true;
+                        isSuccess = true;
 
-                    if (xmlDocObject != null && isBreak)
+                    if (xmlDocObject != null && isSuccess)
                     {
                         node = xmlDocObject.DocumentElement;
                         System.Web.HttpContext.Current.Trace.Warn("xml", xmlResponse);
@@ -722,7 +722,7 @@ System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
             String szProfile_Created_Date = "";
             String szLastAccessDate = DateTime.Now.ToShortDateString();
 
-            int nBatch = 0;
+            int totalCount = 0;
             bool isDone = false;
 
             gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
@@ -741,12 +741,12 @@ System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
 
                 TraceObject(obj);
                 
-                bool isBreak = false;
+                bool isSuccess = false;
                 XmlDocument xmlDocObject = null;
                 XmlNode node = null;
                 do
                 {
-                    isBreak = false;
+                    isSuccess = false;
                     xmlResponse = objService.GetTwitterFollowing(obj.Screen_Name, nCursor, out lNext, out lPrevious);
                     objResponseResult = new ResponseResult();
                     objResponseResult.ResponseXML = xmlResponse;
@@ -757,12 +757,12 @@ System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
                     {
 
                         if (obj.Audit.ErrorCode == "0" || obj.Audit.ErrorCode == null || obj.Audit.ErrorCode == "")
-                            isBreak = true;
+                            isSuccess = true;
                     }
                     else
-                        isBreak = true;
+                        isSuccess = true;
 
-                    if (xmlDocObject != null && isBreak)
+                    if (xmlDocObject != null && isSuccess)
                     {
                         node = xmlDocObject.DocumentElement;
                         System.Web.HttpContext.Current.Trace.Warn("xml", xmlResponse);
@@ -773,7 +773,7 @@ System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
                             if (nlNodes.Count > 0)
                             {
 
-                                nBatch += nlNodes.Count;
+                                totalCount += nlNodes.Count;
                                 isDone = false;
                                 foreach (XmlNode row in nlNodes)
                                 {
@@ -860,7 +860,7 @@ System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
                                 }
                                 else
                                 {
-                                    SetAuditInfo(obj, "0","", "0", nBatch.ToString());
+                                    SetAuditInfo(obj, "0","", "0", totalCount.ToString());
                                 }
 
                                 isDone = true;
@@ -893,7 +893,7 @@ System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
                         }
                         else
                         {
-                            SetAuditInfo(obj, "0","", "0", nBatch.ToString());
+                            SetAuditInfo(obj, "0","", "0", totalCount.ToString());
                         }
                         isDone = true;
                         UpdateLastAccessDate(obj, db);
