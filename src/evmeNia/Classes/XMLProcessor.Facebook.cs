@@ -27,7 +27,7 @@ namespace evmeNia.Classes
 			string FunctionID = obj.Function_ID;
 			string QueueID = ConfigurationManager.AppSettings["QueueId"].ToString();
 			System.Web.HttpContext.Current.Trace.Warn("FBPost", "GetFacebookPosts");
-			string Strr = "";
+			string strPrevAutoID = "";
 			obj.CallStartDate = DateTime.Now.ToString();
 			int val = 0;
 
@@ -43,7 +43,7 @@ namespace evmeNia.Classes
 			   int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
 			System.Web.HttpContext.Current.Trace.Warn("engine", nDBEngine.ToString());
 			OA.DB.DBAccess objDBAccess = null;
-			int RecordLogCount1 = 0;
+			int RecordLogCount = 0;
 			int PROCESS_ID = 1;
 
 			try
@@ -76,13 +76,13 @@ namespace evmeNia.Classes
 					string strStatus_ID = "";
 					string strRet_Msg = "";
 					string strCommCount = "";
-					string strAccountURI = "";
+					string strCommentTime = "";
 
 					//Place
 					string strSourceID = "";
 					string strSourceName = "";
-					string strSourceFn = "";
-					string strSourceLn = "";
+					string strStreet = "";
+					string strZip = "";
 					string strLat = "";
 					string strLon = "";
 
@@ -169,7 +169,7 @@ namespace evmeNia.Classes
 
 
 									XmlNodeList FBInfo_detail = Root.SelectNodes("FACEBOOK_INFO_DETAIL");
-									RecordLogCount1 = RecordLogCount1 + FBInfo_detail.Count;
+									RecordLogCount = RecordLogCount + FBInfo_detail.Count;
 									foreach (XmlNode FBInfoDetail in FBInfo_detail)
 									{
 										PhotoUrlLocOwn = "";
@@ -205,7 +205,7 @@ namespace evmeNia.Classes
 										objSolrData.UNIQUEID = strUniqueID;
 										objSolrData.SRC_ID = strDataID;
 
-										if (Strr != obj.Auto_ID)
+										if (strPrevAutoID != obj.Auto_ID)
 										{
 											val = 0;
 										}
@@ -214,7 +214,7 @@ namespace evmeNia.Classes
 
 										fnInsertStream(obj.Auto_ID, "1", strDataID, val.ToString());
 
-										Strr = obj.Auto_ID;
+										strPrevAutoID = obj.Auto_ID;
 										if (FBInfoDetail.SelectSingleNode("FROM_ID") != null)
 										{
 											strFromID = FBInfoDetail.SelectSingleNode("FROM_ID").InnerXml;
@@ -476,9 +476,9 @@ namespace evmeNia.Classes
 													strRet_Msg = "";
 
 												if (CommentsData.SelectSingleNode("CREATED_TIME") != null)
-													strAccountURI = CommentsData.SelectSingleNode("CREATED_TIME").InnerXml;
+													strCommentTime = CommentsData.SelectSingleNode("CREATED_TIME").InnerXml;
 												else
-													strAccountURI = "";
+													strCommentTime = "";
 
 												if ((strStatus_ID != "") || (strAccountName != "")) {
 
@@ -488,7 +488,7 @@ namespace evmeNia.Classes
 													INSERT_COMMENT = INSERT_COMMENT.Replace("%FROM_ID%", strAccount_ID.Replace("'", "''"));
 													INSERT_COMMENT = INSERT_COMMENT.Replace("%FROM_NAME%", strAccountName.Replace("'", "''"));
 													INSERT_COMMENT = INSERT_COMMENT.Replace("%MESSAGE%", strRet_Msg.Replace("'", "''"));
-													INSERT_COMMENT = INSERT_COMMENT.Replace("%CREATED_TIME%", strAccountURI.Replace("'", "''"));
+													INSERT_COMMENT = INSERT_COMMENT.Replace("%CREATED_TIME%", strCommentTime.Replace("'", "''"));
 													INSERT_COMMENT = INSERT_COMMENT.Replace("%POST_ID%", strDataID.Replace("'", "''"));
 													INSERT_COMMENT = INSERT_COMMENT.Replace("%TIME_STAMP%", "GETDATE()");
 													INSERT_COMMENT = INSERT_COMMENT.Replace("%AUTO_ID%", obj.Auto_ID);
@@ -519,14 +519,14 @@ namespace evmeNia.Classes
 											foreach (XmlNode LocationsData in LocationsDatas)// -----9
 											{
 												if (LocationsData.SelectSingleNode("STREET") != null)
-													strSourceFn = LocationsData.SelectSingleNode("STREET").InnerXml;
+													strStreet = LocationsData.SelectSingleNode("STREET").InnerXml;
 												else
-													strSourceFn = "";
+													strStreet = "";
 
 												if (LocationsData.SelectSingleNode("ZIP") != null)
-													strSourceLn = LocationsData.SelectSingleNode("ZIP").InnerXml;
+													strZip = LocationsData.SelectSingleNode("ZIP").InnerXml;
 												else
-													strSourceLn = "";
+													strZip = "";
 
 												if (LocationsData.SelectSingleNode("LATITUDE") != null)
 													strLat = LocationsData.SelectSingleNode("LATITUDE").InnerXml;
@@ -540,14 +540,14 @@ namespace evmeNia.Classes
 													strLon = "";
 												objSolrData.LON = strLon;
 
-												if ((strSourceFn != "") || (strSourceID != ""))
+												if ((strStreet != "") || (strSourceID != ""))
 												{
 													string INSERT_PLACES = CONF.GetQueryFromXML("INSERT_PLACES");
 													INSERT_PLACES = INSERT_PLACES.Replace("%FTSM%", CONF.APP_FTSM_SCHEMA);
 													INSERT_PLACES = INSERT_PLACES.Replace("%PLACE_ID%", strSourceID.Replace("'", "''"));
 													INSERT_PLACES = INSERT_PLACES.Replace("%PLACE_NAME%", strSourceName.Replace("'", "''"));
-													INSERT_PLACES = INSERT_PLACES.Replace("%STREET%", strSourceFn.Replace("'", "''"));
-													INSERT_PLACES = INSERT_PLACES.Replace("%ZIP%", strSourceLn.Replace("'", "''"));
+													INSERT_PLACES = INSERT_PLACES.Replace("%STREET%", strStreet.Replace("'", "''"));
+													INSERT_PLACES = INSERT_PLACES.Replace("%ZIP%", strZip.Replace("'", "''"));
 													INSERT_PLACES = INSERT_PLACES.Replace("%LATITUDE%", strLat.Replace("'", "''"));
 													INSERT_PLACES = INSERT_PLACES.Replace("%POST_ID%", strDataID.Replace("'", "''"));
 													INSERT_PLACES = INSERT_PLACES.Replace("%LONGITUDE%", strLon.Replace("'", "''"));
@@ -658,7 +658,7 @@ namespace evmeNia.Classes
 								}
 								else
 								{
-									SetAuditInfo(obj, "0", "", "NULL", RecordLogCount1.ToString());	
+									SetAuditInfo(obj, "0", "", "NULL", RecordLogCount.ToString());	
 								}
 								is_record = true;
 								UpdateLastAccessDate(obj, objDBAccess);
@@ -680,9 +680,9 @@ namespace evmeNia.Classes
 									{
 										try
 										{
-											foreach (string Queryy in Queries)
+											foreach (string strQuery in Queries)
 											{
-												objDBAccess.ExecCommand(Queryy);	
+												objDBAccess.ExecCommand(strQuery);	
 											}
 										}
 										catch (Exception ex)
@@ -725,7 +725,7 @@ namespace evmeNia.Classes
 						}
 						else
 						{
-							SetAuditInfo(obj, "0", "", "0", RecordLogCount1.ToString());	
+							SetAuditInfo(obj, "0", "", "0", RecordLogCount.ToString());	
 						}
 						is_record = true;
 						UpdateLastAccessDate(obj, objDBAccess);
@@ -746,9 +746,9 @@ namespace evmeNia.Classes
 							{
 								try
 								{
-									foreach (string Queryy in Queries)
+									foreach (string strQuery in Queries)
 									{
-										objDBAccess.ExecCommand(Queryy);	
+										objDBAccess.ExecCommand(strQuery);	
 									}
 								}
 								catch (Exception ex)
