@@ -79,8 +79,8 @@ namespace evmeNia.Classes
 					string strCommentTime = "";
 
 					//Place
-					string strSourceID = "";
-					string strSourceName = "";
+					string strPlaceID = "";
+					string strPlaceName = "";
 					string strStreet = "";
 					string strZip = "";
 					string strLat = "";
@@ -174,7 +174,7 @@ namespace evmeNia.Classes
 									{
 										PhotoUrlLocOwn = "";
 										VideoUrlLocOwn = "";
-										strLikeCount = strCommCount = strSourceID = strSourceName = strToID = strToName = strToCat = "";
+										strLikeCount = strCommCount = strPlaceID = strPlaceName = strToID = strToName = strToCat = "";
 
 										SolrRequest objSolrData = new SolrRequest();
 										objSolrData.SM_TYPE = 1;
@@ -505,15 +505,15 @@ namespace evmeNia.Classes
 										foreach (XmlNode Places in PlacesS)// -----9
 										{
 											if (Places.SelectSingleNode("PLACE_ID ") != null)
-												strSourceID = Places.SelectSingleNode("PLACE_ID ").InnerXml;
+												strPlaceID = Places.SelectSingleNode("PLACE_ID ").InnerXml;
 											else
-												strSourceID = "";
+												strPlaceID = "";
 
 											if (Places.SelectSingleNode("PLACE_NAME") != null)
-												strSourceName = Places.SelectSingleNode("PLACE_NAME").InnerXml;
+												strPlaceName = Places.SelectSingleNode("PLACE_NAME").InnerXml;
 											else
-												strSourceName = "";
-											objSolrData.LOCATION = strSourceName;
+												strPlaceName = "";
+											objSolrData.LOCATION = strPlaceName;
 
 											XmlNodeList LocationsDatas = Places.SelectNodes("LOCATION");
 											foreach (XmlNode LocationsData in LocationsDatas)// -----9
@@ -540,12 +540,12 @@ namespace evmeNia.Classes
 													strLon = "";
 												objSolrData.LON = strLon;
 
-												if ((strStreet != "") || (strSourceID != ""))
+												if ((strStreet != "") || (strPlaceID != ""))
 												{
 													string INSERT_PLACES = CONF.GetQueryFromXML("INSERT_PLACES");
 													INSERT_PLACES = INSERT_PLACES.Replace("%FTSM%", CONF.APP_FTSM_SCHEMA);
-													INSERT_PLACES = INSERT_PLACES.Replace("%PLACE_ID%", strSourceID.Replace("'", "''"));
-													INSERT_PLACES = INSERT_PLACES.Replace("%PLACE_NAME%", strSourceName.Replace("'", "''"));
+													INSERT_PLACES = INSERT_PLACES.Replace("%PLACE_ID%", strPlaceID.Replace("'", "''"));
+													INSERT_PLACES = INSERT_PLACES.Replace("%PLACE_NAME%", strPlaceName.Replace("'", "''"));
 													INSERT_PLACES = INSERT_PLACES.Replace("%STREET%", strStreet.Replace("'", "''"));
 													INSERT_PLACES = INSERT_PLACES.Replace("%ZIP%", strZip.Replace("'", "''"));
 													INSERT_PLACES = INSERT_PLACES.Replace("%LATITUDE%", strLat.Replace("'", "''"));
@@ -629,8 +629,8 @@ namespace evmeNia.Classes
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%TO_ID%", strToID.Replace("'", "''"));
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%TO_NAME%", strToName.Replace("'", "''"));
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%TO_CATEGORY%", strToCat.Replace("'", "''"));
-												INSERT_SM_FB = INSERT_SM_FB.Replace("%PLACE_ID%", strSourceID.Replace("'", "''"));
-												INSERT_SM_FB = INSERT_SM_FB.Replace("%PLACE_NAME%", strSourceName.Replace("'", "''"));
+												INSERT_SM_FB = INSERT_SM_FB.Replace("%PLACE_ID%", strPlaceID.Replace("'", "''"));
+												INSERT_SM_FB = INSERT_SM_FB.Replace("%PLACE_NAME%", strPlaceName.Replace("'", "''"));
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%DATA_ID%", strDataID.Replace("'", "''"));
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%CR_DATE%", "CONVERT(DATETIME,'" + strCrDate.Replace("'", "''") + "')");
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%UP_DATE%", "CONVERT(DATETIME,'" + strUpDate.Replace("'", "''") + "')");
