@@ -41,7 +41,7 @@ namespace evmeNia.Classes
            
             OA.DB.DBAccess oDB = null;
 
-            int itns = 0;
+            int nRecords = 0;
 
             int IS_PROC = 0;
 
@@ -141,7 +141,7 @@ namespace evmeNia.Classes
                             if (nodeList.Count > 0)
                             {
                                 flagstatus = false;
-                                itns += nodeList.Count;
+                                nRecords += nodeList.Count;
 
                                 foreach (XmlNode xNodeStat in nodeList)
                                 {                                       
@@ -390,11 +390,11 @@ namespace evmeNia.Classes
                                             if (System.Configuration.ConfigurationManager.AppSettings["PhysicalSave"] == "1")
                                             {
                                                 var img = new ImageDraw();
-                                                Byte[] bmy = null;
+                                                Byte[] imageByte = null;
                                                 try
                                                 {
-                                                    bmy = img.GetPhoto(IMG_URL);
-                                                    std_res_url = img.SavePhotoByte(strINSTMode, bmy, MEDIA_ID, obj.Screen_Name);
+                                                    imageByte = img.GetPhoto(IMG_URL);
+                                                    std_res_url = img.SavePhotoByte(strINSTMode, imageByte, MEDIA_ID, obj.Screen_Name);
                                                     if (std_res_url.Contains("Image exception"))
                                                     {
                                                         IS_PROC = 2;
@@ -405,9 +405,9 @@ namespace evmeNia.Classes
                                                         IS_PROC = 1;
                                                     }
                                                 }
-                                                catch (Exception tf)
+                                                catch (Exception ex)
                                                 {
-                                                    HttpContext.Current.Trace.Warn("Image not created: " + tf.ToString());
+                                                    HttpContext.Current.Trace.Warn("Image not created: " + ex.ToString());
                                                     std_res_url = IMG_URL;
                                                     IS_PROC = 2;
                                                 }
@@ -476,7 +476,7 @@ namespace evmeNia.Classes
                                 }
                                 else
                                 {
-                                    this.SetAuditInfo(obj, "0", "", "NULL", itns.ToString());
+                                    this.SetAuditInfo(obj, "0", "", "NULL", nRecords.ToString());
                                 }
                                 this.UpdateLastAccessDate(obj, oDB);
                                 oDB.CommitTranaction();
@@ -512,7 +512,7 @@ namespace evmeNia.Classes
                         }
                         else
                         {
-                            this.SetAuditInfo(obj, "0", "", "NULL", itns.ToString());
+                            this.SetAuditInfo(obj, "0", "", "NULL", nRecords.ToString());
                         }
 
                         this.UpdateLastAccessDate(obj, oDB);
