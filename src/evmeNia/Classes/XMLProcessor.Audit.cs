@@ -88,23 +88,23 @@ namespace evmeNia.Classes
 
             OA.DB.DBAccess objDB = null;
               
-            string sqlStrX = CONF.GetQueryFromXML("INSERT_SM_AUDIT");
+            string strSQL = CONF.GetQueryFromXML("INSERT_SM_AUDIT");
  
-            sqlStrX = sqlStrX.Replace("%FTSM%", CONF.APP_FTSM_SCHEMA);
+            strSQL = strSQL.Replace("%FTSM%", CONF.APP_FTSM_SCHEMA);
 
-            sqlStrX = sqlStrX.Replace("%AUTO_ID%", EscapeSqlValue(obj.Auto_ID));
-            sqlStrX = sqlStrX.Replace("%MODULE_ID%", EscapeSqlValue(obj.ModuleID));
-            sqlStrX = sqlStrX.Replace("%FUNCTION_ID%", EscapeSqlValue(obj.Function_ID));
-            sqlStrX = sqlStrX.Replace("%ERROR_CODE%", EscapeSqlValue(obj.Audit.ErrorCode));
-            sqlStrX = sqlStrX.Replace("%NO_OF_REC%", EscapeSqlValue(obj.Audit.Records.ToString()));
-            sqlStrX = sqlStrX.Replace("%IS_INT%", EscapeSqlValue(obj.Audit.ErrorType.ToString()));
+            strSQL = strSQL.Replace("%AUTO_ID%", EscapeSqlValue(obj.Auto_ID));
+            strSQL = strSQL.Replace("%MODULE_ID%", EscapeSqlValue(obj.ModuleID));
+            strSQL = strSQL.Replace("%FUNCTION_ID%", EscapeSqlValue(obj.Function_ID));
+            strSQL = strSQL.Replace("%ERROR_CODE%", EscapeSqlValue(obj.Audit.ErrorCode));
+            strSQL = strSQL.Replace("%NO_OF_REC%", EscapeSqlValue(obj.Audit.Records.ToString()));
+            strSQL = strSQL.Replace("%IS_INT%", EscapeSqlValue(obj.Audit.ErrorType.ToString()));
 
             // For function IDs 40, 45 and 902, SM_D_ID is filled with Auto_ID instead of Sm_d_ID.
             if (obj.Function_ID != FUNC_ID.NW_FEEDS && obj.Function_ID != FUNC_ID.TW_TWEETS_SH && obj.Function_ID != FUNC_ID.YT_FEEDS)
-                sqlStrX = sqlStrX.Replace("%SM_D_ID%", EscapeSqlValue(obj.Sm_d_ID));
+                strSQL = strSQL.Replace("%SM_D_ID%", EscapeSqlValue(obj.Sm_d_ID));
             else
             {
-                sqlStrX = sqlStrX.Replace("%SM_D_ID%", EscapeSqlValue(obj.Auto_ID));
+                strSQL = strSQL.Replace("%SM_D_ID%", EscapeSqlValue(obj.Auto_ID));
             }
 
             // The remark is form-encoded first and quote-escaped second, so quotes that survive
@@ -112,35 +112,35 @@ namespace evmeNia.Classes
             // form the notice mail later shows.
             obj.Audit.Remark = CommonObj.EncodeFormFieldData(obj.Audit.Remark);
 
-            sqlStrX = sqlStrX.Replace("%REMARKS%", EscapeSqlValue(obj.Audit.Remark));
+            strSQL = strSQL.Replace("%REMARKS%", EscapeSqlValue(obj.Audit.Remark));
 
-            sqlStrX = sqlStrX.Replace("%BF_INVOKE_DATE%", EscapeSqlValue(obj.SrvStartDate));
-            sqlStrX = sqlStrX.Replace("%AF_INVOKE_DATE%", EscapeSqlValue(obj.SrvEndDate));
+            strSQL = strSQL.Replace("%BF_INVOKE_DATE%", EscapeSqlValue(obj.SrvStartDate));
+            strSQL = strSQL.Replace("%AF_INVOKE_DATE%", EscapeSqlValue(obj.SrvEndDate));
 
             // Inserts a DATEDIFF expression in place of a literal, so the database computes the
             // elapsed seconds. The date strings must parse as SQL Server dates.
-            sqlStrX = sqlStrX.Replace("%DIFF_INVOKE_TIME%", "DATEDIFF(SECOND, '"+EscapeSqlValue(obj.SrvStartDate)+"', '"+EscapeSqlValue(obj.SrvEndDate)+"')");
+            strSQL = strSQL.Replace("%DIFF_INVOKE_TIME%", "DATEDIFF(SECOND, '"+EscapeSqlValue(obj.SrvStartDate)+"', '"+EscapeSqlValue(obj.SrvEndDate)+"')");
 
-            sqlStrX = sqlStrX.Replace("%BF_PROCESS_DATE%", EscapeSqlValue(obj.CallStartDate));
-            sqlStrX = sqlStrX.Replace("%AF_PROCESS_DATE%", EscapeSqlValue(obj.CallEndDate));
-            sqlStrX = sqlStrX.Replace("%DIFF_PROCESS_TIME%", "DATEDIFF(SECOND, '" + EscapeSqlValue(obj.CallStartDate) + "', '" + EscapeSqlValue(obj.CallEndDate) + "')");
+            strSQL = strSQL.Replace("%BF_PROCESS_DATE%", EscapeSqlValue(obj.CallStartDate));
+            strSQL = strSQL.Replace("%AF_PROCESS_DATE%", EscapeSqlValue(obj.CallEndDate));
+            strSQL = strSQL.Replace("%DIFF_PROCESS_TIME%", "DATEDIFF(SECOND, '" + EscapeSqlValue(obj.CallStartDate) + "', '" + EscapeSqlValue(obj.CallEndDate) + "')");
 
             // DATA_ID is Data_ID for functions 29 and 558, "+" plus Email plus Screen_Name for 79,
             // and -1 for everything else.
             if (obj.Function_ID == FUNC_ID.TW_RETWEETS || obj.Function_ID == FUNC_ID.VK_ALBUM_PHOTOS)
-                sqlStrX = sqlStrX.Replace("%DATA_ID%", EscapeSqlValue(obj.Data_ID));
+                strSQL = strSQL.Replace("%DATA_ID%", EscapeSqlValue(obj.Data_ID));
             else if (obj.Function_ID == FUNC_ID.WHTS_DTL)
-                sqlStrX = sqlStrX.Replace("%DATA_ID%", EscapeSqlValue("+"+obj.Email + obj.Screen_Name));
+                strSQL = strSQL.Replace("%DATA_ID%", EscapeSqlValue("+"+obj.Email + obj.Screen_Name));
             else
-                sqlStrX = sqlStrX.Replace("%DATA_ID%", "-1");
+                strSQL = strSQL.Replace("%DATA_ID%", "-1");
 
             
             try
             {
 
                 objDB = new OA.DB.DBAccess(CONF.APP_DBENGINE , CONF.APP_FTDBCON);     
-                HttpContext.Current.Trace.Warn("strSQL " + sqlStrX);
-                objDB.ExecCommand(sqlStrX);
+                HttpContext.Current.Trace.Warn("strSQL " + strSQL);
+                objDB.ExecCommand(strSQL);
                 // Mail goes out only when the setting is exactly "1" and ExecCommand has not
                 // thrown, because any exception skips this block.
                 if (CONF.APP_MAIL_NOTIFY == "1")
@@ -158,7 +158,7 @@ namespace evmeNia.Classes
             }
             
             // Traces the final SQL text after the attempt, whether or not the insert succeeded.
-            HttpContext.Current.Trace.Warn("INSERT_SM_AUDIT", sqlStrX);
+            HttpContext.Current.Trace.Warn("INSERT_SM_AUDIT", strSQL);
 
         }
 
@@ -351,14 +351,14 @@ namespace evmeNia.Classes
 
                 // The value is used as seconds, because it is compared with timeOsint, which comes
                 // from TotalSeconds.
-                double minMinutes = double.Parse(CONF.APP_CRAWLER_DIFF_SEC.ToString());
+                double minSeconds = double.Parse(CONF.APP_CRAWLER_DIFF_SEC.ToString());
 
                 try
                 {
 
                     // Strictly greater, so a response that takes exactly the threshold sends no
                     // mail.
-                    if (timeOsint > minMinutes)
+                    if (timeOsint > minSeconds)
                     { 
 
                     htmlBuilder.Append("<table id='tblMeta'border='0' style='border-collapse: collapse; width: 100%; font-size: 10pt; font-family: tahoma'>\r\n\r\n\r\n" +
