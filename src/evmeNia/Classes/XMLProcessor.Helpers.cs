@@ -596,16 +596,16 @@ namespace evmeNia.Classes
                     }
                     if (objListSolr.Count > 0)
                     {
-                        foreach (SolrRequest objSolr1 in objListSolr)
+                        foreach (SolrRequest objSolrRequest in objListSolr)
                         {
                             List<SMPhotos> objExistingPhotosSolr = objList.FindAll(
                                  delegate(SMPhotos bk)
                                  {
-                                     return bk.UniqueId == objSolr1.UNIQUEID;
+                                     return bk.UniqueId == objSolrRequest.UNIQUEID;
                                  }
                                  );
 
-                            string szId = objSolr1.PIC_URL;
+                            string szId = objSolrRequest.PIC_URL;
                             foreach (SMPhotos objP in objExistingPhotosSolr)
                             {
                                 if (objP != null)
@@ -621,7 +621,7 @@ namespace evmeNia.Classes
                                     {
                                         if (szId != "" && szId != null)
                                         {
-                                            szId = SwapListId(objSolr1.PIC_URL, szId, objP.Id, objPhoto.Id);
+                                            szId = SwapListId(objSolrRequest.PIC_URL, szId, objP.Id, objPhoto.Id);
                                         }
                                     }
                                 }
@@ -631,7 +631,7 @@ namespace evmeNia.Classes
 
                                 }
                             }
-                            objSolr1.PIC_URL = szId;
+                            objSolrRequest.PIC_URL = szId;
                         }
                     }
                 }
@@ -699,16 +699,16 @@ namespace evmeNia.Classes
 
                     if (objListSolr.Count > 0)
                     {
-                        foreach (SolrRequest objSolr1 in objListSolr)
+                        foreach (SolrRequest objSolrRequest in objListSolr)
                         {
                             List<SMPhotos> objExistingPhotosSolr = objNewVideos.FindAll(
                                  delegate(SMPhotos bk)
                                  {
-                                     return bk.UniqueId == objSolr1.UNIQUEID;
+                                     return bk.UniqueId == objSolrRequest.UNIQUEID;
                                  }
                                  );
 
-                            string szId = objSolr1.VIDEO_URL;
+                            string szId = objSolrRequest.VIDEO_URL;
                             foreach (SMPhotos objP in objExistingPhotosSolr)
                             {
                                  if (objP != null)
@@ -724,12 +724,12 @@ namespace evmeNia.Classes
                                     {
                                         if (szId != "" && szId != null)
                                         {
-                                            szId = SwapListId(objSolr1.VIDEO_URL, szId, objPhoto.Id, objP.Id);
+                                            szId = SwapListId(objSolrRequest.VIDEO_URL, szId, objPhoto.Id, objP.Id);
                                         }
                                     }
                                 }
                             }
-                            objSolr1.VIDEO_URL = szId;
+                            objSolrRequest.VIDEO_URL = szId;
                         }
                     }
                 }
