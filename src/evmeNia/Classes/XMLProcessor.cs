@@ -168,7 +168,7 @@ namespace evmeNia.Classes
         public void fnInsertStream(string szAutoId, string szSourceID, string szId, string szIndex)
         {
             string szQuery = ""
-            , szWorkStrsetArr = "";
+            , szTableQuery = "";
 
             int iIndex = 0;
             gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
@@ -211,11 +211,11 @@ namespace evmeNia.Classes
                {
                    for (int x = 0; x < TableArray.Length; x++)
                    {
-                       szWorkStrsetArr = szQuery;
+                       szTableQuery = szQuery;
 
-                       szWorkStrsetArr = szWorkStrsetArr.Replace("%TB%", TableArray[x]);
+                       szTableQuery = szTableQuery.Replace("%TB%", TableArray[x]);
 
-                       stream_con.ExecCommand(szWorkStrsetArr, dicParams);
+                       stream_con.ExecCommand(szTableQuery, dicParams);
                    }
 
                    stream_con.CommitTranaction();
