@@ -152,7 +152,7 @@ namespace evmeNia.Classes
 
                                 foreach (XmlNode node in nodeList)
                                 {
-                                    String ID1 = "";
+                                    String strUniqueID = "";
                                     strPhotosUrls = "";
                                     strShortsUrls = "";
 
@@ -192,8 +192,8 @@ namespace evmeNia.Classes
                                     else
                                         VIDEO_ID = "";
                                     objSolr.SRC_ID = VIDEO_ID;
-                                    ID1 = VIDEO_ID + "_5_" + obj.Auto_ID;
-                                    objSolr.UNIQUEID = ID1;
+                                    strUniqueID = VIDEO_ID + "_5_" + obj.Auto_ID;
+                                    objSolr.UNIQUEID = strUniqueID;
 
                                     if (node.SelectSingleNode("TITLE") != null)
                                     {
@@ -218,10 +218,10 @@ namespace evmeNia.Classes
                                         DATE_UPLOADED = node.SelectSingleNode("DATE_UPLOADED").InnerXml;
                                         DATE_UPLOADED = DATE_UPLOADED.Replace("'", "");
                                         objSolr.CREATED_AT = DateTime.Parse(DATE_UPLOADED);
-                                        string d1 = DateTime.Parse(DATE_UPLOADED).ToShortDateString();
-                                        string t1 = DateTime.Parse(DATE_UPLOADED).Hour.ToString();
-                                        objSolr.CREATED_AT_DATE = d1;
-                                        objSolr.CREATED_AT_TIME = long.Parse(t1);
+                                        string strCreatedAtDate = DateTime.Parse(DATE_UPLOADED).ToShortDateString();
+                                        string strCreatedAtTime = DateTime.Parse(DATE_UPLOADED).Hour.ToString();
+                                        objSolr.CREATED_AT_DATE = strCreatedAtDate;
+                                        objSolr.CREATED_AT_TIME = long.Parse(strCreatedAtTime);
                                     }
                                     else
                                         DATE_UPLOADED = "";
@@ -262,7 +262,7 @@ namespace evmeNia.Classes
                                         COMPLAINT_URI = node.SelectSingleNode("COMPLAINT_URI").InnerXml;
                                         COMPLAINT_URI = COMPLAINT_URI.Replace("'", "");
                                         long consId = GetID("10", iPhotoCount);
-                                        BuildSM(COMPLAINT_URI, consId, ID1, ref sql_photo_yt, ref strPhotosUrls, ref lstphotos, "0");
+                                        BuildSM(COMPLAINT_URI, consId, strUniqueID, ref sql_photo_yt, ref strPhotosUrls, ref lstphotos, "0");
                                         iPhotoCount ++;
                                     }
                                     else
@@ -302,7 +302,7 @@ namespace evmeNia.Classes
                                         WATCH_PAGE = node.SelectSingleNode("WATCH_PAGE").InnerXml;
                                         WATCH_PAGE = WATCH_PAGE.Replace("'", "");
                                         long consId = GetID("20", iPhotoCount);
-                                        BuildSM(WATCH_PAGE, consId,ID1, ref sql_shorts,ref strShortsUrls, ref lstvideos,"1");
+                                        BuildSM(WATCH_PAGE, consId,strUniqueID, ref sql_shorts,ref strShortsUrls, ref lstvideos,"1");
                                         iPhotoCount++;
                                     }
                                     else
@@ -559,7 +559,7 @@ namespace evmeNia.Classes
             ImageDraw objPhotoDraw = new ImageDraw();
             string physicalImg = "";
             int isProc = 0;
-            OA.DB.DBAccess objDBAcces = null;
+            OA.DB.DBAccess objDBAccess = null;
             string Callsource = "";
             switch (obj.ModuleID)
             {
@@ -591,8 +591,8 @@ namespace evmeNia.Classes
                         WebClient myWebClient = new WebClient();
                         myWebClient.Headers["Content-type"] = "application/json";
                         myWebClient.Encoding = Encoding.UTF8;
-                        string proxe = System.Configuration.ConfigurationManager.AppSettings["PROXYSWITCH"].ToString();
-                        if (proxe == "ON")
+                        string proxySwitch = System.Configuration.ConfigurationManager.AppSettings["PROXYSWITCH"].ToString();
+                        if (proxySwitch == "ON")
                         {
                             WebProxy myProxy = new WebProxy("http://10.64.60.42:8080", true);
                             myWebClient.Proxy = myProxy;
@@ -613,9 +613,9 @@ namespace evmeNia.Classes
                                 /* download the video archive files */
 
                                 string[] extractedVideo = (outputname).Split('.');
-                                string extractedvodieoname = extractedVideo[0];
-                                string phydvideo = physicalv + extractedvodieoname;
-                                string phydowvideo = physicaldv + extractedvodieoname;
+                                string extractedVideoName = extractedVideo[0];
+                                string phydvideo = physicalv + extractedVideoName;
+                                string phydowvideo = physicaldv + extractedVideoName;
                                 if (!System.IO.Directory.Exists(phydowvideo))
                                 {
                                     System.IO.Directory.CreateDirectory(phydowvideo);
@@ -687,9 +687,9 @@ namespace evmeNia.Classes
                                 /* delete the downloaded archives */
                                 System.IO.Directory.Delete(phydowvideo, true);
 
-                                string direus = objResponse.delurl;
-                                direus = "http://" + direus;
-                                myWebClient.UploadString(direus, "DELETE", "");
+                                string delUrl = objResponse.delurl;
+                                delUrl = "http://" + delUrl;
+                                myWebClient.UploadString(delUrl, "DELETE", "");
 
 
                             }
@@ -747,10 +747,10 @@ namespace evmeNia.Classes
                     sql = sql.Replace("%FTDB%", CONF.APP_FT_SCHEMA);
 
                     System.Web.HttpContext.Current.Trace.Warn("DrawVideo ,Update strSQL=" + sql);
-                    objDBAcces = new OA.DB.DBAccess(CONF.APP_DBENGINE, CONF.APP_FTDBCON);
+                    objDBAccess = new OA.DB.DBAccess(CONF.APP_DBENGINE, CONF.APP_FTDBCON);
                     System.Web.HttpContext.Current.Trace.Warn("strSQL " + sql);
                     System.Web.HttpContext.Current.Trace.Warn("strSQL " + sql);
-                    objDBAcces.ExecCommand(sql);
+                    objDBAccess.ExecCommand(sql);
                     SetAuditInfo(obj, "0", "", "0", "0");
                 }
                 catch (Exception exp)
@@ -760,8 +760,8 @@ namespace evmeNia.Classes
                 }
                 finally
                 {
-                    if (objDBAcces != null)
-                        objDBAcces.Dispose();
+                    if (objDBAccess != null)
+                        objDBAccess.Dispose();
                 }
             }
         }
