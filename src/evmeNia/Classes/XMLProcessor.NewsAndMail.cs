@@ -193,8 +193,7 @@ namespace evmeNia.Classes
                                     {
                                         strDescription = node.SelectSingleNode("DESCRIPTION").InnerXml;
                                         strDescription = CommonObj.EncodeFormFieldData(strDescription);
-                                        string[] arr1 = strDescription.Split(' ');
-                                        solistobj.POST_WORDS = arr1;
+                                        solistobj.POST_WORDS = strDescription.Split(' ');
                                         solistobj.POST = strDescription;
                                     }
                                     else

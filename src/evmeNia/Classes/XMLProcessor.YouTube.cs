@@ -210,8 +210,7 @@ namespace evmeNia.Classes
                                     }
                                     else
                                         DESCRIPTION = "";
-                                    string[] arr = DESCRIPTION.Split(' ');
-                                    objSolr.POST_WORDS = arr;
+                                    objSolr.POST_WORDS = DESCRIPTION.Split(' ');
                                     objSolr.POST = DESCRIPTION;
                                     if (node.SelectSingleNode("DATE_UPLOADED") != null)
                                     {
@@ -636,9 +635,8 @@ namespace evmeNia.Classes
                                     var archive = RarArchive.OpenArchive(phydowvideo + "\\" + name);
                                     foreach (var entry in archive.Entries)
                                     {
-                                        var obj1 = entry;
                                         System.IO.Directory.CreateDirectory(phydvideo);
-                                        obj1.WriteToDirectory(phydvideo, new ExtractionOptions { Overwrite = true });
+                                        entry.WriteToDirectory(phydvideo, new ExtractionOptions { Overwrite = true });
 
                                     }
                                     archive.Dispose();
@@ -650,12 +648,11 @@ namespace evmeNia.Classes
 
                                     foreach (var entry in archive.Entries)
                                     {
-                                        var obj1 = entry;
                                         if (!System.IO.Directory.Exists(phydvideo))
                                         {
                                             System.IO.Directory.CreateDirectory(phydvideo);
                                         }
-                                        obj1.WriteToDirectory(phydvideo, new ExtractionOptions { Overwrite = true });
+                                        entry.WriteToDirectory(phydvideo, new ExtractionOptions { Overwrite = true });
 
                                     }
                                     archive.Dispose();
