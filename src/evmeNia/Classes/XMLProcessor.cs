@@ -231,13 +231,13 @@ namespace evmeNia.Classes
                }
            }
         }
-        public string compareDataID(string data1, Media obj, Service objService)
+        public string compareDataID(string szDataId, Media obj, Service objService)
         {
             string result = "0";
             DBReader Reader = null;
             if (obj.Data_ID != null && obj.Data_ID != "")
             {
-                if (data1 == obj.Data_ID)
+                if (szDataId == obj.Data_ID)
                     result = "1";
                 else
                     result = "0";
@@ -259,7 +259,7 @@ namespace evmeNia.Classes
                     if (Reader != null && Reader.Read())
                     {
                         obj.Data_ID = Reader.GetString(0);
-                        if (data1 == obj.Data_ID)
+                        if (szDataId == obj.Data_ID)
                             result = "1";
                         else
                             result = "0";
