@@ -117,7 +117,7 @@ namespace evmeNia.Classes
 					string strSrc = "";
 					string strPrvVal = "";
 					string strRetCount = "";
-					string sPicture2 = "";
+					string sProfilePicture = "";
 
 					TraceObject(obj);
 					bool bResult = false;
@@ -359,17 +359,17 @@ namespace evmeNia.Classes
 
 										if (FBInfoDetail.SelectSingleNode("PROFILE_PICTURE_URL") != null)
 										{
-											sPicture2 = FBInfoDetail.SelectSingleNode("PROFILE_PICTURE_URL").InnerXml;
-											sPicture2 = CommonObj.DecodeFormFieldData(ref sPicture2);
+											sProfilePicture = FBInfoDetail.SelectSingleNode("PROFILE_PICTURE_URL").InnerXml;
+											sProfilePicture = CommonObj.DecodeFormFieldData(ref sProfilePicture);
 											long nPicLastAutoId = GetID("10",z);
 
-											BuildSM(sPicture2, nPicLastAutoId, strUniqueID, ref PhotosDataID, ref PhotoUrlLocOwn, ref objListPhotos, "0");
+											BuildSM(sProfilePicture, nPicLastAutoId, strUniqueID, ref PhotosDataID, ref PhotoUrlLocOwn, ref objListPhotos, "0");
 											z++;
 										}
 										else
-											sPicture2 = "";
+											sProfilePicture = "";
 
-										objSolrData.PROFILE_PIC = sPicture2;
+										objSolrData.PROFILE_PIC = sProfilePicture;
 
 										if (strType == "video")
 										{
@@ -569,7 +569,7 @@ namespace evmeNia.Classes
 										sLink = sLink.Replace("'", "''");
 										strFromName = strFromName.Replace("'", "''");
 										sPicture = sPicture.Replace("'", "''");
-										sPicture2 = sPicture2.Replace("'", "''");
+										sProfilePicture = sProfilePicture.Replace("'", "''");
 
 										BADID = "IF EXISTS (SELECT 1 FROM " + FTSM_SCHEMA + "SM_FB (NOLOCK) where DATA_ID='" + strDataID.Replace("'", "''") + "')  SELECT 1 ELSE SELECT 0";
 										if (CheckData(BADID) == "0")
@@ -637,7 +637,7 @@ namespace evmeNia.Classes
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%STS_ISME%", StrIsMe);
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%IS_PROC%", bIsProcessed.ToString());
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%PICTURE%", strProcessedImageFB);
-												INSERT_SM_FB = INSERT_SM_FB.Replace("%PROFILE_PIC%", sPicture2);
+												INSERT_SM_FB = INSERT_SM_FB.Replace("%PROFILE_PIC%", sProfilePicture);
 
 												System.Web.HttpContext.Current.Trace.Warn("INSERT_SM_FB", INSERT_SM_FB);
 
