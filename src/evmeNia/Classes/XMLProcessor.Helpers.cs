@@ -526,11 +526,11 @@ namespace evmeNia.Classes
                     szPicUrls = nId.ToString();
             }
 
-            SMPhotos objTest = new SMPhotos();
-            objTest.Id = nId.ToString();
-            objTest.URlExternal = szUrl;
-            objTest.UniqueId = UniqueId;
-            objList.Add(objTest);
+            SMPhotos objSM = new SMPhotos();
+            objSM.Id = nId.ToString();
+            objSM.URlExternal = szUrl;
+            objSM.UniqueId = UniqueId;
+            objList.Add(objSM);
         }
 
         public void PushSM(string szURLS, List<SMPhotos> objList, string SMType,
