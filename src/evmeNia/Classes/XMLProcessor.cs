@@ -74,13 +74,13 @@ namespace evmeNia.Classes
         {
             switch (objMedia.Function_ID)
             {
-                case "28":
+                case FUNC_ID.FB_POSTS:
                     this.GetFacebookPosts(objService, objMedia);
                     break;
-                case "20":
+                case FUNC_ID.FB_PROFILEINFO:
                     this.GetFacebookDetails(objService, objMedia);
                     break;
-                case "43":
+                case FUNC_ID.TW_TWEETS:
                     this.GetTweets(objService, objMedia);
                     break;
             }
@@ -168,7 +168,7 @@ namespace evmeNia.Classes
         public void fnInsertStream(string szAutoId, string szSourceID, string szId, string szIndex)
         {
             string szQuery = ""
-            , szWorkStrsetArr = "";
+            , szTableQuery = "";
 
             int iIndex = 0;
             gszConnectionString = ConfigurationManager.AppSettings["FTUsersConnectionString"];
@@ -211,11 +211,11 @@ namespace evmeNia.Classes
                {
                    for (int x = 0; x < TableArray.Length; x++)
                    {
-                       szWorkStrsetArr = szQuery;
+                       szTableQuery = szQuery;
 
-                       szWorkStrsetArr = szWorkStrsetArr.Replace("%TB%", TableArray[x]);
+                       szTableQuery = szTableQuery.Replace("%TB%", TableArray[x]);
 
-                       stream_con.ExecCommand(szWorkStrsetArr, dicParams);
+                       stream_con.ExecCommand(szTableQuery, dicParams);
                    }
 
                    stream_con.CommitTranaction();
@@ -231,13 +231,13 @@ namespace evmeNia.Classes
                }
            }
         }
-        public string compareDataID(string data1, Media obj, Service objService)
+        public string compareDataID(string szDataId, Media obj, Service objService)
         {
             string result = "0";
             DBReader Reader = null;
             if (obj.Data_ID != null && obj.Data_ID != "")
             {
-                if (data1 == obj.Data_ID)
+                if (szDataId == obj.Data_ID)
                     result = "1";
                 else
                     result = "0";
@@ -259,7 +259,7 @@ namespace evmeNia.Classes
                     if (Reader != null && Reader.Read())
                     {
                         obj.Data_ID = Reader.GetString(0);
-                        if (data1 == obj.Data_ID)
+                        if (szDataId == obj.Data_ID)
                             result = "1";
                         else
                             result = "0";
@@ -646,7 +646,7 @@ namespace evmeNia.Classes
                         HttpContext.Current.Trace.Warn("imageByte ", imageByte.Length.ToString());
                         if (imageByte != null && imageByte.Length > 2)
                         {
-                            if (obj.Function_ID != "45" && obj.Function_ID != "902")
+                            if (obj.Function_ID != FUNC_ID.TW_TWEETS_SH && obj.Function_ID != FUNC_ID.YT_FEEDS)
                                 physicalImg = im.SavePhotoByte(moduleID, imageByte, obj.Data_ID, obj.Screen_Name);
                             else
                             {
@@ -773,7 +773,7 @@ namespace evmeNia.Classes
                     HttpContext.Current.Trace.Warn("imageByte ", imageByte.Length.ToString());
                     if (imageByte != null && imageByte.Length > 2)
                     {
-                        if (obj.Function_ID != "45" && obj.Function_ID != "902")
+                        if (obj.Function_ID != FUNC_ID.TW_TWEETS_SH && obj.Function_ID != FUNC_ID.YT_FEEDS)
                             physicalImg = im.SavePhotoByte(moduleID, imageByte, obj.Data_ID, obj.Screen_Name);
                         else
                         {

@@ -27,7 +27,7 @@ namespace evmeNia.Classes
 			string FunctionID = obj.Function_ID;
 			string QueueID = ConfigurationManager.AppSettings["QueueId"].ToString();
 			System.Web.HttpContext.Current.Trace.Warn("FBPost", "GetFacebookPosts");
-			string Strr = "";
+			string strPrevAutoID = "";
 			obj.CallStartDate = DateTime.Now.ToString();
 			int val = 0;
 
@@ -43,7 +43,7 @@ namespace evmeNia.Classes
 			   int.Parse(CommonObj.GetWebConfigValue("DATABASEENGINE", "0"));
 			System.Web.HttpContext.Current.Trace.Warn("engine", nDBEngine.ToString());
 			OA.DB.DBAccess objDBAccess = null;
-			int RecordLogCount1 = 0;
+			int RecordLogCount = 0;
 			int PROCESS_ID = 1;
 
 			try
@@ -76,13 +76,13 @@ namespace evmeNia.Classes
 					string strStatus_ID = "";
 					string strRet_Msg = "";
 					string strCommCount = "";
-					string strAccountURI = "";
+					string strCommentTime = "";
 
 					//Place
-					string strSourceID = "";
-					string strSourceName = "";
-					string strSourceFn = "";
-					string strSourceLn = "";
+					string strPlaceID = "";
+					string strPlaceName = "";
+					string strStreet = "";
+					string strZip = "";
 					string strLat = "";
 					string strLon = "";
 
@@ -117,7 +117,7 @@ namespace evmeNia.Classes
 					string strSrc = "";
 					string strPrvVal = "";
 					string strRetCount = "";
-					string sPicture2 = "";
+					string sProfilePicture = "";
 
 					TraceObject(obj);
 					bool bResult = false;
@@ -169,12 +169,12 @@ namespace evmeNia.Classes
 
 
 									XmlNodeList FBInfo_detail = Root.SelectNodes("FACEBOOK_INFO_DETAIL");
-									RecordLogCount1 = RecordLogCount1 + FBInfo_detail.Count;
+									RecordLogCount = RecordLogCount + FBInfo_detail.Count;
 									foreach (XmlNode FBInfoDetail in FBInfo_detail)
 									{
 										PhotoUrlLocOwn = "";
 										VideoUrlLocOwn = "";
-										strLikeCount = strCommCount = strSourceID = strSourceName = strToID = strToName = strToCat = "";
+										strLikeCount = strCommCount = strPlaceID = strPlaceName = strToID = strToName = strToCat = "";
 
 										SolrRequest objSolrData = new SolrRequest();
 										objSolrData.SM_TYPE = 1;
@@ -205,7 +205,7 @@ namespace evmeNia.Classes
 										objSolrData.UNIQUEID = strUniqueID;
 										objSolrData.SRC_ID = strDataID;
 
-										if (Strr != obj.Auto_ID)
+										if (strPrevAutoID != obj.Auto_ID)
 										{
 											val = 0;
 										}
@@ -214,7 +214,7 @@ namespace evmeNia.Classes
 
 										fnInsertStream(obj.Auto_ID, "1", strDataID, val.ToString());
 
-										Strr = obj.Auto_ID;
+										strPrevAutoID = obj.Auto_ID;
 										if (FBInfoDetail.SelectSingleNode("FROM_ID") != null)
 										{
 											strFromID = FBInfoDetail.SelectSingleNode("FROM_ID").InnerXml;
@@ -359,17 +359,17 @@ namespace evmeNia.Classes
 
 										if (FBInfoDetail.SelectSingleNode("PROFILE_PICTURE_URL") != null)
 										{
-											sPicture2 = FBInfoDetail.SelectSingleNode("PROFILE_PICTURE_URL").InnerXml;
-											sPicture2 = CommonObj.DecodeFormFieldData(ref sPicture2);
+											sProfilePicture = FBInfoDetail.SelectSingleNode("PROFILE_PICTURE_URL").InnerXml;
+											sProfilePicture = CommonObj.DecodeFormFieldData(ref sProfilePicture);
 											long nPicLastAutoId = GetID("10",z);
 
-											BuildSM(sPicture2, nPicLastAutoId, strUniqueID, ref PhotosDataID, ref PhotoUrlLocOwn, ref objListPhotos, "0");
+											BuildSM(sProfilePicture, nPicLastAutoId, strUniqueID, ref PhotosDataID, ref PhotoUrlLocOwn, ref objListPhotos, "0");
 											z++;
 										}
 										else
-											sPicture2 = "";
+											sProfilePicture = "";
 
-										objSolrData.PROFILE_PIC = sPicture2;
+										objSolrData.PROFILE_PIC = sProfilePicture;
 
 										if (strType == "video")
 										{
@@ -476,9 +476,9 @@ namespace evmeNia.Classes
 													strRet_Msg = "";
 
 												if (CommentsData.SelectSingleNode("CREATED_TIME") != null)
-													strAccountURI = CommentsData.SelectSingleNode("CREATED_TIME").InnerXml;
+													strCommentTime = CommentsData.SelectSingleNode("CREATED_TIME").InnerXml;
 												else
-													strAccountURI = "";
+													strCommentTime = "";
 
 												if ((strStatus_ID != "") || (strAccountName != "")) {
 
@@ -488,7 +488,7 @@ namespace evmeNia.Classes
 													INSERT_COMMENT = INSERT_COMMENT.Replace("%FROM_ID%", strAccount_ID.Replace("'", "''"));
 													INSERT_COMMENT = INSERT_COMMENT.Replace("%FROM_NAME%", strAccountName.Replace("'", "''"));
 													INSERT_COMMENT = INSERT_COMMENT.Replace("%MESSAGE%", strRet_Msg.Replace("'", "''"));
-													INSERT_COMMENT = INSERT_COMMENT.Replace("%CREATED_TIME%", strAccountURI.Replace("'", "''"));
+													INSERT_COMMENT = INSERT_COMMENT.Replace("%CREATED_TIME%", strCommentTime.Replace("'", "''"));
 													INSERT_COMMENT = INSERT_COMMENT.Replace("%POST_ID%", strDataID.Replace("'", "''"));
 													INSERT_COMMENT = INSERT_COMMENT.Replace("%TIME_STAMP%", "GETDATE()");
 													INSERT_COMMENT = INSERT_COMMENT.Replace("%AUTO_ID%", obj.Auto_ID);
@@ -505,28 +505,28 @@ namespace evmeNia.Classes
 										foreach (XmlNode Places in PlacesS)// -----9
 										{
 											if (Places.SelectSingleNode("PLACE_ID ") != null)
-												strSourceID = Places.SelectSingleNode("PLACE_ID ").InnerXml;
+												strPlaceID = Places.SelectSingleNode("PLACE_ID ").InnerXml;
 											else
-												strSourceID = "";
+												strPlaceID = "";
 
 											if (Places.SelectSingleNode("PLACE_NAME") != null)
-												strSourceName = Places.SelectSingleNode("PLACE_NAME").InnerXml;
+												strPlaceName = Places.SelectSingleNode("PLACE_NAME").InnerXml;
 											else
-												strSourceName = "";
-											objSolrData.LOCATION = strSourceName;
+												strPlaceName = "";
+											objSolrData.LOCATION = strPlaceName;
 
 											XmlNodeList LocationsDatas = Places.SelectNodes("LOCATION");
 											foreach (XmlNode LocationsData in LocationsDatas)// -----9
 											{
 												if (LocationsData.SelectSingleNode("STREET") != null)
-													strSourceFn = LocationsData.SelectSingleNode("STREET").InnerXml;
+													strStreet = LocationsData.SelectSingleNode("STREET").InnerXml;
 												else
-													strSourceFn = "";
+													strStreet = "";
 
 												if (LocationsData.SelectSingleNode("ZIP") != null)
-													strSourceLn = LocationsData.SelectSingleNode("ZIP").InnerXml;
+													strZip = LocationsData.SelectSingleNode("ZIP").InnerXml;
 												else
-													strSourceLn = "";
+													strZip = "";
 
 												if (LocationsData.SelectSingleNode("LATITUDE") != null)
 													strLat = LocationsData.SelectSingleNode("LATITUDE").InnerXml;
@@ -540,14 +540,14 @@ namespace evmeNia.Classes
 													strLon = "";
 												objSolrData.LON = strLon;
 
-												if ((strSourceFn != "") || (strSourceID != ""))
+												if ((strStreet != "") || (strPlaceID != ""))
 												{
 													string INSERT_PLACES = CONF.GetQueryFromXML("INSERT_PLACES");
 													INSERT_PLACES = INSERT_PLACES.Replace("%FTSM%", CONF.APP_FTSM_SCHEMA);
-													INSERT_PLACES = INSERT_PLACES.Replace("%PLACE_ID%", strSourceID.Replace("'", "''"));
-													INSERT_PLACES = INSERT_PLACES.Replace("%PLACE_NAME%", strSourceName.Replace("'", "''"));
-													INSERT_PLACES = INSERT_PLACES.Replace("%STREET%", strSourceFn.Replace("'", "''"));
-													INSERT_PLACES = INSERT_PLACES.Replace("%ZIP%", strSourceLn.Replace("'", "''"));
+													INSERT_PLACES = INSERT_PLACES.Replace("%PLACE_ID%", strPlaceID.Replace("'", "''"));
+													INSERT_PLACES = INSERT_PLACES.Replace("%PLACE_NAME%", strPlaceName.Replace("'", "''"));
+													INSERT_PLACES = INSERT_PLACES.Replace("%STREET%", strStreet.Replace("'", "''"));
+													INSERT_PLACES = INSERT_PLACES.Replace("%ZIP%", strZip.Replace("'", "''"));
 													INSERT_PLACES = INSERT_PLACES.Replace("%LATITUDE%", strLat.Replace("'", "''"));
 													INSERT_PLACES = INSERT_PLACES.Replace("%POST_ID%", strDataID.Replace("'", "''"));
 													INSERT_PLACES = INSERT_PLACES.Replace("%LONGITUDE%", strLon.Replace("'", "''"));
@@ -569,7 +569,7 @@ namespace evmeNia.Classes
 										sLink = sLink.Replace("'", "''");
 										strFromName = strFromName.Replace("'", "''");
 										sPicture = sPicture.Replace("'", "''");
-										sPicture2 = sPicture2.Replace("'", "''");
+										sProfilePicture = sProfilePicture.Replace("'", "''");
 
 										BADID = "IF EXISTS (SELECT 1 FROM " + FTSM_SCHEMA + "SM_FB (NOLOCK) where DATA_ID='" + strDataID.Replace("'", "''") + "')  SELECT 1 ELSE SELECT 0";
 										if (CheckData(BADID) == "0")
@@ -629,15 +629,15 @@ namespace evmeNia.Classes
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%TO_ID%", strToID.Replace("'", "''"));
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%TO_NAME%", strToName.Replace("'", "''"));
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%TO_CATEGORY%", strToCat.Replace("'", "''"));
-												INSERT_SM_FB = INSERT_SM_FB.Replace("%PLACE_ID%", strSourceID.Replace("'", "''"));
-												INSERT_SM_FB = INSERT_SM_FB.Replace("%PLACE_NAME%", strSourceName.Replace("'", "''"));
+												INSERT_SM_FB = INSERT_SM_FB.Replace("%PLACE_ID%", strPlaceID.Replace("'", "''"));
+												INSERT_SM_FB = INSERT_SM_FB.Replace("%PLACE_NAME%", strPlaceName.Replace("'", "''"));
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%DATA_ID%", strDataID.Replace("'", "''"));
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%CR_DATE%", "CONVERT(DATETIME,'" + strCrDate.Replace("'", "''") + "')");
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%UP_DATE%", "CONVERT(DATETIME,'" + strUpDate.Replace("'", "''") + "')");
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%STS_ISME%", StrIsMe);
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%IS_PROC%", bIsProcessed.ToString());
 												INSERT_SM_FB = INSERT_SM_FB.Replace("%PICTURE%", strProcessedImageFB);
-												INSERT_SM_FB = INSERT_SM_FB.Replace("%PROFILE_PIC%", sPicture2);
+												INSERT_SM_FB = INSERT_SM_FB.Replace("%PROFILE_PIC%", sProfilePicture);
 
 												System.Web.HttpContext.Current.Trace.Warn("INSERT_SM_FB", INSERT_SM_FB);
 
@@ -658,7 +658,7 @@ namespace evmeNia.Classes
 								}
 								else
 								{
-									SetAuditInfo(obj, "0", "", "NULL", RecordLogCount1.ToString());	
+									SetAuditInfo(obj, "0", "", "NULL", RecordLogCount.ToString());	
 								}
 								is_record = true;
 								UpdateLastAccessDate(obj, objDBAccess);
@@ -680,9 +680,9 @@ namespace evmeNia.Classes
 									{
 										try
 										{
-											foreach (string Queryy in Queries)
+											foreach (string strQuery in Queries)
 											{
-												objDBAccess.ExecCommand(Queryy);	
+												objDBAccess.ExecCommand(strQuery);	
 											}
 										}
 										catch (Exception ex)
@@ -725,7 +725,7 @@ namespace evmeNia.Classes
 						}
 						else
 						{
-							SetAuditInfo(obj, "0", "", "0", RecordLogCount1.ToString());	
+							SetAuditInfo(obj, "0", "", "0", RecordLogCount.ToString());	
 						}
 						is_record = true;
 						UpdateLastAccessDate(obj, objDBAccess);
@@ -746,9 +746,9 @@ namespace evmeNia.Classes
 							{
 								try
 								{
-									foreach (string Queryy in Queries)
+									foreach (string strQuery in Queries)
 									{
-										objDBAccess.ExecCommand(Queryy);	
+										objDBAccess.ExecCommand(strQuery);	
 									}
 								}
 								catch (Exception ex)
