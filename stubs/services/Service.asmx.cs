@@ -21,7 +21,7 @@
 // FB_COMMENT (post id)          GetFacebookPostComments          <DocumentElement> + <FACEBOOK_COMMENT>*
 // TW_USER (screen name / id)    GetTwiterUserDetails             <TwitterUserDetails> + <UserInfo> (latest)
 //                               GetTwiterUserDetailsEx           <RECORDS> + <RECORD>* (the latest of each; keywords = "id,id,..." = SCREEN_NAMEs)
-// TW_FOLLOWER / TW_FOLLOWING    GetTwitterFollowers / -Following <DocumentElement> + each record as <TwitterFriends> (XMLProcessor.5)
+// TW_FOLLOWER / TW_FOLLOWING    GetTwitterFollowers / -Following <DocumentElement> + each record as <TwitterFriends> (XMLProcessor.Twitter)
 //                                                                and again as <Friends> (SM.asmx fnGetTweetsFollowers)
 // TW_TWEET (screen name)        GetOnlineTweets                  <DocumentElement> + <HashTag>*
 //                               GetOnlineTweetsEx                <DocumentElement> + <TwitterSearch>*; empty = "No Record Found"

@@ -399,7 +399,7 @@ CREATE TABLE IF NOT EXISTS SM_LI_PROFILE (
   AUTO_ID VARCHAR(50), LI_ID VARCHAR(200), SRC_TYPE VARCHAR(5), FULL_NAME VARCHAR(200), HEADLINE VARCHAR(500), LOCATION VARCHAR(200),
   INDUSTRY VARCHAR(200), PICTURE_URL VARCHAR(500), PROFILE_URL VARCHAR(500), TRAN_DATE DATETIME);
 
--- VK / Foursquare (the crawler's tables, XMLProcessor.8 through VkBlo / FoursquareBlo; REPLACE on the key)
+-- VK / Foursquare (the crawler's tables, XMLProcessor.VkFoursquare through VkBlo / FoursquareBlo; REPLACE on the key)
 USE FT_SM;
 
 CREATE TABLE IF NOT EXISTS VK_USER (
