@@ -819,7 +819,7 @@ namespace midaLor
         public string fnGetTW_FLWG_ID(string strId)
         {
             return fnForIdRows("SELECT_SM_TW_ID_FLWR", "11", strId, "TW_FLWR_ID", "TW FOLLOWING", arrRow =>
-                new evmeNia.Classes.XMLProcessor().GetTweetsFollowing1(new evmeNia.Classes.Utils().PrepareClient(), fnGetMedia(arrRow[0], arrRow[1], arrRow[3], arrRow[4], "11")));
+                new evmeNia.Classes.XMLProcessor().GetTweetsFollowing(new evmeNia.Classes.Utils().PrepareClient(), fnGetMedia(arrRow[0], arrRow[1], arrRow[3], arrRow[4], "11")));
         }
 
         [WebMethod]

@@ -38,10 +38,10 @@ namespace evmeNia.Classes
                     objProcessor.GetTwitterDetailsEX2(objService, objMedia);
                     break;
                 case FUNC_ID.TW_FLWR:
-                    objProcessor.GetTweetsFollowers1(objService, objMedia);
+                    objProcessor.GetTweetsFollowers(objService, objMedia);
                     break;
                 case FUNC_ID.TW_FLWG:
-                    objProcessor.GetTweetsFollowing1(objService, objMedia);
+                    objProcessor.GetTweetsFollowing(objService, objMedia);
                     break;
                 case FUNC_ID.INST_PHOTOS:
                     objProcessor.GetInstagramPhotos(objService, objMedia);

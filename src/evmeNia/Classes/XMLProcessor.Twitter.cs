@@ -451,7 +451,7 @@ System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
                 }
         }
 
-        public void GetTweetsFollowers1(midaLor.SocialMedia.Service objService, Media obj)
+        public void GetTweetsFollowers(midaLor.SocialMedia.Service objService, Media obj)
         {
             String szQuery = "";
             String xmlResponse = "";
@@ -686,7 +686,7 @@ System.Web.HttpContext.Current.Trace.Warn("command", szInsert);
             }
         }
 
-        public void GetTweetsFollowing1(midaLor.SocialMedia.Service objService, Media obj)
+        public void GetTweetsFollowing(midaLor.SocialMedia.Service objService, Media obj)
         {
             String szQuery = "";
             String xmlResponse = "";
