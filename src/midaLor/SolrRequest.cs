@@ -225,18 +225,18 @@ namespace midaLor
             SMPhotos obj1 = new SMPhotos();
             obj1.UniqueId = "testuser";
             obj1.Id = "123";
-            obj1.URlExternal = "facebook.com";
+            obj1.UrlExternal = "facebook.com";
             objList.Add(obj1);
             obj1 = new SMPhotos();
             obj1.UniqueId = "testuser";
             obj1.Id = "456";
-            obj1.URlExternal = "facebook1.com";
+            obj1.UrlExternal = "facebook1.com";
             objList.Add(obj1);
 
             obj1 = new SMPhotos();
             obj1.UniqueId = "testuser";
             obj1.Id = "789";
-            obj1.URlExternal = "facebook2.com";
+            obj1.UrlExternal = "facebook2.com";
             objList.Add(obj1);
 
 
@@ -244,7 +244,7 @@ namespace midaLor
             SMPhotos objNew = new SMPhotos();
             objNew.UniqueId = "testuser";
             objNew.Id = "147";
-            objNew.URlExternal = "facebook.com";
+            objNew.UrlExternal = "facebook.com";
             objPhotos.Add(objNew);
             // With this data, the record "testuser" changes from "123 456 789" to "147 456 789",
             // because only facebook.com has a new copy. The record "testuser1" has no photos and
@@ -273,9 +273,9 @@ namespace midaLor
                     {
                         if (obj != null)
                         {
-                            var obj1 = objPhotos.Find(x => x.URlExternal == obj.URlExternal);
+                            var obj1 = objPhotos.Find(x => x.UrlExternal == obj.UrlExternal);
 
-                            System.Web.HttpContext.Current.Trace.Warn("PushSM,obj is not null,obj1.URlExternal", obj.URlExternal);
+                            System.Web.HttpContext.Current.Trace.Warn("PushSM,obj is not null,obj1.UrlExternal", obj.UrlExternal);
                             if (obj1 != null)
                             {
                                 // Only whole space-separated ids equal to the old id are swapped.
@@ -309,7 +309,7 @@ namespace midaLor
         public class SMPhotos
         {
             public string Id;
-            public string URlExternal;
+            public string UrlExternal;
             public string UniqueId;
 
         }

@@ -591,7 +591,7 @@ namespace evmeNia.Classes
     public class SMPhotos
     {
         public string Id;
-        public string URlExternal;
+        public string UrlExternal;
         public string UniqueId;
     }
 

@@ -462,7 +462,7 @@ namespace evmeNia.Classes
             while (oDbReader.Read())
             {
                 objSM = new SMPhotos();
-                objSM.URlExternal = oDbReader.GetString(0);
+                objSM.UrlExternal = oDbReader.GetString(0);
                 objSM.Id = oDbReader.GetString(1);
                 aImages.Add(objSM);
             }
@@ -484,7 +484,7 @@ namespace evmeNia.Classes
             while (oDbReader.Read())
             {
                 objSM = new SMPhotos();
-                objSM.URlExternal = oDbReader.GetString(0);
+                objSM.UrlExternal = oDbReader.GetString(0);
                 objSM.Id = oDbReader.GetString(1);
                 aImages.Add(objSM);
             }
@@ -528,7 +528,7 @@ namespace evmeNia.Classes
 
             SMPhotos objSM = new SMPhotos();
             objSM.Id = nId.ToString();
-            objSM.URlExternal = szUrl;
+            objSM.UrlExternal = szUrl;
             objSM.UniqueId = UniqueId;
             objList.Add(objSM);
         }
@@ -574,22 +574,22 @@ namespace evmeNia.Classes
                         SMPhotos objPhoto = objExistingPhotos.Find(
                             delegate(SMPhotos bk)
                             {
-                                return bk.URlExternal == objP.URlExternal;
+                                return bk.UrlExternal == objP.UrlExternal;
                             }
                             );
 
                         if (objPhoto != null)
                         {
                             objNew.Id = objPhoto.Id;
-                            objNew.URlExternal = objList[i].URlExternal;
+                            objNew.UrlExternal = objList[i].UrlExternal;
                             objNew.UniqueId = objList[i].UniqueId;
                             objNewPhotos.Add(objNew);
                         }
                         else
                         {
-                            InsertSMPhotos(objList[i].URlExternal, objList[i].URlExternal, SMType, szFunctionId, szQueueId, objList[i].Id, ref aSql);
+                            InsertSMPhotos(objList[i].UrlExternal, objList[i].UrlExternal, SMType, szFunctionId, szQueueId, objList[i].Id, ref aSql);
                             objNew.Id = objList[i].Id;
-                            objNew.URlExternal = objList[i].URlExternal;
+                            objNew.UrlExternal = objList[i].UrlExternal;
                             objNew.UniqueId = objList[i].UniqueId;
                             objNewPhotos.Add(objNew);
                         }
@@ -613,7 +613,7 @@ namespace evmeNia.Classes
                                     SMPhotos objPhoto = objExistingPhotos.Find(
                                     delegate(SMPhotos bk)
                                     {
-                                        return bk.URlExternal == objP.URlExternal;
+                                        return bk.UrlExternal == objP.UrlExternal;
                                     }
                                     );
 
@@ -671,13 +671,13 @@ namespace evmeNia.Classes
                         SMPhotos objVideo = objExistingVideos.Find(
                             delegate(SMPhotos bk)
                             {
-                                return bk.URlExternal == objP.URlExternal;
+                                return bk.UrlExternal == objP.UrlExternal;
                             }
                             );
                         if (objVideo != null)
                         {
                             objNew.Id = objVideo.Id;
-                            objNew.URlExternal = objList[i].URlExternal;
+                            objNew.UrlExternal = objList[i].UrlExternal;
                             objNew.UniqueId = objList[i].UniqueId;
                             var objNewModel = serializerSolr.Serialize(objNew);
 
@@ -688,7 +688,7 @@ namespace evmeNia.Classes
                         }
                         else
                         {
-                            InsertSMVideos(objList[i].URlExternal, objList[i].URlExternal, SMType, szFunctionId, szQueueId,objList[i].Id, ref aSql);
+                            InsertSMVideos(objList[i].UrlExternal, objList[i].UrlExternal, SMType, szFunctionId, szQueueId,objList[i].Id, ref aSql);
                         }
 
                     }
@@ -716,7 +716,7 @@ namespace evmeNia.Classes
                                      SMPhotos objPhoto = objList.Find(
                                      delegate (SMPhotos bk)
                                      {
-                                         return bk.URlExternal == objP.URlExternal;
+                                         return bk.UrlExternal == objP.UrlExternal;
                                      }
                                      );
 
